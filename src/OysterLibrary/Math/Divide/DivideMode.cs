@@ -1,0 +1,8 @@
+namespace Oyster.Math
+{
+	public enum DivideMode
+	{
+		AutoNewton,
+		Classic
+	}
+}

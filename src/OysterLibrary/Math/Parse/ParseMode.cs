@@ -1,0 +1,8 @@
+namespace Oyster.Math
+{
+    public enum ParseMode
+    {
+        Fast = 0,
+        Classic = 1
+    }
+}

@@ -1,0 +1,33 @@
+namespace FarsiLibrary.Win
+{
+	/// <summary>
+	/// Tab strip item changed type
+	/// </summary>
+	public enum FATabStripItemChangeTypes
+	{
+		/// <summary>
+		/// Tab strip item is added
+		/// </summary>
+		Added,
+
+		/// <summary>
+		/// Tab strip item is removed
+		/// </summary>
+		Removed,
+
+		/// <summary>
+		/// Tab strip item is changed
+		/// </summary>
+		Changed,
+
+		/// <summary>
+		/// Tab strip selected item is changed
+		/// </summary>
+		SelectionChanged
+	}
+
+	/// <summary>
+	/// TabStripItemChanged event handler
+	/// </summary>
+	public delegate void TabStripItemChangedHandler(TabStripItemChangedEventArgs e);
+}
