@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.DirectoryServices;
 using System.Security.Principal;
-using ADOX;
 //---add memory and resource
 using System.Resources;
 //-add to provide handling as static.
