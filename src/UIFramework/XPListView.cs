@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel;
+using System.Drawing.Design;
+using System.Reflection;
 
 namespace PrinoVex.UIFramework
 {
@@ -239,4 +241,34 @@ namespace PrinoVex.UIFramework
         }
     }
     #endregion
+
+    /// <summary>
+    /// List view whose items go into groups by their <see cref="XPListViewItem.GroupIndex"/>.
+    /// </summary>
+    public class XPListView : ListView
+    {
+        private XPListViewItemCollection _items;
+
+        public XPListView()
+        {
+            _items = new XPListViewItemCollection(this);
+            // Mono's ListViewItemCollection(owner) keeps a list of its own (the .NET one works on the owner's):
+            // make it the list view's own item collection so that both hold the same items.
+            FieldInfo items = typeof(ListView).GetField("items", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (items != null && items.FieldType == typeof(ListView.ListViewItemCollection))
+            {
+                items.SetValue(this, _items);
+            }
+        }
+
+        /// <summary>
+        /// Gets the items of the list view.
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [Editor(typeof(XPListViewItemCollectionEditor), typeof(UITypeEditor))]
+        public new XPListViewItemCollection Items
+        {
+            get { return _items; }
+        }
+    }
 }
