@@ -1,6 +1,5 @@
 using System;
 using PrinoVex;
-using PrinoVex.OutlookExt;
 using System.IO;
 using System.Runtime.CompilerServices;
 

@@ -2843,7 +2843,7 @@ namespace PrinoVex.Recovery.Edb
                             out Int32 p_intLongValSize, out String p_strData)
         {
             Boolean blnIsFound = false;
-            EdbPage objEdbPg = null;
+            EdbPage objEdbPg = default(EdbPage);
             int intAddr = 4;
             int intInnerLoopCounter = 0;
 

@@ -460,7 +460,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         DescBranchNode = 0x06,
         Table = 0x07
     }
-    internal enum BlockType
+    internal enum PstBlockType
     {
         BBTType = 0x01,
         NBTType = 0x02,

@@ -1,9 +1,5 @@
-using OTLMailBoxViewer;
 using System.Collections;
 using System.Collections.Generic;
-using EDBConverter;
-using Redemption;
-using EDBConverter.OutlookStructs;
 using Oyster.Math;
 using System.Drawing.Design;
 using System.Windows.Forms;

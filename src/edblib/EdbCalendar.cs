@@ -372,7 +372,7 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_searchParam"></param>
         /// <returns>returns true if sequence is found, false otherwise</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool searchSpecifiedChars(ref Stream p_memStrm, ref BinaryReader p_binRead, ref SearchCriteria p_searchParam)
+        internal static bool searchSpecifiedChars(ref Stream p_memStrm, ref BinaryReader p_binRead, ref SearchCriteria p_searchParam)
         {
             bool isFound = false;
 

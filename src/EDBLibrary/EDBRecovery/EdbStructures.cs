@@ -54,10 +54,63 @@ namespace PrinoVex.Recovery.Edb
         FOLDER_ID_SIZE_NOT_16 = 0xE0000068,
         FOLDER_VIEW_TABLE_NOT_FOUND = 0xE0000069,
         MESSAGE_TABLE_NOT_FOUND = 0xE0000097,
+        EDB_E_NOT_FOUND = 0xE000000B,
+        JET_errRecordNotFound = 0xE000000C,
         //--- 
 
         
     }
     //--------Global Enum Declaration
+    /// <summary>
+    /// ESE page flags (EdbPage.Header.Flags)
+    /// </summary>
+    enum EdbPageFlgs
+    {
+        Root = 0x0001,
+        Leaf = 0x0002,
+        New = 0x2000,
+    }
+
+    /// <summary>
+    /// ESE page tag flags: a common key prefix size precedes the key size
+    /// </summary>
+    enum EdbTagFlags
+    {
+        PGNO_FDP = 0x4,
+    }
+
+    /// <summary>
+    /// Error codes of the folder and item reading
+    /// </summary>
+    static class EdbError
+    {
+        internal const uint MAIL_BOX_NOT_FOUND = (uint)EdbErrorCodes.MAILBOX_TABLE_NOT_FOUND;
+        internal const uint FOLDER_ID_NOT_FOUND = (uint)EdbErrorCodes.FOLDER_ID_NOT_FOUND;
+        internal const uint FOLDER_ID_INVALID = (uint)EdbErrorCodes.FOLDER_ID_SIZE_NOT_16;
+        internal const uint FOLDER_VIEW_TABLE_NOT_FOUND = (uint)EdbErrorCodes.FOLDER_VIEW_TABLE_NOT_FOUND;
+    }
+
+    /// <summary>
+    /// Recurrence types of an appointment (PidLidRecurrenceType); ONEPARTONLY for a single occurrence
+    /// </summary>
+    enum EnumRecurrences
+    {
+        ONEPARTONLY = -1,
+        DAILY = 1,
+        WEEKLY = 2,
+        MONTHLY = 3,
+        YEARLY = 4,
+    }
+
+    /// <summary>
+    /// Message importance (PR_IMPORTANCE)
+    /// </summary>
+    enum EnumMsgImportance
+    {
+        IMPORTANCE_LOW = 0,
+        IMPORTANCE_NORMAL = 1,
+        IMPORTANCE_HIGH = 2,
+    }
+
     
 }

@@ -608,7 +608,7 @@ namespace PrinoVex.Recovery.Edb
                                             EdbEngine.m_objLogFile.Debug("RTF");
                                             byte[] l_btRawData = EdbHelper.HexStringToByteArray(al_arrColVal[0].ToString());
                                             string l_strreturnValue = "";
-                                            if (this.LzfuDecoderVersion2(l_btRawData, out l_strreturnValue))
+                                            if (LzfuDecoderVersion2(l_btRawData, out l_strreturnValue))
                                             {
                                                 this.RTFBody = l_strreturnValue;
                                             }
@@ -886,7 +886,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (l_arrColVal_CodePage != null && l_arrColVal_CodePage[0] != null)
                                     l_intCodePage = Int32.Parse(l_arrColVal_CodePage[0].ToString());
 
-                                if (N67b6.GetFromValueWithCodePage(l_btRawData, out objFrom, l_intCodePage))
+                                if (FromParser.GetFromValueWithCodePage(l_btRawData, out objFrom, l_intCodePage))
                                 {
                                     if (this.From == null)
                                         this.From = new EdbRecipient();
@@ -935,7 +935,7 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_InBufferArr"></param>
         /// <param name="p_StrValue"></param>
         /// <returns></returns>
-        private bool LzfuDecoderVersion2(byte[] p_InBufferArr, out string p_StrValue)
+        internal static bool LzfuDecoderVersion2(byte[] p_InBufferArr, out string p_StrValue)
         {
             p_StrValue = null;
             // Header
@@ -1042,7 +1042,7 @@ namespace PrinoVex.Recovery.Edb
                 return false;
         }
 
-        private bool lzfuDecoder(byte[] p_InBufferArr, out string p_StrValue)
+        internal static bool lzfuDecoder(byte[] p_InBufferArr, out string p_StrValue)
         {
             p_StrValue = null;
             byte[] m_waDict = new byte[4096];

@@ -14,7 +14,7 @@ namespace PrinoVex.Recovery.Edb
     /// Class implements the EdbEngine to read Exchange 2003 version EDB files
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal class Edb2003 : EdbEngine
+    internal partial class Edb2003 : EdbEngine
     {
         #region "Public Events"
 
@@ -91,7 +91,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     strSTMFileName = strSTMFileName.Replace(".EDB", ".STM");
                 }
-                string strStmPath = strEdbParentPath + "\\" + strSTMFileName;
+                string strStmPath = Path.Combine(strEdbParentPath, strSTMFileName);
                 Stm.strStmPath = strStmPath;
             }
 
@@ -127,7 +127,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     strSTMFileName = strSTMFileName.Replace(".EDB", ".STM");
                 }
-                string strStmPath = strEdbParentPath + "\\" + strSTMFileName;
+                string strStmPath = Path.Combine(strEdbParentPath, strSTMFileName);
                 Stm.strStmPath = strStmPath;
             }
 
@@ -180,7 +180,7 @@ namespace PrinoVex.Recovery.Edb
 
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
-                    objTableCatalog.m_i32RootPgNo = 2;
+                    objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
                     if (s_recet != null)
                     {
@@ -312,7 +312,7 @@ namespace PrinoVex.Recovery.Edb
 
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
-                    objTableCatalog.m_i32RootPgNo = 2;
+                    objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
                     if (s_recet != null)
                     {

@@ -8,11 +8,14 @@ using log4net.Config;
 namespace PrinoVex.Recovery.Edb
 {
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    internal class Edb2007 : EdbEngine
+    internal partial class Edb2007 : EdbEngine
     {
         #region "Public Events"
         private RecoveryStatusUpdate A_retes = null;
 
+        /// <summary>
+        /// This event provides the recovery status to the user when not using thread
+        /// </summary>
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
@@ -24,6 +27,9 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region "Class Variables"
+        /// <summary>
+        /// Internal variables declaration.
+        /// </summary>
         static object locker = new object();
         private int m_intScanThreadCount;
         FileStream m_fileStream;
@@ -31,11 +37,20 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region "Constructors"
+        /// <summary>
+        /// Edb2007 constructor to initialise the objects.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007()
         {
             XmlConfigurator.Configure();
         }
+        /// <summary>
+        /// Edb2007 constructor to initialise the objects to load the file.
+        /// </summary>
+        /// <param name="p_strEdbPath">EDB file path</param>
+        /// <param name="p_strStmPath">STM file path</param>
+        /// <param name="p_intScanThreadCount">no of threads to scan simultaneously</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007(string p_strEdbPath, string p_strStmPath, int p_intScanThreadCount)
         {
@@ -62,12 +77,17 @@ namespace PrinoVex.Recovery.Edb
                 {
                     strSTMFileName = strSTMFileName.Replace(".EDB", ".STM");
                 }
-                string strStmPath = strEdbParentPath + "\\" + strSTMFileName;
+                string strStmPath = Path.Combine(strEdbParentPath, strSTMFileName);
                 Stm.strStmPath = strStmPath;
             }
             XmlConfigurator.Configure();
         }
 
+        /// <summary>
+        /// Edb2007 constructor to initialise the objects to load the file.
+        /// </summary>
+        /// <param name="p_strEdbPath">EDB file path</param>
+        /// <param name="p_strStmPath">STM file path</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007(string p_strEdbPath, string p_strStmPath)
         {
@@ -92,7 +112,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     strSTMFileName = strSTMFileName.Replace(".EDB", ".STM");
                 }
-                string strStmPath = strEdbParentPath + "\\" + strSTMFileName;
+                string strStmPath = Path.Combine(strEdbParentPath, strSTMFileName);
                 Stm.strStmPath = strStmPath;
             }
             XmlConfigurator.Configure();
@@ -100,6 +120,10 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region "Public Functions"
+        /// <summary>
+        /// This function initializes the private store data.
+        /// </summary>
+        /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPrivateStore()
         {
@@ -223,6 +247,10 @@ namespace PrinoVex.Recovery.Edb
         }
 
 
+        /// <summary>
+        /// This function initializes the public store data.
+        /// </summary>
+        /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPublicStore()
         {

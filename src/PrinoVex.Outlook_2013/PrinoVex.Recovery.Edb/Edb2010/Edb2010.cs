@@ -66,7 +66,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     strSTMFileName = strSTMFileName.Replace(".EDB", ".STM");
                 }
-                string strStmPath = strEdbParentPath + "\\" + strSTMFileName;
+                string strStmPath = Path.Combine(strEdbParentPath, strSTMFileName);
                 Stm.strStmPath = strStmPath;
             }
             XmlConfigurator.Configure();
@@ -96,7 +96,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     strSTMFileName = strSTMFileName.Replace(".EDB", ".STM");
                 }
-                string strStmPath = strEdbParentPath + "\\" + strSTMFileName;
+                string strStmPath = Path.Combine(strEdbParentPath, strSTMFileName);
                 Stm.strStmPath = strStmPath;
             }
             XmlConfigurator.Configure();

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.OleDb;
 using System.Collections;
 using System.Collections.Generic;
-using PrinoVex.EDBConverter;
 using log4net;
 
 

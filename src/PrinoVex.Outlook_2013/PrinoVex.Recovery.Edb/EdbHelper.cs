@@ -1,0 +1,287 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Runtime.CompilerServices;
+
+namespace PrinoVex.Recovery.Edb
+{
+    /// <summary>
+    /// Helper of the EDB engine: reads the file header and the pages of the ESE database,
+    /// converts and decompresses column values.
+    /// </summary>
+    internal class EdbHelper
+    {
+        #region "Public Events"
+        /// <summary>
+        /// Scan status of the advance scan
+        /// </summary>
+        internal delegate void ScanStatusUpdateHandler(string p_strMessage, int p_intPercentage);
+
+        /// <summary>
+        /// Raised with the progress of the advance scan
+        /// </summary>
+        internal event ScanStatusUpdateHandler updateScanStatus;
+        #endregion
+
+        #region "Constructors"
+        /// <summary>
+        /// Initializes a new instance of the EdbHelper class.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal EdbHelper()
+        {
+        }
+        #endregion
+
+        #region "Public Functions"
+        /// <summary>
+        /// Reads the database header at the start of the EDB file into EdbFileHeader.
+        /// The page header and body sizes are left as the engine factory sets them.
+        /// </summary>
+        /// <param name="p_strEdbPath">EDB file path</param>
+        /// <returns>True when the file carries the ESE signature</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool ReadFileHeader(string p_strEdbPath)
+        {
+            FileStream objStream = null;
+            try
+            {
+                objStream = new FileStream(p_strEdbPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            }
+            catch (Exception ex)
+            {
+                throw new EdbException((uint)EdbErrorCodes.FILE_COULD_NOT_OPEN, ex.Message);
+            }
+            using (BinaryReader objReader = new BinaryReader(objStream))
+            {
+                if (objStream.Length < 0xF0)
+                {
+                    throw new EdbException((uint)EdbErrorCodes.ERROR_READING_FILE_HEAD, "File too short for an EDB header: " + p_strEdbPath);
+                }
+                EdbFileHeader.m_ui32Checksum = objReader.ReadUInt32();
+                EdbFileHeader.m_ui32Signature = objReader.ReadUInt32();
+                if (EdbFileHeader.m_ui32Signature != 0x89ABCDEF)
+                {
+                    return false;
+                }
+                EdbFileHeader.m_ui32FileFormatVer = objReader.ReadUInt32();
+                EdbFileHeader.m_ui32FileType = objReader.ReadUInt32();
+                EdbFileHeader.m_ui64DatebaseTime = objReader.ReadUInt64();
+                objStream.Seek(0xE8, SeekOrigin.Begin);
+                EdbFileHeader.m_intEdbFormat = objReader.ReadUInt32();
+                EdbFileHeader.m_intPageSize = objReader.ReadInt32();
+                // ESE98 files (Exchange 2000/2003) leave the page size 0: 4 KiB pages
+                if (EdbFileHeader.m_intPageSize == 0)
+                {
+                    EdbFileHeader.m_intPageSize = 4096;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads page p_intPageNo (at file offset (p_intPageNo + 1) * page size): its header and its body.
+        /// </summary>
+        /// <param name="p_objReader">Reader on the EDB file</param>
+        /// <param name="p_intPageNo">Page number</param>
+        /// <returns>The page</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static EdbPage GetEdbPageInstance(BinaryReader p_objReader, int p_intPageNo)
+        {
+            EdbPage objPage = new EdbPage(0);
+            long lngOffset = (long)(p_intPageNo + 1) * EdbFileHeader.m_intPageSize;
+            p_objReader.BaseStream.Seek(lngOffset, SeekOrigin.Begin);
+            objPage.m_pgHead.CheckSumPriority = p_objReader.ReadInt32();
+            objPage.m_pgHead.PageNumber = p_objReader.ReadInt32();
+            objPage.m_pgHead.LastModified = p_objReader.ReadInt64();
+            objPage.m_pgHead.PreviousPageNumber = p_objReader.ReadInt32();
+            objPage.m_pgHead.NextPageNumber = p_objReader.ReadInt32();
+            objPage.m_pgHead.FDPno = p_objReader.ReadInt32();
+            objPage.m_pgHead.FreePageSpace = p_objReader.ReadInt16();
+            objPage.m_pgHead.PageCommittedSpace = p_objReader.ReadInt16();
+            objPage.m_pgHead.MicFree = p_objReader.ReadInt16();
+            objPage.m_pgHead.TagMicFree = p_objReader.ReadInt16();
+            objPage.m_pgHead.Flags = p_objReader.ReadInt32();
+            // 32 KiB pages carry 40 more header bytes (extra checksums), not read
+            p_objReader.BaseStream.Seek(lngOffset + EdbFileHeader.m_intHeaderSize, SeekOrigin.Begin);
+            objPage.pageBody = p_objReader.ReadBytes(EdbFileHeader.m_intPgBodySize);
+            return objPage;
+        }
+
+        /// <summary>
+        /// Converts a string of hex digits (two a byte) into bytes.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static byte[] HexStringToByteArray(string p_strHex)
+        {
+            byte[] btResult = new byte[p_strHex.Length / 2];
+            for (int intIndex = 0; intIndex < btResult.Length; intIndex++)
+            {
+                btResult[intIndex] = Convert.ToByte(p_strHex.Substring(intIndex * 2, 2), 16);
+            }
+            return btResult;
+        }
+
+        /// <summary>
+        /// Returns the path of a new, empty temporary .eml file.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string GenerateEmlPath()
+        {
+            string strTempFile = Path.GetTempFileName();
+            string strEmlPath = Path.ChangeExtension(strTempFile, ".eml");
+            File.Move(strTempFile, strEmlPath);
+            return strEmlPath;
+        }
+
+        /// <summary>
+        /// Searches the stream for the characters of the criteria; the positions found are set in lPosfound.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool searchSpecifiedChars(ref Stream p_objStream, ref BinaryReader p_objReader, ref SearchCriteria p_objCriteria)
+        {
+            return EdbCalendar.searchSpecifiedChars(ref p_objStream, ref p_objReader, ref p_objCriteria);
+        }
+
+        /// <summary>
+        /// Decompresses compressed RTF (LZFu, or MELA uncompressed).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool LzfuDecoderVersion2(byte[] p_btCompressed, out string p_strRtf)
+        {
+            return EdbMessage.LzfuDecoderVersion2(p_btCompressed, out p_strRtf);
+        }
+
+        /// <summary>
+        /// Decompresses compressed RTF (LZFu), older decoder.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool lzfuDecoder(byte[] p_btCompressed, out string p_strRtf)
+        {
+            return EdbMessage.lzfuDecoder(p_btCompressed, out p_strRtf);
+        }
+
+        /// <summary>
+        /// Decompresses an ESE 7-bit compressed value: after the leading byte, the bytes hold
+        /// 7-bit characters packed from the lowest bit up.
+        /// </summary>
+        /// <param name="p_btData">Compressed value, leading byte included</param>
+        /// <returns>The characters</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string AsciiDeCompressionAlgorithm(ref byte[] p_btData)
+        {
+            StringBuilder sbResult = new StringBuilder((p_btData.Length - 1) * 8 / 7);
+            int intBits = 0;
+            int intBitCount = 0;
+            for (int intIndex = 1; intIndex < p_btData.Length; intIndex++)
+            {
+                intBits |= p_btData[intIndex] << intBitCount;
+                intBitCount += 8;
+                while (intBitCount >= 7)
+                {
+                    sbResult.Append((char)(intBits & 0x7F));
+                    intBits >>= 7;
+                    intBitCount -= 7;
+                }
+            }
+            // the padding bits of the last byte can make a trailing 0 character
+            return sbResult.ToString().TrimEnd('\0');
+        }
+
+        /// <summary>
+        /// Decompresses an ESE Xpress compressed value: leading byte 0x18, u16 uncompressed size,
+        /// then LZ77 data as in [MS-XCA] 2.4 (plain LZ77).
+        /// </summary>
+        /// <param name="p_btIn">Compressed value</param>
+        /// <param name="p_btOut">Uncompressed bytes (what could be decoded)</param>
+        /// <returns>True when the whole uncompressed size was decoded</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool DecompressWin2k3(ref byte[] p_btIn, out byte[] p_btOut)
+        {
+            p_btOut = new byte[0];
+            if (p_btIn == null || p_btIn.Length < 3 || p_btIn[0] != 0x18)
+            {
+                return false;
+            }
+            int intOutSize = BitConverter.ToUInt16(p_btIn, 1);
+            byte[] btOut = new byte[intOutSize];
+            int intIn = 3;
+            int intOut = 0;
+            uint uiFlags = 0;
+            int intFlagCount = 0;
+            int intHalfBytePos = 0;
+            try
+            {
+                while (intOut < intOutSize)
+                {
+                    if (intFlagCount == 0)
+                    {
+                        uiFlags = BitConverter.ToUInt32(p_btIn, intIn);
+                        intIn += 4;
+                        intFlagCount = 32;
+                    }
+                    intFlagCount--;
+                    if ((uiFlags & (1u << intFlagCount)) == 0)
+                    {
+                        btOut[intOut++] = p_btIn[intIn++];
+                        continue;
+                    }
+                    int intMatch = BitConverter.ToUInt16(p_btIn, intIn);
+                    intIn += 2;
+                    int intLength = intMatch & 7;
+                    int intOffset = (intMatch >> 3) + 1;
+                    if (intLength == 7)
+                    {
+                        if (intHalfBytePos == 0)
+                        {
+                            intHalfBytePos = intIn;
+                            intLength = p_btIn[intIn++] & 0xF;
+                        }
+                        else
+                        {
+                            intLength = p_btIn[intHalfBytePos] >> 4;
+                            intHalfBytePos = 0;
+                        }
+                        if (intLength == 15)
+                        {
+                            intLength = p_btIn[intIn++];
+                            if (intLength == 255)
+                            {
+                                intLength = BitConverter.ToUInt16(p_btIn, intIn);
+                                intIn += 2;
+                                intLength -= 15 + 7;
+                            }
+                            intLength += 15;
+                        }
+                        intLength += 7;
+                    }
+                    intLength += 3;
+                    for (int intCount = 0; intCount < intLength && intOut < intOutSize; intCount++, intOut++)
+                    {
+                        btOut[intOut] = btOut[intOut - intOffset];
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                EdbEngine.m_objLogFile.Error("Xpress data ends early: " + ex.Message);
+            }
+            p_btOut = new byte[intOut];
+            Array.Copy(btOut, p_btOut, intOut);
+            return intOut == intOutSize;
+        }
+
+        /// <summary>
+        /// Advance scan (page by page, several threads): not written yet, it belongs to the
+        /// advance-scan issue. Reports failure until then.
+        /// </summary>
+        /// <param name="p_blIsPublicFolder">Public store scan</param>
+        /// <returns>False</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal bool ProcessAdvanceScan(bool p_blIsPublicFolder)
+        {
+            return false;
+        }
+        #endregion
+    }
+}
