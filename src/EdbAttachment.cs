@@ -82,7 +82,7 @@ namespace PrinoVex.Recovery.Edb
                                     try
                                     {
                                         string strIsHidden = lstTemp[0].ToString();
-                                        if (strIsHidden == "True")
+                                        if (strIsHidden == "true")
                                             AttachmentContactPhoto = true;
                                     }
                                     catch (Exception e) { }
@@ -288,7 +288,7 @@ namespace PrinoVex.Recovery.Edb
                                     try
                                     {
                                         string strIsHidden = strTempValue;
-                                        if (strIsHidden == "True")
+                                        if (strIsHidden == "true")
                                             AttachmentContactPhoto = true;
                                     }
                                     catch (Exception e) { }

@@ -120,7 +120,7 @@ namespace PrinoVex.Recovery.Edb
                     {
                         EdbEngine.m_objLogFile.Debug( "L3705 present");
                         ArrayList objTagValue = (ArrayList)p_dictColVal["L3705"];
-                        EdbEngine.m_objLogFile.Debug("L3705 Value " + objTagValue[0].ToString());
+                        EdbEngine.m_objLogFile.Debug("L3705 Value " + objTagValue[0]);
                         if (objTagValue[0] != null && objTagValue[0].ToString() == "1" &&
                             EdbFileHeader.m_intPageSize == 32768)
                         {
@@ -1997,7 +1997,7 @@ namespace PrinoVex.Recovery.Edb
             switch (f_strType)
             {
                 case "JET_coltypBit":
-                    return (BitConverter.ToBoolean(p_btColVal, 0)).ToString();
+                    return (BitConverter.ToBoolean(p_btColVal, 0)) ? "true" : "false";
 
                 case "JET_coltypUnsignedByte":
                     return (p_btColVal[0]).ToString();

@@ -2854,7 +2854,7 @@ namespace PrinoVex.Recovery.Edb
                 objDataRow["Company"] = Companies;
                 objDataRow["Profession"] = strProfession;
                 objDataRow["Id"] = strContactId;
-                objDataRow["Folder Id"] = strContactId;
+                objDataRow["Folder Id"] = strFolderId;
                 if (strDate != null)
                 {
                     objDataRow["Date"] = strDate;
