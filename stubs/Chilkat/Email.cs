@@ -236,9 +236,23 @@ namespace Chilkat
             }
         }
 
+        // the address may come as "name <address>" (as GetTo returns it); false when it cannot be an address
         static bool AddRecipient(InternetAddressList p_list, string friendlyName, string emailAddress)
         {
-            p_list.Add(new MailboxAddress(friendlyName ?? string.Empty, emailAddress ?? string.Empty));
+            MailboxAddress objParsed;
+            if (!string.IsNullOrEmpty(emailAddress) && MailboxAddress.TryParse(emailAddress, out objParsed))
+            {
+                emailAddress = objParsed.Address;
+                if (string.IsNullOrEmpty(friendlyName)) friendlyName = objParsed.Name;
+            }
+            try
+            {
+                p_list.Add(new MailboxAddress(friendlyName ?? string.Empty, emailAddress ?? string.Empty));
+            }
+            catch (ParseException)
+            {
+                return false;
+            }
             return true;
         }
 
