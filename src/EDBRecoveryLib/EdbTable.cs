@@ -2392,21 +2392,21 @@ namespace PrinoVex.Recovery.Edb
                 }
 
                 myTemp = myTemp.Replace("-", "");
+                p_intRecSize = myTemp.Length / 2;
 
                 if (p_strColtype == "JET_coltypLongBinary" || p_strColtype == "JET_coltypBinary")
                 {
-                    myTemp = GetColumnValue(recBytes, p_strColtype,p_isCompressed);
+                    myTemp = GetColumnValue(EdbHelper.HexStringToByteArray(myTemp), p_strColtype,p_isCompressed);
                 }
                 else if (p_strColtype == "JET_coltypLongText" || p_strColtype == "JET_coltypText")
                 {
-                    myTemp = GetColumnValue(recBytes, p_strColtype,p_isCompressed);
+                    myTemp = GetColumnValue(EdbHelper.HexStringToByteArray(myTemp), p_strColtype,p_isCompressed);
                 }
                 else
                 {
                     myTemp = "Unknown";
                 }
 
-                p_intRecSize = myTemp.Length / 2;
                 objRecBinReader.Close();
 
                 return myTemp;
