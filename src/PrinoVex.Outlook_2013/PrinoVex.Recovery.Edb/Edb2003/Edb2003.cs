@@ -232,6 +232,15 @@ namespace PrinoVex.Recovery.Edb
                             }
                         }
                     }
+                    //Exchange 2003/2007 private stores keep every folder in the one table "Folders"
+                    if (EdbTable.m_hshTabNameMap.ContainsKey("Folders"))
+                    {
+                        int intTableID = (int)EdbTable.m_hshTabNameMap["Folders"];
+                        if (EdbTable.m_hshEDBTable.ContainsKey(intTableID))
+                        {
+                            ((EdbTable)EdbTable.m_hshEDBTable[intTableID]).ReadTable(true);
+                        }
+                    }
                     if (s_recet != null)
                     {
                         s_recet("Folder repository read complete.", 100);
