@@ -30,4 +30,29 @@ namespace FarsiLibrary.Win
 	/// TabStripItemChanged event handler
 	/// </summary>
 	public delegate void TabStripItemChangedHandler(TabStripItemChangedEventArgs e);
+
+	/// <summary>
+	/// Data of the TabStripItemChanged event
+	/// </summary>
+	public class TabStripItemChangedEventArgs : System.EventArgs
+	{
+		private FATabStripItem itm;
+		private FATabStripItemChangeTypes changeType;
+
+		public TabStripItemChangedEventArgs(FATabStripItem item, FATabStripItemChangeTypes type)
+		{
+			itm = item;
+			changeType = type;
+		}
+
+		public FATabStripItemChangeTypes ChangeType
+		{
+			get { return changeType; }
+		}
+
+		public FATabStripItem Item
+		{
+			get { return itm; }
+		}
+	}
 }
