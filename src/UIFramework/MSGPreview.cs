@@ -79,8 +79,6 @@ namespace PrinoVex.UIFramework
             {
                 foreach (PreviewDetails.attachmentData objAttachment in p_objDetails.Attachments)
                 {
-                    if (objAttachment.Hidden)
-                        continue;
                     if (sbAttachments.Length > 0)
                         sbAttachments.Append("; ");
                     sbAttachments.Append(objAttachment.FileName);

@@ -14,7 +14,6 @@ namespace PrinoVex.Recovery.EDB.Controls
     using PrinoVex.Gadgets;
     using PrinoVex.Recovery.Edb;
     using PrinoVex.Recovery.EDB.Presentation;
-    using PrinoVex.Recovery.Redemption;
     using PrinoVex.UIFramework;
 
 
@@ -432,8 +431,8 @@ namespace PrinoVex.Recovery.EDB.Controls
             ThreadDataObject.IsAdvanceScan = p_IsAdvanceScane;
             initDataTable();
             folderTree.ImageList = imageList_Tree;
-            scanEdbThread.RunWorkerAsync(ThreadDataObject);
             IsPublicStore = Par;
+            scanEdbThread.RunWorkerAsync(ThreadDataObject);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
