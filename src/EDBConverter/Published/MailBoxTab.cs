@@ -115,11 +115,7 @@ namespace PrinoVex.Recovery.Edb.Controls
                 EdbCalendar objCalendar;
                 if (p_objFolder.GetCalendar(p_strItemId, out objCalendar) && objCalendar != null)
                 {
-                    objDetails.From = objCalendar.From;
-                    objDetails.To = GetRecipients(objCalendar.To);
-                    objDetails.CC = GetRecipients(objCalendar.CC);
-                    objDetails.Subject = objCalendar.Subject;
-                    objDetails.SentOn = objCalendar.StartDate.ToString();
+                    SetHeader(objDetails, objCalendar.From, objCalendar.To, objCalendar.CC, objCalendar.Subject, objCalendar.StartDate.ToString());
                     SetBody(objDetails, objCalendar.Body, objCalendar.RTFBody);
                     objDetails.Attachments = GetAttachments(objCalendar.Attachments);
                 }
@@ -129,11 +125,7 @@ namespace PrinoVex.Recovery.Edb.Controls
                 EdbNote objNote;
                 if (p_objFolder.GetNote(p_strItemId, out objNote) && objNote != null)
                 {
-                    objDetails.From = objNote.strFrom;
-                    objDetails.To = GetRecipients(objNote.To);
-                    objDetails.CC = GetRecipients(objNote.CC);
-                    objDetails.Subject = objNote.strSubject;
-                    objDetails.SentOn = objNote.strDate;
+                    SetHeader(objDetails, objNote.strFrom, objNote.To, objNote.CC, objNote.strSubject, objNote.strDate);
                     SetBody(objDetails, objNote.strBody, objNote.strRTFBody);
                     objDetails.Attachments = GetAttachments(objNote.objNoteAttachment);
                 }
@@ -143,11 +135,7 @@ namespace PrinoVex.Recovery.Edb.Controls
                 EdbTask objTask;
                 if (p_objFolder.GetTask(p_strItemId, out objTask) && objTask != null)
                 {
-                    objDetails.From = objTask.strFrom;
-                    objDetails.To = GetRecipients(objTask.To);
-                    objDetails.CC = GetRecipients(objTask.CC);
-                    objDetails.Subject = objTask.strSubject;
-                    objDetails.SentOn = objTask.strSentDate;
+                    SetHeader(objDetails, objTask.strFrom, objTask.To, objTask.CC, objTask.strSubject, objTask.strSentDate);
                     SetBody(objDetails, objTask.strBody, objTask.strRTFBody);
                     objDetails.m_byteArrHtmlBody = objTask.bytArrMessageBody;
                     objDetails.Attachments = GetAttachments(objTask.objTaskAttachment);
@@ -158,11 +146,7 @@ namespace PrinoVex.Recovery.Edb.Controls
                 EdbJounal objJournal;
                 if (p_objFolder.GetJournal(p_strItemId, out objJournal) && objJournal != null)
                 {
-                    objDetails.From = objJournal.strFrom;
-                    objDetails.To = GetRecipients(objJournal.To);
-                    objDetails.CC = GetRecipients(objJournal.CC);
-                    objDetails.Subject = objJournal.strSubject;
-                    objDetails.SentOn = objJournal.StartTime.ToString();
+                    SetHeader(objDetails, objJournal.strFrom, objJournal.To, objJournal.CC, objJournal.strSubject, objJournal.StartTime.ToString());
                     SetBody(objDetails, objJournal.strBody, objJournal.strRTFBody);
                     objDetails.Attachments = GetAttachments(objJournal.objJrnlAttachment);
                 }
@@ -172,17 +156,22 @@ namespace PrinoVex.Recovery.Edb.Controls
                 EdbMessage objMessage;
                 if (p_objFolder.GetMessageAsObject(p_strItemId, true, out objMessage) && objMessage != null)
                 {
-                    objDetails.From = objMessage.From != null ? GetRecipients(new EdbRecipient[] { objMessage.From }) : objMessage.strSenderDisplayName;
-                    objDetails.To = GetRecipients(objMessage.To);
-                    objDetails.CC = GetRecipients(objMessage.CC);
-                    objDetails.Subject = objMessage.strSubject;
-                    objDetails.SentOn = objMessage.SentOn.ToString();
+                    SetHeader(objDetails, objMessage.From != null ? GetRecipients(new EdbRecipient[] { objMessage.From }) : objMessage.strSenderDisplayName, objMessage.To, objMessage.CC, objMessage.strSubject, objMessage.SentOn.ToString());
                     SetBody(objDetails, objMessage.MessageBody, objMessage.RTFBody);
                     objDetails.m_byteArrHtmlBody = objMessage.bytArrMessageBody;
                     objDetails.Attachments = GetAttachments(objMessage.Attachments);
                 }
             }
             return objDetails;
+        }
+
+        private static void SetHeader(PreviewDetails p_objDetails, string p_strFrom, EdbRecipient[] p_objTo, EdbRecipient[] p_objCC, string p_strSubject, string p_strSentOn)
+        {
+            p_objDetails.From = p_strFrom;
+            p_objDetails.To = GetRecipients(p_objTo);
+            p_objDetails.CC = GetRecipients(p_objCC);
+            p_objDetails.Subject = p_strSubject;
+            p_objDetails.SentOn = p_strSentOn;
         }
 
         /// <summary>
