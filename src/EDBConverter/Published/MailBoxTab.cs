@@ -71,7 +71,6 @@ namespace PrinoVex.Recovery.Edb.Controls
                 return;
 
             MessagePreview.ShowPreview(GetPreviewDetails(objFolder, objRow["Id"].ToString(), objRow["Type"].ToString()));
-            MessagePreview.Visible = true;
         }
 
         /// <summary>
