@@ -2384,11 +2384,11 @@ namespace PrinoVex.Recovery.Edb
 
                 if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
                 {
-                    myTemp = BitConverter.ToString(objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
+                    myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
                 }
                 else
                 {
-                    myTemp = BitConverter.ToString(objRecBinReader.ReadBytes(p_i16Size - 2 - VariableSizeLength));
+                    myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 2 - VariableSizeLength));
                 }
 
                 myTemp = myTemp.Replace("-", "");
@@ -2406,7 +2406,7 @@ namespace PrinoVex.Recovery.Edb
                     myTemp = "Unknown";
                 }
 
-                p_intRecSize = myTemp.Length / 2;
+                p_intRecSize = recBytes.Length;
                 objRecBinReader.Close();
 
                 return myTemp;

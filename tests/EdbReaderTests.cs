@@ -1,0 +1,187 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using PrinoVex.Recovery.Edb;
+using Xunit;
+
+namespace EdbConverter.Tests
+{
+    /// <summary>The EDB reader on stores written by <see cref="EdbWriter"/> at 4 KiB (Exchange 2003),
+    /// 8 KiB (2007) and 32 KiB (2010) pages. The engine keeps its state in statics: one collection, reset per test.</summary>
+    [Collection("EDB engine")]
+    public class EdbReaderTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "edb-" + Guid.NewGuid().ToString("N"));
+
+        public EdbReaderTests()
+        {
+            Directory.CreateDirectory(dir);
+            EdbEngine.CloseEDBEngine();
+        }
+
+        public void Dispose()
+        {
+            EdbEngine.CloseEDBEngine();
+            Directory.Delete(dir, true);
+        }
+
+        static EdbMailbox Mailbox(string id)
+        {
+            return (EdbMailbox)EdbMailbox.hshMailbox[id];
+        }
+
+        static EdbFolder Folder(System.Collections.Hashtable folders, string name)
+        {
+            return folders.Values.Cast<EdbFolder>().Single(f => f.strFolderName == name);
+        }
+
+        static string[] Names(System.Collections.Hashtable folders, System.Collections.ArrayList ids)
+        {
+            return ids.Cast<string>().Select(id => ((EdbFolder)folders[id]).strFolderName).OrderBy(n => n).ToArray();
+        }
+
+        EdbMailbox ScanPrivate(int pageSize)
+        {
+            Assert.True(EdbEngine.CreateEdbInstance(EdbSample.WritePrivate(dir, pageSize), null).InitPrivateStore());
+            return Mailbox(EdbSample.MailboxA);
+        }
+
+        [Theory]
+        [InlineData(4096, typeof(Edb2003))]
+        [InlineData(8192, typeof(Edb2007))]
+        [InlineData(32768, typeof(Edb2010))]
+        public void PrivateStoreScanListsMailboxesAndTheirFolderTrees(int pageSize, Type engine)
+        {
+            EdbEngine edb = EdbEngine.CreateEdbInstance(EdbSample.WritePrivate(dir, pageSize), null);
+            Assert.IsType(engine, edb);
+            Assert.True(edb.InitPrivateStore());
+
+            Assert.Equal(new[] { "Alice Archer", "Bob Baker" }, EdbMailbox.hshMailbox.Values.Cast<EdbMailbox>().Select(m => m.strMailBoxName).OrderBy(n => n));
+            EdbMailbox alice = Mailbox(EdbSample.MailboxA), bob = Mailbox(EdbSample.MailboxB);
+            Assert.Equal(new[] { "Top of Information Store" }, Names(alice.MailBoxFolders, alice.alistSubFolderIds));
+            EdbFolder top = Folder(alice.MailBoxFolders, "Top of Information Store");
+            Assert.Equal(new[] { "Calendar", "Contacts", "Inbox", "Journal", "Notes", "Sent Items", "Tasks" }, Names(alice.MailBoxFolders, top.alistSubFolderIds));
+            Assert.Equal("IPF.Appointment", Folder(alice.MailBoxFolders, "Calendar").strContainerClass);
+            Assert.Equal(new[] { "Inbox", "Top of Information Store" }, bob.MailBoxFolders.Values.Cast<EdbFolder>().Select(f => f.strFolderName).OrderBy(n => n));
+        }
+
+        [Theory]
+        [InlineData(4096)]
+        [InlineData(8192)]
+        [InlineData(32768)]
+        public void PublicStoreScanListsTheFolderTreeAndPosts(int pageSize)
+        {
+            Assert.True(EdbEngine.CreateEdbInstance(EdbSample.WritePublic(dir, pageSize), null).InitPublicStore());
+
+            EDBPublicFolder store = (EDBPublicFolder)EDBPublicFolder.hshEDBPublicFolder[0];
+            Assert.Equal(new[] { "IPM_SUBTREE" }, Names(store.PublicFolders, store.alistSubFolderIds));
+            Assert.Equal(new[] { "Company News", "Projects" }, Names(store.PublicFolders, Folder(store.PublicFolders, "IPM_SUBTREE").alistSubFolderIds));
+            Assert.Equal(new[] { "Archive" }, Names(store.PublicFolders, Folder(store.PublicFolders, "Projects").alistSubFolderIds));
+
+            EdbFolder news = Folder(store.PublicFolders, "Company News");
+            DataRow post = news.GetFolderItems().Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { EdbSample.PostId, "HR Team", "Holiday schedule", "IPM.Post" }, new[] { post["Id"], post["From"], post["Subject"], post["Type"] });
+            EdbMessage message;
+            Assert.True(news.GetMessageAsObject(EdbSample.PostId, false, out message));
+            Assert.Equal("The office is closed on Friday.", message.MessageBody);
+            Assert.Equal("Old news", Folder(store.PublicFolders, "Archive").GetFolderItems().Rows[0]["Subject"]);
+        }
+
+        [Theory]
+        [InlineData(4096)]
+        [InlineData(8192)]
+        [InlineData(32768)]
+        public void FolderItemsListEachKindOfItem(int pageSize)
+        {
+            EdbMailbox alice = ScanPrivate(pageSize);
+            DataRow mail = Folder(alice.MailBoxFolders, "Inbox").GetFolderItems().Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { EdbSample.MailId, "Bob Baker", "Quarterly report", "IPM.Note", "True", DateTime.FromFileTime(EdbSample.Sent).ToString() },
+                new[] { mail["Id"], mail["From"], mail["Subject"], mail["Type"], mail["Has Attachment"], mail["Date"] });
+
+            DataRow contact = Folder(alice.MailBoxFolders, "Contacts").GetFolderItems().Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { EdbSample.ContactId, "0100000000001103", "Dan", "Dawson", "Fabrikam" },
+                new[] { contact["Id"], contact["Folder Id"], contact["First Name"], contact["Last Name"], contact["Company"] });
+            DataRow appointment = Folder(alice.MailBoxFolders, "Calendar").GetFolderItems().Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { EdbSample.AppointmentId, "Team meeting", DateTime.FromFileTime(EdbSample.Start).ToString() },
+                new[] { appointment["Id"], appointment["Subject"], appointment["Start Time"] });
+            foreach (string[] f in new[] { new[] { "Notes", "Buy milk" }, new[] { "Tasks", "Send invoices" }, new[] { "Journal", "Call with Dan" } })
+                Assert.Equal(f[1], Folder(alice.MailBoxFolders, f[0]).GetFolderItems().Rows.Cast<DataRow>().Single()["Subject"]);
+            EdbFolder sent = Folder(alice.MailBoxFolders, "Sent Items");
+            Assert.Equal(EdbSample.SentCount, sent.GetFolderItems().Rows.Count);
+            EdbMessage last;
+            Assert.True(sent.GetMessageAsObject(EdbSample.SentId(EdbSample.SentCount), false, out last));
+            Assert.Equal("Sent " + EdbSample.SentCount, last.strSubject);
+            Assert.Equal("Welcome", Folder(Mailbox(EdbSample.MailboxB).MailBoxFolders, "Inbox").GetFolderItems().Rows[0]["Subject"]);
+        }
+
+        [Theory]
+        [InlineData(4096)]
+        [InlineData(8192)]
+        [InlineData(32768)]
+        public void MessageReadsSenderRecipientsBodyDateAndAttachment(int pageSize)
+        {
+            EdbFolder inbox = Folder(ScanPrivate(pageSize).MailBoxFolders, "Inbox");
+            inbox.GetFolderItems();
+            EdbMessage mail;
+            Assert.True(inbox.GetMessageAsObject(EdbSample.MailId, false, out mail));
+
+            Assert.Equal("Quarterly report", mail.strSubject);
+            Assert.Equal(new[] { "Bob Baker", "bob@contoso.com" }, new[] { mail.From.strName, mail.From.strEmail });
+            Assert.Equal(new[] { "Alice Archer", "alice@contoso.com" }, new[] { mail.To.Single().strName, mail.To.Single().strEmail });
+            Assert.Equal("carol@contoso.com", mail.CC.Single().strEmail);
+            Assert.Equal(EdbSample.Body, mail.MessageBody);
+            Assert.Equal(DateTime.FromFileTime(EdbSample.Sent), mail.SentOn);
+            Assert.Equal(3, mail.Importance);
+            EdbAttachment attachment = mail.Attachments.Single();
+            Assert.Equal("report.txt", attachment.m_strAttachmentFileName);
+            Assert.Equal(EdbSample.AttachmentData, attachment.m_btAttachmentData);
+        }
+
+        [Theory]
+        [InlineData(4096)]
+        [InlineData(8192)]
+        [InlineData(32768)]
+        public void ContactAppointmentNoteTaskAndJournalReadTheirFields(int pageSize)
+        {
+            EdbMailbox alice = ScanPrivate(pageSize);
+            EdbContact contact;
+            Assert.True(Folder(alice.MailBoxFolders, "Contacts").GetContact(EdbSample.ContactId, out contact));
+            Assert.Equal(new[] { "Dan Dawson", "Dan", "Dawson", "Fabrikam", "dan@fabrikam.com" },
+                new[] { contact.strDisplayName, contact.FirstName, contact.strLastName, contact.Companies, contact.Email1Address });
+
+            EdbFolder calendar = Folder(alice.MailBoxFolders, "Calendar");
+            calendar.GetFolderItems();
+            EdbCalendar appointment;
+            Assert.True(calendar.GetCalendar(EdbSample.AppointmentId, out appointment));
+            Assert.Equal(new object[] { "Team meeting", "Weekly sync", DateTime.FromFileTime(EdbSample.Start), DateTime.FromFileTime(EdbSample.End) },
+                new object[] { appointment.Subject, appointment.Body, appointment.StartDate, appointment.EndDate });
+
+            EdbNote note;
+            Assert.True(Folder(alice.MailBoxFolders, "Notes").GetNote(EdbSample.NoteId, out note));
+            Assert.Equal(new[] { "Buy milk", "Buy milk and bread" }, new[] { note.strSubject, note.strBody });
+            EdbTask task;
+            Folder(alice.MailBoxFolders, "Tasks").GetFolderItems();
+            Assert.True(Folder(alice.MailBoxFolders, "Tasks").GetTask(EdbSample.TaskId, out task));
+            Assert.Equal(new[] { "Send invoices", "Invoices for March" }, new[] { task.strSubject, task.strBody });
+            EdbJounal journal;
+            Assert.True(Folder(alice.MailBoxFolders, "Journal").GetJournal(EdbSample.JournalId, out journal));
+            Assert.Equal(new[] { "Call with Dan", "Talked about the contract" }, new[] { journal.strSubject, journal.strBody });
+        }
+
+        [Fact]
+        public void FileWithoutEdbSignatureOrWithUnknownPageSizeGetsNoEngine()
+        {
+            string path = EdbSample.WritePrivate(dir, 8192);
+            byte[] edb = File.ReadAllBytes(path);
+            edb[4] ^= 0xFF;
+            File.WriteAllBytes(path, edb);
+            Assert.Null(EdbEngine.CreateEdbInstance(path, null));
+
+            edb[4] ^= 0xFF;
+            BitConverter.GetBytes(16384).CopyTo(edb, 0xEC);
+            File.WriteAllBytes(path, edb);
+            Assert.Null(EdbEngine.CreateEdbInstance(path, null));
+        }
+    }
+}
