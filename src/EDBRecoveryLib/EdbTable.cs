@@ -2384,29 +2384,29 @@ namespace PrinoVex.Recovery.Edb
 
                 if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
                 {
-                    myTemp = BitConverter.ToString(objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
+                    myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
                 }
                 else
                 {
-                    myTemp = BitConverter.ToString(objRecBinReader.ReadBytes(p_i16Size - 2 - VariableSizeLength));
+                    myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 2 - VariableSizeLength));
                 }
 
                 myTemp = myTemp.Replace("-", "");
-                p_intRecSize = myTemp.Length / 2;
 
                 if (p_strColtype == "JET_coltypLongBinary" || p_strColtype == "JET_coltypBinary")
                 {
-                    myTemp = GetColumnValue(EdbHelper.HexStringToByteArray(myTemp), p_strColtype,p_isCompressed);
+                    myTemp = GetColumnValue(recBytes, p_strColtype,p_isCompressed);
                 }
                 else if (p_strColtype == "JET_coltypLongText" || p_strColtype == "JET_coltypText")
                 {
-                    myTemp = GetColumnValue(EdbHelper.HexStringToByteArray(myTemp), p_strColtype,p_isCompressed);
+                    myTemp = GetColumnValue(recBytes, p_strColtype,p_isCompressed);
                 }
                 else
                 {
                     myTemp = "Unknown";
                 }
 
+                p_intRecSize = recBytes.Length;
                 objRecBinReader.Close();
 
                 return myTemp;
