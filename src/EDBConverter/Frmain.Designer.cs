@@ -7,7 +7,7 @@ namespace PrinoVex.Recovery.EDB.Presentation
     {
         private MenuStrip mainMenu;
         private ToolStripMenuItem menuFile, menuHelp;
-        private ToolStripMenuItem menuOpen, menuClose, menuSavePst, menuExit;
+        private ToolStripMenuItem menuOpen, menuClose, menuSavePst, menuExportExchange, menuExit;
         private ToolStripMenuItem menuAbout, menuBuy, menuSupport, menuVisitWebsite;
         private StatusStrip statusStrip;
         private ToolStripStatusLabel statusLabel;
@@ -27,6 +27,7 @@ namespace PrinoVex.Recovery.EDB.Presentation
             this.menuOpen = NewMenuItem("&Open EDB File...", Images.MenuImageIndex.Open);
             this.menuClose = NewMenuItem("&Close EDB File", Images.MenuImageIndex.Close);
             this.menuSavePst = NewMenuItem("&Save PST...", Images.MenuImageIndex.SavePST);
+            this.menuExportExchange = NewMenuItem("Export to &Exchange Server...", Images.MenuImageIndex.Save);
             this.menuExit = NewMenuItem("E&xit", Images.MenuImageIndex.Exit);
             this.menuAbout = NewMenuItem("&About", Images.MenuImageIndex.About);
             this.menuBuy = NewMenuItem("&Buy Online", Images.MenuImageIndex.Buy);
@@ -34,7 +35,8 @@ namespace PrinoVex.Recovery.EDB.Presentation
             this.menuVisitWebsite = NewMenuItem("&Visit Website", Images.MenuImageIndex.VisitWebsite);
             this.menuClose.Enabled = false;
             this.menuSavePst.Enabled = false;
-            this.menuFile = new ToolStripMenuItem("&File", null, this.menuOpen, this.menuClose, this.menuSavePst, new ToolStripSeparator(), this.menuExit);
+            this.menuExportExchange.Enabled = false;
+            this.menuFile = new ToolStripMenuItem("&File", null, this.menuOpen, this.menuClose, this.menuSavePst, this.menuExportExchange, new ToolStripSeparator(), this.menuExit);
             this.menuHelp = new ToolStripMenuItem("&Help", null, this.menuAbout, this.menuBuy, this.menuSupport, this.menuVisitWebsite);
             this.mainMenu = new MenuStrip();
             this.mainMenu.Items.AddRange(new ToolStripItem[] { this.menuFile, this.menuHelp });

@@ -40,6 +40,7 @@ namespace PrinoVex.Recovery.Edb.Controls
             ItemGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             ItemGrid.BackgroundColor = SystemColors.Window;
             ItemGrid.SelectionChanged += new EventHandler(ItemGrid_SelectionChanged);
+            ItemGrid.CellClick += delegate { ItemGrid_SelectionChanged(ItemGrid, EventArgs.Empty); };
 
             MessagePreview = new MSGPreview();
             MessagePreview.Name = "MessagePreview";
