@@ -1959,15 +1959,9 @@ namespace PrinoVex.Recovery.EdbExportLib
             string strServer = null;
             try
             {
-                System.DirectoryServices.DirectoryEntry objRootDSE = null;
+                // the default naming context, read from the rootDSE (Mono: of the server in mainsoft.directoryservices/settings)
+                System.DirectoryServices.DirectoryEntry objRootDSE = new System.DirectoryServices.DirectoryEntry();
                 DirectorySearcher directorySearcher = null;
-                System.DirectoryServices.DirectoryEntry objRootDSE1;
-                objRootDSE1 = new System.DirectoryServices.DirectoryEntry("LDAP://rootDSE");
-
-                if (objRootDSE1.Properties["defaultNamingContext"].Value != null)
-                {
-                    objRootDSE = new DirectoryEntry("LDAP://" + objRootDSE1.Properties["defaultNamingContext"].Value);
-                }
                 directorySearcher = new DirectorySearcher(objRootDSE);
                 directorySearcher.Filter = "(&(objectClass=USER)(sAMAccountName=" + EscapeLdapFilterValue(p_strMailBoxUsrName) + "))";
                 DirectoryEntry result = null;

@@ -397,12 +397,8 @@ namespace PrinoVex.Recovery.EDB
             {
                 string strUName = (string)uName;
                 m_isUserDirectoryEntryNotFound = false;
-                DirectoryEntry doman = null;
-                DirectoryEntry objroot = new DirectoryEntry("LDAP://rootDSE");
-                if (objroot.Properties["defaultNamingContext"].Value != null)
-                { 
-                    doman = new DirectoryEntry("LDAP://"+ (string) objroot.Properties["defaultNamingContext"].Value);
-                }
+                // the default naming context, read from the rootDSE (Mono: of the server in mainsoft.directoryservices/settings)
+                DirectoryEntry doman = new DirectoryEntry();
                 DirectorySearcher searcher = new DirectorySearcher(doman);
                 searcher.Filter = "(&(objectClass=USER)(sAMAccountName=" + EscapeLdapFilterValue(strUName) + "))";
                 if (searcher != null && searcher.FindOne() != null)
