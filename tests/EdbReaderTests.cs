@@ -170,6 +170,13 @@ namespace EdbConverter.Tests
         }
 
         [Fact]
+        public void PrivateScanOfAStoreWithoutMailboxTableFails()
+        {
+            EdbEngine edb = EdbEngine.CreateEdbInstance(EdbSample.WritePublic(dir, 8192), null);
+            Assert.Equal("Could find Mailbox repository", Assert.Throws<EdbException>(() => edb.InitPrivateStore()).m_strErrorMsg);
+        }
+
+        [Fact]
         public void FileWithoutEdbSignatureOrWithUnknownPageSizeGetsNoEngine()
         {
             string path = EdbSample.WritePrivate(dir, 8192);

@@ -93,7 +93,9 @@ namespace EdbConverter.Tests
             List<Column> taggedCols = t.Columns.Where(c => c.Id >= 256 && Value(c, values) != null).ToList();
             foreach (Column c in taggedCols)
             {
-                byte[] v = Value(c, values);
+                byte[] v = Value(c, values), packed = large && c.Type == 12 ? Compress(v) : null;
+                bool compressed = packed != null && packed.Length < v.Length;
+                if (compressed) v = packed;
                 bool isLong = c.Type == 11 || c.Type == 12, separated = v.Length > 1024;
                 if (separated)
                 {
@@ -104,7 +106,7 @@ namespace EdbConverter.Tests
                 bool header = large || isLong;
                 w.Write((ushort)c.Id);
                 w.Write((ushort)(4 * taggedCols.Count + tagged.Length | (header && !large ? 0x4000 : 0)));
-                if (header) tagged.WriteByte((byte)((isLong ? 1 : 0) | (separated ? 4 : 0)));
+                if (header) tagged.WriteByte((byte)((isLong ? 1 : 0) | (compressed ? 2 : 0) | (separated ? 4 : 0)));
                 tagged.Write(v, 0, v.Length);
             }
             w.Write(tagged.ToArray());
@@ -120,6 +122,63 @@ namespace EdbConverter.Tests
             if (v is long) return BitConverter.GetBytes((long)v);
             if (v is bool) return new[] { (byte)((bool)v ? 1 : 0) };
             return c.Type == 9 || c.Type == 11 ? FromHex((string)v) : Encoding.Unicode.GetBytes((string)v);
+        }
+
+        /// <summary>ESE compression of a Unicode text value (Exchange 2010): 7-bit (scheme 2, leading byte 0x10 | bits
+        /// in the last byte - 1) for short ASCII text, Xpress (scheme 3, 0x18, u16 size, [MS-XCA] plain LZ77) from 256 bytes.</summary>
+        static byte[] Compress(byte[] v)
+        {
+            List<byte> o = new List<byte> { 0x18, (byte)v.Length, (byte)(v.Length >> 8) };
+            if (v.Length < 256)
+            {
+                string text = Encoding.Unicode.GetString(v);
+                if (text.Any(ch => ch > 0x7F)) return null;
+                int bits = 0, count = 0;
+                o.RemoveRange(1, 2);
+                foreach (char ch in text)
+                    for (bits |= ch << count, count += 7; count >= 8; bits >>= 8, count -= 8) o.Add((byte)bits);
+                if (count > 0) o.Add((byte)bits);
+                o[0] = (byte)(0x10 | (count == 0 ? 7 : count - 1));
+                return o.ToArray();
+            }
+            int flagAt = 0, items = 32, nibbleAt = -1;
+            uint flags = 0;
+            for (int i = 0; i < v.Length; items++)
+            {
+                if (items == 32)
+                {
+                    if (i > 0) for (int b = 0; b < 4; b++) o[flagAt + b] = (byte)(flags >> 8 * b);
+                    flagAt = o.Count;
+                    o.AddRange(new byte[4]);
+                    flags = 0;
+                    items = 0;
+                }
+                int best = 0, distance = 0;
+                for (int j = Math.Max(0, i - 8192); j < i; j++)
+                {
+                    int l = 0;
+                    while (i + l < v.Length && l < 279 && v[j + l] == v[i + l]) l++;
+                    if (l > best) { best = l; distance = i - j; }
+                }
+                if (best < 3)
+                {
+                    o.Add(v[i++]);
+                    continue;
+                }
+                flags |= 1u << (31 - items);
+                int length = best - 3;
+                o.AddRange(BitConverter.GetBytes((ushort)((distance - 1) << 3 | Math.Min(length, 7))));
+                if (length >= 7)
+                {
+                    int nibble = Math.Min(length - 7, 15);
+                    if (nibbleAt < 0) { nibbleAt = o.Count; o.Add((byte)nibble); }
+                    else { o[nibbleAt] |= (byte)(nibble << 4); nibbleAt = -1; }
+                    if (nibble == 15) o.Add((byte)(length - 22));
+                }
+                i += best;
+            }
+            for (int b = 0; b < 4; b++) o[flagAt + b] = (byte)(flags >> 8 * b);
+            return o.ToArray();
         }
 
         internal static byte[] FromHex(string hex)
