@@ -90,6 +90,9 @@ namespace EdbConverter.Tests
                 w.Write((ushort)(varPart.Length | (v == null ? 0x8000 : 0)));
             }
             w.Write(varPart.ToArray());
+            // Tagged area: (column id, offset) pairs, then the values. A value may start with a flag byte (1 long type,
+            // 2 compressed, 4 separated: a LID in the long-value tree): on 4/8 KiB pages the offset bit 0x4000 says so,
+            // on 32 KiB pages every value has one.
             List<Column> taggedCols = t.Columns.Where(c => c.Id >= 256 && Value(c, values) != null).ToList();
             foreach (Column c in taggedCols)
             {
@@ -124,30 +127,37 @@ namespace EdbConverter.Tests
             return c.Type == 9 || c.Type == 11 ? FromHex((string)v) : Encoding.Unicode.GetBytes((string)v);
         }
 
-        /// <summary>ESE compression of a Unicode text value (Exchange 2010): 7-bit (scheme 2, leading byte 0x10 | bits
-        /// in the last byte - 1) for short ASCII text, Xpress (scheme 3, 0x18, u16 size, [MS-XCA] plain LZ77) from 256 bytes.</summary>
+        /// <summary>ESE compression of a Unicode text value (Exchange 2010): 7-bit for short ASCII text, Xpress from 256 bytes.</summary>
         static byte[] Compress(byte[] v)
         {
+            string text = Encoding.Unicode.GetString(v);
+            return v.Length >= 256 ? Xpress(v) : text.Any(ch => ch > 0x7F) ? null : SevenBit(text);
+        }
+
+        /// <summary>Scheme 2 (7-bit Unicode): leading byte 0x10 | (bits used in the last byte - 1), then 7 bits per character.</summary>
+        static byte[] SevenBit(string text)
+        {
+            List<byte> o = new List<byte> { 0 };
+            int bits = 0, count = 0;
+            foreach (char ch in text)
+                for (bits |= ch << count, count += 7; count >= 8; bits >>= 8, count -= 8) o.Add((byte)bits);
+            if (count > 0) o.Add((byte)bits);
+            o[0] = (byte)(0x10 | (count == 0 ? 7 : count - 1));
+            return o.ToArray();
+        }
+
+        /// <summary>Scheme 3 (Xpress): 0x18, u16 size, then [MS-XCA] plain LZ77: 32-bit flag words (bit set = match),
+        /// matches as u16 (offset - 1) &lt;&lt; 3 | length - 3, longer lengths in a shared nibble and a byte.</summary>
+        static byte[] Xpress(byte[] v)
+        {
             List<byte> o = new List<byte> { 0x18, (byte)v.Length, (byte)(v.Length >> 8) };
-            if (v.Length < 256)
-            {
-                string text = Encoding.Unicode.GetString(v);
-                if (text.Any(ch => ch > 0x7F)) return null;
-                int bits = 0, count = 0;
-                o.RemoveRange(1, 2);
-                foreach (char ch in text)
-                    for (bits |= ch << count, count += 7; count >= 8; bits >>= 8, count -= 8) o.Add((byte)bits);
-                if (count > 0) o.Add((byte)bits);
-                o[0] = (byte)(0x10 | (count == 0 ? 7 : count - 1));
-                return o.ToArray();
-            }
             int flagAt = 0, items = 32, nibbleAt = -1;
             uint flags = 0;
             for (int i = 0; i < v.Length; items++)
             {
                 if (items == 32)
                 {
-                    if (i > 0) for (int b = 0; b < 4; b++) o[flagAt + b] = (byte)(flags >> 8 * b);
+                    Flags(o, flagAt, flags);
                     flagAt = o.Count;
                     o.AddRange(new byte[4]);
                     flags = 0;
@@ -177,8 +187,13 @@ namespace EdbConverter.Tests
                 }
                 i += best;
             }
-            for (int b = 0; b < 4; b++) o[flagAt + b] = (byte)(flags >> 8 * b);
+            Flags(o, flagAt, flags);
             return o.ToArray();
+        }
+
+        static void Flags(List<byte> o, int at, uint flags)
+        {
+            for (int b = 0; b < 4 && at > 0; b++) o[at + b] = (byte)(flags >> 8 * b);
         }
 
         internal static byte[] FromHex(string hex)
@@ -231,6 +246,8 @@ namespace EdbConverter.Tests
             }
         }
 
+        /// <summary>MSysObjects row (type 1 table, 2 column, 4 long-value tree) keyed by object id, type, id: fixed columns
+        /// ObjidTable, Type, Id, ColtypOrPgnoFDP, SpaceUsage, Flags, PagesOrLocale, RootFlag, RecordOffset, LCMapFlags; Name.</summary>
         void Catalog(SortedDictionary<string, byte[]> cat, int objId, short type, int id, int coltypOrPgno, int cbMax, int flags, string name, int codePage = 0)
         {
             MemoryStream m = new MemoryStream();
@@ -247,7 +264,10 @@ namespace EdbConverter.Tests
             Array.Copy(BitConverter.GetBytes((uint)v), 0, b, at, 4);
         }
 
-        /// <summary>Writes the B+ tree of the given records (hex key => data); returns its root page.</summary>
+        /// <summary>Writes the B+ tree of the given records (hex key => data); returns its root page. Root pages hold a
+        /// 16-byte external header in tag 0, leaves under a branch page their keys' common prefix; a record whose key
+        /// uses the prefix has tag flag 4 (on 32 KiB pages in the top bits of its first u16) and the prefix length first.
+        /// Branch entries: key of the next leaf's first record, child page; the last one has no key.</summary>
         int WriteTree(int objId, SortedDictionary<string, byte[]> recs, int extraFlags, int root)
         {
             if (root < 0) root = nextPage++;
