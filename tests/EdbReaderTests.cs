@@ -142,6 +142,23 @@ namespace EdbConverter.Tests
         [InlineData(4096)]
         [InlineData(8192)]
         [InlineData(32768)]
+        public void AttachedMessageIsReadAsEmbeddedMessage(int pageSize)
+        {
+            ScanPrivate(pageSize);
+            EdbFolder inbox = Folder(Mailbox(EdbSample.MailboxB).MailBoxFolders, "Inbox");
+            inbox.GetFolderItems();
+            EdbMessage welcome;
+            Assert.True(inbox.GetMessageAsObject(EdbSample.WelcomeId, false, out welcome));
+
+            EdbAttachment forwarded = welcome.Attachments.Single();
+            Assert.True(forwarded.IsEmbedded);
+            Assert.Equal(new[] { "Agenda", "See you at ten." }, new[] { forwarded.Message.strSubject, forwarded.Message.MessageBody });
+        }
+
+        [Theory]
+        [InlineData(4096)]
+        [InlineData(8192)]
+        [InlineData(32768)]
         public void ContactAppointmentNoteTaskAndJournalReadTheirFields(int pageSize)
         {
             EdbMailbox alice = ScanPrivate(pageSize);

@@ -41,10 +41,11 @@ namespace EdbConverter.Tests
             B = P - H;
         }
 
-        /// <summary>Adds a table. Spec: fixed columns | variable columns | tagged columns, names like "Q6748"
+        /// <summary>Adds a table unless it exists. Spec: fixed columns | variable columns | tagged columns, names like "Q6748"
         /// (type letter + property id: S string, Q 8-byte id, N binary, L long, T filetime, B bool).</summary>
         internal void AddTable(string name, string spec)
         {
+            if (tables.Any(x => x.Name == name)) return;
             Table t = new Table { Name = name, ObjId = nextObjId++ };
             string[] parts = spec.Split('|');
             int[] firstId = { 1, 128, 256 };
