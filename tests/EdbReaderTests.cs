@@ -155,6 +155,21 @@ namespace EdbConverter.Tests
             Assert.Equal(new[] { "Agenda", "See you at ten." }, new[] { forwarded.Message.strSubject, forwarded.Message.MessageBody });
         }
 
+        [Fact]
+        public void Exchange2003InternetMailIsReadFromTheStreamingFile()
+        {
+            ScanPrivate(4096);
+            EdbFolder inbox = Folder(Mailbox(EdbSample.MailboxB).MailBoxFolders, "Inbox");
+            inbox.GetFolderItems();
+            EdbMessage mail;
+            Assert.True(inbox.GetMessageAsObject(EdbSample.NewsletterId, false, out mail));
+
+            Assert.Equal(new[] { "Newsletter", "eve@northwind.com", "Bob Baker <bob@contoso.com>" }, new[] { mail.strSubject, mail.From.strEmail, mail.To.Single().strEmail });
+            Assert.Equal("Spring issue inside.", mail.RTFBody.Trim());
+            Assert.Equal(new[] { "issue.txt", "Spring issue." }, new[] { mail.Attachments.Single().m_strAttachmentFileName,
+                System.Text.Encoding.ASCII.GetString(mail.Attachments.Single().m_btAttachmentData).Trim() });
+        }
+
         [Theory]
         [InlineData(4096)]
         [InlineData(8192)]
