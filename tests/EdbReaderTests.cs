@@ -142,6 +142,38 @@ namespace EdbConverter.Tests
         [InlineData(4096)]
         [InlineData(8192)]
         [InlineData(32768)]
+        public void AttachedMessageIsReadAsEmbeddedMessage(int pageSize)
+        {
+            ScanPrivate(pageSize);
+            EdbFolder inbox = Folder(Mailbox(EdbSample.MailboxB).MailBoxFolders, "Inbox");
+            inbox.GetFolderItems();
+            EdbMessage welcome;
+            Assert.True(inbox.GetMessageAsObject(EdbSample.WelcomeId, false, out welcome));
+
+            EdbAttachment forwarded = welcome.Attachments.Single();
+            Assert.True(forwarded.IsEmbedded);
+            Assert.Equal(new[] { "Agenda", "See you at ten." }, new[] { forwarded.Message.strSubject, forwarded.Message.MessageBody });
+        }
+
+        [Fact]
+        public void Exchange2003InternetMailIsReadFromTheStreamingFile()
+        {
+            ScanPrivate(4096);
+            EdbFolder inbox = Folder(Mailbox(EdbSample.MailboxB).MailBoxFolders, "Inbox");
+            inbox.GetFolderItems();
+            EdbMessage mail;
+            Assert.True(inbox.GetMessageAsObject(EdbSample.NewsletterId, false, out mail));
+
+            Assert.Equal(new[] { "Newsletter", "eve@northwind.com", "Bob Baker <bob@contoso.com>" }, new[] { mail.strSubject, mail.From.strEmail, mail.To.Single().strEmail });
+            Assert.Equal("Spring issue inside.", mail.RTFBody.Trim());
+            Assert.Equal(new[] { "issue.txt", "Spring issue." }, new[] { mail.Attachments.Single().m_strAttachmentFileName,
+                System.Text.Encoding.ASCII.GetString(mail.Attachments.Single().m_btAttachmentData).Trim() });
+        }
+
+        [Theory]
+        [InlineData(4096)]
+        [InlineData(8192)]
+        [InlineData(32768)]
         public void ContactAppointmentNoteTaskAndJournalReadTheirFields(int pageSize)
         {
             EdbMailbox alice = ScanPrivate(pageSize);
@@ -167,6 +199,13 @@ namespace EdbConverter.Tests
             EdbJounal journal;
             Assert.True(Folder(alice.MailBoxFolders, "Journal").GetJournal(EdbSample.JournalId, out journal));
             Assert.Equal(new[] { "Call with Dan", "Talked about the contract" }, new[] { journal.strSubject, journal.strBody });
+        }
+
+        [Fact]
+        public void PrivateScanOfAStoreWithoutMailboxTableFails()
+        {
+            EdbEngine edb = EdbEngine.CreateEdbInstance(EdbSample.WritePublic(dir, 8192), null);
+            Assert.Equal("Could find Mailbox repository", Assert.Throws<EdbException>(() => edb.InitPrivateStore()).m_strErrorMsg);
         }
 
         [Fact]

@@ -41,10 +41,11 @@ namespace EdbConverter.Tests
             B = P - H;
         }
 
-        /// <summary>Adds a table. Spec: fixed columns | variable columns | tagged columns, names like "Q6748"
+        /// <summary>Adds a table unless it exists. Spec: fixed columns | variable columns | tagged columns, names like "Q6748"
         /// (type letter + property id: S string, Q 8-byte id, N binary, L long, T filetime, B bool).</summary>
         internal void AddTable(string name, string spec)
         {
+            if (tables.Any(x => x.Name == name)) return;
             Table t = new Table { Name = name, ObjId = nextObjId++ };
             string[] parts = spec.Split('|');
             int[] firstId = { 1, 128, 256 };
@@ -90,10 +91,15 @@ namespace EdbConverter.Tests
                 w.Write((ushort)(varPart.Length | (v == null ? 0x8000 : 0)));
             }
             w.Write(varPart.ToArray());
+            // Tagged area: (column id, offset) pairs, then the values. A value may start with a flag byte (1 long type,
+            // 2 compressed, 4 separated: a LID in the long-value tree): on 4/8 KiB pages the offset bit 0x4000 says so,
+            // on 32 KiB pages every value has one.
             List<Column> taggedCols = t.Columns.Where(c => c.Id >= 256 && Value(c, values) != null).ToList();
             foreach (Column c in taggedCols)
             {
-                byte[] v = Value(c, values);
+                byte[] v = Value(c, values), packed = large && c.Type == 12 ? Compress(v) : null;
+                bool compressed = packed != null && packed.Length < v.Length;
+                if (compressed) v = packed;
                 bool isLong = c.Type == 11 || c.Type == 12, separated = v.Length > 1024;
                 if (separated)
                 {
@@ -104,7 +110,7 @@ namespace EdbConverter.Tests
                 bool header = large || isLong;
                 w.Write((ushort)c.Id);
                 w.Write((ushort)(4 * taggedCols.Count + tagged.Length | (header && !large ? 0x4000 : 0)));
-                if (header) tagged.WriteByte((byte)((isLong ? 1 : 0) | (separated ? 4 : 0)));
+                if (header) tagged.WriteByte((byte)((isLong ? 1 : 0) | (compressed ? 2 : 0) | (separated ? 4 : 0)));
                 tagged.Write(v, 0, v.Length);
             }
             w.Write(tagged.ToArray());
@@ -120,6 +126,75 @@ namespace EdbConverter.Tests
             if (v is long) return BitConverter.GetBytes((long)v);
             if (v is bool) return new[] { (byte)((bool)v ? 1 : 0) };
             return c.Type == 9 || c.Type == 11 ? FromHex((string)v) : Encoding.Unicode.GetBytes((string)v);
+        }
+
+        /// <summary>ESE compression of a Unicode text value (Exchange 2010): 7-bit for short ASCII text, Xpress from 256 bytes.</summary>
+        static byte[] Compress(byte[] v)
+        {
+            string text = Encoding.Unicode.GetString(v);
+            return v.Length >= 256 ? Xpress(v) : text.Any(ch => ch > 0x7F) ? null : SevenBit(text);
+        }
+
+        /// <summary>Scheme 2 (7-bit Unicode): leading byte 0x10 | (bits used in the last byte - 1), then 7 bits per character.</summary>
+        static byte[] SevenBit(string text)
+        {
+            List<byte> o = new List<byte> { 0 };
+            int bits = 0, count = 0;
+            foreach (char ch in text)
+                for (bits |= ch << count, count += 7; count >= 8; bits >>= 8, count -= 8) o.Add((byte)bits);
+            if (count > 0) o.Add((byte)bits);
+            o[0] = (byte)(0x10 | (count == 0 ? 7 : count - 1));
+            return o.ToArray();
+        }
+
+        /// <summary>Scheme 3 (Xpress): 0x18, u16 size, then [MS-XCA] plain LZ77: 32-bit flag words (bit set = match),
+        /// matches as u16 (offset - 1) &lt;&lt; 3 | length - 3, longer lengths in a shared nibble and a byte.</summary>
+        static byte[] Xpress(byte[] v)
+        {
+            List<byte> o = new List<byte> { 0x18, (byte)v.Length, (byte)(v.Length >> 8) };
+            int flagAt = 0, items = 32, nibbleAt = -1;
+            uint flags = 0;
+            for (int i = 0; i < v.Length; items++)
+            {
+                if (items == 32)
+                {
+                    Flags(o, flagAt, flags);
+                    flagAt = o.Count;
+                    o.AddRange(new byte[4]);
+                    flags = 0;
+                    items = 0;
+                }
+                int best = 0, distance = 0;
+                for (int j = Math.Max(0, i - 8192); j < i; j++)
+                {
+                    int l = 0;
+                    while (i + l < v.Length && l < 279 && v[j + l] == v[i + l]) l++;
+                    if (l > best) { best = l; distance = i - j; }
+                }
+                if (best < 3)
+                {
+                    o.Add(v[i++]);
+                    continue;
+                }
+                flags |= 1u << (31 - items);
+                int length = best - 3;
+                o.AddRange(BitConverter.GetBytes((ushort)((distance - 1) << 3 | Math.Min(length, 7))));
+                if (length >= 7)
+                {
+                    int nibble = Math.Min(length - 7, 15);
+                    if (nibbleAt < 0) { nibbleAt = o.Count; o.Add((byte)nibble); }
+                    else { o[nibbleAt] |= (byte)(nibble << 4); nibbleAt = -1; }
+                    if (nibble == 15) o.Add((byte)(length - 22));
+                }
+                i += best;
+            }
+            Flags(o, flagAt, flags);
+            return o.ToArray();
+        }
+
+        static void Flags(List<byte> o, int at, uint flags)
+        {
+            for (int b = 0; b < 4 && at > 0; b++) o[at + b] = (byte)(flags >> 8 * b);
         }
 
         internal static byte[] FromHex(string hex)
@@ -172,6 +247,8 @@ namespace EdbConverter.Tests
             }
         }
 
+        /// <summary>MSysObjects row (type 1 table, 2 column, 4 long-value tree) keyed by object id, type, id: fixed columns
+        /// ObjidTable, Type, Id, ColtypOrPgnoFDP, SpaceUsage, Flags, PagesOrLocale, RootFlag, RecordOffset, LCMapFlags; Name.</summary>
         void Catalog(SortedDictionary<string, byte[]> cat, int objId, short type, int id, int coltypOrPgno, int cbMax, int flags, string name, int codePage = 0)
         {
             MemoryStream m = new MemoryStream();
@@ -188,7 +265,10 @@ namespace EdbConverter.Tests
             Array.Copy(BitConverter.GetBytes((uint)v), 0, b, at, 4);
         }
 
-        /// <summary>Writes the B+ tree of the given records (hex key => data); returns its root page.</summary>
+        /// <summary>Writes the B+ tree of the given records (hex key => data); returns its root page. Root pages hold a
+        /// 16-byte external header in tag 0, leaves under a branch page their keys' common prefix; a record whose key
+        /// uses the prefix has tag flag 4 (on 32 KiB pages in the top bits of its first u16) and the prefix length first.
+        /// Branch entries: key of the next leaf's first record, child page; the last one has no key.</summary>
         int WriteTree(int objId, SortedDictionary<string, byte[]> recs, int extraFlags, int root)
         {
             if (root < 0) root = nextPage++;

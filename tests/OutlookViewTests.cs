@@ -126,7 +126,7 @@ namespace EdbConverter.Tests
 
             Node("IPM_SUBTREE", "Projects").Checked = true;
             Assert.Equal(new[] { "Public Folder" }, view.m_hshMailboxFolders.Keys.Cast<string>());
-            Assert.Equal(new[] { "0100000000000702", "0100000000000703" }, ((List<string>)view.m_hshMailboxFolders["Public Folder"]).OrderBy(id => id));
+            Assert.Equal(new[] { "0100000000000700", "0100000000000702" }, ((List<string>)view.m_hshMailboxFolders["Public Folder"]).OrderBy(id => id));
         }
 
         [Fact]
