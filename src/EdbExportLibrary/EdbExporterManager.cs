@@ -5,7 +5,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 {
     public abstract class EdbExporterManager
     {
-        public abstract bool EmailItemToRDOMail(string p_strEmlPath, ref Redemption.RDOMail p_RDOMailObj);
-        public abstract bool ContactItemToRDOCont(EdbContact p_ContactItemObj, ref Redemption.RDOContactItem rdoContObj);
+        public abstract bool EmailItemToRDOMail(string p_strEmlPath, ref global::Redemption.RDOMail p_RDOMailObj);
+        public abstract bool ContactItemToRDOCont(EdbContact p_ContactItemObj, ref global::Redemption.RDOContactItem rdoContObj);
     }
 }

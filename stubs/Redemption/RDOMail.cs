@@ -188,8 +188,9 @@ namespace Redemption
         /// <summary>Moves the item into another folder: a saved item's file goes with it.</summary>
         public RDOMail Move(RDOFolder DestFolder)
         {
+            bool bOtherFolder = DestFolder.m_strDir != m_objFolder.m_strDir;
             m_objFolder = DestFolder;
-            if (m_strFile != null)
+            if (m_strFile != null && bOtherFolder)
             {
                 string strNewFile = DestFolder.NewItemPath();
                 File.Move(m_strFile, strNewFile);

@@ -100,14 +100,14 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string) (m_StrExportFilePath + "\\" + strMailboxName + ".pst")))
+                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = m_StrExportFilePath + "\\" + strMailboxName + "(" + count + ").pst";
+                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists((string) (folderPath));
                             if (!exists)
                             {
@@ -119,7 +119,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = m_StrExportFilePath + "\\" + strMailboxName + ".pst";
+                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
                     }
                     // code for creating pst store
                     m_bIsFirstUpdate = true;
@@ -176,19 +176,19 @@ namespace PrinoVex.Recovery.EdbExportLib
             {
                 if (m_objIPMRootFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                 }
                 m_objIPMRootFolder = null;
                 //Release RDOIPSStore
                 if (m_objDestPstStore != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objDestPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
                 }
                 m_objDestPstStore = null;
                 //Release RDOSession
                 if (m_objRDOSession != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
                 }
                 m_objRDOSession = null;
                 m_bIsFirstUpdate = false;
@@ -227,6 +227,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         break;
                     }
                     m_iSplitLimit = p_intSplitLimit;
+                    m_iSplitPstCount = 0;
                     m_blIsPublicFolder = false;
                     // storing values
                     m_objLogFile.Error("Exporting :" + p_objMailbox.strMailBoxName);
@@ -247,14 +248,14 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string) (m_StrExportFilePath + "\\" + strMailboxName + ".pst")))
+                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = m_StrExportFilePath + "\\" + strMailboxName + "(" + count + ").pst";
+                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists((string) (folderPath));
                             if (!exists)
                             {
@@ -266,7 +267,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = m_StrExportFilePath + "\\" + strMailboxName + ".pst";
+                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
                     }
                     m_strDestination = m_StrExportFilePath;
                     // code for creating pst store
@@ -310,26 +311,26 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                                     if (m_objIPMRootFolder != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                                     }
                                     m_objIPMRootFolder = null;
                                     //Release RDOIPSStore
                                     if (m_objDestPstStore != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objDestPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
                                     }
                                     m_objDestPstStore = null;
                                     //Release RDOSession
                                     if (m_objRDOSession != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
                                     }
                                     m_objRDOSession = null;
 
                                     // code for creating pst store
                                     m_objRDOSession = new RDOSessionClass();
-                                    string newDestpath = Path.GetDirectoryName(m_strDestination + "\\" + m_strMailBoxName +".pst");
-                                    newDestpath = newDestpath + "\\" + m_strMailBoxName + ".pst";
+                                    string newDestpath = Path.GetDirectoryName(Path.Combine(m_strDestination, m_strMailBoxName + ".pst"));
+                                    newDestpath = Path.Combine(newDestpath, m_strMailBoxName + ".pst");
                                     
                                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
                                              newDestpath, 1, appName, null, null);
@@ -429,19 +430,19 @@ namespace PrinoVex.Recovery.EdbExportLib
                 
                 if (m_objIPMRootFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                 }
                 m_objIPMRootFolder = null;
                 //Release RDOIPSStore
                 if (m_objDestPstStore != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objDestPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
                 }
                 m_objDestPstStore = null;
                 //Release RDOSession
                 if (m_objRDOSession != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
                 }
                 m_objRDOSession = null;
                 m_bIsLastUpdate = true;
@@ -485,6 +486,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         break;
                     }
                     m_iSplitLimit = p_intSplitLimit;
+                    m_iSplitPstCount = 0;
                     m_blIsPublicFolder = false;
                     // storing values
                     m_objLogFile.Error("Exporting :" + p_objMailbox.strMailBoxName);
@@ -505,14 +507,14 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string)(m_StrExportFilePath + "\\" + strMailboxName + ".pst")))
+                    if (System.IO.File.Exists((string)(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = m_StrExportFilePath + "\\" + strMailboxName + "(" + count + ").pst";
+                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists((string)(folderPath));
                             if (!exists)
                             {
@@ -524,7 +526,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = m_StrExportFilePath + "\\" + strMailboxName + ".pst";
+                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
                     }
                     m_strDestination = m_StrExportFilePath;
                     // code for creating pst store
@@ -590,19 +592,19 @@ namespace PrinoVex.Recovery.EdbExportLib
             {
                 if (m_objIPMRootFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                 }
                 m_objIPMRootFolder = null;
                 //Release RDOIPSStore
                 if (m_objDestPstStore != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objDestPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
                 }
                 m_objDestPstStore = null;
                 //Release RDOSession
                 if (m_objRDOSession != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
                 }
                 m_objRDOSession = null;
                 m_bIsLastUpdate = true;
@@ -731,14 +733,14 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     m_strFolderName = strMailboxName;
                     m_strFolderId = "0000000000000000";
-                    if (System.IO.File.Exists((string) (m_StrExportFilePath + "\\" + strMailboxName + ".pst")))
+                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = m_StrExportFilePath + "\\" + strMailboxName + "(" + count + ").pst";
+                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists((string) (folderPath));
                             if (!exists)
                             {
@@ -750,7 +752,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = m_StrExportFilePath + "\\" + strMailboxName + ".pst";
+                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
                     }
                     m_objRDOSession = new RDOSessionClass();
                     if (m_objRDOSession == null)
@@ -806,19 +808,19 @@ namespace PrinoVex.Recovery.EdbExportLib
                     
                     if (m_objIPMRootFolder != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                     }
                     m_objIPMRootFolder = null;
                     //Release RDOIPSStore
                     if (m_objDestPstStore != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objDestPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
                     }
                     m_objDestPstStore = null;
                     //Release RDOSession
                     if (m_objRDOSession != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
                     }
                     m_objRDOSession = null;
                     m_bIsLastUpdate = true;
@@ -853,6 +855,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     
                     m_iSplitLimit = p_intSplitLimit;
+                    m_iSplitPstCount = 0;
                     if (m_boolStopExport)
                     {
                         blRetVal = false;
@@ -882,7 +885,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     m_strFolderName = strMailboxName;
                     m_strFolderId = "0000000000000000";
 
-                    p_strDestination = p_strDestination + "\\" + strMailboxName + ".pst";
+                    p_strDestination = Path.Combine(p_strDestination, strMailboxName + ".pst");
                     m_strDestination = p_strDestination;
                     m_objRDOSession = new RDOSessionClass();
                     if (m_objRDOSession == null)
@@ -921,26 +924,26 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     
                                     if (m_objIPMRootFolder != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                                     }
                                     m_objIPMRootFolder = null;
                                     //Release RDOIPSStore
                                     if (m_objDestPstStore != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objDestPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
                                     }
                                     m_objDestPstStore = null;
                                     //Release RDOSession
                                     if (m_objRDOSession != null)
                                     {
-                                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
                                     }
                                     m_objRDOSession = null;
 
                                     // code for creating pst store
                                     m_objRDOSession = new RDOSessionClass();
-                                    string newDestpath = Path.GetDirectoryName(m_strDestination + "\\" + m_strMailBoxName + ".pst");
-                                    newDestpath = newDestpath + "\\" + m_strMailBoxName + ".pst";
+                                    string newDestpath = Path.GetDirectoryName(Path.Combine(m_strDestination, m_strMailBoxName + ".pst"));
+                                    newDestpath = Path.Combine(newDestpath, m_strMailBoxName + ".pst");
                                     
                                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
                                              newDestpath, 1, appName, null, null);
@@ -997,7 +1000,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             
                             EdbFolder objFolder = (EdbFolder)p_objFolder.PublicFolders[p_objFolder.alistSubFolderIds[fldrCount]];
                             
-                            RDOFolder m_objTopFolder = m_objIPMRootFolder.Folders.Add(objFolder.strFolderName, rdoDefaultFolders.olFolderInbox);
+                            RDOFolder m_objTopFolder = m_objDestPstStore.IPMRootFolder.Folders.Add(objFolder.strFolderName, rdoDefaultFolders.olFolderInbox);
                             ExportEdbPublicSubFolders(objFolder, m_objTopFolder, p_arlChecked);
                             m_objLogFile.Debug("Export Completed for Public Folder To PST" + m_objTopFolder.Name);
                         }
@@ -1043,19 +1046,19 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                 if (m_objIPMRootFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                 }
                 m_objIPMRootFolder = null;
                 //Release RDOIPSStore
                 if (m_objDestPstStore != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objDestPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objDestPstStore);
                 }
                 m_objDestPstStore = null;
                 //Release RDOSession
                 if (m_objRDOSession != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOSession);
                 }
                 m_objRDOSession = null;
                 m_bIsLastUpdate = true;
@@ -1615,19 +1618,19 @@ namespace PrinoVex.Recovery.EdbExportLib
                 //Release Folder
                 if (objIPMRootFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                 }
                 objIPMRootFolder = null;
                 //Release RDOStore
                 if (p_objPstStore != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
                 }
                 p_objPstStore = null;
                 //Release RDOSession
                 if (p_objSession != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objSession);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objSession);
                 }
                 p_objSession = null;
                 m_bIsLastUpdate = true;
@@ -1743,25 +1746,25 @@ namespace PrinoVex.Recovery.EdbExportLib
             {
                 if (m_objIPMRootFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                 }
                 m_objIPMRootFolder = null;
                 //Release RDOStore
                 if (p_objPstStore != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
                 }
                 p_objPstStore = null;
                 //Release temp folder
                 if (m_objRDOPrivTempFolder != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOPrivTempFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOPrivTempFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOPrivTempFolder);
                 }
                 m_objRDOPrivTempFolder = null;
                 //Release RDOSession
                 if (p_objSession != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objSession);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objSession);
                 }
                 p_objSession = null;
                 m_bIsLastUpdate = true;
@@ -1915,19 +1918,19 @@ namespace PrinoVex.Recovery.EdbExportLib
                     //Release Folder
                     if (m_objIPMRootFolder != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
                     }
                     m_objIPMRootFolder = null;
                     //Release RDOIPSStore
                     if (p_objPstStore != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
                     }
                     p_objPstStore = null;
                     //Release RDOSession
                     if (p_objSession != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objSession);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(p_objSession)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objSession);
                     }
                     p_objSession = null;
 
@@ -2252,7 +2255,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     ExportEdbFolders(ref objMySubFolder, objMyRdoSubFolder);
                     if (null != (object)objMyRdoSubFolder)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(objMyRdoSubFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(objMyRdoSubFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objMyRdoSubFolder);
                         objMyRdoSubFolder = null;
                     }
                 }
@@ -2269,7 +2272,7 @@ namespace PrinoVex.Recovery.EdbExportLib
             {
                 if (null != (object)p_ParentRDOFolderObj)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(p_ParentRDOFolderObj);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_ParentRDOFolderObj)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_ParentRDOFolderObj);
                     p_ParentRDOFolderObj = null;
                 }
             }
@@ -2580,7 +2583,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         {
                                             objDstRdoNote.Save();
                                             m_iNoteCount++;
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoNote);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoNote)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoNote);
                                             objDstRdoNote = null;
                                             if (!(m_iNoteCount <= 0 || m_iNoteCount % iRecordCount != 0))
                                             {
@@ -2649,11 +2652,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         }
                                         if (null != objDstRdoEmail)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoEmail);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoEmail)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoEmail);
                                         }
                                         if (null != objDstOutlookUnknownItem)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookUnknownItem);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstOutlookUnknownItem)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookUnknownItem);
                                         }
                                         objDstRdoEmail = null;
                                         objDstOutlookUnknownItem = null;
@@ -2686,12 +2689,12 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         m_iContCount++;
                                         if (null != objDstRdoContact)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoContact);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoContact)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoContact);
                                             objDstRdoContact = null;
                                         }
                                         if (null != objDstOutlookContact)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookContact);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstOutlookContact)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookContact);
                                             objDstOutlookContact = null;
                                         }
                                         if (!(m_iContCount <= 0 || m_iContCount % iRecordCount != 0))
@@ -2726,7 +2729,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         m_iAppCount++;
                                         if (null != objDstRdoAppointment)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoAppointment);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoAppointment)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoAppointment);
                                             objDstRdoAppointment = null;
                                         }
                                         if (!(m_iAppCount <= 0 || m_iAppCount % iRecordCount != 0))
@@ -2750,7 +2753,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         m_iTaskCount++;
                                         if (null != objDstRdoTask)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoTask);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoTask)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoTask);
                                             objDstRdoTask = null;
                                         }
                                         if (!(m_iTaskCount <= 0 || m_iTaskCount % iRecordCount != 0))
@@ -2783,7 +2786,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         m_iJrnlCount++;
                                         if (null != objDstRdoJournal)
                                         {
-                                            System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoJournal);
+                                            if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoJournal)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoJournal);
                                             objDstRdoJournal = null;
                                         }
                                         if (!(m_iJrnlCount <= 0 || m_iJrnlCount % iRecordCount != 0))
@@ -2859,11 +2862,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                                             }
                                             if (null != objDstRdoEmail)
                                             {
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoEmail);
+                                                if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoEmail)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoEmail);
                                             }
                                             if (null != objDstOutlookUnknownItem)
                                             {
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookUnknownItem);
+                                                if (System.Runtime.InteropServices.Marshal.IsComObject(objDstOutlookUnknownItem)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookUnknownItem);
 
                                             }
                                             objDstRdoEmail = null;
@@ -2941,11 +2944,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                                             }
                                             if (null != objDstRdoEmail)
                                             {
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoEmail);
+                                                if (System.Runtime.InteropServices.Marshal.IsComObject(objDstRdoEmail)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstRdoEmail);
                                             }
                                             if (null != objDstOutlookUnknownItem)
                                             {
-                                                System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookUnknownItem);
+                                                if (System.Runtime.InteropServices.Marshal.IsComObject(objDstOutlookUnknownItem)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objDstOutlookUnknownItem);
 
                                             }
                                             objDstRdoEmail = null;

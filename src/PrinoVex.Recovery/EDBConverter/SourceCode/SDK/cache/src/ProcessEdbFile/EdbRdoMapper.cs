@@ -59,8 +59,8 @@ namespace PrinoVex.Recovery.EdbExportLib
 
         private static string GetTempAttachmentPath(string p_strTempFolder, string p_strFileName)
         {
-            string strFolder = Path.GetFullPath(p_strTempFolder).TrimEnd('\\') + "\\";
-            string strFullPath = Path.GetFullPath(p_strTempFolder + "\\" + p_strFileName);
+            string strFolder = Path.GetFullPath(p_strTempFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string strFullPath = Path.GetFullPath(Path.Combine(p_strTempFolder, p_strFileName));
             if (!strFullPath.StartsWith(strFolder, StringComparison.OrdinalIgnoreCase))
             {
                 throw new IOException("Attachment file name resolves outside the temp folder: " + p_strFileName);
@@ -216,8 +216,8 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objAttachments = (RDOAttachment)p_RDOMailObj.Attachments.Add(p_objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
                                 }
                                 // release objects pr 25668
-                                if (null != p_objEmbeddedMessage) Marshal.ReleaseComObject(p_objEmbeddedMessage); p_objEmbeddedMessage = null;
-                                if (null != parentItemFolderItems) Marshal.ReleaseComObject(parentItemFolderItems); parentItemFolderItems = null;
+                                if (null != p_objEmbeddedMessage && Marshal.IsComObject(p_objEmbeddedMessage)) Marshal.ReleaseComObject(p_objEmbeddedMessage); p_objEmbeddedMessage = null;
+                                if (null != parentItemFolderItems && Marshal.IsComObject(parentItemFolderItems)) Marshal.ReleaseComObject(parentItemFolderItems); parentItemFolderItems = null;
                             }
                             else
                             {
@@ -274,12 +274,12 @@ namespace PrinoVex.Recovery.EdbExportLib
                         {
                             if (m_objAttachments != null)
                             {
-                                Marshal.ReleaseComObject(m_objAttachments);
+                                if (Marshal.IsComObject(m_objAttachments)) Marshal.ReleaseComObject(m_objAttachments);
                             }
                             m_objAttachments = null;
                             if (m_attachmentsarr != null)
                             {
-                                Marshal.ReleaseComObject(m_attachmentsarr);
+                                if (Marshal.IsComObject(m_attachmentsarr)) Marshal.ReleaseComObject(m_attachmentsarr);
                             }
                             m_attachmentsarr = null;
                         }
@@ -1079,7 +1079,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                 try
                 {
-                    p_rdoContObj.RadioTelephoneNumber = p_rdoContObj.RadioTelephoneNumber;
+                    p_rdoContObj.RadioTelephoneNumber = p_objContact.RadioTelephoneNumber;
                 }
                 catch
                 {
@@ -1348,7 +1348,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 if (p_objContact.objContactAttachment != null)
                 {
-                    string strPath = System.Environment.CurrentDirectory + "\\temp";
+                    string strPath = Path.Combine(System.Environment.CurrentDirectory, "temp");
                     int t = 0;
                     int m = p_objContact.objContactAttachment.Length;
                     t = 0;
@@ -1356,10 +1356,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         try
                         {
-                            strPath = GetTempAttachmentPath(System.Environment.CurrentDirectory + "\\temp", objEncAttach.m_strAttachmentFileName);
-                            if (!File.Exists(System.Environment.CurrentDirectory + "\\temp"))
+                            strPath = GetTempAttachmentPath(Path.Combine(System.Environment.CurrentDirectory, "temp"), objEncAttach.m_strAttachmentFileName);
+                            if (!File.Exists(Path.Combine(System.Environment.CurrentDirectory, "temp")))
                             {
-                                System.IO.Directory.CreateDirectory(System.Environment.CurrentDirectory + "\\temp");
+                                System.IO.Directory.CreateDirectory(Path.Combine(System.Environment.CurrentDirectory, "temp"));
                             }
                             System.IO.FileStream k = new FileStream(strPath, FileMode.Create);
                             System.IO.BinaryWriter writer = new System.IO.BinaryWriter(k);
@@ -1472,7 +1472,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         {
                             if (m_objAttachments != null)
                             {
-                                Marshal.ReleaseComObject(m_objAttachments);
+                                if (Marshal.IsComObject(m_objAttachments)) Marshal.ReleaseComObject(m_objAttachments);
                             }
                             m_objAttachments = null;
                         }
@@ -1779,7 +1779,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                 if (p_objNote.objNoteAttachment != null)
                 {
-                    string strPath = System.Environment.CurrentDirectory + "\\temp";
+                    string strPath = Path.Combine(System.Environment.CurrentDirectory, "temp");
                     int t = 0;
                     int m = p_objNote.objNoteAttachment.Length;
                     t = 0;
@@ -1787,10 +1787,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         try
                         {
-                            strPath = GetTempAttachmentPath(System.Environment.CurrentDirectory + "\\temp", objEncAttach.m_strAttachmentFileName);
-                            if (!File.Exists(System.Environment.CurrentDirectory + "\\temp"))
+                            strPath = GetTempAttachmentPath(Path.Combine(System.Environment.CurrentDirectory, "temp"), objEncAttach.m_strAttachmentFileName);
+                            if (!File.Exists(Path.Combine(System.Environment.CurrentDirectory, "temp")))
                             {
-                                System.IO.Directory.CreateDirectory(System.Environment.CurrentDirectory + "\\temp");
+                                System.IO.Directory.CreateDirectory(Path.Combine(System.Environment.CurrentDirectory, "temp"));
                             }
                             System.IO.FileStream k = new FileStream(strPath, FileMode.Create);
                             System.IO.BinaryWriter writer = new System.IO.BinaryWriter(k);
@@ -1943,7 +1943,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                 if (p_objJournal.objJrnlAttachment != null)
                 {
-                    string strPath = System.Environment.CurrentDirectory + "\\temp";
+                    string strPath = Path.Combine(System.Environment.CurrentDirectory, "temp");
                     int t = 0;
                     int m = p_objJournal.objJrnlAttachment.Length;
                     t = 0;
@@ -1951,10 +1951,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         try
                         {
-                            strPath = GetTempAttachmentPath(System.Environment.CurrentDirectory + "\\temp", objEncAttach.m_strAttachmentFileName);
-                            if (!File.Exists(System.Environment.CurrentDirectory + "\\temp"))
+                            strPath = GetTempAttachmentPath(Path.Combine(System.Environment.CurrentDirectory, "temp"), objEncAttach.m_strAttachmentFileName);
+                            if (!File.Exists(Path.Combine(System.Environment.CurrentDirectory, "temp")))
                             {
-                                System.IO.Directory.CreateDirectory(System.Environment.CurrentDirectory + "\\temp");
+                                System.IO.Directory.CreateDirectory(Path.Combine(System.Environment.CurrentDirectory, "temp"));
                             }
                             System.IO.FileStream k = new FileStream(strPath, FileMode.Create);
                             System.IO.BinaryWriter writer = new System.IO.BinaryWriter(k);
@@ -2318,7 +2318,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     bool m_attachmentisinlinepic = false;
                     int m_iProcessedInlineAttachmentCount = 0;
 
-                    string strPath = System.Environment.CurrentDirectory + "\\temp";
+                    string strPath = Path.Combine(System.Environment.CurrentDirectory, "temp");
                     int t = 0;
                     int m = p_objTask.objTaskAttachment.Length;
                     t = 0;
@@ -2381,7 +2381,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             {
                                 if (m_objAttachments != null)
                                 {
-                                    Marshal.ReleaseComObject(m_objAttachments);
+                                    if (Marshal.IsComObject(m_objAttachments)) Marshal.ReleaseComObject(m_objAttachments);
                                 }
                                 m_objAttachments = null;
                             }
@@ -2390,10 +2390,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                         {
                             try
                             {
-                                strPath = GetTempAttachmentPath(System.Environment.CurrentDirectory + "\\temp", objEncAttach.m_strAttachmentFileName);
-                                if (!File.Exists(System.Environment.CurrentDirectory + "\\temp"))
+                                strPath = GetTempAttachmentPath(Path.Combine(System.Environment.CurrentDirectory, "temp"), objEncAttach.m_strAttachmentFileName);
+                                if (!File.Exists(Path.Combine(System.Environment.CurrentDirectory, "temp")))
                                 {
-                                    System.IO.Directory.CreateDirectory(System.Environment.CurrentDirectory + "\\temp");
+                                    System.IO.Directory.CreateDirectory(Path.Combine(System.Environment.CurrentDirectory, "temp"));
                                 }
                                 System.IO.FileStream k = new FileStream(strPath, FileMode.Create);
                                 System.IO.BinaryWriter writer = new System.IO.BinaryWriter(k);
