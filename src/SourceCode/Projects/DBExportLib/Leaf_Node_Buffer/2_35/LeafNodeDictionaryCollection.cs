@@ -228,7 +228,7 @@ namespace PrinoVex.Recovery.Edb
                                             m_objLogFile.Error(ex2.StackTrace);
                                         }
                                     }
-                                    Marshal.ReleaseComObject(cat);
+                                    if (Marshal.IsComObject(cat)) Marshal.ReleaseComObject(cat);
                                     cat = null;
                                     m_blIsDBCreated = true;
                                 }                                
@@ -281,7 +281,7 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 if (cat != null)
                                 {
-                                    Marshal.ReleaseComObject(cat);
+                                    if (Marshal.IsComObject(cat)) Marshal.ReleaseComObject(cat);
                                 }
                                 cat = null;
                                 m_blIsDBCreated = true;
