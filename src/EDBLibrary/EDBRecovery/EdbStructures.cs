@@ -68,6 +68,8 @@ namespace PrinoVex.Recovery.Edb
     {
         Root = 0x0001,
         Leaf = 0x0002,
+        SpaceTree = 0x0020,
+        LongValue = 0x0080,
         New = 0x2000,
     }
 

@@ -314,7 +314,7 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_hshTableIDs"></param>
         /// <returns></returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool AddToCollection(int p_intPageNumber,
+        internal static bool AddToCollection(int p_intPageNumber,
             int p_intFDPNo, IntX p_ixFinalKey,
             ref Hashtable p_hshTableIDs)
         {

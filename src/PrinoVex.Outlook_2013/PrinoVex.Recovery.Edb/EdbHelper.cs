@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Text;
 using System.Runtime.CompilerServices;
+using System.Threading;
+using Oyster.Math;
 
 namespace PrinoVex.Recovery.Edb
 {
@@ -272,15 +274,179 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /// <summary>
-        /// Advance scan (page by page, several threads): not written yet, it belongs to the
-        /// advance-scan issue. Reports failure until then.
+        /// Advance scan: reads every page of the EDB with EdbEngine.g_intNoOfThreads threads and sorts the
+        /// leaf pages by their owning object (FDP) into EdbEngine.m_hshLeafPages, the long-value pages into
+        /// EdbEngine.m_hshLongValuePages; then reads the catalog, the mailboxes and the folders from those
+        /// pages, so that pages no longer reachable from a table's B-tree are read as well.
         /// </summary>
         /// <param name="p_blIsPublicFolder">Public store scan</param>
-        /// <returns>False</returns>
+        /// <returns>True when the store was read</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool ProcessAdvanceScan(bool p_blIsPublicFolder)
         {
-            return false;
+            bool bRetVal = false;
+            try
+            {
+                int intPageSize = EdbFileHeader.m_intPageSize;
+                // page 1 follows the database header and its shadow copy
+                long lngFirstPage = 2L * intPageSize;
+                long lngFileLength = new FileInfo(EdbEngine.m_strEdbPath).Length;
+                long lngPageCount = lngFileLength / intPageSize - 2;
+                long lngThreadShare = (lngPageCount + EdbEngine.g_intNoOfThreads - 1) / EdbEngine.g_intNoOfThreads * intPageSize;
+                ManualResetEvent[] arrDoneEvents = new ManualResetEvent[EdbEngine.g_intNoOfThreads];
+                m_lngPagesScanned = 0;
+                for (int intThread = 0; intThread < EdbEngine.g_intNoOfThreads; intThread++)
+                {
+                    long lngStart = lngFirstPage + intThread * lngThreadShare;
+                    arrDoneEvents[intThread] = new ManualResetEvent(false);
+                    ThreadPool.QueueUserWorkItem(new WaitCallback(ScanPages), new AdvScanThreadParam(lngStart,
+                        Math.Min(lngStart + lngThreadShare, lngFileLength),
+                        new FileStream(EdbEngine.m_strEdbPath, FileMode.Open, FileAccess.Read, FileShare.Read),
+                        arrDoneEvents[intThread]));
+                }
+                foreach (ManualResetEvent objDoneEvent in arrDoneEvents)
+                {
+                    while (objDoneEvent.WaitOne(500) == false)
+                    {
+                        UpdateScanStatus("Scanning pages", (int)(Interlocked.Read(ref m_lngPagesScanned) * 80 / lngPageCount));
+                    }
+                }
+                EdbEngine.SortAllKeysArrayLists(EdbEngine.m_hshLeafPages);
+                EdbEngine.SortAllKeysArrayLists(EdbEngine.m_hshLongValuePages);
+                UpdateScanStatus("Page scan complete", 80);
+
+                EdbTable objTableCatalog = new EdbTable();
+                EdbTable.m_hshEDBTable[CATALOG_OBJID] = objTableCatalog;
+                EdbTable.m_hshTabNameMap["MSysObjects"] = CATALOG_OBJID;
+                EdbEngine.ReadTableLeafPages("MSysObjects");
+                UpdateScanStatus("Catalog read complete", 85);
+
+                if (p_blIsPublicFolder == false)
+                {
+                    if (EdbTable.m_hshTabNameMap.ContainsKey("Mailbox") == false)
+                    {
+                        throw new EdbException((uint)EdbErrorCodes.MAILBOX_TABLE_NOT_FOUND, "Could find Mailbox repository");
+                    }
+                    EdbEngine.ReadTableLeafPages("Mailbox");
+                    UpdateScanStatus("Mailbox repository read complete", 90);
+                    foreach (EdbMailbox objEdbMailBox in EdbMailbox.hshMailbox.Values)
+                    {
+                        string strFoldersTable = "Folders-" + EdbMailbox.GetFormattedId(objEdbMailBox.strMailBoxId);
+                        if (EdbTable.m_hshTabNameMap.ContainsKey(strFoldersTable))
+                        {
+                            EdbEngine.ReadTableLeafPages(strFoldersTable);
+                        }
+                    }
+                }
+                else if (EdbTable.m_hshTabNameMap.ContainsKey("Folders") == false)
+                {
+                    throw new EdbException((uint)EdbErrorCodes.FOLDER_TABLE_NOT_FOUND, "Could find Folder repository");
+                }
+                //The public store and Exchange 2003/2007 private stores keep their folders in the one table "Folders"
+                if (EdbTable.m_hshTabNameMap.ContainsKey("Folders"))
+                {
+                    EdbEngine.ReadTableLeafPages("Folders");
+                }
+                UpdateScanStatus("Folder repository read complete.", 100);
+                bRetVal = true;
+            }
+            catch (EdbException)
+            {
+                throw;
+            }
+            catch (Exception genExc)
+            {
+                EdbEngine.m_objLogFile.Error(genExc.Message);
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
+            }
+            return bRetVal;
+        }
+        #endregion
+
+        #region "Private Functions"
+        /// <summary>
+        /// Object id of the catalog (MSysObjects): the FDP number its pages carry
+        /// </summary>
+        private const int CATALOG_OBJID = 2;
+
+        /// <summary>
+        /// Pages read so far by the advance scan threads
+        /// </summary>
+        private long m_lngPagesScanned;
+
+        /// <summary>
+        /// Raises updateScanStatus
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateScanStatus(string p_strMessage, int p_intPercentage)
+        {
+            if (updateScanStatus != null)
+            {
+                updateScanStatus(p_strMessage, p_intPercentage);
+            }
+        }
+
+        /// <summary>
+        /// Advance scan thread: reads the pages of its share of the file and adds each leaf page, keyed by
+        /// the key of its first record, to the pages of its FDP (long-value pages apart).
+        /// </summary>
+        /// <param name="p_objParam">AdvScanThreadParam of the thread</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ScanPages(object p_objParam)
+        {
+            AdvScanThreadParam objParam = (AdvScanThreadParam)p_objParam;
+            BinaryReader objReader = new BinaryReader(objParam.FileStream);
+            byte[] btTag = new byte[4];
+            Int16 i16RecOffset = 0;
+            Int16 i16TagFlg = 0;
+            Int16 i16RecSize = 0;
+            try
+            {
+                B_PlusTree objTree = new B_PlusTree();
+                EdbTable objTable = new EdbTable();
+                for (long lngOffset = objParam.StartOffset; lngOffset < objParam.EndOffset; lngOffset += EdbFileHeader.m_intPageSize)
+                {
+                    int intPageNo = (int)(lngOffset / EdbFileHeader.m_intPageSize) - 1;
+                    try
+                    {
+                        EdbPage objPage = GetEdbPageInstance(objReader, intPageNo);
+                        if ((objPage.m_pgHead.Flags & ((int)EdbPageFlgs.Leaf | (int)EdbPageFlgs.New | (int)EdbPageFlgs.SpaceTree))
+                                == ((int)EdbPageFlgs.Leaf | (int)EdbPageFlgs.New) && objPage.m_pgHead.TagMicFree > 1)
+                        {
+                            //tag 0 holds the common key prefix, tag 1 the first record
+                            Array.Copy(objPage.pageBody, EdbFileHeader.m_intPgBodySize - 4, btTag, 0, 4);
+                            EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize);
+                            string strCommonKey = objTree.GetCommonPageKey(ref objPage.pageBody, i16RecOffset, i16TagFlg, i16RecSize);
+                            Array.Copy(objPage.pageBody, EdbFileHeader.m_intPgBodySize - 8, btTag, 0, 4);
+                            EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize);
+                            IntX ixPageKey = IntX.Parse(objTable.GetLocalPageKey(ref objPage, ref i16RecOffset, ref i16TagFlg, ref i16RecSize, ref strCommonKey), 16);
+                            if ((objPage.m_pgHead.Flags & (int)EdbPageFlgs.LongValue) == (int)EdbPageFlgs.LongValue)
+                            {
+                                EdbEngine.AddToCollection(intPageNo, objPage.m_pgHead.FDPno, ixPageKey, ref EdbEngine.m_hshLongValuePages);
+                            }
+                            else
+                            {
+                                EdbEngine.AddToCollection(intPageNo, objPage.m_pgHead.FDPno, ixPageKey, ref EdbEngine.m_hshLeafPages);
+                            }
+                        }
+                    }
+                    catch (Exception genExc)
+                    {
+                        EdbEngine.m_objLogFile.Error("Error reading page " + intPageNo + ": " + genExc.Message);
+                    }
+                    Interlocked.Increment(ref m_lngPagesScanned);
+                }
+            }
+            catch (Exception genExc)
+            {
+                EdbEngine.m_objLogFile.Error(genExc.Message);
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
+            }
+            finally
+            {
+                objReader.Close();
+                objParam.DoneEvent.Set();
+            }
         }
         #endregion
     }
