@@ -155,6 +155,8 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         private void ExportMailboxes(object sender, ExportClickedEventArgs ce)
         {            
+            m_hshSelectedMailboxes = ce.m_hshMailboxes;
+            IsExportToExchange = ce.m_arlMailboxesServer != null;
             objExportOptions.Visible = false;
             objExportToExchange.Visible = false;
 
@@ -166,8 +168,8 @@ namespace PrinoVex.Recovery.EDB.Controls
                 
                 strRandomExportDirName = ConfigurationManager.ExportDirectoryName + "_" + dtDate.Day.ToString() + "_" + dtDate.Month.ToString() + "_" + dtDate.Year + "_" + dtDate.Hour + "_" + dtDate.Minute + "_" + dtDate.Second;
 
-                System.IO.Directory.CreateDirectory(objExportOptions.m_strDestination + "\\" + strRandomExportDirName);
-                objExportProgress = new ExportProgress(objExportOptions.m_strDestination + "\\" +strRandomExportDirName, IsPublicStore);
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(objExportOptions.m_strDestination, strRandomExportDirName));
+                objExportProgress = new ExportProgress(System.IO.Path.Combine(objExportOptions.m_strDestination, strRandomExportDirName), IsPublicStore);
             }
             else
             {
