@@ -104,7 +104,7 @@ namespace PrinoVex.Recovery.EDB.Controls
                     OutlookView.m_objLogFile.Error(ex.Message);
                     OutlookView.m_objLogFile.Error(ex.StackTrace);
                 }
-                UpdateRow(blExported ? "Completed" : (EdbEngineExporter.m_boolStopExport ? "Stopped" : "Failed"), null);
+                UpdateRow(EdbEngineExporter.m_boolStopExport ? "Stopped" : (blExported ? "Completed" : "Failed"), null);
                 m_iCurrentRow++;
             }
         }
