@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PrinoVex.Recovery.Edb;
+using PrinoVex.Recovery.EDB.Controls;
+using PrinoVex.Recovery.EDB.Presentation;
+using PrinoVex.UIFramework;
+using Xunit;
+
+namespace EdbConverter.Tests
+{
+    /// <summary>The export view's progress control on a scanned sample store, exporting to PST files.</summary>
+    [Collection("EDB engine")]
+    public class ExportProgressTests : IDisposable
+    {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
+        readonly Form form = new Form();
+        readonly List<string> alerts = new List<string>();
+
+        public ExportProgressTests()
+        {
+            Settings.decryptConfigSection("appSettings", typeof(Frmain).Assembly.Location);
+            ConfigurationManager.ReadConfigFile();
+            Directory.CreateDirectory(dir);
+            EdbEngine.CloseEDBEngine();
+            Assert.True(EdbEngine.CreateEdbInstance(EdbSample.WritePrivate(dir, 8192), null).InitPrivateStore());
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            EdbEngine.CloseEDBEngine();
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>Ticks every folder of the mailboxes, as ticking a mailbox in the tree does.</summary>
+        static Hashtable Tick(params string[] mailboxIds)
+        {
+            Hashtable ticked = new Hashtable();
+            foreach (string id in mailboxIds)
+            {
+                EdbMailbox mailbox = (EdbMailbox)EdbMailbox.hshMailbox[id];
+                ticked[mailbox.strMailBoxName] = mailbox.MailBoxFolders.Keys.Cast<string>().ToList();
+            }
+            return ticked;
+        }
+
+        /// <summary>Shows the control with a row per mailbox (as ExportView fills it) and starts the export.</summary>
+        ExportProgress Start(Hashtable ticked)
+        {
+            ExportProgress progress = new ExportProgress(dir, false);
+            form.Controls.Add(progress);
+            form.Show();
+            foreach (string name in ticked.Keys)
+                progress.dataGridViewExport.Rows.Add(name, null, "0", "0", "0", "0", "0", "0");
+            progress.StartExport(ticked, (OutlookView)null);
+            return progress;
+        }
+
+        /// <summary>Runs the UI until the export ends, answering its alerts.</summary>
+        void RunToEnd(ExportProgress progress)
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form alert = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (alert == null) return;
+                alerts.Add(alert.Text);
+                alert.Close();
+            };
+            timer.Start();
+            DateTime deadline = DateTime.Now.AddMinutes(2);
+            while (progress.backgroundWorkerForExport.IsBusy && DateTime.Now < deadline)
+                Application.DoEvents();
+            for (deadline = DateTime.Now.AddSeconds(1); DateTime.Now < deadline; )
+                Application.DoEvents();
+            timer.Dispose();
+        }
+
+        static string[] Cells(DataGridViewRow row)
+        {
+            return row.Cells.Cast<DataGridViewCell>().Skip(1).Select(c => (string)c.Value).ToArray();
+        }
+
+        [Fact]
+        public void ExportsTheTickedMailboxToPstAndCountsItsItems()
+        {
+            ExportProgress progress = Start(Tick(EdbSample.MailboxA));
+            RunToEnd(progress);
+
+            Assert.Equal(new[] { "Completed", (1 + EdbSample.SentCount).ToString(), "1", "1", "1", "1", "1" }, Cells(progress.dataGridViewExport.Rows[0]));
+            Assert.Equal(new[] { "PRINOVEX " + PrinoVex.Recovery.EDB.Message.PRODUCT_NAME }, alerts);
+            Assert.Equal(new[] { "Alice Archer.pst" }, Directory.GetFiles(dir, "*.pst").Select(Path.GetFileName));
+            string inbox = Path.Combine(dir, "Alice Archer.pst.folders", "Top of Personal Folders", "Inbox");
+            Assert.Contains("Quarterly report", File.ReadAllText(Directory.GetFiles(inbox, "#0*.txt").Single()));
+        }
+
+        [Fact]
+        public void StopExportStopsTheExport()
+        {
+            ExportProgress progress = Start(Tick(EdbSample.MailboxA, EdbSample.MailboxB));
+            progress.dataGridViewExport.CellValueChanged += delegate (object sender, DataGridViewCellEventArgs e)
+            {
+                if (e.ColumnIndex >= 2) progress.StopExport();
+            };
+            RunToEnd(progress);
+
+            Assert.Empty(alerts);
+            Assert.Equal("Stopped", progress.dataGridViewExport.Rows[0].Cells[1].Value);
+            Assert.Null(progress.dataGridViewExport.Rows[1].Cells[1].Value);
+            Assert.Single(Directory.GetFiles(dir, "*.pst"));
+        }
+    }
+}
