@@ -604,8 +604,7 @@ namespace PrinoVex.Recovery.EDB.Controls
                 if ((m_strDestinationPath != null) && (m_strDestinationPath != ""))
                 {
 
-                    Thread objThForExportToMail = new Thread(ExportMailboxes);
-                    objThForExportToMail.Start();
+                    this.BeginInvoke(new ExportMailboxesDel(ExportMailboxes));
                 }  
                 #endregion
             }
