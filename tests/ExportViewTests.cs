@@ -12,25 +12,36 @@ using Xunit;
 
 namespace EdbConverter.Tests
 {
-    /// <summary>The export view's progress control on a scanned sample store, exporting to PST files.</summary>
+    /// <summary>The export view and its progress control on a scanned sample store, exporting to PST files.
+    /// A timer answers the alerts (message boxes) and records their captions.</summary>
     [Collection("EDB engine")]
-    public class ExportProgressTests : IDisposable
+    public class ExportViewTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "export-" + Guid.NewGuid().ToString("N"));
         readonly Form form = new Form();
         readonly List<string> alerts = new List<string>();
+        readonly Timer answer = new Timer { Interval = 50 };
 
-        public ExportProgressTests()
+        public ExportViewTests()
         {
             Settings.decryptConfigSection("appSettings", typeof(Frmain).Assembly.Location);
             ConfigurationManager.ReadConfigFile();
             Directory.CreateDirectory(dir);
             EdbEngine.CloseEDBEngine();
             Assert.True(EdbEngine.CreateEdbInstance(EdbSample.WritePrivate(dir, 8192), null).InitPrivateStore());
+            answer.Tick += delegate
+            {
+                Form alert = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (alert == null) return;
+                alerts.Add(alert.Text);
+                alert.Close();
+            };
+            answer.Start();
         }
 
         public void Dispose()
         {
+            answer.Dispose();
             form.Dispose();
             EdbEngine.CloseEDBEngine();
             Directory.Delete(dir, true);
@@ -60,24 +71,14 @@ namespace EdbConverter.Tests
             return progress;
         }
 
-        /// <summary>Runs the UI until the export ends, answering its alerts.</summary>
-        void RunToEnd(ExportProgress progress)
+        /// <summary>Runs the UI until the export and its closing alert are over.</summary>
+        static void RunToEnd(ExportProgress progress)
         {
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += delegate
-            {
-                Form alert = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
-                if (alert == null) return;
-                alerts.Add(alert.Text);
-                alert.Close();
-            };
-            timer.Start();
             DateTime deadline = DateTime.Now.AddMinutes(2);
             while (progress.backgroundWorkerForExport.IsBusy && DateTime.Now < deadline)
                 Application.DoEvents();
             for (deadline = DateTime.Now.AddSeconds(1); DateTime.Now < deadline; )
                 Application.DoEvents();
-            timer.Dispose();
         }
 
         static string[] Cells(DataGridViewRow row)
@@ -112,6 +113,31 @@ namespace EdbConverter.Tests
             Assert.Equal("Stopped", progress.dataGridViewExport.Rows[0].Cells[1].Value);
             Assert.Null(progress.dataGridViewExport.Rows[1].Cells[1].Value);
             Assert.Single(Directory.GetFiles(dir, "*.pst"));
+        }
+
+        /// <summary>The view as the main window opens it; closing it at the first count asks (the answer is not
+        /// "No") and stops the export: no second PST and no closing alert.</summary>
+        [Fact]
+        public void ClosingTheViewDuringAnExportAsksAndStopsIt()
+        {
+            using (Frmain main = new Frmain())
+            using (ExportView view = new ExportView(main, false, Tick(EdbSample.MailboxA, EdbSample.MailboxB), dir, null))
+            {
+                ExportProgress progress = null;
+                view.ControlAdded += delegate (object sender, ControlEventArgs e)
+                {
+                    progress = (ExportProgress)e.Control;
+                    progress.dataGridViewExport.CellValueChanged += delegate (object s, DataGridViewCellEventArgs c)
+                    {
+                        if (c.ColumnIndex >= 2 && view.Visible) view.Close();
+                    };
+                };
+                view.ShowDialog();
+                RunToEnd(progress);
+
+                Assert.Equal(new[] { "PRINOVEX " + PrinoVex.Recovery.EDB.Message.PRODUCT_NAME }, alerts);
+                Assert.Single(Directory.GetFiles(dir, "*.pst"));
+            }
         }
     }
 }
