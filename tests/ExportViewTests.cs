@@ -59,15 +59,19 @@ namespace EdbConverter.Tests
             return ticked;
         }
 
-        /// <summary>Shows the control with a row per mailbox (as ExportView fills it) and starts the export.</summary>
-        ExportProgress Start(Hashtable ticked)
+        /// <summary>Shows the control with a row per mailbox (as ExportView fills it) and starts the export: to PST
+        /// files in dir, or with accounts to their Exchange mailboxes.</summary>
+        ExportProgress Start(Hashtable ticked, ArrayList accounts = null)
         {
-            ExportProgress progress = new ExportProgress(dir, false);
+            ExportProgress progress = new ExportProgress(accounts == null ? dir : "", false);
             form.Controls.Add(progress);
             form.Show();
             foreach (string name in ticked.Keys)
                 progress.dataGridViewExport.Rows.Add(name, null, "0", "0", "0", "0", "0", "0");
-            progress.StartExport(ticked, (OutlookView)null);
+            if (accounts == null)
+                progress.StartExport(ticked, (OutlookView)null);
+            else
+                progress.StartExport(ticked, accounts);
             return progress;
         }
 
@@ -113,6 +117,30 @@ namespace EdbConverter.Tests
             Assert.Equal("Stopped", progress.dataGridViewExport.Rows[0].Cells[1].Value);
             Assert.Null(progress.dataGridViewExport.Rows[1].Cells[1].Value);
             Assert.Single(Directory.GetFiles(dir, "*.pst"));
+        }
+
+        /// <summary>To the Exchange mailbox of the account typed for the mailbox: the directory stand-in (started by
+        /// RunTests) gives bob's legacyExchangeDN and server EXCH01, the Redemption stand-in's server keeps his store.</summary>
+        [Fact]
+        public void WithAccountsExportsToTheirExchangeMailboxes()
+        {
+            string server = Path.Combine(dir, "EXCH01");
+            string bob = Path.Combine(server, "/o=PrinoVex/ou=Exchange Administrative Group (FYDIBOHF23SPDLT)/cn=Recipients/cn=bob".Replace("/", "%2F"));
+            Directory.CreateDirectory(bob);
+            Environment.SetEnvironmentVariable("REDEMPTION_EXCHANGE_SERVER", server);
+            try
+            {
+                ExportProgress progress = Start(Tick(EdbSample.MailboxA), new ArrayList { "bob" });
+                RunToEnd(progress);
+
+                Assert.Equal(new[] { "Completed", (1 + EdbSample.SentCount).ToString(), "1", "1", "1", "1", "1" }, Cells(progress.dataGridViewExport.Rows[0]));
+                string inbox = Path.Combine(bob, "Top of Information Store", "Inbox");
+                Assert.Contains("Quarterly report", File.ReadAllText(Directory.GetFiles(inbox, "#0*.txt").Single()));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("REDEMPTION_EXCHANGE_SERVER", null);
+            }
         }
 
         /// <summary>The view as the main window opens it; closing it at the first count asks (the answer is not
