@@ -94,12 +94,12 @@ namespace PrinoVex.Recovery.EDB.Controls
             this.textBoxDestination.Location = new System.Drawing.Point(80, 11);
             this.textBoxDestination.Name = "textBoxDestination";
             this.textBoxDestination.ReadOnly = true;
-            this.textBoxDestination.Size = new System.Drawing.Size(300, 20);
+            this.textBoxDestination.Size = new System.Drawing.Size(250, 20);
             this.textBoxDestination.TabIndex = 2;
             // 
             // buttonBrowse
             // 
-            this.buttonBrowse.Location = new System.Drawing.Point(386, 9);
+            this.buttonBrowse.Location = new System.Drawing.Point(336, 9);
             this.buttonBrowse.Name = "buttonBrowse";
             this.buttonBrowse.Size = new System.Drawing.Size(75, 25);
             this.buttonBrowse.TabIndex = 3;
@@ -109,7 +109,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             // buttonExport
             // 
             this.buttonExport.Enabled = false;
-            this.buttonExport.Location = new System.Drawing.Point(468, 5);
+            this.buttonExport.Location = new System.Drawing.Point(418, 5);
             this.buttonExport.Name = "buttonExport";
             this.buttonExport.Size = new System.Drawing.Size(125, 31);
             this.buttonExport.TabIndex = 4;
@@ -118,7 +118,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             // 
             // buttonExportToExchange
             // 
-            this.buttonExportToExchange.Location = new System.Drawing.Point(599, 5);
+            this.buttonExportToExchange.Location = new System.Drawing.Point(549, 5);
             this.buttonExportToExchange.Name = "buttonExportToExchange";
             this.buttonExportToExchange.Size = new System.Drawing.Size(160, 31);
             this.buttonExportToExchange.TabIndex = 5;
