@@ -46,6 +46,10 @@ namespace PrinoVex.Recovery.EDB.Presentation
                 OpenEdbFile();
             else if (sender == menuClose)
                 CloseEdbFile();
+            else if (sender == menuSavePst)
+                ExportSelection(true);
+            else if (sender == menuExportExchange)
+                ExportSelection(false);
             else if (sender == menuAbout)
                 Util.ShowAlert(ConfigurationManager.Company_Name, ConfigurationManager.Title,
                     ConfigurationManager.Title + " " + ConfigurationManager.AppVersion + "\r\n" +
@@ -121,6 +125,33 @@ namespace PrinoVex.Recovery.EDB.Presentation
             menuClose.Enabled = menuSavePst.Enabled = menuExportExchange.Enabled = false;
             statusLabel.Text = "";
             progressBar.Value = 0;
+        }
+
+        private void ExportSelection(bool p_blToFolder)
+        {
+            string strDestination = "";
+            if (p_blToFolder)
+            {
+                using (FolderBrowserDialog dlg = new FolderBrowserDialog())
+                {
+                    dlg.Description = "Select the folder for the PST files";
+                    if (dlg.ShowDialog(this) != DialogResult.OK)
+                        return;
+                    strDestination = dlg.SelectedPath;
+                }
+            }
+            using (ExportView objExportView = new ExportView(this, isPublicStore, outlookView.m_hshMailboxFolders, strDestination, outlookView))
+            {
+                if (ExportClicked != null)
+                {
+                    ExportClickedEventArgs ce = new ExportClickedEventArgs();
+                    ce.m_boolExportClicked = true;
+                    ce.m_objOutLookViewInstance = outlookView;
+                    ExportClicked(this, ce);
+                }
+                objExportView.ShowDialog(this);
+            }
+            ExportClicked = null;
         }
     }
 }
