@@ -31,12 +31,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             {
                 foreach (EdbMailbox objMailbox in EdbMailbox.hshMailbox.Values)
                 {
-                    string strMailboxName = objMailbox.strMailBoxName;
-                    if (strMailboxName.StartsWith("Mailbox"))
-                    {
-                        strMailboxName = strMailboxName.Replace("Mailbox - ", "");
-                    }
-                    strMailboxName = strMailboxName.Replace("\0", "");
+                    string strMailboxName = GetMailboxNodeText(objMailbox);
 
                     TreeNode objMailboxNode = new TreeNode(strMailboxName, (int)TreeImageTag.MAILBOX, (int)TreeImageTag.MAILBOX);
                     objMailboxNode.Tag = NewTagProperties(objMailbox.alistSubFolderIds.Count > 0 ? objMailbox.alistSubFolderIds[0].ToString() : "", objMailbox.strMailBoxId, strMailboxName);
@@ -54,6 +49,19 @@ namespace PrinoVex.Recovery.EDB.Controls
                 }
             }
             rootNode.Expand();
+        }
+
+        /// <summary>
+        /// The mailbox's name as its node shows it (cleaned as CheckAllFolders does); m_hshMailboxFolders is keyed by it.
+        /// </summary>
+        internal static string GetMailboxNodeText(EdbMailbox p_objMailbox)
+        {
+            string strMailboxName = p_objMailbox.strMailBoxName;
+            if (strMailboxName.StartsWith("Mailbox"))
+            {
+                strMailboxName = strMailboxName.Replace("Mailbox - ", "");
+            }
+            return strMailboxName.Replace("\0", "");
         }
 
         /// <summary>

@@ -118,13 +118,13 @@ namespace PrinoVex.Recovery.EDB.Controls
         }
 
         /// <summary>
-        /// Finds the mailbox of a name as the tree shows it (without "Mailbox -" and "\0").
+        /// Finds the mailbox of a name as the tree shows it.
         /// </summary>
         private EdbMailbox GetMailbox(string p_strMailboxName)
         {
             foreach (EdbMailbox objMailbox in EdbMailbox.hshMailbox.Values)
             {
-                if (objMailbox.strMailBoxName.Replace("Mailbox -", "").Replace("\0", "").Trim().Equals(p_strMailboxName.Trim()))
+                if (OutlookView.GetMailboxNodeText(objMailbox).Equals(p_strMailboxName))
                 {
                     return objMailbox;
                 }
