@@ -15,12 +15,15 @@ namespace EdbConverter.Tests
             using (FileFormatSelector dialog = new FileFormatSelector())
             {
                 dialog.Show();
+                Button ok = (Button)dialog.Controls.Find("OKButton", true)[0];
+                Assert.True(ok.Visible);
+                Assert.True(dialog.ClientRectangle.Contains(dialog.RectangleToClient(ok.RectangleToScreen(ok.ClientRectangle))));
                 dialog.Close();
                 Assert.True(dialog.Visible);
 
                 ((RadioButton)dialog.Controls.Find("rad32BitFormat", true)[0]).Checked = true;
                 ((RadioButton)dialog.Controls.Find("rad64BitFormat", true)[0]).Checked = true;
-                ((Button)dialog.Controls.Find("OKButton", true)[0]).PerformClick();
+                ok.PerformClick();
 
                 Assert.False(dialog.Visible);
                 Assert.Equal(FileFormat._64BitFormat, dialog.FileFormat);

@@ -57,6 +57,33 @@ namespace EdbConverter.Tests
             Directory.Delete(dir, true);
         }
 
+        [Fact]
+        public void HelpVisitWebsiteHandsTheWebsiteAddressToXdgOpen()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "xdg-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string script = Path.Combine(dir, "xdg-open"), record = Path.Combine(dir, "opened");
+            File.WriteAllText(script, "#!/bin/sh\necho \"$1\" > \"" + record + ".tmp\" && mv \"" + record + ".tmp\" \"" + record + "\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+            string path = System.Environment.GetEnvironmentVariable("PATH");
+            System.Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            try
+            {
+                using (Frmain form = new Frmain())
+                {
+                    ToolStripMenuItem help = form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Help");
+                    help.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Visit Website").PerformClick();
+                    for (int i = 0; i < 250 && !File.Exists(record); i++) Thread.Sleep(20);
+                    Assert.Equal(Settings.GetSettingValue("Website"), File.ReadAllText(record).Trim());
+                }
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("PATH", path);
+                Directory.Delete(dir, true);
+            }
+        }
+
         static IEnumerable<Control> Descendants(Control parent)
         {
             foreach (Control c in parent.Controls)

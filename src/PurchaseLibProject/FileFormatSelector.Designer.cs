@@ -69,6 +69,7 @@ namespace PrinoVex.Recovery.EdbExportLib
             this.panel1.Controls.Add(this.OKButton);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel1.Name = "panel1";
+            this.panel1.Size = new System.Drawing.Size(344, 34);
             this.panel1.TabIndex = 1;
             // 
             // OKButton

@@ -23,7 +23,10 @@ namespace PrinoVex.Gadgets
         {
             try
             {
-                Process.Start(url);
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    Process.Start(new ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false });
+                else
+                    Process.Start(url);
             }
             catch (Exception)
             {
