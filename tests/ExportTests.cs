@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using PrinoVex.Recovery.Edb;
 using PrinoVex.Recovery.EdbExportLib;
+using Redemption;
 using Xunit;
 
 namespace EdbConverter.Tests
@@ -113,6 +116,77 @@ namespace EdbConverter.Tests
             string top = Path.Combine(Root("Public Folder.pst"), "IPM_SUBTREE");
             Assert.Contains("Subject: Holiday schedule", Item(Path.Combine(top, "Company News")));
             Assert.Contains("Subject: Old news", Item(Path.Combine(top, "Projects", "Archive")));
+        }
+
+        /// <summary>The exports without a folder list (every folder) and the split export report a finished export as done.</summary>
+        [Fact]
+        public void ExportsOfWholeStoresReportSuccess()
+        {
+            EdbMailbox alice = ScanAlice();
+            Assert.True(new EdbEngineExporter().ExportMailboxToPST(ref alice, Path.Combine(dir, "out")));
+            Assert.Contains("Subject: Quarterly report", Item(Path.Combine(Root("Alice Archer.pst"), "Inbox")));
+            Assert.True(new EdbEngineExporter().ExportMailboxToPSTCheckedFolderSplit(ref alice, Path.Combine(dir, "out"), Ids(alice), 20, new Queue<string>()));
+
+            EdbEngine.CloseEDBEngine();
+            Assert.True(EdbEngine.CreateEdbInstance(EdbSample.WritePublic(dir, 8192), null).InitPublicStore());
+            Assert.True(new EdbEngineExporter().ExportPublicFolderToPST((EDBPublicFolder)EDBPublicFolder.hshEDBPublicFolder[0], Path.Combine(dir, "out")));
+        }
+
+        /// <summary>A second export of the public folders to Exchange by the same exporter writes its posts again
+        /// (the directory stand-in gives bob's mailbox on EXCH01; the items pass through a temporary folder there).</summary>
+        [Fact]
+        public void SecondPublicExportToExchangeWritesItsItemsAgain()
+        {
+            Assert.True(EdbEngine.CreateEdbInstance(EdbSample.WritePublic(dir, 8192), null).InitPublicStore());
+            EDBPublicFolder store = (EDBPublicFolder)EDBPublicFolder.hshEDBPublicFolder[0];
+            List<string> ids = store.PublicFolders.Values.Cast<EdbFolder>().Select(f => f.strFolderID).ToList();
+            string server = Path.Combine(dir, "EXCH01");
+            Directory.CreateDirectory(Path.Combine(server, "/o=PrinoVex/ou=Exchange Administrative Group (FYDIBOHF23SPDLT)/cn=Recipients/cn=bob".Replace("/", "%2F")));
+            Directory.CreateDirectory(Path.Combine(server, "Public Folders"));
+            Environment.SetEnvironmentVariable("REDEMPTION_EXCHANGE_SERVER", server);
+            try
+            {
+                EdbEngineExporter exporter = new EdbEngineExporter();
+                Assert.True(exporter.ExportPublicFoldersToExchange("bob", store, ids));
+                Assert.True(exporter.ExportPublicFoldersToExchange("bob", store, ids));
+
+                string[] posts = Directory.GetFiles(Path.Combine(server, "Public Folders"), "#0*.txt", SearchOption.AllDirectories);
+                Assert.Equal(2, posts.Count(f => File.ReadAllText(f).Contains("Subject: Holiday schedule")));
+                Assert.Equal(2, posts.Count(f => File.ReadAllText(f).Contains("Subject: Old news")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("REDEMPTION_EXCHANGE_SERVER", null);
+            }
+        }
+
+        /// <summary>Items mapped directly: a recurrence without end under a day-first culture, a contact whose RTF
+        /// body is not RTF but which has an HTML body.</summary>
+        [Fact]
+        public void MapperKeepsNoEndRecurrenceAndHtmlNotes()
+        {
+            RDOFolder folder = new RDOSessionClass().LogonPstStore(Path.Combine(dir, "out", "map.pst"), 1, "map", null, null).IPMRootFolder;
+            EdbCalendar calendar = new EdbCalendar { Subject = "Weekly", RecurrenceType = 1, PatternEndDate = new DateTime(9999, 12, 31) };
+            RDOAppointmentItem appointment = (RDOAppointmentItem)folder.Items.Add(rdoItemType.olAppointmentItem);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                Assert.True(EdbRdoMapper.EdbCalendarToRDOAppointment(ref calendar, ref appointment));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            appointment.Save();
+            EdbContact contact = new EdbContact { strRTFBody = "not rtf", strHtmlBody = "<html><body>Met at the fair</body></html>" };
+            RDOContactItem item = (RDOContactItem)folder.Items.Add(rdoItemType.olContactItem);
+            Assert.True(EdbRdoMapper.EdbContactToRDOContact(ref contact, ref item));
+            item.Save();
+
+            string[] saved = Directory.GetFiles(Path.Combine(dir, "out", "map.pst.folders", "Top of Personal Folders"), "#0*.txt").OrderBy(f => f).Select(File.ReadAllText).ToArray();
+            Assert.Contains("RecurrencePattern.NoEndDate: True", saved[0]);
+            Assert.Contains("Met at the fair", saved[1]);
         }
 
         [Fact]

@@ -45,8 +45,26 @@ namespace EdbConverter.Tests
             Assert.Equal(alertCount + 1, alerts.Count);   // then Export: EXPORT_EXCH_VALIDATE
         }
 
-        // Types the account into the row of one selected mailbox, as the user does; returns the captions
-        // of the alerts shown (each one closed as it appears).
+        [Fact]
+        public void ChangedAccountReplacesTheValidatedOne()
+        {
+            ArrayList exported = null;
+            List<string> alerts = Run("bob alice", control =>
+                control.ExportMailboxesClicked += (sender, cee) => exported = cee.m_arlMailboxesServer,
+                (control, row) => control.btnExport.PerformClick());
+            Assert.Empty(alerts);
+            Assert.Equal(new object[] { "alice" }, exported.ToArray());
+
+            exported = null;
+            alerts = Run("bob zed", control =>
+                control.ExportMailboxesClicked += (sender, cee) => exported = cee.m_arlMailboxesServer,
+                (control, row) => control.btnExport.PerformClick());
+            Assert.Null(exported);
+            Assert.Single(alerts);   // zed is not in the directory; Export: EXPORT_EXCH_VALIDATE
+        }
+
+        // Types the account (or, space-separated, each account in turn) into the row of one selected mailbox,
+        // as the user does; returns the captions of the alerts shown (each one closed as it appears).
         static List<string> Run(string account, System.Action<ExportToExchange> subscribe, System.Action<ExportToExchange, DataGridViewRow> then)
         {
             Settings.decryptConfigSection("appSettings", typeof(Frmain).Assembly.Location);
@@ -67,9 +85,12 @@ namespace EdbConverter.Tests
                 closer.Start();
                 DataGridView grid = (DataGridView)control.Controls[0].Controls.Cast<Control>().First(c => c is DataGridView);
                 grid.CurrentCell = grid.Rows[0].Cells[1];
-                grid.BeginEdit(true);
-                grid.EditingControl.Text = account;
-                grid.EndEdit();
+                foreach (string typed in account.Split(' '))
+                {
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = typed;
+                    grid.EndEdit();
+                }
                 then(control, grid.Rows[0]);
             }
             return alerts;

@@ -143,6 +143,36 @@ namespace EdbConverter.Tests
             }
         }
 
+        /// <summary>Under another brand the view shows ExportingData; an export started from the options page
+        /// (its Export button's event) lists the mailboxes in it and exports them.</summary>
+        [Fact]
+        public void OtherBrandExportFromTheOptionsListsAndExportsTheMailboxes()
+        {
+            string brand = Settings.m_keyValueCollection["BrandName"].Value;
+            Settings.m_keyValueCollection["BrandName"].Value = "ACME";
+            try
+            {
+                using (Frmain main = new Frmain())
+                using (ExportView view = new ExportView(main, false))
+                {
+                    view.Show();
+                    System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                    ((ExportOptions)typeof(ExportView).GetField("objExportOptions", flags).GetValue(view)).m_strDestination = dir;
+                    typeof(ExportView).GetMethod("ExportMailboxes", flags, null, new[] { typeof(object), typeof(PrinoVex.Recovery.EDB.ExportClickedEventArgs) }, null)
+                        .Invoke(view, new object[] { this, new PrinoVex.Recovery.EDB.ExportClickedEventArgs { m_hshMailboxes = Tick(EdbSample.MailboxA) } });
+                    ExportProgress progress = view.Controls.OfType<ExportProgress>().Single();
+                    RunToEnd(progress);
+
+                    Assert.Equal("Alice Archer", progress.dataGridViewExport.Rows[0].Cells[0].Value);
+                    Assert.Equal("Completed", progress.dataGridViewExport.Rows[0].Cells[1].Value);
+                }
+            }
+            finally
+            {
+                Settings.m_keyValueCollection["BrandName"].Value = brand;
+            }
+        }
+
         /// <summary>The view as the main window opens it; closing it at the first count asks (the answer is not
         /// "No") and stops the export: no second PST and no closing alert.</summary>
         [Fact]

@@ -164,6 +164,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         m_objRDOSession.Logoff();
                     }
+                    blRetVal = true;
                 }
                 while (false);
             }
@@ -361,7 +362,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                              }
                              else
                              {
-                                blRetVal = true;
+                                blRetVal = false;
                                 break;
                              }
                         }
@@ -580,6 +581,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         m_objRDOSession.Logoff();
                     }
+                    blRetVal = true;
                 }
                 while (false);
             }
@@ -797,6 +799,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         m_objRDOSession.Logoff();
                     }
+                    blRetVal = true;
                 }
                 catch (Exception exc)
                 {
@@ -1498,6 +1501,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             blStoreFound = true;
                         }
                         //Get User Store
+                        blStoreFound = false;
                         foreach (RDOStore rdostore in objSession.Stores)
                         {
                             try
@@ -1761,6 +1765,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     if (System.Runtime.InteropServices.Marshal.IsComObject(m_objRDOPrivTempFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objRDOPrivTempFolder);
                 }
                 m_objRDOPrivTempFolder = null;
+                m_bIsTempFolderCreated = false;
                 //Release RDOSession
                 if (p_objSession != null)
                 {
@@ -2261,14 +2266,6 @@ namespace PrinoVex.Recovery.EdbExportLib
                 m_objLogFile.Debug(exc.Message);
                 m_objLogFile.Debug(exc.StackTrace);
                 return false;
-            }
-            finally
-            {
-                if (null != (object)p_ParentRDOFolderObj)
-                {
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_ParentRDOFolderObj)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_ParentRDOFolderObj);
-                    p_ParentRDOFolderObj = null;
-                }
             }
         }
 

@@ -41,11 +41,13 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         private void buttonBrowse_Click(object sender, EventArgs e)
         {
-            FolderBrowserDialog objFolderBrowser = new FolderBrowserDialog();
-            if (objFolderBrowser.ShowDialog(this) == DialogResult.OK)
+            using (FolderBrowserDialog objFolderBrowser = new FolderBrowserDialog())
             {
-                m_strDestination = textBoxDestination.Text = objFolderBrowser.SelectedPath;
-                buttonExport.Enabled = true;
+                if (objFolderBrowser.ShowDialog(this) == DialogResult.OK)
+                {
+                    m_strDestination = textBoxDestination.Text = objFolderBrowser.SelectedPath;
+                    buttonExport.Enabled = true;
+                }
             }
         }
 

@@ -169,11 +169,12 @@ namespace PrinoVex.Recovery.EDB.Controls
                 strRandomExportDirName = ConfigurationManager.ExportDirectoryName + "_" + dtDate.Day.ToString() + "_" + dtDate.Month.ToString() + "_" + dtDate.Year + "_" + dtDate.Hour + "_" + dtDate.Minute + "_" + dtDate.Second;
 
                 System.IO.Directory.CreateDirectory(System.IO.Path.Combine(objExportOptions.m_strDestination, strRandomExportDirName));
-                objExportProgress = new ExportProgress(System.IO.Path.Combine(objExportOptions.m_strDestination, strRandomExportDirName), IsPublicStore);
+                objExportProgress = Company_Name.ToUpper() == "PRINOVEX" ? new ExportProgress(System.IO.Path.Combine(objExportOptions.m_strDestination, strRandomExportDirName), IsPublicStore)
+                    : objExportData = new ExportingData(System.IO.Path.Combine(objExportOptions.m_strDestination, strRandomExportDirName), IsPublicStore);
             }
             else
             {
-                objExportProgress = new ExportProgress("", IsPublicStore);
+                objExportProgress = Company_Name.ToUpper() == "PRINOVEX" ? new ExportProgress("", IsPublicStore) : objExportData = new ExportingData("", IsPublicStore);
             }
             AddSelectedMailboxesToExportGrid();
 
@@ -354,7 +355,10 @@ namespace PrinoVex.Recovery.EDB.Controls
                 {
                     try
                     {
-                        objExportToExchange.m_objOutLookView = ce.m_objOutLookViewInstance;
+                        if (objExportToExchange != null)
+                        {
+                            objExportToExchange.m_objOutLookView = ce.m_objOutLookViewInstance;
+                        }
                         objExportOptions.m_objOutLookView = ce.m_objOutLookViewInstance;
                         EdbFolder objFolder = new EdbFolder();
                         objFolder.strFolderName = "Public Folder";

@@ -1319,12 +1319,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     try
                     {
-                        if (p_objContact.strRTFBody != null)
+                        if (p_objContact.strRTFBody != null && p_objContact.strRTFBody.StartsWith("{\\rtf"))
                         {
-                            if (p_objContact.strRTFBody.StartsWith("{\\rtf"))
-                            {
-                                p_rdoContObj.RTFBody = p_objContact.strRTFBody;
-                            }
+                            p_rdoContObj.RTFBody = p_objContact.strRTFBody;
                         }
                         else if (p_objContact.strHtmlBody != null)
                         {
@@ -1483,6 +1480,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 if (p_objCalendar.Attendees != null && p_objCalendar.Attendees.Count > 0)
                 {
                     int i = 0;
+                    int iRecipient = 0;
                     for (i = 0; i < p_objCalendar.Attendees.Count; i++)
                     {
                         try
@@ -1493,6 +1491,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             {
                                 continue;
                             }
+                            iRecipient++;
 
                             if (i == 0 && !string.IsNullOrEmpty(m_objAttendee.Name))
                             {
@@ -1514,21 +1513,21 @@ namespace PrinoVex.Recovery.EdbExportLib
                                 !string.IsNullOrEmpty(m_objAttendee.EmailID) &&
                                  m_objAttendee.EmailID.IndexOf("@") != -1)
                             {
-                                p_rdoAppObj.Recipients[i + 1].Address = m_objAttendee.EmailID;
+                                p_rdoAppObj.Recipients[iRecipient].Address = m_objAttendee.EmailID;
                                 isResolveNeeded = false;
                             }
                             if (i == 0)
                             {
-                                p_rdoAppObj.Recipients[i + 1].set_Fields
+                                p_rdoAppObj.Recipients[iRecipient].set_Fields
                                     ("http://schemas.microsoft.com/mapi/proptag/0x5FFD0003", 0x0002);
                             }
 
-                            p_rdoAppObj.Recipients[i + 1].set_Fields
+                            p_rdoAppObj.Recipients[iRecipient].set_Fields
                                 ("http://schemas.microsoft.com/mapi/proptag/0x0C150003", m_objAttendee.AttendeeType);
 
                             if (isResolveNeeded && !string.IsNullOrEmpty(m_objAttendee.EmailID))
                             {
-                                p_rdoAppObj.Recipients[i + 1].set_Fields
+                                p_rdoAppObj.Recipients[iRecipient].set_Fields
                                     ("http://schemas.microsoft.com/mapi/proptag/0x3003001E", m_objAttendee.EmailID);
                             }
 
@@ -1625,7 +1624,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                         try
                         {
-                            if (p_objCalendar.StartTime != DateTime.Parse("9/1/4500 5:29:00 AM"))
+                            if (p_objCalendar.StartTime != DateTime.Parse("9/1/4500 5:29:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                             {
                                 p_rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040",
                                                                            p_objCalendar.StartTime);
@@ -1640,7 +1639,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                         try
                         {
-                            if (p_objCalendar.EndTime != DateTime.Parse("9/1/4500 5:29:00 AM"))
+                            if (p_objCalendar.EndTime != DateTime.Parse("9/1/4500 5:29:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                             {
                                 p_rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040",
                                                                          p_objCalendar.EndTime);
@@ -1655,7 +1654,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                         try
                         {
-                            if (p_objCalendar.PatternStartDate != DateTime.Parse("9/1/4500 5:29:00 AM"))
+                            if (p_objCalendar.PatternStartDate != DateTime.Parse("9/1/4500 5:29:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                             {
                                 p_rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040",
                                                                                 p_objCalendar.PatternStartDate);
@@ -1670,12 +1669,12 @@ namespace PrinoVex.Recovery.EdbExportLib
                         //4)p_objCalendar.PatternEndDate = 9/1/4500 5:29:00 AM OR 12/31/9999 12:00:00 AM
                         try
                         {
-                            if (p_objCalendar.PatternEndDate != DateTime.Parse("9/1/4500 5:29:00 AM") && p_objCalendar.PatternEndDate != DateTime.Parse("12/31/9999 12:00:00 AM"))
+                            if (p_objCalendar.PatternEndDate != DateTime.Parse("9/1/4500 5:29:00 AM", System.Globalization.CultureInfo.InvariantCulture) && p_objCalendar.PatternEndDate != DateTime.Parse("12/31/9999 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                             {
                                 p_rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040",
                                                                             p_objCalendar.PatternEndDate);
                             }
-                            if (p_objCalendar.PatternEndDate == DateTime.Parse("12/31/9999 12:00:00 AM") || p_objCalendar.PatternEndDate == DateTime.Parse("9/1/4500 5:29:00 AM"))
+                            if (p_objCalendar.PatternEndDate == DateTime.Parse("12/31/9999 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture) || p_objCalendar.PatternEndDate == DateTime.Parse("9/1/4500 5:29:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                             {
                                 RDORecurrencePattern m_objPattern = p_rdoAppObj.GetRecurrencePattern();
                                 m_objPattern.NoEndDate = true;

@@ -220,6 +220,7 @@ namespace PrinoVex.Recovery.EDB
                         //write into main grid control
                         dgViewForPSTColl.Rows[iCounter].Cells[0].Value = objArrylst[iCounter].ToString();
                         dgViewForPSTColl.Rows[iCounter].Cells[1].Value = "<<Enter exchange mailbox name>>";
+                        m_arlListMailboxesServer.Add(null);
                     }
                     catch (Exception ex)
                     {
@@ -269,7 +270,7 @@ namespace PrinoVex.Recovery.EDB
                            Choice.OK, IconType.INFORMATION);
                     return;
                 }
-                else if (m_hshMailboxes.Count != m_arlListMailboxesServer.Count)
+                else if (m_hshMailboxes.Count != m_arlListMailboxesServer.Count || m_arlListMailboxesServer.Contains(null))
                 {
                     Util.ShowAlert(Company_Name, Message.PRODUCT_NAME,Message.EXPORT_EXCH_VALIDATE,
                            Choice.OK, IconType.INFORMATION);
@@ -316,9 +317,10 @@ namespace PrinoVex.Recovery.EDB
             m_result = null;
             try
             {
+                m_arlListMailboxesServer[dgViewForPSTColl.CurrentCell.RowIndex] = null;
                 if (dgViewForPSTColl.CurrentCell.Value == null)
                     return;
-                else if (dgViewForPSTColl.CurrentCell.Value.ToString() == "" || dgViewForPSTColl.CurrentCell.Value.ToString() == "<Enter Mailbox Name>")
+                else if (dgViewForPSTColl.CurrentCell.Value.ToString() == "" || dgViewForPSTColl.CurrentCell.Value.ToString() == "<<Enter exchange mailbox name>>")
                     return;
                 Application.DoEvents();
                 if (!String.IsNullOrEmpty(dgViewForPSTColl.CurrentCell.Value.ToString()))
@@ -369,8 +371,7 @@ namespace PrinoVex.Recovery.EDB
                     objStyle.Font = new System.Drawing.Font(this.dgViewForPSTColl.Font, System.Drawing.FontStyle.Underline);
                     dgViewForPSTColl.Rows[dgViewForPSTColl.CurrentCell.RowIndex].DefaultCellStyle = objStyle;
 
-                    if(!m_arlListMailboxesServer.Contains(dgViewForPSTColl.CurrentCell.Value.ToString()))
-                        m_arlListMailboxesServer.Add(dgViewForPSTColl.CurrentCell.Value.ToString());
+                    m_arlListMailboxesServer[dgViewForPSTColl.CurrentCell.RowIndex] = dgViewForPSTColl.CurrentCell.Value.ToString();
 
                 }
                 else
