@@ -497,19 +497,22 @@ namespace PrinoVex.Recovery.Edb
                         }
                     }
 
-                    strquery = "insert into " + TableId + " values(?,?)";
-                    iRet = -1;
-                    m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                    m_objCommand.Parameters.AddWithValue("@LocalKey", Convert.ToString(key));
-                    m_objCommand.Parameters.AddWithValue("@PageNumber", (object)value ?? DBNull.Value);
-                    iRet = m_objCommand.ExecuteNonQuery();
-                    bResult = true;
-                    if (iRet != 1)
+                    if (!bResult)
                     {
-                        m_objLogFile.Error("Error in inserting record :");
-                        m_objLogFile.Error("Table : " + TableId.ToString() + "\t" +
-                            "key : " + key.ToString() + "\t" +
-                            "value : " + value.ToString());
+                        strquery = "insert into " + TableId + " values(?,?)";
+                        iRet = -1;
+                        m_objCommand = new OleDbCommand(strquery, m_objConnection);
+                        m_objCommand.Parameters.AddWithValue("@LocalKey", Convert.ToString(key));
+                        m_objCommand.Parameters.AddWithValue("@PageNumber", (object)value ?? DBNull.Value);
+                        iRet = m_objCommand.ExecuteNonQuery();
+                        bResult = true;
+                        if (iRet != 1)
+                        {
+                            m_objLogFile.Error("Error in inserting record :");
+                            m_objLogFile.Error("Table : " + TableId.ToString() + "\t" +
+                                "key : " + key.ToString() + "\t" +
+                                "value : " + value.ToString());
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -520,6 +523,7 @@ namespace PrinoVex.Recovery.Edb
                     #endregion
                 }
 
+                    if (bResult) m_iTotalCount++;
                     return bResult;
             }
             catch (Exception ex)
@@ -592,7 +596,7 @@ namespace PrinoVex.Recovery.Edb
                     for (i = 0; i <= m_iCurrentDictInUse; i++)
                     {
                         iRet = SearchKey(0, m_arlLocalKeys[i].Count, m_arlLocalKeys[i], key);
-                        if (iRet != -1)
+                        if (iRet != -1 && (iRet < m_arlLocalKeys[i].Count || i == m_iCurrentDictInUse))
                             break;
                     }
                     if (iRet != -1)
@@ -602,8 +606,11 @@ namespace PrinoVex.Recovery.Edb
                             TKey objkey = (TKey)m_arlLocalKeys[i][iRet - 1];
                             value1 = m_DictArrList[i][objkey];
 
-                            objkey = (TKey)m_arlLocalKeys[i][iRet - 2];
-                            value2 = m_DictArrList[i][objkey];
+                            if (iRet - 2 >= 0)
+                            {
+                                objkey = (TKey)m_arlLocalKeys[i][iRet - 2];
+                                value2 = m_DictArrList[i][objkey];
+                            }
 
                             bResult = true;
                             return bResult;
@@ -611,6 +618,7 @@ namespace PrinoVex.Recovery.Edb
 
                         TKey tempkey = (TKey)m_arlLocalKeys[i][iRet];
                         value1 = m_DictArrList[i][tempkey];
+                        bResult = true;
 
                         if (iRet - 1 >= 0)
                         {
@@ -658,6 +666,7 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 arl2.Add(objReader.GetValue(0));
                             }
+                            objReader.Close();
                             arl2.Sort(new CustomComparer());
 
                             int tempidx = SearchKey(0, arl2.Count - 1, arl2, key);
@@ -690,6 +699,8 @@ namespace PrinoVex.Recovery.Edb
                                 }
 
                             }
+                            objReader2.Close();
+                            bResult = true;
                         }
                         catch (Exception ex)
                         {
@@ -782,6 +793,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     pages.Add(objReader.GetValue(1));
                 }
+                objReader.Close();
             }
             catch (Exception ex)
             {
@@ -867,12 +879,13 @@ namespace PrinoVex.Recovery.Edb
                     for (i = 0; i <= m_iCurrentDictInUse; i++)
                     {
                         iRet = SearchKey(0, m_arlLocalKeys[i].Count, m_arlLocalKeys[i], key);
-                        if (iRet != -1) break;
+                        if (iRet != -1 && (iRet < m_arlLocalKeys[i].Count || i == m_iCurrentDictInUse)) break;
                     }
                     if (iRet != -1)
                     {
                         TKey objkey = (TKey)m_arlLocalKeys[i][iRet];
                         value1 = m_DictArrList[i][objkey];
+                        bResult = true;
 
                         if (iRet - 1 >= 0)
                         {
@@ -925,6 +938,7 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 arl2.Add(objReader.GetValue(0));
                             }
+                            objReader.Close();
                             arl2.Sort(new CustomComparer());
 
                             int tempidx = SearchKey(0, arl2.Count - 1, arl2, key);
@@ -956,6 +970,8 @@ namespace PrinoVex.Recovery.Edb
                                     tempDict.TryGetValue(IntX.Parse(v2, 16), out value2);
                                 }
                             }
+                            objReader2.Close();
+                            bResult = true;
                         }
                         catch (Exception ex)
                         {
