@@ -40,17 +40,17 @@ namespace EdbConverter.Tests
         }
 
         /// <summary>Opens the file in a shown OutlookView and waits for the end of its scan.</summary>
-        void Scan(string edbPath, bool isPublicStore)
+        void Scan(string edbPath, bool isPublicStore, bool isAdvanceScan = false, bool expectFailure = false)
         {
             bool? failed = null;
-            view = new OutlookView(edbPath, "", isPublicStore, 2, false);
+            view = new OutlookView(edbPath, "", isPublicStore, 2, isAdvanceScan);
             view.UpdateFrmProgressEvent += (message, percent, scanFailed) => { if (percent == 100) failed = scanFailed; };
             view.PopulateFolderItemsEvent += text => status = text;
             view.Dock = DockStyle.Fill;
             form.Controls.Add(view);
             form.Show();
             PumpUntil(() => failed != null);
-            Assert.False(failed.Value);
+            Assert.Equal(expectFailure, failed.Value);
         }
 
         static void PumpUntil(Func<bool> done)
@@ -127,6 +127,26 @@ namespace EdbConverter.Tests
             Node("IPM_SUBTREE", "Projects").Checked = true;
             Assert.Equal(new[] { "Public Folder" }, view.m_hshMailboxFolders.Keys.Cast<string>());
             Assert.Equal(new[] { "0100000000000700", "0100000000000702" }, ((List<string>)view.m_hshMailboxFolders["Public Folder"]).OrderBy(id => id));
+        }
+
+        [Theory]
+        [InlineData("missing.edb", false)]
+        [InlineData("notes.edb", true)]
+        public void AScanThatFailsEndsAsFailed(string file, bool isAdvanceScan)
+        {
+            File.WriteAllText(Path.Combine(dir, "notes.edb"), "not a database");
+
+            Scan(Path.Combine(dir, file), false, isAdvanceScan, true);
+        }
+
+        [Fact]
+        public void ScanLoadsWhenItsReportBesideTheProgramCannotBeWritten()
+        {
+            string report = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Advance_Scan_report.csv");
+            using (new FileStream(report, FileMode.OpenOrCreate, FileAccess.Read, FileShare.None))
+                Scan(EdbSample.WritePrivate(dir, 8192), false);
+
+            Assert.Equal(new[] { "Alice Archer", "Bob Baker" }, Texts(view.folderTree.Nodes[0]));
         }
 
         [Fact]

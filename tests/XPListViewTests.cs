@@ -29,6 +29,13 @@ namespace EdbConverter.Tests
 
                 Assert.Same(first, removed);
                 Assert.Equal(new[] { "third" }, Texts(list.Groups[1]));
+
+                XPListViewItem added = null;
+                list.Items.ItemAdded += (sender, e) => added = e.Item;
+                XPListViewItem inserted = list.Items.Insert(0, new XPListViewItem("inserted", 0, 1));
+
+                Assert.Same(inserted, added);
+                Assert.Equal(new[] { "third", "inserted" }, Texts(list.Groups[1]));
             }
         }
 

@@ -164,7 +164,7 @@ namespace PrinoVex.Recovery.EDB.Presentation
 
                 }
 
-                if (Company_Name.ToUpper() == "PRINOVEX")
+                if (Company_Name != null && Company_Name.ToUpper() == "PRINOVEX")
                     ExportDirectoryName = "PrinoVex_Exchange_Recovery";
                 else
                     ExportDirectoryName = "QUARENOR_EDB_Converter";

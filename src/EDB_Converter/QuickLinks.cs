@@ -226,7 +226,7 @@ namespace PrinoVex.UIFramework
             set
             {
                 if (value.Length > 40)
-                    firstLinkText.Text = value.Substring(0, 39) + "\r\n" + value.Substring(40, value.Length - 40);
+                    firstLinkText.Text = value.Substring(0, 40) + "\r\n" + value.Substring(40, value.Length - 40);
                 else
                     firstLinkText.Text = value;
             }
@@ -237,7 +237,7 @@ namespace PrinoVex.UIFramework
             set
             {
                 if (value.Length > 40)
-                    helpText.Text = value.Substring(0, 39) + "\r\n" + value.Substring(40, value.Length - 40);
+                    helpText.Text = value.Substring(0, 40) + "\r\n" + value.Substring(40, value.Length - 40);
                 else
                     helpText.Text = value;
             }

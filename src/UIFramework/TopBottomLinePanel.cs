@@ -16,6 +16,7 @@ namespace PrinoVex.UIFramework
             set
             {
                 borderColor = value;
+                pen.Color = borderColor;
                 this.Invalidate();
             }
         }

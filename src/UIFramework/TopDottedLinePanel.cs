@@ -35,7 +35,7 @@ namespace PrinoVex.UIFramework
             base.OnPaint(e);
             DrawSingleBorder(e.Graphics);
         }
-        private static Color _borderColor = Color.Black;
+        private Color _borderColor = Color.Black;
         private Pen pen;
         private static readonly float penWidth = 1;
         private const int INT_Edge = 50;

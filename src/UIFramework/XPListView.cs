@@ -98,6 +98,11 @@ namespace PrinoVex.UIFramework
         public XPListViewItem Insert(int index, XPListViewItem item)
         {
             XPListViewItem xItem = (XPListViewItem)base.Insert(index, (System.Windows.Forms.ListViewItem)item);
+            ListViewAPI.AddItemToGroup((XPListView)xItem.ListView, xItem.Index, xItem.GroupIndex);
+            if (ItemAdded != null)
+            {
+                ItemAdded(this, new ListViewItemEventArgs(xItem));
+            }
             return xItem;
         }
 

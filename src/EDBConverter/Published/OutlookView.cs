@@ -445,7 +445,7 @@ namespace PrinoVex.Recovery.EDB.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private Boolean loadEDBFile(string edbFilePath, string stmFilePath, bool p_IsAdvanceScan)
         {
-            Boolean bStatus = p_IsAdvanceScan;
+            Boolean bStatus = false;
             int m_intScanThreadCount = int.Parse(PrinoVex.UIFramework.Settings.GetSettingValue("ScanThreadCount"));
 
             try
@@ -759,7 +759,7 @@ namespace PrinoVex.Recovery.EDB.Controls
 
                 if (File.Exists(ReportPath + "Advance_Scan_report.csv") == false)
                 {
-                    objWriter = new StreamWriter(ReportPath + "Advance_Scan_report.csv", true);
+                    objWriter = OpenScanReport(ReportPath + "Advance_Scan_report.csv");
                     objWriter.WriteLine("File Path,Size(KB),Size(MB),Size(GB),Start time,End time,Total time,Scan Type,No of threads");
                 }
                 p_strEdbFilePath = ((ThreadData)e.Argument).EdbPath;
@@ -771,7 +771,7 @@ namespace PrinoVex.Recovery.EDB.Controls
                 
                 if (objWriter == null)
                 {
-                    objWriter = new StreamWriter(ReportPath + "Advance_Scan_report.csv", true);
+                    objWriter = OpenScanReport(ReportPath + "Advance_Scan_report.csv");
                 }
                 objWriter.Write(p_strEdbFilePath + "," + (objFileInfo.Length / 1024) + "," + ((objFileInfo.Length / 1024) / 1024) + "," + (((objFileInfo.Length / 1024) / 1024) / 1024) + "," + DateTime.Now.ToString() );
                 objTimer = new System.Diagnostics.Stopwatch();
@@ -799,6 +799,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
             catch (Exception expn)
             {
+                m_strMessage = "An Error was encountered while scanning the edb file.";
             }
             finally
             {
@@ -806,6 +807,24 @@ namespace PrinoVex.Recovery.EDB.Controls
                 {
                     objWriter.Close();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Opens the scan report for appending; where it cannot be written (e.g. a read-only program folder)
+        /// the scan goes on without it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private StreamWriter OpenScanReport(string p_strReportPath)
+        {
+            try
+            {
+                return new StreamWriter(p_strReportPath, true);
+            }
+            catch (Exception expn)
+            {
+                m_objLogFile.Debug(expn.Message);
+                return new StreamWriter(Stream.Null);
             }
         }
 
@@ -982,6 +1001,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
             catch (Exception expn)
             {
+                m_dtabFolderItems = null;
             }
             return bRetVal;
         }
