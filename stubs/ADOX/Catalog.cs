@@ -19,6 +19,9 @@ namespace ADOX
             throw new COMException("Provider cannot be found. It may not be properly installed. (" + ConnectString + ")", unchecked((int)0x800A0E7A));
         }
 
+        /// <summary>The connection of an existing database the catalog is opened on.</summary>
+        public object ActiveConnection { get; set; }
+
         /// <summary>The tables of the catalog's database.</summary>
         public Tables Tables
         {

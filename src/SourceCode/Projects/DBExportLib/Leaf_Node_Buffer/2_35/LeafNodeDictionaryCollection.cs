@@ -211,6 +211,7 @@ namespace PrinoVex.Recovery.Edb
                                         m_objLogFile.Error(ex2.Message);
                                         m_objLogFile.Error(ex2.StackTrace);
                                     }
+                                    cat.ActiveConnection = "Provider=Microsoft.JET.OLEDB.4.0;data source=" + DBPath + ".mdb;";
                                     Tables tb = cat.Tables;
                                     string t = "";
                                     for (int i = 0; i < tb.Count; i++)
