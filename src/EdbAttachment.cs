@@ -167,11 +167,11 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                 }
                             }
-                            if (m_strAttachmentFileName == null || m_strAttachmentFileName == "")
+                            if ((m_strAttachmentFileName == null || m_strAttachmentFileName == "") && this.Message != null)
                             {
                                 m_strAttachmentFileName = this.Message.strSubject;
                             }
-                            else
+                            else if (this.Message != null)
                             {
                                 this.Message.strSubject = m_strAttachmentFileName;
                             }
@@ -240,7 +240,12 @@ namespace PrinoVex.Recovery.Edb
                             return true;
                         }
                     }
-                    catch (Exception) { }
+                    catch (Exception ex)
+                    {
+                        EdbEngine.m_objLogFile.Error(ex.Message);
+                        EdbEngine.m_objLogFile.Error(ex.StackTrace);
+                    }
+                    EdbMessage.m_hshMessageMap.Remove(p_strId);
                 }
                 else
                 {
@@ -352,7 +357,8 @@ namespace PrinoVex.Recovery.Edb
                             EdbMessage objMsg;
                             GetEmbeddedAttachment(strEmbeddedAttachmentId, p_objTable.m_strTableName, out objMsg);
                             this.Message = objMsg;
-                            this.Message.strSubject = m_strAttachmentFileName;
+                            if (this.Message != null)
+                                this.Message.strSubject = m_strAttachmentFileName;
                             try
                             {
                                 Message.SentOn = DateTime.FromFileTime(long.Parse(strStartDate));

@@ -168,6 +168,56 @@ namespace EdbConverter.Tests
             Assert.Equal("Spring issue inside.", mail.RTFBody.Trim());
             Assert.Equal(new[] { "issue.txt", "Spring issue." }, new[] { mail.Attachments.Single().m_strAttachmentFileName,
                 System.Text.Encoding.ASCII.GetString(mail.Attachments.Single().m_btAttachmentData).Trim() });
+
+            // an attachment stream (F3701) reads from the same file; neither read leaves the file open
+            F3701 part = new F3701();
+            part.Init(string.Concat(new long[] { 13, 1, 0, 13, 2 * 4096, 0 }.SelectMany(BitConverter.GetBytes).Select(b => b.ToString("X2"))));
+            byte[] data;
+            Assert.True(Stm.ExtractAttachment(ref part, out data));
+            Assert.Equal("From: Eve Eva", System.Text.Encoding.ASCII.GetString(data));
+            using (new FileStream(Path.Combine(dir, "priv4096.stm"), FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        }
+
+        [Fact]
+        public void RecipientSenderAndBodyWithNonAsciiTextOrWithoutSenderNameAreRead()
+        {
+            byte[] data = EdbSample.Recipients(Tuple.Create(1, "김민수", "kim@contoso.com"));
+            System.Collections.ArrayList to, cc, bcc;
+            Assert.True(EdbParser.ExtractRecipients(ref data, out to, out cc, out bcc));
+            Assert.Equal("kim@contoso.com", ((EdbRecipient)to.Cast<object>().Single()).strEmail);
+            // a Cc row of type 0x9B without the Unicode marker, read as code-page data
+            byte[] row = System.Text.Encoding.Unicode.GetBytes("민수@contoso.com\0");
+            data = new byte[] { 1, 0, 5, 0, 2, 0xE4, 0x04, (byte)(row.Length + 2), 0, 0x9B, 0 }.Concat(row).ToArray();
+            Assert.True(EdbParser.ExtractRecipients(ref data, out to, out cc, out bcc));
+            Assert.Equal("민수@contoso.com", ((EdbRecipient)cc.Cast<object>().Single()).strEmail);
+
+            EdbRecipient from;
+            Assert.True(FromParser.GetFromValue(EdbSample.From("", "bob@contoso.com"), out from));
+            Assert.Equal("bob@contoso.com", from.strEmail);
+            Assert.True(FromParser.GetFromValueWithCodePage(EdbSample.From("", "bob@contoso.com"), out from, -1));
+            Assert.Equal("bob@contoso.com", from.strEmail);
+
+            System.Collections.Generic.Dictionary<string, System.Collections.ArrayList> columns = new System.Collections.Generic.Dictionary<string, System.Collections.ArrayList>
+                { { "N827b", new System.Collections.ArrayList { BitConverter.ToString(System.Text.Encoding.Unicode.GetBytes("Grüße aus München")).Replace("-", "") } } };
+            string table = "Msg", eml;
+            EdbMessage mail = new EdbMessage();
+            Assert.True(mail.SetMessageTableFields(ref columns, ref table, out eml));
+            Assert.Equal("Grüße aus München", mail.MessageBody);
+        }
+
+        [Theory]
+        [InlineData(4096)]
+        [InlineData(32768)]
+        public void EmbeddedAttachmentWhoseMessageIsMissingIsStillRead(int pageSize)
+        {
+            ScanPrivate(pageSize);
+            System.Collections.Generic.Dictionary<string, System.Collections.ArrayList> columns = new System.Collections.Generic.Dictionary<string, System.Collections.ArrayList>
+                { { "L3705", new System.Collections.ArrayList { "5" } }, { "S3707", new System.Collections.ArrayList { "Lost" } },
+                  { "S3001", new System.Collections.ArrayList { "Lost" } }, { "N67b0", new System.Collections.ArrayList { "0100000000009999" } } };
+            EdbAttachment attachment = new EdbAttachment { IsEmbedded = true };
+            Assert.True(pageSize == 32768 ? attachment.SetFields_2010(ref columns, new EdbTable { m_strTableName = "Body-" + EdbSample.Formatted(EdbSample.MailboxA) })
+                : attachment.SetFields(ref columns));
+            Assert.Equal(new object[] { "Lost", null }, new object[] { attachment.m_strAttachmentFileName, attachment.Message });
         }
 
         [Theory]

@@ -19,7 +19,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                BinaryReader _breader = new BinaryReader(new FileStream(Stm.strStmPath, FileMode.Open, FileAccess.Read, FileShare.Read));
+                using (BinaryReader _breader = new BinaryReader(new FileStream(Stm.strStmPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
                 for (int _intCount = 0; _intCount < p_objstring.strtFragment.Length; _intCount++)
                 {
                     if (p_objstring.strtFragment[_intCount].ui64FragmentSize > 52428800) //If fragment size is larger than 50 MB , then break.
@@ -70,7 +70,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                BinaryReader _breader = new BinaryReader(new FileStream(Stm.strStmPath, FileMode.Open, FileAccess.Read, FileShare.Read));
+                using (BinaryReader _breader = new BinaryReader(new FileStream(Stm.strStmPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
                 for (int _intCount = 0; _intCount < p_objstring.strtFragment.Length; _intCount++)
                 {
                     if (p_objstring.strtFragment[_intCount].ui64FragmentSize > 52428800) //If fragment size is larger than 50 MB , then break.

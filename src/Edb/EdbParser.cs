@@ -197,7 +197,7 @@ namespace PrinoVex.Recovery.Edb
                             short shEmailName = objBinRdrAnalyze.ReadInt16();
                             while ((shEmailName != 0) && (objInStream.Position < objInStream.Length - 1))
                             {
-                                strName.Append(char.ConvertFromUtf32(shEmailName));
+                                strName.Append((char)shEmailName);
                                 shEmailName = objBinRdrAnalyze.ReadInt16();
                             }
                             //Setting Name now
@@ -229,7 +229,7 @@ namespace PrinoVex.Recovery.Edb
                                             shEmailName = objBinRdrAnalyze.ReadInt16();
                                         while ((shEmailName != 0) && (objInStream.Position < objInStream.Length - 1))
                                         {
-                                            strName.Append(char.ConvertFromUtf32(shEmailName));
+                                            strName.Append((char)shEmailName);
                                             shEmailName = objBinRdrAnalyze.ReadInt16();
                                         }
                                         p_strEmail = strName.ToString();
@@ -241,7 +241,7 @@ namespace PrinoVex.Recovery.Edb
                                             shEmailName = objBinRdrAnalyze.ReadInt16();
                                             while ((shEmailName != 0) && (objInStream.Position < objInStream.Length - 1))
                                             {
-                                                strName.Append(char.ConvertFromUtf32(shEmailName));
+                                                strName.Append((char)shEmailName);
                                                 shEmailName = objBinRdrAnalyze.ReadInt16();
                                             }
                                             p_strEmail = strName.ToString();
@@ -265,7 +265,7 @@ namespace PrinoVex.Recovery.Edb
                                         strName.Length = 0;
                                         while ((shEmailName != 0) && (objInStream.Position < objInStream.Length - 1))
                                         {
-                                            strName.Append(char.ConvertFromUtf32(shEmailName));
+                                            strName.Append((char)shEmailName);
                                             shEmailName = objBinRdrAnalyze.ReadInt16();
                                         }
                                         p_strEmail = strName.ToString();
@@ -296,7 +296,7 @@ namespace PrinoVex.Recovery.Edb
                                 shEmailName = objBinRdrAnalyze.ReadInt16();
                             while ((shEmailName != 0) && (objInStream.Position < objInStream.Length - 1))
                             {
-                                strMail.Append(char.ConvertFromUtf32(shEmailName));
+                                strMail.Append((char)shEmailName);
                                 shEmailName = objBinRdrAnalyze.ReadInt16();
                             }
                             p_strEmail = strMail.ToString();

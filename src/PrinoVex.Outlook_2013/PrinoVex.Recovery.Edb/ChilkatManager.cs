@@ -39,10 +39,10 @@ namespace PrinoVex.Recovery.Edb
                         eml.AddHeaderField("X-Priority", "5");
                         break;
                     case 1:
-                        eml.AddHeaderField("X-Priority", "1");
+                        eml.AddHeaderField("X-Priority", "3");
                         break;
                     case 2:
-                        eml.AddHeaderField("X-Priority", "3");
+                        eml.AddHeaderField("X-Priority", "1");
                         break;
                 }
 
@@ -142,7 +142,10 @@ namespace PrinoVex.Recovery.Edb
                 }
                 if (p_objMessage.From != null)
                 {
-                    eml.From = p_objMessage.From.strName;
+                    if (p_objMessage.From.strEmail == null || p_objMessage.From.strEmail == "")
+                        eml.From = p_objMessage.From.strName;
+                    else
+                        eml.From = "\"" + p_objMessage.From.strName + "\" <" + p_objMessage.From.strEmail + ">";
                 }
                 bRetVal = eml.SaveEml(p_strEmlPath);
             }

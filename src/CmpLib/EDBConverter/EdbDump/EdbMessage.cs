@@ -575,7 +575,7 @@ namespace PrinoVex.Recovery.Edb
                                             EdbEngine.m_objLogFile.Debug("MessageBody == null");
                                             byte[] l_btRawData = EdbHelper.HexStringToByteArray(al_arrColVal[0].ToString());
 
-                                            this.MessageBody = l_objAsciiEncoding.GetString(l_btRawData);
+                                            this.MessageBody = l_objUnicoderEncoding.GetString(l_btRawData);
                                         }
                                         catch (Exception ex)
                                         { }
@@ -939,7 +939,7 @@ namespace PrinoVex.Recovery.Edb
         {
             p_StrValue = null;
             // Header
-            string l_strPrebuiltDictionary = @"{\rtf1\ansi\mac\deff0\deftab720{\fonttbl;}{\f0\fnil \froman \fswiss \fmodern \fscript \fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\colortbl\red0\green0\blue0" + "\n\r" + @"\par \pard\plain\f0\fs20\b\i\u\tab\tx";
+            string l_strPrebuiltDictionary = @"{\rtf1\ansi\mac\deff0\deftab720{\fonttbl;}{\f0\fnil \froman \fswiss \fmodern \fscript \fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\colortbl\red0\green0\blue0" + "\r\n" + @"\par \pard\plain\f0\fs20\b\i\u\tab\tx";
 
             MemoryStream l_objInputStream = new MemoryStream(p_InBufferArr);
             BinaryReader l_objReader = new BinaryReader(l_objInputStream);

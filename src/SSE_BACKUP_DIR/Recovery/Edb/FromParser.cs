@@ -41,9 +41,9 @@ namespace PrinoVex.Recovery.Edb
                 
                 intEmailLength = objBinReader.ReadByte();
                 
+                objFrom = new EdbRecipient();
                 if(intEmailLength > 0)
                 {
-                    objFrom = new EdbRecipient();
                     objFrom.strName = objASCIIEncoding.GetString(p_btData,intAddressType,intEmailLength);
                 }
 
@@ -82,7 +82,7 @@ namespace PrinoVex.Recovery.Edb
                     }
 
                     strBldrEmailAdrs.Length = 0;
-                    btChar = objBinReader.ReadByte();
+                    btChar = binaryStream.Position < binaryStream.Length ? objBinReader.ReadByte() : (byte)0;
                     while(btChar!=0 && binaryStream.Position < binaryStream.Length)
                     {
                         strBldrEmailAdrs.Append(char.ConvertFromUtf32((Int32)btChar));
@@ -145,9 +145,9 @@ namespace PrinoVex.Recovery.Edb
 
                 intEmailLength = objBinReader.ReadByte();
 
+                objFrom = new EdbRecipient();
                 if (intEmailLength > 0)
                 {
-                    objFrom = new EdbRecipient();
                     if(enc.EncodingName.StartsWith("Unicode"))
                         enc = Encoding.GetEncoding(28591);
 
@@ -189,7 +189,7 @@ namespace PrinoVex.Recovery.Edb
                     }
 
                     strBldrEmailAdrs.Length = 0;
-                    btChar = objBinReader.ReadByte();
+                    btChar = binaryStream.Position < binaryStream.Length ? objBinReader.ReadByte() : (byte)0;
                     while (btChar != 0 && binaryStream.Position < binaryStream.Length)
                     {
                         strBldrEmailAdrs.Append(char.ConvertFromUtf32((Int32)btChar));

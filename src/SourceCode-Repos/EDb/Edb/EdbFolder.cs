@@ -271,6 +271,7 @@ namespace PrinoVex
                     {
                         EdbEngine.m_objLogFile.Error(exp.Message + " MessageIndex : " + p_strMessageIndex);
                         EdbEngine.m_objLogFile.Error(exp.StackTrace);
+                        EdbMessage.m_hshMessageMap.Remove(p_strMessageIndex);
                     }
                     return blRetVal;
                 }
@@ -348,6 +349,7 @@ namespace PrinoVex
                     {
                         EdbEngine.m_objLogFile.Error(exp.Message + " MessageIndex : " + p_strMessageIndex);
                         EdbEngine.m_objLogFile.Error(exp.StackTrace);
+                        EdbMessage.m_hshMessageMap.Remove(p_strMessageIndex);
                     }
                     return blRetVal;
                 }
@@ -680,7 +682,7 @@ namespace PrinoVex
                             }
                         }
 
-                        if (strFolderID != "")
+                        if (strFolderID != null && strFolderID != "")
                         {
                             if (EdbEngine.isPublicFolderScan)
                             {
