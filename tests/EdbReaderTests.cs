@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Text;
 using PrinoVex.Recovery.Edb;
 using Xunit;
 
@@ -199,6 +202,53 @@ namespace EdbConverter.Tests
             EdbJounal journal;
             Assert.True(Folder(alice.MailBoxFolders, "Journal").GetJournal(EdbSample.JournalId, out journal));
             Assert.Equal(new[] { "Call with Dan", "Talked about the contract" }, new[] { journal.strSubject, journal.strBody });
+        }
+
+        /// <summary>A message-table row as the reader hands it to the item classes: column name => [value].</summary>
+        static Dictionary<string, ArrayList> Row(params object[] pairs)
+        {
+            Dictionary<string, ArrayList> row = new Dictionary<string, ArrayList>();
+            for (int i = 0; i < pairs.Length; i += 2) row[(string)pairs[i]] = new ArrayList { pairs[i + 1] };
+            return row;
+        }
+
+        /// <summary>An HTML body (N1013) in Windows-1252, the code page its L3fde names.</summary>
+        static Dictionary<string, ArrayList> HtmlRow(params object[] more)
+        {
+            return Row(new object[] { "L3fde", "1252", "N1013", BitConverter.ToString(Encoding.GetEncoding(1252).GetBytes("<p>Café à 10h</p>")).Replace("-", "") }.Concat(more).ToArray());
+        }
+
+        [Fact]
+        public void PublicFolderContactReadsChildrenFirstEmailAddressAndHtmlBody()
+        {
+            Assert.True(EdbEngine.CreateEdbInstance(EdbSample.WritePublic(dir, 8192), null).InitPublicStore());
+            Dictionary<string, ArrayList> row = HtmlRow("S81ae", "dan@fabrikam.com", "S8013", "Dan Dawson",
+                "MS3a58", "\u000C\u001AChristopherAnna", "S80db", null, "S80e1", "98052");
+            string table = "Msg";
+            EdbContact contact = new EdbContact();
+            Assert.True(contact.SetMessageTableFields(ref row, ref table));
+            Assert.Equal(new[] { "Christopher,Anna", "dan@fabrikam.com", "98052", "<p>Café à 10h</p>" },
+                new[] { contact.Children, contact.Email1Address, contact.BusinessAddressPostalCode, contact.strHtmlBody });
+        }
+
+        [Fact]
+        public void AppointmentNoteJournalAndTaskKeepNonAsciiText()
+        {
+            string table = "Msg";
+            Dictionary<string, ArrayList> row = HtmlRow("S70", "Встреча", "S8009", "東京");
+            EdbCalendar appointment = new EdbCalendar();
+            Assert.True(appointment.SetMessageTableFields_2007(ref row, ref table));
+            Assert.Equal(new[] { "Встреча", "東京", "<p>Café à 10h</p>" }, new[] { appointment.Subject, appointment.Location, appointment.Body });
+            row = HtmlRow();
+            EdbNote note = new EdbNote();
+            Assert.True(note.SetMessageTableFields(ref row, ref table));
+            row = HtmlRow();
+            EdbJounal journal = new EdbJounal();
+            Assert.True(journal.SetMessageTableFields(ref row, ref table));
+            row = HtmlRow();
+            EdbTask task = new EdbTask();
+            Assert.True(task.SetMessageTableFields_2010(ref row, ref table));
+            Assert.Equal(new[] { "<p>Café à 10h</p>" }, new[] { note.strBody, journal.strBody, task.strBody }.Distinct());
         }
 
         [Fact]

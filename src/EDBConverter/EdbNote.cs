@@ -169,7 +169,8 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String l_strByteaBody = l_ColValue[0].ToString();
                                         Byte[] l_arrBytaBody = EdbHelper.HexStringToByteArray(l_strByteaBody);
-                                        System.Text.ASCIIEncoding enc = new System.Text.ASCIIEncoding();
+                                        ArrayList l_ColCodePage = null;
+                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out l_ColCodePage) && l_ColCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(l_ColCodePage[0].ToString())) : Encoding.Default;
                                         strBody = enc.GetString(l_arrBytaBody);
                                     }
                                     catch (Exception excep)
@@ -255,7 +256,8 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                     catch (Exception excep)
                                     {
-
+                                        EdbEngine.m_objLogFile.Debug(excep.Message);
+                                        EdbEngine.m_objLogFile.Debug(excep.StackTrace);
                                     }
                                     break;
                             }
@@ -290,7 +292,8 @@ namespace PrinoVex.Recovery.Edb
                             }
                             catch (Exception excep)
                             {
-
+                                EdbEngine.m_objLogFile.Debug(excep.Message);
+                                EdbEngine.m_objLogFile.Debug(excep.StackTrace);
                             }
                         }
                     }
@@ -362,7 +365,8 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String l_strByteaBody = l_ColValue[0].ToString();
                                         Byte[] l_arrBytaBody = EdbHelper.HexStringToByteArray(l_strByteaBody);
-                                        System.Text.ASCIIEncoding enc = new System.Text.ASCIIEncoding();
+                                        ArrayList l_ColCodePage = null;
+                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out l_ColCodePage) && l_ColCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(l_ColCodePage[0].ToString())) : Encoding.Default;
                                         strBody = enc.GetString(l_arrBytaBody);
                                     }
                                     catch (Exception excep)
@@ -437,7 +441,8 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                     catch (Exception excep)
                                     {
-
+                                        EdbEngine.m_objLogFile.Debug(excep.Message);
+                                        EdbEngine.m_objLogFile.Debug(excep.StackTrace);
                                     }
 
                                     break;
@@ -473,7 +478,8 @@ namespace PrinoVex.Recovery.Edb
                             }
                             catch (Exception excep)
                             {
-
+                                EdbEngine.m_objLogFile.Debug(excep.Message);
+                                EdbEngine.m_objLogFile.Debug(excep.StackTrace);
                             }
                         }
                     }

@@ -331,7 +331,8 @@ namespace PrinoVex.Recovery.Edb
             {
                 byte[] bUnicodeBytes = objUniEncoding.GetBytes(strUnicode);
 
-                strANSIExtText = objAnsiEncoding.GetString(bUnicodeBytes);
+                // Only ASCII text read as UTF-16 gives printable ASCII bytes; other text (e.g. in another script) is kept
+                strANSIExtText = Array.Exists(bUnicodeBytes, b => b < 0x20 || b > 0x7E) ? strUnicode : objAnsiEncoding.GetString(bUnicodeBytes);
             }
             catch (Exception e)
             {
@@ -869,8 +870,9 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String strHexBody = p_arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
-                                        ASCIIEncoding objAsciiEncoding = new ASCIIEncoding();
-                                        this.Body = objAsciiEncoding.GetString(byteArrFromHexStr);
+                                        ArrayList arrCodePage = null;
+                                        Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        this.Body = objEncoding.GetString(byteArrFromHexStr);
                                     }
                                     catch (System.Exception eBodyErr)
                                     {
@@ -1323,8 +1325,9 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String strHexBody = p_arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
-                                        ASCIIEncoding objAsciiEncoding = new ASCIIEncoding();
-                                        this.Body = objAsciiEncoding.GetString(byteArrFromHexStr);
+                                        ArrayList arrCodePage = null;
+                                        Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        this.Body = objEncoding.GetString(byteArrFromHexStr);
                                     }
                                     catch (System.Exception eBodyErr)
                                     {
@@ -1812,8 +1815,9 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String strHexBody = p_arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
-                                        ASCIIEncoding objAsciiEncoding = new ASCIIEncoding();
-                                        this.Body = objAsciiEncoding.GetString(byteArrFromHexStr);
+                                        ArrayList arrCodePage = null;
+                                        Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        this.Body = objEncoding.GetString(byteArrFromHexStr);
                                     }
                                     catch (System.Exception eBodyErr)
                                     {

@@ -478,8 +478,10 @@ namespace PrinoVex.Recovery.Edb
                                                 }
                                             }
                                         }
-                                        catch (Exception)
+                                        catch (Exception ex)
                                         {
+                                            EdbEngine.m_objLogFile.Debug(ex.Message);
+                                            EdbEngine.m_objLogFile.Debug(ex.StackTrace);
                                         }
                                         break;
 
@@ -592,8 +594,9 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             string hexVal = arrColVal[0].ToString();
                                             byte[] data = EdbHelper.HexStringToByteArray(hexVal);
-                                            ASCIIEncoding objASCIIEncoding = new ASCIIEncoding();
-                                            strBody = objASCIIEncoding.GetString(data);
+                                            ArrayList arrCodePage = null;
+                                            Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                            strBody = objEncoding.GetString(data);
                                         }
                                         catch (Exception ex)
                                         {
@@ -742,8 +745,10 @@ namespace PrinoVex.Recovery.Edb
                                     strRTFBody = strReadableData;
                                 }
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                EdbEngine.m_objLogFile.Debug(ex.Message);
+                                EdbEngine.m_objLogFile.Debug(ex.StackTrace);
                             }
                         }
                     }
@@ -825,10 +830,10 @@ namespace PrinoVex.Recovery.Edb
                     Int32 intEachMVLength = 0;
                     intEachMVLength = Int32.Parse(arrLength[intMVOccClumn].ToString());
                     byte[] value1 = br.ReadBytes(intEachMVLength);
-                    strMV = strMV + System.Text.Encoding.UTF7.GetString(value1) + ",";
+                    strMV = strMV + System.Text.Encoding.UTF8.GetString(value1) + ",";
                 }
                 byte[] value = br.ReadBytes((int)(br.BaseStream.Length - br.BaseStream.Position));
-                strMV = strMV + System.Text.Encoding.UTF7.GetString(value);
+                strMV = strMV + System.Text.Encoding.UTF8.GetString(value);
             }
             catch (Exception ex)
             {
@@ -951,8 +956,10 @@ namespace PrinoVex.Recovery.Edb
                                                 }
                                             }
                                         }
-                                        catch (Exception)
+                                        catch (Exception ex)
                                         {
+                                            EdbEngine.m_objLogFile.Debug(ex.Message);
+                                            EdbEngine.m_objLogFile.Debug(ex.StackTrace);
                                         }
                                         break;
 
@@ -996,8 +1003,9 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             string hexVal = arrColVal[0].ToString();
                                             byte[] data = EdbHelper.HexStringToByteArray(hexVal);
-                                            ASCIIEncoding objASCIIEncoding = new ASCIIEncoding();
-                                            strBody = objASCIIEncoding.GetString(data);
+                                            ArrayList arrCodePage = null;
+                                            Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                            strBody = objEncoding.GetString(data);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1131,8 +1139,10 @@ namespace PrinoVex.Recovery.Edb
                                     strRTFBody = strReadableData;
                                 }
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                EdbEngine.m_objLogFile.Debug(ex.Message);
+                                EdbEngine.m_objLogFile.Debug(ex.StackTrace);
                             }
                         }
                     }
@@ -1250,6 +1260,7 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 strSubject = p_dtRow["Subject"].ToString();
+                res = true;
             }
             catch
             {

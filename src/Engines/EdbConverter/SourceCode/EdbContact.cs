@@ -1372,11 +1372,11 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (int.Parse(tLogBytes[i].ToString("x")) - Convert.ToInt32(prevLen));
+                                                    len = (tLogBytes[i] - Convert.ToInt32(prevLen));
                                                 }
                                                 else
                                                 {
-                                                    len = (int.Parse(tLogBytes[i].ToString("x"))) - 1;
+                                                    len = (tLogBytes[i]) - 1;
                                                 }
                                                 Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(len));
                                                 Children += ",";
@@ -1647,7 +1647,7 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                 case "S8013":
                                     {
-                                        if ((Email1Address != null && !Email1Address.Contains("@")) || (!string.IsNullOrEmpty(Email1Address)))
+                                        if ((Email1Address != null && !Email1Address.Contains("@")) || (string.IsNullOrEmpty(Email1Address)))
                                         {
                                             Email1Address = arrTagValue[0].ToString();
                                         }
@@ -1898,7 +1898,8 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 strBodyValue = arrBodyContact[0].ToString();
                                                 btContactBody = EdbHelper.HexStringToByteArray(strBodyValue);
-                                                strHtmlBody = new System.Text.ASCIIEncoding().GetString(btContactBody);
+                                                ArrayList arrCodePage = null;
+                                                strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(btContactBody);
                                             }
                                             break;
                                         }
@@ -1938,7 +1939,8 @@ namespace PrinoVex.Recovery.Edb
                                                 try
                                                 {
                                                     Byte[] HTMLBytes = EdbHelper.HexStringToByteArray(arrHTML[0].ToString());
-                                                    strHtmlBody = new System.Text.ASCIIEncoding().GetString(HTMLBytes);
+                                                    ArrayList arrCodePage = null;
+                                                    strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(HTMLBytes);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -2015,28 +2017,28 @@ namespace PrinoVex.Recovery.Edb
                         ArrayList arrBusinessAddress = new ArrayList();
                         if ((strBusinessAddressCity == null || string.Empty == strBusinessAddressCity) && p_dictColVal.TryGetValue("S80db", out arrBusinessAddress))
                         {
-                            if (arrBusinessAddress.Count != 0)
+                            if (arrBusinessAddress.Count != 0 && arrBusinessAddress[0] != null)
                             {
                                 strBusinessAddressCity = arrBusinessAddress[0].ToString();
                             }
                         }
                         if ((BusinessAddressPostalCode == null || string.Empty == BusinessAddressPostalCode) && p_dictColVal.TryGetValue("S80e1", out arrBusinessAddress))
                         {
-                            if (arrBusinessAddress.Count != 0)
+                            if (arrBusinessAddress.Count != 0 && arrBusinessAddress[0] != null)
                             {
                                 BusinessAddressPostalCode = arrBusinessAddress[0].ToString();
                             }
                         }
                         if ((BusinessAddressPostOfficeBox == null || string.Empty == BusinessAddressPostOfficeBox) && p_dictColVal.TryGetValue("S80e2", out arrBusinessAddress))
                         {
-                            if (arrBusinessAddress.Count != 0)
+                            if (arrBusinessAddress.Count != 0 && arrBusinessAddress[0] != null)
                             {
                                 BusinessAddressPostOfficeBox = arrBusinessAddress[0].ToString();
                             }
                         }
                         if ((strBusinessAddressState == null || string.Empty == strBusinessAddressState) && p_dictColVal.TryGetValue("S80e8", out arrBusinessAddress))
                         {
-                            if (arrBusinessAddress.Count != 0)
+                            if (arrBusinessAddress.Count != 0 && arrBusinessAddress[0] != null)
                             {
                                 strBusinessAddressState = arrBusinessAddress[0].ToString();
                             }
@@ -2142,11 +2144,11 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (int.Parse(tLogBytes[i].ToString("x")) - Convert.ToInt32(prevLen));
+                                                    len = (tLogBytes[i] - Convert.ToInt32(prevLen));
                                                 }
                                                 else
                                                 {
-                                                    len = (int.Parse(tLogBytes[i].ToString("x"))) - 1;
+                                                    len = (tLogBytes[i]) - 1;
                                                 }
                                                 Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(len));
                                                 Children += ",";
@@ -2222,7 +2224,8 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 strBodyValue = arrBodyContact[0].ToString();
                                                 btContactBody = EdbHelper.HexStringToByteArray(strBodyValue);
-                                                strHtmlBody = new System.Text.ASCIIEncoding().GetString(btContactBody);
+                                                ArrayList arrCodePage = null;
+                                                strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(btContactBody);
                                             }
                                             break;
                                         }
@@ -2299,7 +2302,8 @@ namespace PrinoVex.Recovery.Edb
                                                 try
                                                 {
                                                     Byte[] HTMLBytes = EdbHelper.HexStringToByteArray(arrHTML[0].ToString());
-                                                    strHtmlBody = new System.Text.ASCIIEncoding().GetString(HTMLBytes);
+                                                    ArrayList arrCodePage = null;
+                                                    strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(HTMLBytes);
                                                 }
                                                 catch (Exception ex)
                                                 {

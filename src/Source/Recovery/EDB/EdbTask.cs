@@ -426,7 +426,8 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         string strBodyCol = arLst[0].ToString();
                                         bytArrMessageBody = EdbHelper.HexStringToByteArray(strBodyCol);
-                                        ASCIIEncoding enc = new ASCIIEncoding();
+                                        ArrayList arrCodePage = null;
+                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
                                         strBody = enc.GetString(bytArrMessageBody);
                                     }
                                     catch (Exception exp)
@@ -579,8 +580,10 @@ namespace PrinoVex.Recovery.Edb
                                             }
                                         }
                                     }
-                                    catch (Exception)
+                                    catch (Exception exp)
                                     {
+                                        EdbEngine.m_objLogFile.Debug(exp.Message);
+                                        EdbEngine.m_objLogFile.Debug(exp.StackTrace);
                                     }
                                     break;
 
@@ -787,7 +790,8 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         string strBodyCol = arLst[0].ToString();
                                         byte[] bytArrBody = EdbHelper.HexStringToByteArray(strBodyCol);
-                                        ASCIIEncoding enc = new ASCIIEncoding();
+                                        ArrayList arrCodePage = null;
+                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
                                         strBody = enc.GetString(bytArrBody);
                                     }
                                     catch (Exception exp)
@@ -821,8 +825,10 @@ namespace PrinoVex.Recovery.Edb
                                             }
                                         }
                                     }
-                                    catch (Exception)
+                                    catch (Exception exp)
                                     {
+                                        EdbEngine.m_objLogFile.Debug(exp.Message);
+                                        EdbEngine.m_objLogFile.Debug(exp.StackTrace);
                                     }
                                     break;
 
@@ -1208,6 +1214,7 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 this.strSubject = p_dtRow["Subject"].ToString();
+                bRetVal = true;
             }
             catch { }
             return bRetVal;
