@@ -52,7 +52,7 @@ namespace PrinoVex.Recovery.Edb
                     m_IEnum = (IEnumerator<KeyValuePair<TKey, TValue>>)m_DictArrList[m_iCurrentdict].GetEnumerator();
                 blnReturn = m_IEnum.MoveNext();
 
-                if (!blnReturn && (m_DictArrList.Length - m_iCurrentdict) > 1)
+                while (!blnReturn && (m_DictArrList.Length - m_iCurrentdict) > 1)
                 {
                     m_iCurrentdict++;
                     if (m_DictArrList[m_iCurrentdict] != null)
@@ -88,6 +88,7 @@ namespace PrinoVex.Recovery.Edb
                         m_IEnum.Reset();
                     }
                 }
+                m_iCurrentdict = 0;
                 if (m_DictArrList.Length > 0 && m_DictArrList[0] != null)
                     m_IEnum = (IEnumerator<KeyValuePair<TKey, TValue>>)m_DictArrList[0].GetEnumerator();
             }
@@ -107,7 +108,8 @@ namespace PrinoVex.Recovery.Edb
                     if (m_DictArrList[icounter] == null)
                         break;
                     m_DictArrList[icounter].Clear();
-                    m_arlArrayList[icounter].Clear();
+                    if (m_arlArrayList != null)
+                        m_arlArrayList[icounter].Clear();
                 }
             }
             catch (Exception ex)

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using PrinoVex.Recovery.Edb;
 using Xunit;
 
@@ -196,9 +198,48 @@ namespace EdbConverter.Tests
             Folder(alice.MailBoxFolders, "Tasks").GetFolderItems();
             Assert.True(Folder(alice.MailBoxFolders, "Tasks").GetTask(EdbSample.TaskId, out task));
             Assert.Equal(new[] { "Send invoices", "Invoices for March" }, new[] { task.strSubject, task.strBody });
+            Assert.Equal(50, task.PercentComplete);
             EdbJounal journal;
             Assert.True(Folder(alice.MailBoxFolders, "Journal").GetJournal(EdbSample.JournalId, out journal));
             Assert.Equal(new[] { "Call with Dan", "Talked about the contract" }, new[] { journal.strSubject, journal.strBody });
+        }
+
+        /// <summary>A 9000-byte value in a long-value tree of three leaves under a branch page (4 KiB pages).</summary>
+        [Fact]
+        public void LongValueChunkOnTheNextLeafIsKeptAndATruncatedBranchPageEndsTheSearch()
+        {
+            EdbWriter w = new EdbWriter(4096);
+            w.AddTable("Folders", "Q6748 Q6749 L3601 | S3001 | S3613");
+            w.AddTable("Big", "Q6748 | | N6789");
+            byte[] data = Enumerable.Range(0, 9000).Select(i => (byte)(i * 7)).ToArray();
+            w.AddRow("Big", new byte[] { 0x7F, 1 }, new Dictionary<string, object> { { "Q6748", "0100000000000701" }, { "N6789", data } });
+            string path = Path.Combine(dir, "big.edb");
+            w.Save(path, 9);
+            Func<string, Task<string>> read = p =>
+            {
+                EdbEngine.CloseEDBEngine();
+                Assert.True(EdbEngine.CreateEdbInstance(p, null).InitPublicStore());
+                EdbTable big = (EdbTable)EdbTable.m_hshEDBTable[EdbTable.m_hshTabNameMap["Big"]];
+                return Task.Run(() => big.GatherLongValueData(1, "JET_coltypLongBinary", false));
+            };
+            string hex = BitConverter.ToString(data).Replace("-", "");
+            Assert.Equal(hex, read(path).Result);
+            int root = ((EdbTable)EdbTable.m_hshEDBTable[EdbTable.m_hshTabNameMap["Big"]]).m_i32LongValueRoot;
+
+            // The first branch entry's key made greater than the second leaf's first key: that chunk is met on the next leaf
+            byte[] edb = File.ReadAllBytes(path);
+            int body = (root + 1) * 4096 + 40, entry = body + (BitConverter.ToUInt16(edb, body + 4056 - 6) & 0x1FFF);
+            edb[entry + 1 + BitConverter.ToUInt16(edb, entry)]++;
+            path = Path.Combine(dir, "damaged.edb");
+            File.WriteAllBytes(path, edb);
+            Assert.Equal(hex, read(path).Result);
+
+            // A file cut inside the branch page: no tag can be read
+            path = Path.Combine(dir, "cut.edb");
+            File.WriteAllBytes(path, edb.Take(body + 200).ToArray());
+            Task<string> cut = read(path);
+            Assert.True(cut.Wait(10000));
+            Assert.Equal("", cut.Result);
         }
 
         [Fact]

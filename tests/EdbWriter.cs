@@ -42,7 +42,7 @@ namespace EdbConverter.Tests
         }
 
         /// <summary>Adds a table unless it exists. Spec: fixed columns | variable columns | tagged columns, names like "Q6748"
-        /// (type letter + property id: S string, Q 8-byte id, N binary, L long, T filetime, B bool).</summary>
+        /// (type letter + property id: S string, Q 8-byte id, N binary, L long, T filetime, B bool, D double).</summary>
         internal void AddTable(string name, string spec)
         {
             if (tables.Any(x => x.Name == name)) return;
@@ -55,15 +55,15 @@ namespace EdbConverter.Tests
                 foreach (string col in parts[part].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     char c = col[0];
-                    int type = c == 'S' ? (part == 2 ? 12 : 10) : c == 'L' ? 4 : c == 'T' ? 5 : c == 'B' ? 1 : c == 'N' && part == 2 ? 11 : 9;
-                    int size = type == 4 ? 4 : type == 5 || type == 9 && part == 0 ? 8 : type == 1 ? 1 : 255;
+                    int type = c == 'S' ? (part == 2 ? 12 : 10) : c == 'L' ? 4 : c == 'T' ? 5 : c == 'D' ? 7 : c == 'B' ? 1 : c == 'N' && part == 2 ? 11 : 9;
+                    int size = type == 4 ? 4 : type == 5 || type == 7 || type == 9 && part == 0 ? 8 : type == 1 ? 1 : 255;
                     t.Columns.Add(new Column { Name = col, Id = id++, Type = type, Size = size });
                 }
             }
             tables.Add(t);
         }
 
-        /// <summary>Adds a row; values: string (Unicode text, or hex for Q/N columns), byte[], int, long, bool.</summary>
+        /// <summary>Adds a row; values: string (Unicode text, or hex for Q/N columns), byte[], int, long, double, bool.</summary>
         internal void AddRow(string table, byte[] key, IDictionary<string, object> values)
         {
             Table t = tables.First(x => x.Name == table);
@@ -124,6 +124,7 @@ namespace EdbConverter.Tests
             if (v is byte[]) return (byte[])v;
             if (v is int) return BitConverter.GetBytes((int)v);
             if (v is long) return BitConverter.GetBytes((long)v);
+            if (v is double) return BitConverter.GetBytes((double)v);
             if (v is bool) return new[] { (byte)((bool)v ? 1 : 0) };
             return c.Type == 9 || c.Type == 11 ? FromHex((string)v) : Encoding.Unicode.GetBytes((string)v);
         }

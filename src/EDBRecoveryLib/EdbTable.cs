@@ -186,7 +186,8 @@ namespace PrinoVex.Recovery.Edb
                                         int value = 0;
                                         if (EdbMessage.m_hshMessageMap.ContainsKey(strRecordID))
                                         {
-                                            value = (int)EdbMessage.m_hshMessageMap[strRecordID];
+                                            object objEntry = EdbMessage.m_hshMessageMap[strRecordID];
+                                            value = objEntry is string ? (int)enmMessageRecoveryAs.RECOVER_AS_EML : objEntry is EdbMessage ? (int)enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ : (int)objEntry;
                                         }
                                         if (strRecordID != "" && value == 0)
                                         {
@@ -310,7 +311,8 @@ namespace PrinoVex.Recovery.Edb
                                             int value = 0;
                                             if (EdbMessage.m_hshMessageMap.ContainsKey(strRecordID))
                                             {
-                                                value = (int)EdbMessage.m_hshMessageMap[strRecordID];
+                                                object objEntry = EdbMessage.m_hshMessageMap[strRecordID];
+                                                value = objEntry is string ? (int)enmMessageRecoveryAs.RECOVER_AS_EML : objEntry is EdbMessage ? (int)enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ : (int)objEntry;
                                             }
                                             if (strRecordID != "" && value == 0)
                                             {
@@ -438,7 +440,8 @@ namespace PrinoVex.Recovery.Edb
                                             int value = 0;
                                             if (EdbMessage.m_hshMessageMap.ContainsKey(strRecordID))
                                             {
-                                                value = (int)EdbMessage.m_hshMessageMap[strRecordID];
+                                                object objEntry = EdbMessage.m_hshMessageMap[strRecordID];
+                                                value = objEntry is string ? (int)enmMessageRecoveryAs.RECOVER_AS_EML : objEntry is EdbMessage ? (int)enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ : (int)objEntry;
                                             }
                                             if (strRecordID != "" && value == 0)
                                             {
@@ -1490,11 +1493,11 @@ namespace PrinoVex.Recovery.Edb
                                 strColumns[idx] = i64CurType.ToString();
                                 break;
                             case "JET_coltypIEEESingle":
-                                float fltType = (Single)objRecBinReader.ReadInt32();
+                                float fltType = objRecBinReader.ReadSingle();
                                 strColumns[idx] = fltType.ToString();
                                 break;
                             case "JET_coltypIEEEDouble":
-                                Double ieeDblType = (Double)objRecBinReader.ReadInt64();
+                                Double ieeDblType = objRecBinReader.ReadDouble();
                                 strColumns[idx] = ieeDblType.ToString();
                                 break;
                             case "JET_coltypDateTime":
@@ -2253,10 +2256,6 @@ namespace PrinoVex.Recovery.Edb
                                                                 ref f_blIsCompressed,out intTempRecSize,out tempStrColVal) == false)
                         {
                             EdbEngine.m_objLogFile.Debug( "Attempt 2 also failed!");
-                            break;
-                        }
-                        else
-                        {
                             intTempRecSize = 0;
                             tempStrColVal = "";
                             objPg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, objPg.m_pgHead.NextPageNumber);
@@ -2265,10 +2264,6 @@ namespace PrinoVex.Recovery.Edb
                                                                  ref f_blIsCompressed, out intTempRecSize, out tempStrColVal) == false)
                             {
                                 EdbEngine.m_objLogFile.Debug( "Attempt 3 also failed!");
-                                break;
-                            }
-                            else
-                            {
                                 intTempRecSize = 0;
                                 tempStrColVal = "";
                                 objPg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, objPg.m_pgHead.NextPageNumber);
@@ -2277,10 +2272,6 @@ namespace PrinoVex.Recovery.Edb
                                                                      ref f_blIsCompressed, out intTempRecSize, out tempStrColVal) == false)
                                 {
                                     EdbEngine.m_objLogFile.Debug( "Attempt 4 also failed!");
-                                    break;
-                                }
-                                else
-                                {
 
                                     intTempRecSize = 0;
                                     tempStrColVal = "";
@@ -2290,10 +2281,6 @@ namespace PrinoVex.Recovery.Edb
                                                                          ref f_blIsCompressed, out intTempRecSize, out tempStrColVal) == false)
                                     {
                                         EdbEngine.m_objLogFile.Debug( "Attempt 5 also failed!");
-                                        break;
-                                    }
-                                    else
-                                    {
                                         intTempRecSize = 0;
                                         tempStrColVal = "";
                                         objPg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, objPg.m_pgHead.NextPageNumber);
@@ -2435,7 +2422,7 @@ namespace PrinoVex.Recovery.Edb
             EdbEngine.m_objLogFile.Error("In Find Record");
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 32768)
+                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
                 {
                     m_strHex = "7F" + p_strRecordIndex;
                 }
@@ -2552,7 +2539,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 32768)
+                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
                 {
                     strKey = "7F" + p_strRecordIndex;
                 }

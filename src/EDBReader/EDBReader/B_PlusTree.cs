@@ -215,6 +215,8 @@ namespace PrinoVex.Recovery.Edb
             }
             catch (Exception ex)
             {
+                EdbEngine.m_objLogFile.Error(ex.Message);
+                EdbEngine.m_objLogFile.Error(ex.StackTrace);
             }
             return p_objPgLst;
         }
@@ -354,7 +356,7 @@ namespace PrinoVex.Recovery.Edb
                 objBranchRcrd = new BranchRecord();
 
                 binRdr.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
-                if (EdbFileHeader.m_intPageSize == 32 * 1024 || EdbFileHeader.m_intPageSize == 16318)
+                if (EdbFileHeader.m_intPageSize == 32 * 1024 || EdbFileHeader.m_intPageSize == 16384)
                 {
                     UInt16 ui16Size = binRdr.ReadUInt16();
                     p_i16TagFlg = (short)EdbTable.GetPageTagFlag(ref ui16Size);
@@ -501,9 +503,9 @@ namespace PrinoVex.Recovery.Edb
                                 EdbEngine.m_objLogFile.Error(EX.StackTrace.ToString());
                             }
                         }
+                    }//if ends
                         p_intTagCount++;
                         d1 = d1 + 4;
-                    }//if ends
                     }//while ends
                 }// else ends
             }//try ends

@@ -177,7 +177,11 @@ namespace PrinoVex.Recovery.Edb
                     }
                 }
             }
-            catch { }
+            catch (Exception genExc)
+            {
+                m_objLogFile.Error(genExc.Message);
+                m_objLogFile.Error(genExc.StackTrace);
+            }
 
             return objEngine;
         }
@@ -228,7 +232,11 @@ namespace PrinoVex.Recovery.Edb
                     }
                 }
             }
-            catch { }
+            catch (Exception genExc)
+            {
+                m_objLogFile.Error(genExc.Message);
+                m_objLogFile.Error(genExc.StackTrace);
+            }
 
             return objEngine;
         }
@@ -494,6 +502,7 @@ namespace PrinoVex.Recovery.Edb
                     }
                     else
                     {
+                        retVal = false;
                         m_objLogFile.Error(p_strTableName + " table not found");
                     }
                 }

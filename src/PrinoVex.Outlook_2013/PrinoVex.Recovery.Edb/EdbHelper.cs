@@ -310,6 +310,7 @@ namespace PrinoVex.Recovery.Edb
                     {
                         UpdateScanStatus("Scanning pages", (int)(Interlocked.Read(ref m_lngPagesScanned) * 80 / lngPageCount));
                     }
+                    objDoneEvent.Close();
                 }
                 EdbEngine.SortAllKeysArrayLists(EdbEngine.m_hshLeafPages);
                 EdbEngine.SortAllKeysArrayLists(EdbEngine.m_hshLongValuePages);
