@@ -169,8 +169,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String l_strByteaBody = l_ColValue[0].ToString();
                                         Byte[] l_arrBytaBody = EdbHelper.HexStringToByteArray(l_strByteaBody);
-                                        ArrayList l_ColCodePage = null;
-                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out l_ColCodePage) && l_ColCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(l_ColCodePage[0].ToString())) : Encoding.Default;
+                                        Encoding enc = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         strBody = enc.GetString(l_arrBytaBody);
                                     }
                                     catch (Exception excep)
@@ -365,8 +364,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String l_strByteaBody = l_ColValue[0].ToString();
                                         Byte[] l_arrBytaBody = EdbHelper.HexStringToByteArray(l_strByteaBody);
-                                        ArrayList l_ColCodePage = null;
-                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out l_ColCodePage) && l_ColCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(l_ColCodePage[0].ToString())) : Encoding.Default;
+                                        Encoding enc = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         strBody = enc.GetString(l_arrBytaBody);
                                     }
                                     catch (Exception excep)

@@ -870,8 +870,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String strHexBody = p_arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
-                                        ArrayList arrCodePage = null;
-                                        Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
                                     }
                                     catch (System.Exception eBodyErr)
@@ -1325,8 +1324,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String strHexBody = p_arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
-                                        ArrayList arrCodePage = null;
-                                        Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
                                     }
                                     catch (System.Exception eBodyErr)
@@ -1815,8 +1813,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         String strHexBody = p_arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
-                                        ArrayList arrCodePage = null;
-                                        Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
                                     }
                                     catch (System.Exception eBodyErr)

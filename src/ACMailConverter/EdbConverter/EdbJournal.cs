@@ -594,8 +594,7 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             string hexVal = arrColVal[0].ToString();
                                             byte[] data = EdbHelper.HexStringToByteArray(hexVal);
-                                            ArrayList arrCodePage = null;
-                                            Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                            Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                             strBody = objEncoding.GetString(data);
                                         }
                                         catch (Exception ex)
@@ -1003,8 +1002,7 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             string hexVal = arrColVal[0].ToString();
                                             byte[] data = EdbHelper.HexStringToByteArray(hexVal);
-                                            ArrayList arrCodePage = null;
-                                            Encoding objEncoding = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                            Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                             strBody = objEncoding.GetString(data);
                                         }
                                         catch (Exception ex)

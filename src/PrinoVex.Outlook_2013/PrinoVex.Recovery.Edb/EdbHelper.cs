@@ -125,6 +125,16 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /// <summary>
+        /// The encoding of an item's text in the code page its row names (L3fde), else the system's default.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Encoding GetCodePageEncoding(System.Collections.Generic.Dictionary<string, System.Collections.ArrayList> p_dictColVal)
+        {
+            System.Collections.ArrayList arrCodePage = null;
+            return p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+        }
+
+        /// <summary>
         /// Returns the path of a new, empty temporary .eml file.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1898,8 +1898,7 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 strBodyValue = arrBodyContact[0].ToString();
                                                 btContactBody = EdbHelper.HexStringToByteArray(strBodyValue);
-                                                ArrayList arrCodePage = null;
-                                                strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(btContactBody);
+                                                strHtmlBody = EdbHelper.GetCodePageEncoding(p_dictColVal).GetString(btContactBody);
                                             }
                                             break;
                                         }
@@ -1939,8 +1938,7 @@ namespace PrinoVex.Recovery.Edb
                                                 try
                                                 {
                                                     Byte[] HTMLBytes = EdbHelper.HexStringToByteArray(arrHTML[0].ToString());
-                                                    ArrayList arrCodePage = null;
-                                                    strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(HTMLBytes);
+                                                    strHtmlBody = EdbHelper.GetCodePageEncoding(p_dictColVal).GetString(HTMLBytes);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -2224,8 +2222,7 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 strBodyValue = arrBodyContact[0].ToString();
                                                 btContactBody = EdbHelper.HexStringToByteArray(strBodyValue);
-                                                ArrayList arrCodePage = null;
-                                                strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(btContactBody);
+                                                strHtmlBody = EdbHelper.GetCodePageEncoding(p_dictColVal).GetString(btContactBody);
                                             }
                                             break;
                                         }
@@ -2302,8 +2299,7 @@ namespace PrinoVex.Recovery.Edb
                                                 try
                                                 {
                                                     Byte[] HTMLBytes = EdbHelper.HexStringToByteArray(arrHTML[0].ToString());
-                                                    ArrayList arrCodePage = null;
-                                                    strHtmlBody = (p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? System.Text.Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : System.Text.Encoding.Default).GetString(HTMLBytes);
+                                                    strHtmlBody = EdbHelper.GetCodePageEncoding(p_dictColVal).GetString(HTMLBytes);
                                                 }
                                                 catch (Exception ex)
                                                 {

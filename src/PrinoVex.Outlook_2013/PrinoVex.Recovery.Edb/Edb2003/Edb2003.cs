@@ -71,6 +71,7 @@ namespace PrinoVex.Recovery.Edb
             EdbEngine.m_strEdbPath = p_strEdbPath;
             m_fileStream = new FileStream(p_strEdbPath,
                 FileMode.Open, FileAccess.Read, FileShare.Read);
+            m_fileStream.Close();
             m_intScanThreadCount = p_intScanThreadCount;
             m_IsAdvanceScan = true;
             EdbEngine.g_bIsAdvanceScan = true;
@@ -109,6 +110,7 @@ namespace PrinoVex.Recovery.Edb
             EdbEngine.m_strEdbPath = p_strEdbPath;
             m_fileStream = new FileStream(p_strEdbPath,
                 FileMode.Open, FileAccess.Read, FileShare.Read);
+            m_fileStream.Close();
             m_IsAdvanceScan = false;
             m_intScanThreadCount = 1;
             if (p_strStmPath != "" && p_strStmPath != null)

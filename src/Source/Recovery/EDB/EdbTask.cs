@@ -426,8 +426,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         string strBodyCol = arLst[0].ToString();
                                         bytArrMessageBody = EdbHelper.HexStringToByteArray(strBodyCol);
-                                        ArrayList arrCodePage = null;
-                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        Encoding enc = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         strBody = enc.GetString(bytArrMessageBody);
                                     }
                                     catch (Exception exp)
@@ -790,8 +789,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         string strBodyCol = arLst[0].ToString();
                                         byte[] bytArrBody = EdbHelper.HexStringToByteArray(strBodyCol);
-                                        ArrayList arrCodePage = null;
-                                        Encoding enc = p_dictColVal.TryGetValue("L3fde", out arrCodePage) && arrCodePage[0] != null ? Encoding.GetEncoding(Int32.Parse(arrCodePage[0].ToString())) : Encoding.Default;
+                                        Encoding enc = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         strBody = enc.GetString(bytArrBody);
                                     }
                                     catch (Exception exp)
