@@ -30,9 +30,10 @@ namespace PrinoVex.Recovery.EDB.Presentation
                     Application.Run(new Frmain());
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Frmain.m_objLogFile.Error(ex.Message);
+                Frmain.m_objLogFile.Error(ex.StackTrace);
             }
         }
 
