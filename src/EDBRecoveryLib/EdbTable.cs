@@ -186,8 +186,7 @@ namespace PrinoVex.Recovery.Edb
                                         int value = 0;
                                         if (EdbMessage.m_hshMessageMap.ContainsKey(strRecordID))
                                         {
-                                            object objEntry = EdbMessage.m_hshMessageMap[strRecordID];
-                                            value = objEntry is string ? (int)enmMessageRecoveryAs.RECOVER_AS_EML : objEntry is EdbMessage ? (int)enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ : (int)objEntry;
+                                            value = GetRecoveryMode(EdbMessage.m_hshMessageMap[strRecordID]);
                                         }
                                         if (strRecordID != "" && value == 0)
                                         {
@@ -311,8 +310,7 @@ namespace PrinoVex.Recovery.Edb
                                             int value = 0;
                                             if (EdbMessage.m_hshMessageMap.ContainsKey(strRecordID))
                                             {
-                                                object objEntry = EdbMessage.m_hshMessageMap[strRecordID];
-                                                value = objEntry is string ? (int)enmMessageRecoveryAs.RECOVER_AS_EML : objEntry is EdbMessage ? (int)enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ : (int)objEntry;
+                                                value = GetRecoveryMode(EdbMessage.m_hshMessageMap[strRecordID]);
                                             }
                                             if (strRecordID != "" && value == 0)
                                             {
@@ -440,8 +438,7 @@ namespace PrinoVex.Recovery.Edb
                                             int value = 0;
                                             if (EdbMessage.m_hshMessageMap.ContainsKey(strRecordID))
                                             {
-                                                object objEntry = EdbMessage.m_hshMessageMap[strRecordID];
-                                                value = objEntry is string ? (int)enmMessageRecoveryAs.RECOVER_AS_EML : objEntry is EdbMessage ? (int)enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ : (int)objEntry;
+                                                value = GetRecoveryMode(EdbMessage.m_hshMessageMap[strRecordID]);
                                             }
                                             if (strRecordID != "" && value == 0)
                                             {
@@ -2222,6 +2219,15 @@ namespace PrinoVex.Recovery.Edb
             }
 
             return l;
+        }
+
+        /// <summary>
+        /// The recovery mode of a message-map entry: the mode asked for, or the mode of the result a row
+        /// with the same id has already left there (an EML key or a message object).
+        /// </summary>
+        private static int GetRecoveryMode(object p_objEntry)
+        {
+            return p_objEntry is string ? (int)enmMessageRecoveryAs.RECOVER_AS_EML : p_objEntry is EdbMessage ? (int)enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ : (int)p_objEntry;
         }
 
         public String GatherLongValueData(UInt64 p_i64PageKey, String p_strColType, Boolean f_blIsCompressed)
