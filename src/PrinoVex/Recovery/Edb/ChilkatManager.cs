@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Chilkat;
-using System.Runtime.CompilerServices;
 
 namespace PrinoVex.Recovery.Edb
 {
@@ -18,7 +17,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_strEmlPath"></param>
         /// <param name="p_objMessage"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool CreateEml(string p_strEmlPath, EdbMessage p_objMessage)
         {
 

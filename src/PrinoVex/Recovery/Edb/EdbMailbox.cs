@@ -4,7 +4,6 @@ using System.Windows;
 using System.Xml.XPath;
 using PrinoVex;
 using System.Collections;
-using System.Runtime.CompilerServices;
 
 namespace PrinoVex.Recovery.Edb
 {
@@ -22,22 +21,22 @@ namespace PrinoVex.Recovery.Edb
         private String m_strUserFirstName2;
         private int m_strNoOfMsgs;
 
-        static public Hashtable hshMailbox { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_hshMailbox; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_hshMailbox = value; } }
-        public Hashtable MailBoxFolders { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_hshMailBoxFolder; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_hshMailBoxFolder = value; } }
-        public string strMailBoxId { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_strMailBoxId; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_strMailBoxId = value; } }
-        public string strMailBoxName { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_strMailBoxName; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_strMailBoxName = value; } }
-        public string strUserFullName { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_strUserFullName; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_strUserFullName = value; } }
-        public string strUserLastName { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_strUserLastName; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_strUserLastName = value; } }
-        public string strUserFirstName1 { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_strUserFirstName1; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_strUserFirstName1 = value; } }
-        public string strUserFirstName2 { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_strUserFirstName2; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_strUserFirstName2 = value; } }
-        public int intMessageCount { [MethodImpl(MethodImplOptions.NoInlining)]get { return m_strNoOfMsgs; } [MethodImpl(MethodImplOptions.NoInlining)]internal set { m_strNoOfMsgs = value; } }
+        static public Hashtable hshMailbox { get { return m_hshMailbox; } internal set { m_hshMailbox = value; } }
+        public Hashtable MailBoxFolders { get { return m_hshMailBoxFolder; } internal set { m_hshMailBoxFolder = value; } }
+        public string strMailBoxId { get { return m_strMailBoxId; } internal set { m_strMailBoxId = value; } }
+        public string strMailBoxName { get { return m_strMailBoxName; } internal set { m_strMailBoxName = value; } }
+        public string strUserFullName { get { return m_strUserFullName; } internal set { m_strUserFullName = value; } }
+        public string strUserLastName { get { return m_strUserLastName; } internal set { m_strUserLastName = value; } }
+        public string strUserFirstName1 { get { return m_strUserFirstName1; } internal set { m_strUserFirstName1 = value; } }
+        public string strUserFirstName2 { get { return m_strUserFirstName2; } internal set { m_strUserFirstName2 = value; } }
+        public int intMessageCount { get { return m_strNoOfMsgs; } internal set { m_strNoOfMsgs = value; } }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]static EdbMailbox()
+        static EdbMailbox()
         {
             m_hshMailbox = new System.Collections.Hashtable();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]public EdbMailbox()
+        public EdbMailbox()
         {
             strMailBoxName = "";
             strUserFullName = "";
@@ -50,7 +49,7 @@ namespace PrinoVex.Recovery.Edb
             MailBoxFolders = new System.Collections.Hashtable();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]internal bool SetFields(ref Dictionary<string, ArrayList> p_dictColVal)
+        internal bool SetFields(ref Dictionary<string, ArrayList> p_dictColVal)
         {
             bool status = false;
             try
@@ -114,7 +113,7 @@ namespace PrinoVex.Recovery.Edb
             return status;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]internal static string GetFormattedId(string p_strId)
+        internal static string GetFormattedId(string p_strId)
         {
             string strFormattedId = "";
             string strLeft = "", strRight = "", strRightPart = "";

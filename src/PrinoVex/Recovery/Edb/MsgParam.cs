@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 
 namespace PrinoVex.Recovery.Edb
 {
@@ -8,7 +7,6 @@ namespace PrinoVex.Recovery.Edb
         internal bool boolIsPartial;
         internal string strSubject;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal MsgParam()
         {
             strFrom = "";

@@ -1,7 +1,6 @@
 using System;
 using PrinoVex;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 
 namespace PrinoVex.Recovery.Edb
@@ -11,7 +10,6 @@ namespace PrinoVex.Recovery.Edb
         internal static string strStmPath;
         #region Mail.Stm related functions
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ExtractEml(ref F6659 p_objstring, out byte[] f_btEmlData)
         {
             bool _boolReturnValue = false;
@@ -62,7 +60,6 @@ namespace PrinoVex.Recovery.Edb
 
         #region Attachment_F3701.Stm related Functions
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ExtractAttachment(ref F3701 p_objstring, out byte[] f_btAttachmentData)
         {
             bool _boolReturnValue = false;
@@ -98,7 +95,6 @@ namespace PrinoVex.Recovery.Edb
 
         #region Common Functions
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool GetFragmentData(ulong p_ui64Offset, ulong p_ui64Size, ref byte[] p_btData)
         {
             bool _boolReturnValue = false;
