@@ -700,7 +700,7 @@ namespace PrinoVex.Recovery.Edb
                                             string strEntryValue = arrColVal[0].ToString();
                                             if (!strEntryValue.StartsWith("0000") && strEntryValue != "")
                                             {
-                                                EdbRecipient.GetRecepients(strEntryValue, ref m_objTo, ref m_objCC, ref m_objBCC);
+                                                EdbRecipient.GetRecipients(strEntryValue, ref m_objTo, ref m_objCC, ref m_objBCC);
                                             }
                                         }
                                         catch (Exception ex)
@@ -1094,7 +1094,7 @@ namespace PrinoVex.Recovery.Edb
                                         try
                                         {
                                             string strEntryValue = arrColVal[0].ToString();
-                                            EdbRecipient.GetRecepients(strEntryValue, ref m_objTo, ref m_objCC, ref m_objBCC);
+                                            EdbRecipient.GetRecipients(strEntryValue, ref m_objTo, ref m_objCC, ref m_objBCC);
                                         }
                                         catch (Exception ex)
                                         {

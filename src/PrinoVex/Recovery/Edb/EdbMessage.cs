@@ -851,7 +851,7 @@ namespace PrinoVex.Recovery.Edb
                                 EdbEngine.m_objLogFile.Debug("Recepient");
                                 EdbEngine.m_objLogFile.Debug(l_value);
                                 if (!l_value.StartsWith("0000") && l_value != "")
-                                    EdbRecipient.GetRecepients(l_value, ref this.m_objTo, ref this.m_objCC, ref this.m_objBCC);
+                                    EdbRecipient.GetRecipients(l_value, ref this.m_objTo, ref this.m_objCC, ref this.m_objBCC);
                             }
                         }
                         catch (Exception ex)

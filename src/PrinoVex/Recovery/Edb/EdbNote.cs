@@ -215,7 +215,7 @@ namespace PrinoVex.Recovery.Edb
                                     try
                                     {
                                         string l_ColString = l_ColValue[0].ToString();
-                                        EdbRecipient.GetRecepients(l_ColString,
+                                        EdbRecipient.GetRecipients(l_ColString,
                                             ref m_objTo, ref m_objCC, ref m_objBCC);
 
                                     }
@@ -399,7 +399,7 @@ namespace PrinoVex.Recovery.Edb
                                     try
                                     {
                                         string l_ColString = l_ColValue[0].ToString();
-                                        EdbRecipient.GetRecepients(l_ColString,
+                                        EdbRecipient.GetRecipients(l_ColString,
                                             ref m_objTo, ref m_objCC, ref m_objBCC);
 
                                     }

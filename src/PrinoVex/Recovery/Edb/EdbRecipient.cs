@@ -25,7 +25,7 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_objTo">To recipients</param>
         /// <param name="p_objCC">CC recipients</param>
         /// <param name="p_objBCC">BCC recipients</param>
-        internal static void GetRecepients(string p_strValue, ref EdbRecipient[] p_objTo, ref EdbRecipient[] p_objCC, ref EdbRecipient[] p_objBCC)
+        internal static void GetRecipients(string p_strValue, ref EdbRecipient[] p_objTo, ref EdbRecipient[] p_objCC, ref EdbRecipient[] p_objBCC)
         {
             byte[] btData = EdbHelper.HexStringToByteArray(p_strValue);
             ArrayList alstTo, alstCC, alstBCC;

@@ -213,7 +213,7 @@ namespace PrinoVex.Recovery.Edb
                                         string strTemp = arLst[0].ToString();
                                         if (!strTemp.StartsWith("0000") && strTemp != "")
                                         {
-                                            EdbRecipient.GetRecepients(strTemp, ref m_objTo, ref m_objCC, ref m_objBCC);
+                                            EdbRecipient.GetRecipients(strTemp, ref m_objTo, ref m_objCC, ref m_objBCC);
                                         }
                                     }
                                     catch (Exception exp)
@@ -836,7 +836,7 @@ namespace PrinoVex.Recovery.Edb
                                         string strTemp = arLst[0].ToString();
                                         if (!strTemp.StartsWith("0000") && strTemp != "")
                                         {
-                                            EdbRecipient.GetRecepients(strTemp, ref m_objTo, ref m_objCC, ref m_objBCC);
+                                            EdbRecipient.GetRecipients(strTemp, ref m_objTo, ref m_objCC, ref m_objBCC);
                                         }
                                     }
                                     catch (Exception exp)
