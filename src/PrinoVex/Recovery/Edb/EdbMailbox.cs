@@ -143,7 +143,7 @@ namespace PrinoVex.Recovery.Edb
                 }
                 else
                 {
-                    throw new EdbException(0xE0000068u, "Folder ID string length size not 16.");
+                    throw new EdbException(EdbError.FOLDER_ID_INVALID, "Folder ID string length size not 16.");
                 }
             }
             catch (Exception exp)
