@@ -19,7 +19,7 @@ namespace PrinoVex.Recovery.Edb
         private String m_strUserLastName;
         private String m_strUserFirstName1;
         private String m_strUserFirstName2;
-        private int m_strNoOfMsgs;
+        private int m_intNoOfMsgs;
 
         static public Hashtable hshMailbox { get { return m_hshMailbox; } internal set { m_hshMailbox = value; } }
         public Hashtable MailBoxFolders { get { return m_hshMailBoxFolder; } internal set { m_hshMailBoxFolder = value; } }
@@ -29,7 +29,7 @@ namespace PrinoVex.Recovery.Edb
         public string strUserLastName { get { return m_strUserLastName; } internal set { m_strUserLastName = value; } }
         public string strUserFirstName1 { get { return m_strUserFirstName1; } internal set { m_strUserFirstName1 = value; } }
         public string strUserFirstName2 { get { return m_strUserFirstName2; } internal set { m_strUserFirstName2 = value; } }
-        public int intMessageCount { get { return m_strNoOfMsgs; } internal set { m_strNoOfMsgs = value; } }
+        public int intMessageCount { get { return m_intNoOfMsgs; } internal set { m_intNoOfMsgs = value; } }
 
         static EdbMailbox()
         {
