@@ -63,7 +63,7 @@ namespace PrinoVex.Recovery.Edb
                 for (int i32 = 0; i32 < i16RowSetCount; i32++)
                 {
                     //Reading Headers For Each Row Set
-                    byte i8IsRecipient = objBinRdr.ReadByte();
+                    byte i8RecipientType = objBinRdr.ReadByte();
                     objBinRdr.BaseStream.Seek(2, SeekOrigin.Current);
                     //Reding Actual Length Of Binary
                     short i16DataLen = objBinRdr.ReadInt16();
@@ -124,7 +124,7 @@ namespace PrinoVex.Recovery.Edb
                         objRecipient = new EdbRecipient();
                         objRecipient.strName = strRecpName;
                         objRecipient.strEmail = strRecpEmail;
-                        switch (i8IsRecipient)
+                        switch (i8RecipientType)
                         {
                             case 0x01:
                                 {
@@ -164,11 +164,11 @@ namespace PrinoVex.Recovery.Edb
         /// Function to process Record
         /// </summary>
         /// <param name="p_btRec"></param>
-        /// <param name="p_intFlag"></param>
+        /// <param name="p_btDataType"></param>
         /// <param name="p_strName"></param>
         /// <param name="p_strEmail"></param>
         /// <returns></returns>
-        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag,
+        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_btDataType,
             out string p_strName, out string p_strEmail)
         {
             bool bResult = false;
@@ -178,7 +178,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 Stream objInStream = new MemoryStream(p_btRec);
                 BinaryReader objBinRdrAnalyze = new BinaryReader(objInStream);
-                switch (p_intFlag)
+                switch (p_btDataType)
                 {
                     case 0xD1: // Reading Unicode
                     case 0xB1:
@@ -201,9 +201,9 @@ namespace PrinoVex.Recovery.Edb
                                 shEmailName = objBinRdrAnalyze.ReadInt16();
                             }
                             //Setting Name now
-                            string Test = strName.ToString();
-                            if (IsASCII(Test))
-                                p_strName = Test;
+                            string strUnicodeName = strName.ToString();
+                            if (IsASCII(strUnicodeName))
+                                p_strName = strUnicodeName;
                             bResult = true;
                             {
                                 try
@@ -255,10 +255,10 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         objBinRdrAnalyze.BaseStream.Position = lPos;
                                         objBinRdrAnalyze.BaseStream.Position += 7;
-                                        int xxxser = 0;
+                                        int intSkipLength = 0;
                                         if (objInStream.Position < objInStream.Length - 1)
-                                            xxxser = objBinRdrAnalyze.ReadInt16();
-                                        objBinRdrAnalyze.BaseStream.Position += xxxser;
+                                            intSkipLength = objBinRdrAnalyze.ReadInt16();
+                                        objBinRdrAnalyze.BaseStream.Position += intSkipLength;
 
                                         if (objInStream.Position < objInStream.Length - 1)
                                             shEmailName = objBinRdrAnalyze.ReadInt16();
