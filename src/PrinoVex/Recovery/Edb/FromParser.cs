@@ -20,7 +20,7 @@ namespace PrinoVex.Recovery.Edb
 		{
             bool blResult = false;
 
-            int intEmailLength = 0;
+            int intNameLength = 0;
             
             objFrom = null;
             Stream binaryStream = null;
@@ -37,25 +37,25 @@ namespace PrinoVex.Recovery.Edb
                 objASCIIEncoding = new ASCIIEncoding();
 
                 binaryStream.Position = 4;  //Ignore First Four Bytes.. 
-                int intAddressType = 5;			// start address type here..
+                int intNameOffset = 5;			// start address type here..
                 
-                intEmailLength = objBinReader.ReadByte();
+                intNameLength = objBinReader.ReadByte();
                 
                 objFrom = new EdbRecipient();
-                if(intEmailLength > 0)
+                if(intNameLength > 0)
                 {
-                    objFrom.strName = objASCIIEncoding.GetString(p_btData,intAddressType,intEmailLength);
+                    objFrom.strName = objASCIIEncoding.GetString(p_btData,intNameOffset,intNameLength);
                 }
 
-                objBinReader.BaseStream.Position = objBinReader.BaseStream.Position + intEmailLength;
+                objBinReader.BaseStream.Position = objBinReader.BaseStream.Position + intNameLength;
 
                 
-                byte bLenthAddrsLen = objBinReader.ReadByte();
+                byte bLengthAddrsLen = objBinReader.ReadByte();
                 int intAddrLen = 0;
-                if(bLenthAddrsLen < Convert.ToByte('A'))
+                if(bLengthAddrsLen < Convert.ToByte('A'))
                 {	
                     //This is length type
-                    intAddrLen = bLenthAddrsLen;
+                    intAddrLen = bLengthAddrsLen;
                     byte[] arrEmailAddress = objBinReader.ReadBytes(intAddrLen);
                     string strEmailAddress = objASCIIEncoding.GetString(arrEmailAddress); 
                     
@@ -117,7 +117,7 @@ namespace PrinoVex.Recovery.Edb
         {
             bool blResult = false;
 
-            Int32 intEmailLength = 0;
+            Int32 intNameLength = 0;
 
             objFrom = null;
             Stream binaryStream = null;
@@ -141,28 +141,28 @@ namespace PrinoVex.Recovery.Edb
                     EdbEngine.m_objLogFile.Debug("Using ASCII by default");
                 }
                 binaryStream.Position = 4;  //Ignore First Four Bytes.. 
-                Int32 intAddressType = 5;			// start address type here..
+                Int32 intNameOffset = 5;			// start address type here..
 
-                intEmailLength = objBinReader.ReadByte();
+                intNameLength = objBinReader.ReadByte();
 
                 objFrom = new EdbRecipient();
-                if (intEmailLength > 0)
+                if (intNameLength > 0)
                 {
                     if(enc.EncodingName.StartsWith("Unicode"))
                         enc = Encoding.GetEncoding(28591);
 
-                     objFrom.strName = enc.GetString(p_btData, intAddressType, intEmailLength);
+                     objFrom.strName = enc.GetString(p_btData, intNameOffset, intNameLength);
                 }
 
-                objBinReader.BaseStream.Position = objBinReader.BaseStream.Position + intEmailLength;
+                objBinReader.BaseStream.Position = objBinReader.BaseStream.Position + intNameLength;
 
 
-                byte bLenthAddrsLen = objBinReader.ReadByte();
+                byte bLengthAddrsLen = objBinReader.ReadByte();
                 int intAddrLen = 0;
-                if (bLenthAddrsLen < Convert.ToByte('A'))
+                if (bLengthAddrsLen < Convert.ToByte('A'))
                 {
                     //This is length type
-                    intAddrLen = bLenthAddrsLen;
+                    intAddrLen = bLengthAddrsLen;
                     byte[] arrEmailAddress = objBinReader.ReadBytes(intAddrLen);
                     string strEmailAddress = enc.GetString(arrEmailAddress);
 
