@@ -12,7 +12,7 @@ namespace PrinoVex.Recovery.Edb
         internal static Hashtable m_hshEmbeddedAttachment = new Hashtable();
         public string m_strAttachmentFileName;
         internal string m_strAttachmentId;
-        public string m_strExtention;
+        public string m_strExtension;
         public string m_strContentId;
         public bool IsHidden;
         public bool AttachmentContactPhoto;
@@ -56,7 +56,7 @@ namespace PrinoVex.Recovery.Edb
         {
             bool blnReturn = false;
             F3701 objF3701 = null;
-            string strN67b5 = "";
+            string strDeliveryTime = "";
             try
             {
                 ArrayList lstTemp;
@@ -71,8 +71,8 @@ namespace PrinoVex.Recovery.Edb
                             {
                                 case "L3705":
                                     {
-                                        string strEmbeded = lstTemp[0].ToString();
-                                        if (strEmbeded == "5")
+                                        string strAttachMethod = lstTemp[0].ToString();
+                                        if (strAttachMethod == "5")
                                         {
                                             IsEmbedded = true;
                                         }
@@ -81,8 +81,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "B7fff":
                                     try
                                     {
-                                        string strIsHidden = lstTemp[0].ToString();
-                                        if (strIsHidden == "true")
+                                        string strIsContactPhoto = lstTemp[0].ToString();
+                                        if (strIsContactPhoto == "true")
                                             AttachmentContactPhoto = true;
                                     }
                                     catch (Exception e) { }
@@ -99,7 +99,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
                                 case "S3703":
                                     {
-                                        m_strExtention = lstTemp[0].ToString();
+                                        m_strExtension = lstTemp[0].ToString();
                                     }
                                     break;
                                 case "S3712":
@@ -131,7 +131,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
                                 case "Te06":
                                     {
-                                        strN67b5 = lstTemp[0].ToString();
+                                        strDeliveryTime = lstTemp[0].ToString();
                                         break;
                                     }
                                 default:
@@ -177,8 +177,8 @@ namespace PrinoVex.Recovery.Edb
                             }
                             try
                             {
-                                Message.SentOn = DateTime.FromFileTime(long.Parse(strN67b5));
-                                Message.ReceivedTime = DateTime.FromFileTime(long.Parse(strN67b5));
+                                Message.SentOn = DateTime.FromFileTime(long.Parse(strDeliveryTime));
+                                Message.ReceivedTime = DateTime.FromFileTime(long.Parse(strDeliveryTime));
                             }
                             catch { }
                             if (objMsg != null)
@@ -292,8 +292,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "B7fff":
                                     try
                                     {
-                                        string strIsHidden = strTempValue;
-                                        if (strIsHidden == "true")
+                                        string strIsContactPhoto = strTempValue;
+                                        if (strIsContactPhoto == "true")
                                             AttachmentContactPhoto = true;
                                     }
                                     catch (Exception e) { }
@@ -310,7 +310,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
                                 case "S3703":
                                     {
-                                        m_strExtention = strTempValue;
+                                        m_strExtension = strTempValue;
                                     }
                                     break;
                                 case "S3712":
@@ -499,24 +499,24 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Extracts attachment ids from the given string.
         /// </summary>
-        /// <param name="p_strN67b3"></param>
+        /// <param name="p_strAttachmentIdList"></param>
         /// <param name="p_strAttachmentIds">string[] - filled and returned to the calling function with extracted attachment IDs</param>
         /// <returns>true if processed successfully else false</returns>
-        internal static bool GetAttachmentIds(string p_strN67b3, out string[] p_strAttachmentIds)
+        internal static bool GetAttachmentIds(string p_strAttachmentIdList, out string[] p_strAttachmentIds)
         {
             p_strAttachmentIds = null;
             int intArrIndex = 0;
             bool blnReturn = false;
             try
             {
-                if (p_strN67b3.Length % 24 == 0 && p_strN67b3.Length != 0)
+                if (p_strAttachmentIdList.Length % 24 == 0 && p_strAttachmentIdList.Length != 0)
                 {
                     int intPs = 0;
-                    p_strAttachmentIds = new string[p_strN67b3.Length / 24];
-                    intArrIndex = p_strN67b3.Length / 24;
+                    p_strAttachmentIds = new string[p_strAttachmentIdList.Length / 24];
+                    intArrIndex = p_strAttachmentIdList.Length / 24;
                     for (int i = 0; i < intArrIndex; i++)
                     {
-                        p_strAttachmentIds[i] = p_strN67b3.Substring(intPs, 24);
+                        p_strAttachmentIds[i] = p_strAttachmentIdList.Substring(intPs, 24);
                         p_strAttachmentIds[i] = p_strAttachmentIds[i].Substring(0, 16);
                         intPs += 24;
                     }
@@ -548,11 +548,11 @@ namespace PrinoVex.Recovery.Edb
                     strTempFilePath = strTempFilePath + "\\" + System.IO.Path.GetFileName(this.m_strAttachmentFileName);
                     if (!System.IO.Path.GetFullPath(strTempFilePath).StartsWith(strBaseDir, StringComparison.OrdinalIgnoreCase))
                         throw new ArgumentException("Invalid attachment file name: " + this.m_strAttachmentFileName);
-                    System.IO.FileStream fstAttachement = new System.IO.FileStream(strTempFilePath, System.IO.FileMode.Create);
-                    System.IO.BinaryWriter bwAttachement = new System.IO.BinaryWriter(fstAttachement);
+                    System.IO.FileStream fstAttachment = new System.IO.FileStream(strTempFilePath, System.IO.FileMode.Create);
+                    System.IO.BinaryWriter bwAttachment = new System.IO.BinaryWriter(fstAttachment);
                     try
                     {
-                        bwAttachement.Write(this.m_btAttachmentData);
+                        bwAttachment.Write(this.m_btAttachmentData);
                     }
                     catch (Exception e)
                     {
@@ -561,7 +561,7 @@ namespace PrinoVex.Recovery.Edb
                     }
                     finally
                     {
-                        bwAttachement.Close();
+                        bwAttachment.Close();
                         strFilePath = strTempFilePath;
                     }
                 }
