@@ -475,7 +475,7 @@ namespace PrinoVex.Recovery.Edb
             p_strEmlPath = "";
 
             System.Text.ASCIIEncoding l_objAsciiEncoding = new System.Text.ASCIIEncoding();
-            UnicodeEncoding l_objUnicoderEncoding = new UnicodeEncoding();
+            UnicodeEncoding l_objUnicodeEncoding = new UnicodeEncoding();
             ArrayList l_arrColVal = null;
             EdbEngine.m_objLogFile.Debug("New 1");
 
@@ -575,7 +575,7 @@ namespace PrinoVex.Recovery.Edb
                                             EdbEngine.m_objLogFile.Debug("MessageBody == null");
                                             byte[] l_btRawData = EdbHelper.HexStringToByteArray(al_arrColVal[0].ToString());
 
-                                            this.MessageBody = l_objUnicoderEncoding.GetString(l_btRawData);
+                                            this.MessageBody = l_objUnicodeEncoding.GetString(l_btRawData);
                                         }
                                         catch (Exception ex)
                                         { }
@@ -652,10 +652,10 @@ namespace PrinoVex.Recovery.Edb
                         ArrayList l_arrPropVal = null;
                         if (p_dictColVal.TryGetValue("L26", out l_arrPropVal))
                         {
-                            String l_strIMportance = l_arrPropVal[0].ToString();
-                            if (l_strIMportance != null && l_strIMportance != "")
+                            String l_strImportance = l_arrPropVal[0].ToString();
+                            if (l_strImportance != null && l_strImportance != "")
                             {
-                                this.Importance = int.Parse(l_strIMportance);
+                                this.Importance = int.Parse(l_strImportance);
                                 this.Importance = this.Importance + 1;
                             }
                         }
@@ -971,28 +971,28 @@ namespace PrinoVex.Recovery.Edb
                 }
                 int l_intDictionaryOffset = l_strPrebuiltDictionary.Length;
 
-                int itputArrayPointer = 16;
+                int inputArrayPointer = 16;
                 // Loop through the input buffer, reading flags and data
-                while (itputArrayPointer < p_InBufferArr.Length - 2 && l_intWriteOffset < l_btUnCompressed.Length)
+                while (inputArrayPointer < p_InBufferArr.Length - 2 && l_intWriteOffset < l_btUnCompressed.Length)
                 {
                     // Read a new flag byte from the stream
-                    int cControl = p_InBufferArr[itputArrayPointer++] & 0xff;
+                    int cControl = p_InBufferArr[inputArrayPointer++] & 0xff;
 
                     // Process each bit in the flag byte (from LSB to MSB), exit while loop in case it has reached the end of it's limit
                     for (int i = 0; i < 8 && l_intWriteOffset < l_btUnCompressed.Length; i++)
                         if ((cControl & (1 << i)) == 0)
                         {
                             // data (uncompressed) - bit value was 0, so copy this byte from the input stream to output/dictionary
-                            l_btDictionary[l_intDictionaryOffset] = p_InBufferArr[itputArrayPointer];
+                            l_btDictionary[l_intDictionaryOffset] = p_InBufferArr[inputArrayPointer];
                             l_intDictionaryOffset = (l_intDictionaryOffset + 1) % 0x1000;
-                            l_btUnCompressed[l_intWriteOffset++] = p_InBufferArr[itputArrayPointer++];
+                            l_btUnCompressed[l_intWriteOffset++] = p_InBufferArr[inputArrayPointer++];
                         }
                         else
                         {
                             // reference (compressed) - bit value was 1, so read 2 bytes from stream and lookup phrase in dictionary and insert
                             // Read the dictionary lookup
-                            int hb = p_InBufferArr[itputArrayPointer++] & 0xff;
-                            int lw = p_InBufferArr[itputArrayPointer++] & 0xff;
+                            int hb = p_InBufferArr[inputArrayPointer++] & 0xff;
+                            int lw = p_InBufferArr[inputArrayPointer++] & 0xff;
 
                             // Get a word
                             int iWord = ((hb << 4) | (lw >> 4));
@@ -1053,13 +1053,13 @@ namespace PrinoVex.Recovery.Edb
             byte l_btTemp, l_btData;
             uint i, iRaw = 0;
             int j = 0;
-            string l_strDeleiter = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}";
-            l_strDeleiter = l_strDeleiter + @"{\f0\fnil \froman \fswiss \fmodern \fscrip";
-            l_strDeleiter = l_strDeleiter + @"t \fdecor MS Sans SerifSymbolArialTimes New Rom";
-            l_strDeleiter = l_strDeleiter + @"anCourier{\colortbl\red0\green0\blue0" + "\r\n" + @"\p";
-            l_strDeleiter = l_strDeleiter + @"ar \pard\plain\f0\fs20\b\i\u\tab\tx";
-            for (j = 0; j < l_strDeleiter.Length; j++)
-                m_waDict[j] = (byte)l_strDeleiter[j];
+            string l_strPrebuiltDictionary = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}";
+            l_strPrebuiltDictionary = l_strPrebuiltDictionary + @"{\f0\fnil \froman \fswiss \fmodern \fscrip";
+            l_strPrebuiltDictionary = l_strPrebuiltDictionary + @"t \fdecor MS Sans SerifSymbolArialTimes New Rom";
+            l_strPrebuiltDictionary = l_strPrebuiltDictionary + @"anCourier{\colortbl\red0\green0\blue0" + "\r\n" + @"\p";
+            l_strPrebuiltDictionary = l_strPrebuiltDictionary + @"ar \pard\plain\f0\fs20\b\i\u\tab\tx";
+            for (j = 0; j < l_strPrebuiltDictionary.Length; j++)
+                m_waDict[j] = (byte)l_strPrebuiltDictionary[j];
 
             l_objLzfuheader.cbSize = BitConverter.ToUInt32(p_InBufferArr, 0);
             l_objLzfuheader.cbRawSize = BitConverter.ToUInt32(p_InBufferArr, 4);
