@@ -642,14 +642,14 @@ namespace PrinoVex
 
                     try
                     {
-                        foreach (String enmCurrColumn in p_dictColVal.Keys)
+                        foreach (String strCurrColumn in p_dictColVal.Keys)
                         {
-                            ArrayList alistCurrColVal = p_dictColVal[enmCurrColumn];
+                            ArrayList alistCurrColVal = p_dictColVal[strCurrColumn];
                             try
                             {
                                 if (alistCurrColVal != null && alistCurrColVal[0] != null)
                                 {
-                                    switch (enmCurrColumn)
+                                    switch (strCurrColumn)
                                     {
                                         case "L3601":
                                             intFolderType = Convert.ToInt32(alistCurrColVal[0]);
@@ -916,14 +916,14 @@ namespace PrinoVex
                         {
                             throw new EdbException(EdbError.MAIL_BOX_NOT_FOUND, "Parent folder Id could not be found");
                         }
-                        EDBPublicFolder objEdbMailBox = (EDBPublicFolder)EDBPublicFolder.hshEDBPublicFolder[0];
+                        EDBPublicFolder objEdbPublicFolder = (EDBPublicFolder)EDBPublicFolder.hshEDBPublicFolder[0];
                         if (p_strChildFolderId == "0100000000000006" || p_strChildFolderId == "0100000000000009")
                         {
-                            objEdbMailBox.alistSubFolderIds.Add(p_strChildFolderId);
+                            objEdbPublicFolder.alistSubFolderIds.Add(p_strChildFolderId);
                         }
-                        else if (objEdbMailBox.PublicFolders.ContainsKey(p_strParentFolderId))
+                        else if (objEdbPublicFolder.PublicFolders.ContainsKey(p_strParentFolderId))
                         {
-                            objEdbFolder = (EdbFolder)objEdbMailBox.PublicFolders[p_strParentFolderId];
+                            objEdbFolder = (EdbFolder)objEdbPublicFolder.PublicFolders[p_strParentFolderId];
                             if (!objEdbFolder.alistSubFolderIds.Contains(p_strChildFolderId))
                             {
                                 objEdbFolder.alistSubFolderIds.Add(p_strChildFolderId);
@@ -934,7 +934,7 @@ namespace PrinoVex
                             objEdbFolder = new EdbFolder(true);
                             objEdbFolder.m_strFolderName = "Dummy" + p_strParentFolderId;
                             objEdbFolder.alistSubFolderIds.Add(p_strChildFolderId);
-                            objEdbMailBox.PublicFolders[p_strParentFolderId] = objEdbFolder;
+                            objEdbPublicFolder.PublicFolders[p_strParentFolderId] = objEdbFolder;
                         }
                         blRetVal = true;
                     }
