@@ -10,7 +10,7 @@ namespace PrinoVex.Recovery.Edb
         internal static string strStmPath;
         #region Mail.Stm related functions
 
-        internal static bool ExtractEml(ref F6659 p_objstring, out byte[] f_btEmlData)
+        internal static bool ExtractEml(ref F6659 p_objFragments, out byte[] f_btEmlData)
         {
             bool _boolReturnValue = false;
             f_btEmlData = null;
@@ -18,28 +18,28 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 using (BinaryReader _breader = new BinaryReader(new FileStream(Stm.strStmPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
-                for (int _intCount = 0; _intCount < p_objstring.strtFragment.Length; _intCount++)
+                for (int _intCount = 0; _intCount < p_objFragments.strtFragment.Length; _intCount++)
                 {
-                    if (p_objstring.strtFragment[_intCount].ui64FragmentSize > 52428800) //If fragment size is larger than 50 MB , then break.
+                    if (p_objFragments.strtFragment[_intCount].ui64FragmentSize > 52428800) //If fragment size is larger than 50 MB , then break.
                     {
-                        EdbEngine.m_objLogFile.Error("Fragment size tool large " + p_objstring.strtFragment[_intCount].ui64FragmentSize.ToString());
+                        EdbEngine.m_objLogFile.Error("Fragment size tool large " + p_objFragments.strtFragment[_intCount].ui64FragmentSize.ToString());
                        _boolReturnValue = false;
                         break;
 
                     }
                     if (_intCount == 0)
                     {
-                        _boolReturnValue = GetFragmentData(p_objstring.strtFragment[_intCount].ui64FragmentOffset, p_objstring.strtFragment[_intCount].ui64FragmentSize, ref f_btEmlData);
+                        _boolReturnValue = GetFragmentData(p_objFragments.strtFragment[_intCount].ui64FragmentOffset, p_objFragments.strtFragment[_intCount].ui64FragmentSize, ref f_btEmlData);
                     }
                     else
                     {
-                        if ((long)(p_objstring.strtFragment[_intCount].ui64FragmentSize - p_objstring.strtFragment[_intCount - 1].ui64FragmentSize) < 0)
+                        if ((long)(p_objFragments.strtFragment[_intCount].ui64FragmentSize - p_objFragments.strtFragment[_intCount - 1].ui64FragmentSize) < 0)
                         {
                             _boolReturnValue = false;
                         }
                         else
                         {
-                        _boolReturnValue = GetFragmentData(p_objstring.strtFragment[_intCount].ui64FragmentOffset, p_objstring.strtFragment[_intCount].ui64FragmentSize - p_objstring.strtFragment[_intCount - 1].ui64FragmentSize, ref f_btEmlData);
+                        _boolReturnValue = GetFragmentData(p_objFragments.strtFragment[_intCount].ui64FragmentOffset, p_objFragments.strtFragment[_intCount].ui64FragmentSize - p_objFragments.strtFragment[_intCount - 1].ui64FragmentSize, ref f_btEmlData);
                         }
                     }
                     if (!_boolReturnValue)
@@ -60,7 +60,7 @@ namespace PrinoVex.Recovery.Edb
 
         #region Attachment_F3701.Stm related Functions
 
-        internal static bool ExtractAttachment(ref F3701 p_objstring, out byte[] f_btAttachmentData)
+        internal static bool ExtractAttachment(ref F3701 p_objFragments, out byte[] f_btAttachmentData)
         {
             bool _boolReturnValue = false;
             f_btAttachmentData = null;
@@ -68,15 +68,15 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 using (BinaryReader _breader = new BinaryReader(new FileStream(Stm.strStmPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
-                for (int _intCount = 0; _intCount < p_objstring.strtFragment.Length; _intCount++)
+                for (int _intCount = 0; _intCount < p_objFragments.strtFragment.Length; _intCount++)
                 {
-                    if (p_objstring.strtFragment[_intCount].ui64FragmentSize > 52428800) //If fragment size is larger than 50 MB , then break.
+                    if (p_objFragments.strtFragment[_intCount].ui64FragmentSize > 52428800) //If fragment size is larger than 50 MB , then break.
                     {
-                        EdbEngine.m_objLogFile.Error("Fragment size tool large " + p_objstring.strtFragment[_intCount].ui64FragmentSize.ToString());
+                        EdbEngine.m_objLogFile.Error("Fragment size tool large " + p_objFragments.strtFragment[_intCount].ui64FragmentSize.ToString());
                         _boolReturnValue = false;
                         break;
                     }
-                    _boolReturnValue = GetFragmentData(p_objstring.strtFragment[_intCount].ui64FragmentOffset, p_objstring.strtFragment[_intCount].ui64FragmentSize, ref f_btAttachmentData);
+                    _boolReturnValue = GetFragmentData(p_objFragments.strtFragment[_intCount].ui64FragmentOffset, p_objFragments.strtFragment[_intCount].ui64FragmentSize, ref f_btAttachmentData);
                     if (!_boolReturnValue)
                     {
                         break;
