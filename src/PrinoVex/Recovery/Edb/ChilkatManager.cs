@@ -94,7 +94,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     for (int intIndex = 0; intIndex < p_objMessage.To.Length; intIndex++)
                     {
-                        EdbRecipient objRecipient = (EdbRecipient)p_objMessage.To[intIndex];
+                        EdbRecipient objRecipient = p_objMessage.To[intIndex];
                         if (objRecipient.strEmail == null || objRecipient.strEmail == "")
                         {
 
@@ -110,7 +110,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     for (int intIndex = 0; intIndex < p_objMessage.CC.Length; intIndex++)
                     {
-                        EdbRecipient objRecipient = (EdbRecipient)p_objMessage.CC[intIndex];
+                        EdbRecipient objRecipient = p_objMessage.CC[intIndex];
                         if (objRecipient.strEmail == null || objRecipient.strEmail == "")
                         {
 
@@ -126,7 +126,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     for (int intIndex = 0; intIndex < p_objMessage.BCC.Length; intIndex++)
                     {
-                        EdbRecipient objRecipient = (EdbRecipient)p_objMessage.BCC[intIndex];
+                        EdbRecipient objRecipient = p_objMessage.BCC[intIndex];
                         if (objRecipient.strEmail == null || objRecipient.strEmail == "")
                         {
 

@@ -142,7 +142,7 @@ namespace PrinoVex.Recovery.Edb
                     catch (Exception ex)
                     {
                         EdbEngine.m_objLogFile.Error(ex.Message);
-                        EdbEngine.m_objLogFile.Error(ex.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(ex.StackTrace);
                     }
                 }
                 if (IsEmbedded)
@@ -342,7 +342,7 @@ namespace PrinoVex.Recovery.Edb
                     catch (Exception ex)
                     {
                         EdbEngine.m_objLogFile.Error(ex.Message);
-                        EdbEngine.m_objLogFile.Error(ex.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(ex.StackTrace);
                     }
                 }
                 if (IsEmbedded)

@@ -678,7 +678,7 @@ namespace PrinoVex
                             catch (Exception exp)
                             {
                                 EdbEngine.m_objLogFile.Debug(exp.Message);
-                                EdbEngine.m_objLogFile.Debug(exp.StackTrace.ToString());
+                                EdbEngine.m_objLogFile.Debug(exp.StackTrace);
                             }
                         }
 
@@ -726,7 +726,7 @@ namespace PrinoVex
                     catch (EdbException exp)
                     {
                         EdbEngine.m_objLogFile.Error(exp.m_uintErrorCode.ToString() + exp.m_strErrorMsg);
-                        EdbEngine.m_objLogFile.Error(exp.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(exp.StackTrace);
                     }
                     catch (Exception exp)
                     {
@@ -790,7 +790,7 @@ namespace PrinoVex
                     catch (EdbException exp)
                     {
                         EdbEngine.m_objLogFile.Error(exp.Message);
-                        EdbEngine.m_objLogFile.Error(exp.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(exp.StackTrace);
                     }
                     catch (Exception exp)
                     {
@@ -843,7 +843,7 @@ namespace PrinoVex
                     catch (EdbException exp)
                     {
                         EdbEngine.m_objLogFile.Error(exp.Message);
-                        EdbEngine.m_objLogFile.Error(exp.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(exp.StackTrace);
                     }
                     catch (Exception exp)
                     {
@@ -895,7 +895,7 @@ namespace PrinoVex
                     catch (EdbException exp)
                     {
                         EdbEngine.m_objLogFile.Error(exp.m_uintErrorCode.ToString() + exp.m_strErrorMsg);
-                        EdbEngine.m_objLogFile.Error(exp.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(exp.StackTrace);
                     }
                     catch (Exception exp)
                     {
@@ -941,7 +941,7 @@ namespace PrinoVex
                     catch (EdbException exp)
                     {
                         EdbEngine.m_objLogFile.Error(exp.m_uintErrorCode.ToString() + exp.m_strErrorMsg);
-                        EdbEngine.m_objLogFile.Error(exp.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(exp.StackTrace);
                     }
                     catch (Exception exp)
                     {
@@ -994,7 +994,7 @@ namespace PrinoVex
                     catch (EdbException exp)
                     {
                         EdbEngine.m_objLogFile.Error(exp.m_uintErrorCode.ToString() + exp.m_strErrorMsg);
-                        EdbEngine.m_objLogFile.Error(exp.StackTrace.ToString());
+                        EdbEngine.m_objLogFile.Error(exp.StackTrace);
                     }
                     catch (Exception exp)
                     {

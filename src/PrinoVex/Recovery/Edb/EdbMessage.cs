@@ -319,7 +319,7 @@ namespace PrinoVex.Recovery.Edb
 
                 try
                 {
-                    int l_intSentYear = int.Parse(this.SentOn.Year.ToString());
+                    int l_intSentYear = this.SentOn.Year;
                     if (l_intSentYear < 1900 || l_intSentYear > 2030)
                         this.SentOn = this.ReceivedTime;
                 }
@@ -955,7 +955,7 @@ namespace PrinoVex.Recovery.Edb
                 if (l_intUncompressedSize < 0)
                     return false;
                 // The output cannot be longer than what the input is able to produce
-                int l_intBufferSize = (int)Math.Min((long)l_intUncompressedSize, MaxLzfuOutputLength(p_InBufferArr.Length));
+                int l_intBufferSize = (int)Math.Min(l_intUncompressedSize, MaxLzfuOutputLength(p_InBufferArr.Length));
                 byte[] l_btUnCompressed = new byte[l_intBufferSize];
                 int l_intWriteOffset = 0;
                 byte[] l_btDictionary = new byte[4096];
@@ -1074,7 +1074,7 @@ namespace PrinoVex.Recovery.Edb
                 byte tempbyte;
 
                 m_dwWritePos = curlength;
-                long l_lngRawSize = Math.Min((long)l_objLzfuheader.cbRawSize, MaxLzfuOutputLength(p_InBufferArr.Length));
+                long l_lngRawSize = Math.Min(l_objLzfuheader.cbRawSize, MaxLzfuOutputLength(p_InBufferArr.Length));
                 byte[] l_btReturnData = new byte[l_lngRawSize + 20];
                 uint g = 0;
                 while (g + 17 < l_objLzfuheader.cbSize)
@@ -1164,7 +1164,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception ex)
             {
                 EdbEngine.m_objLogFile.Error(ex.Message);
-                EdbEngine.m_objLogFile.Error(ex.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(ex.StackTrace);
             }
 
             return f_bRet;

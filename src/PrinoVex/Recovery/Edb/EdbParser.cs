@@ -276,7 +276,7 @@ namespace PrinoVex.Recovery.Edb
                                 catch (Exception es)
                                 {
                                     EdbEngine.m_objLogFile.Debug(es.Message);
-                                    EdbEngine.m_objLogFile.Debug(es.StackTrace.ToString());
+                                    EdbEngine.m_objLogFile.Debug(es.StackTrace);
                                 }
                             }
                             break;

@@ -72,7 +72,7 @@ namespace PrinoVex.Recovery.Edb
                     byte btChar = objBinReader.ReadByte();
                     while(btChar!=0 && binaryStream.Position < binaryStream.Length)
                     {
-                        strBldrEmailAdrs.Append(char.ConvertFromUtf32((Int32)btChar));
+                        strBldrEmailAdrs.Append(char.ConvertFromUtf32(btChar));
                         btChar = objBinReader.ReadByte();
                     }
                     strEmailAdrs = strBldrEmailAdrs.ToString();
@@ -85,7 +85,7 @@ namespace PrinoVex.Recovery.Edb
                     btChar = binaryStream.Position < binaryStream.Length ? objBinReader.ReadByte() : (byte)0;
                     while(btChar!=0 && binaryStream.Position < binaryStream.Length)
                     {
-                        strBldrEmailAdrs.Append(char.ConvertFromUtf32((Int32)btChar));
+                        strBldrEmailAdrs.Append(char.ConvertFromUtf32(btChar));
                         btChar = objBinReader.ReadByte();
                     }
                     strEmailAdrs = strBldrEmailAdrs.ToString();
@@ -179,7 +179,7 @@ namespace PrinoVex.Recovery.Edb
                     byte btChar = objBinReader.ReadByte();
                     while (btChar != 0 && binaryStream.Position < binaryStream.Length)
                     {
-                        strBldrEmailAdrs.Append(char.ConvertFromUtf32((Int32)btChar));
+                        strBldrEmailAdrs.Append(char.ConvertFromUtf32(btChar));
                         btChar = objBinReader.ReadByte();
                     }
                     strEmailAdrs = strBldrEmailAdrs.ToString();
@@ -192,7 +192,7 @@ namespace PrinoVex.Recovery.Edb
                     btChar = binaryStream.Position < binaryStream.Length ? objBinReader.ReadByte() : (byte)0;
                     while (btChar != 0 && binaryStream.Position < binaryStream.Length)
                     {
-                        strBldrEmailAdrs.Append(char.ConvertFromUtf32((Int32)btChar));
+                        strBldrEmailAdrs.Append(char.ConvertFromUtf32(btChar));
                         btChar = objBinReader.ReadByte();
                     }
                     strEmailAdrs = strBldrEmailAdrs.ToString();
