@@ -76,8 +76,6 @@ namespace PrinoVex.Recovery.Edb
 
                 if (p_objMessage.objAttachment != null)
                 {
-                    string strTempPath = Environment.CurrentDirectory + "\\temp2";
-
                     foreach (object obj in p_objMessage.objAttachment)
                     {
                         EdbAttachment objAttach = (EdbAttachment)obj;

@@ -292,8 +292,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "B7fff":
                                     try
                                     {
-                                        string strIsContactPhoto = strTempValue;
-                                        if (strIsContactPhoto == "true")
+                                        if (strTempValue == "true")
                                             AttachmentContactPhoto = true;
                                     }
                                     catch (Exception e) { }

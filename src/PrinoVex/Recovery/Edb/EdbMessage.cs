@@ -474,7 +474,6 @@ namespace PrinoVex.Recovery.Edb
             string l_strStm = "";
             p_strEmlPath = "";
 
-            System.Text.ASCIIEncoding l_objAsciiEncoding = new System.Text.ASCIIEncoding();
             UnicodeEncoding l_objUnicodeEncoding = new UnicodeEncoding();
             ArrayList l_arrColVal = null;
             EdbEngine.m_objLogFile.Debug("New 1");
