@@ -127,7 +127,7 @@ namespace PrinoVex.Recovery.Edb
                                             Stm.ExtractAttachment(ref objF3701, out bytContent);
                                             m_btAttachmentData = bytContent;
                                         }
-                                    };
+                                    }
                                     break;
                                 case "Te06":
                                     {

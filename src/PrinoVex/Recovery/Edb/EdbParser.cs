@@ -310,7 +310,7 @@ namespace PrinoVex.Recovery.Edb
                                 //Like Prefered Name or Attachment Name etc and Allways Unicode value
                                 SearchCriteria objsrch;
                                 objsrch = new SearchCriteria();
-                                objsrch.i16charsTosearch = new short[1] { 0x40 }; ;
+                                objsrch.i16charsTosearch = new short[1] { 0x40 };
                                 objsrch.bIsUnicodeChar = new bool[1] { true };
                                 objsrch.bsearchDir = new bool[1] { true };
                                 objsrch.bResetPos = new bool[1] { false };
@@ -321,7 +321,7 @@ namespace PrinoVex.Recovery.Edb
                                 
                                 //Searching Next Occurrence Of 0x40 as ANSI Char
                                 SearchCriteria objsrch3 = new SearchCriteria();
-                                objsrch3.i16charsTosearch = new short[1] { 0x40 }; ;
+                                objsrch3.i16charsTosearch = new short[1] { 0x40 };
                                 objsrch3.bIsUnicodeChar = new bool[1] { false };
                                 objsrch3.bsearchDir = new bool[1] { true };
                                 objsrch3.bResetPos = new bool[1] { false };
