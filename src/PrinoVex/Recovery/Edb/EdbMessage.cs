@@ -225,14 +225,14 @@ namespace PrinoVex.Recovery.Edb
             {
                 ArrayList l_arrColValue = null;
 
-                foreach (string l_strProcolColName in p_dictColVal.Keys)
+                foreach (string l_strColName in p_dictColVal.Keys)
                 {
-                    l_arrColValue = p_dictColVal[l_strProcolColName];
+                    l_arrColValue = p_dictColVal[l_strColName];
                     try
                     {
                         if (l_arrColValue != null && l_arrColValue[0] != null)
                         {
-                            switch (l_strProcolColName)
+                            switch (l_strColName)
                             {
                                 case "L3fde":
                                     this.InternetCodePageID = int.Parse(l_arrColValue[0].ToString());
@@ -1169,7 +1169,7 @@ namespace PrinoVex.Recovery.Edb
             return f_bRet;
         }
 
-        private bool SetValues(ref DataTable p_l_objDataTable)
+        private bool SetValues(ref DataTable p_objDataTable)
         {
             bool f_bRet = false;
             try
@@ -1196,9 +1196,9 @@ namespace PrinoVex.Recovery.Edb
 
                 }
 
-                if (p_l_objDataTable != null)
+                if (p_objDataTable != null)
                 {
-                    DataRow l_objDataRow = p_l_objDataTable.NewRow();
+                    DataRow l_objDataRow = p_objDataTable.NewRow();
                     l_objDataRow[("Id")] = this.strMessageIndexId;
                     l_objDataRow[("From")] = this.strSenderDisplayName;
                     l_objDataRow[("Subject")] = this.strSubject;
@@ -1218,14 +1218,14 @@ namespace PrinoVex.Recovery.Edb
                     {
                         if (this.strType == "IPM.Note" || this.strType == "IPM.Appointment" || this.strType == "IPM.Post" || this.strType == "IPM.Activity" || this.strType == "IPM.Contact" || this.strType == "IPM.Task" || this.strType == "IPM.Journal" || this.strType == "IPM.Sharing" || this.strType.Contains("IPM.Document"))
                         {
-                            p_l_objDataTable.Rows.Add(l_objDataRow);
+                            p_objDataTable.Rows.Add(l_objDataRow);
                         }
                         else
                         {
                             EdbEngine.m_objLogFile.Error("Type different : " + this.strType);
                             this.strType = "IPM.Note";
                             l_objDataRow[("Type")] = this.strType;
-                            p_l_objDataTable.Rows.Add(l_objDataRow);
+                            p_objDataTable.Rows.Add(l_objDataRow);
                         }
                     }
                     else
@@ -1233,7 +1233,7 @@ namespace PrinoVex.Recovery.Edb
                         EdbEngine.m_objLogFile.Error("Type null : " + this.strType);
                         this.strType = "IPM.Note";
                         l_objDataRow[("Type")] = this.strType;
-                        p_l_objDataTable.Rows.Add(l_objDataRow);
+                        p_objDataTable.Rows.Add(l_objDataRow);
                     }
 
                 }
