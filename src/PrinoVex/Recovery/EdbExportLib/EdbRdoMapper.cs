@@ -12,7 +12,6 @@ namespace PrinoVex.Recovery.EdbExportLib
     /// </summary>
     class EdbRdoMapper
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static string getCharSet(string p_strHtmlBody)
         {
             string strCharSet = "";
@@ -75,7 +74,6 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_boolIsRead">this parameter holds read state of RDO message object.</param>
         /// <param name="p_strFlagStatus">this parameter holds flag status of RDO message object.</param>
         /// <returns>this function returns<br>(i) True: when it converts EDB message in to RDO message successfully.</br><br>(ii) False: when it does not convert EDB message in to RDO message successfully.</br></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool EmailItemToRDOMail(EdbMessage p_objEdbMsg, ref RDOMail p_RDOMailObj, bool p_boolIsRead, string p_strFlagStatus)
         {
             bool p_boolIsSucceeded = false;
@@ -546,7 +544,6 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_objContact">this parameter holds object of EdbContact - type struct.</param>
         /// <param name="p_rdoContObj">this parameter holds RDO contact object.</param>
         /// <returns>this function returns<br>(i) True: when it converts EDB Contact in to RDO Contact successfully.</br><br>(ii) False: when it does not convert EDB Contact in to RDO Contact successfully.</br></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool EdbContactToRDOContact(ref EdbContact p_objContact, ref RDOContactItem p_rdoContObj)
         {
             bool p_boolisSucceeded = false;
@@ -1401,7 +1398,6 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_objCalendar">this parameter holds object of EdbCalendar - type struct.</param>
         /// <param name="p_rdoAppObj">this parameter holds RDO appointment object.</param>
         /// <returns>this function returns<br>(i) True: when it convert EDB Calendar into RDO Appointment successfully.</br><br>(ii) False: when it does not convert EDB Calendar into RDO Appointment successfully.</br></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool EdbCalendarToRDOAppointment(ref EdbCalendar p_objCalendar,
                                                          ref RDOAppointmentItem p_rdoAppObj)
         {
@@ -1733,7 +1729,6 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="rdoNoteObj">this parameter holds RDO note object.</param>
         /// <param name="p_strSubjectViewTab">this parameter holds subject view tab of EDB note.</param>
         /// <returns>this function returns<br>(i) True: when it converts EDB note in to RDO note successfully.</br><br>(ii) False: when it does not convert EDB note in to RDO note successfully.</br></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool EdbNoteToRDONote(ref EdbNote p_objNote,
                                               ref RDONoteItem rdoNoteObj, string p_strSubjectViewTab)
         {
@@ -1825,7 +1820,6 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_rdoJrnlObj">this parameter holds RDO Journal object.</param>
         /// <param name="p_strStart">this parameter holds start time of EDB journal.</param>
         /// <returns>this function returns<br>(i) True: when it converts EDB journal in to RDO journal successfully.</br><br>(ii) False: when it does not converts EDB journal in to RDO journal successfully.</br></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool EdbJournalToRDOJournal(ref EdbJounal p_objJournal, ref RDOJournalItem p_rdoJrnlObj, string p_strStart)
         {
             bool p_boolisSuccessfull = false;
@@ -1988,7 +1982,6 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_objTask">this parameter holds object of EdbTask - type struct.</param>
         /// <param name="p_rdoTaskObj">this parameter holds RDO task object.</param>
         /// <returns>this function returns<br>(i) True: when it converts EDB task in to RDO task successfully.</br><br>(ii) False: when it does not convert EDB task in to RDO task successfully.</br></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool EdbTaskToRDOTask(ref EdbTask p_objTask, ref RDOTaskItem p_rdoTaskObj)
         {
             bool p_boolisSucceeded = false;
