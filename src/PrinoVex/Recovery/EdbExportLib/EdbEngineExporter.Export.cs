@@ -100,7 +100,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
@@ -108,7 +108,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         while (exists)
                         {
                             folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string) (folderPath));
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
                                 m_StrExportFilePath = folderPath;
@@ -136,7 +136,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
 
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         strMsg = "Failed to export : Unable to create PST store.";
@@ -249,7 +249,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
@@ -257,7 +257,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         while (exists)
                         {
                             folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string) (folderPath));
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
                                 m_StrExportFilePath = folderPath;
@@ -370,7 +370,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         m_objLogFile.Error(exc.StackTrace);
                     }
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
@@ -508,7 +508,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string)(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
@@ -516,7 +516,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         while (exists)
                         {
                             folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string)(folderPath));
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
                                 m_StrExportFilePath = folderPath;
@@ -545,7 +545,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
 
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         strMsg = "Failed to export : Unable to create PST store.";
@@ -735,7 +735,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     m_strFolderName = strMailboxName;
                     m_strFolderId = "0000000000000000";
-                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
@@ -743,7 +743,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         while (exists)
                         {
                             folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string) (folderPath));
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
                                 m_StrExportFilePath = folderPath;
@@ -768,7 +768,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
                     
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
@@ -870,7 +870,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         blRetVal = false;
                         break;
                     }
-                    m_objLogFile.Error((string)("Exporting :" + p_objFolder.Name + " folder"));
+                    m_objLogFile.Error("Exporting :" + p_objFolder.Name + " folder");
 
                     string strMailboxName = p_objFolder.Name;
                     m_strMailBoxName = strMailboxName = "Public Folder";
@@ -986,7 +986,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
 
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
@@ -1090,7 +1090,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     return false;
                 }
-                if (null == p_objParentFolder || null == (object)p_ParentRDOFolderObj)
+                if (null == p_objParentFolder || null == p_ParentRDOFolderObj)
                 {
                     return false;
                 }
@@ -1192,7 +1192,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         continue;
                     }
-                    if (null == (object)objMySubFolder)
+                    if (null == objMySubFolder)
                     {
                         continue;
                     }
@@ -1237,7 +1237,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         catch (Exception exc)
                         {
-                            if (null != (object)p_ParentRDOFolderObj)
+                            if (null != p_ParentRDOFolderObj)
                             {
                                 int iIndex = 0;
                                 int iFolderCount = p_ParentRDOFolderObj.Folders.Count;
@@ -1265,7 +1265,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objLogFile.Error(iInnerException.Message);
                                     m_objLogFile.Error(iInnerException.StackTrace);
                                 }
-                                if (null == (object)objMyRdoSubFolder)
+                                if (null == objMyRdoSubFolder)
                                 {
                                     strFolderName = string.Concat(objMySubFolder.strFolderName.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%"), "_" , iTryCount.ToString());
                                 }
@@ -1490,7 +1490,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         //Get Public Store
                         RDOStore objFoundStore = objSession.Stores.FindExchangePublicFoldersStore();
                         m_objLogFile.Error("Public Store accessed successfully...");
-                        if (null == (object)objFoundStore)
+                        if (null == objFoundStore)
                         {
                             m_objLogFile.Error("Public Store accessing failed...");
                             return blRetVal;
@@ -1583,7 +1583,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     m_strDisplayMsg = "Failed to export : Unable to create Session.";
                     return blRetVal;
                 }
-                m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                m_objLogFile.Error("Session created successfully for " + strMailboxName);
                 if (p_objPstStore == null)
                 {
                     m_strDisplayMsg = "Failed to export : Unable to create PST store.";
@@ -1987,7 +1987,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     string strSearchuser = result.Properties["sAMAccountName"].Value.ToString();
                     m_objLogFile.Debug("searced User is " + strSearchuser);
 
-                    strRetvalue = (string)(result.Properties["legacyExchangeDN"].Value.ToString());
+                    strRetvalue = result.Properties["legacyExchangeDN"].Value.ToString();
                     m_objLogFile.Debug("legacyExchangeDN " + strRetvalue);
                     try
                     {
@@ -2125,7 +2125,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     return false;
                 }
-                if (null == p_objParentFolder || null == (object)p_ParentRDOFolderObj)
+                if (null == p_objParentFolder || null == p_ParentRDOFolderObj)
                 {
                     return false;
                 }
@@ -2210,7 +2210,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         catch (Exception exc)
                         {
-                            if (null != (object)p_ParentRDOFolderObj)
+                            if (null != p_ParentRDOFolderObj)
                             {
                                 int iIndex = 0;
                                 int iFolderCount = p_ParentRDOFolderObj.Folders.Count;
@@ -2240,7 +2240,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objLogFile.Error(iInnerException.Message);
                                     m_objLogFile.Error(iInnerException.StackTrace);
                                 }
-                                if (null == (object)objMyRdoSubFolder)
+                                if (null == objMyRdoSubFolder)
                                 {
                                     strFolderName = string.Concat(objMySubFolder.strFolderName.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%"), "_", iTryCount.ToString());
                                 }
@@ -2252,7 +2252,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                     }
                     ExportEdbFolders(ref objMySubFolder, objMyRdoSubFolder);
-                    if (null != (object)objMyRdoSubFolder)
+                    if (null != objMyRdoSubFolder)
                     {
                         if (System.Runtime.InteropServices.Marshal.IsComObject(objMyRdoSubFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objMyRdoSubFolder);
                         objMyRdoSubFolder = null;
@@ -2327,7 +2327,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     return false;
                 }
-                if (null == p_objParentFolder || null == (object)p_ParentRDOFolderObj)
+                if (null == p_objParentFolder || null == p_ParentRDOFolderObj)
                 {
                     return false;
                 }
@@ -2400,7 +2400,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         catch (Exception exc)
                         {
-                            if (null != (object)p_ParentRDOFolderObj)
+                            if (null != p_ParentRDOFolderObj)
                             {
                                 int iIndex = 0;
                                 int iFolderCount = p_ParentRDOFolderObj.Folders.Count;
@@ -2428,7 +2428,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objLogFile.Error(iInnerException.Message);
                                     m_objLogFile.Error(iInnerException.StackTrace);
                                 }
-                                if (null == (object)objMyRdoSubFolder)
+                                if (null == objMyRdoSubFolder)
                                 {
                                     strFolderName = string.Concat(objMySubFolder.strFolderName.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%"), "_", iTryCount.ToString());
                                 }
@@ -2495,7 +2495,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     return;
                 }
                 oItemTable = p_FolderObj.GetFolderItems();
-                m_objLogFile.Debug((string)"All Data items Fetched ");
+                m_objLogFile.Debug("All Data items Fetched ");
                 if (null != oItemTable)
                 {
 
@@ -2505,7 +2505,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         {
                             string strItemId = oItemTable.Rows[icount]["Id"].ToString();
                             string strItemType = oItemTable.Rows[icount]["Type"].ToString();
-                            m_objLogFile.Debug((string)("Type exporting : " + strItemType));
+                            m_objLogFile.Debug("Type exporting : " + strItemType);
                             if (m_boolStopExport)
                             {
                                 return;
@@ -2566,7 +2566,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         catch (System.Exception)
                                         {
                                         }
-                                        if ((null == (object)oEdbNote))
+                                        if ((null == oEdbNote))
                                         {
                                             continue;
                                         }
@@ -2612,7 +2612,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         p_rdoTempPrivFolder.Items.Add(
                                         (rdoItemType.olMailItem));
                                     p_FolderObj.GetMessageAsObject(strItemId, false, out oEdbEmailItem);
-                                    if (null == (object)oEdbEmailItem)
+                                    if (null == oEdbEmailItem)
                                     {
                                         continue;
                                     }
@@ -2667,7 +2667,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                             rdoItemType.olContactItem);
                                     p_FolderObj.GetContact(strItemId, out oEdbContact);
 
-                                    if (null == (object)oEdbContact)
+                                    if (null == oEdbContact)
                                     {
                                         continue;
                                     }
@@ -2699,7 +2699,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     (RDOAppointmentItem)p_rdoFolder.Items.Add(
                                             rdoItemType.olAppointmentItem);
                                     p_FolderObj.GetCalendar(strItemId, out oEdbCalendar);
-                                    if (null == (object)oEdbCalendar)
+                                    if (null == oEdbCalendar)
                                     {
                                         continue;
                                     }
@@ -2734,7 +2734,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     (RDOTaskItem)p_rdoFolder.Items.Add(
                                             rdoItemType.olTaskItem);
                                     p_FolderObj.GetTask(strItemId, out oEdbTask);
-                                    if (null == (object)oEdbTask)
+                                    if (null == oEdbTask)
                                     {
                                         continue;
                                     }
@@ -2766,7 +2766,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     catch (System.Exception)
                                     {
                                     }
-                                    if ((null == (object)oEdbJournal))
+                                    if ((null == oEdbJournal))
                                     {
                                         continue;
                                     }
@@ -2819,7 +2819,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     p_rdoTempPrivFolder.Items.Add(
                                     (rdoItemType.olMailItem));
                                         p_FolderObj.GetMessageAsObject(strItemId, false, out oEdbEmailItem);
-                                        if (null == (object)oEdbEmailItem)
+                                        if (null == oEdbEmailItem)
                                         {
                                             continue;
                                         }
@@ -2902,7 +2902,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     p_rdoTempPrivFolder.Items.Add(
                                     (rdoItemType.olMailItem));
                                         p_FolderObj.GetMessageAsObject(strItemId, false, out oEdbEmailItem);
-                                        if (null == (object)oEdbEmailItem)
+                                        if (null == oEdbEmailItem)
                                         {
                                             continue;
                                         }
@@ -2986,8 +2986,8 @@ namespace PrinoVex.Recovery.EdbExportLib
                         m_bUpdateUICount[3] = false;
                         m_bUpdateUICount[4] = false;
                         m_bUpdateUICount[5] = false;
-                        m_objLogFile.Debug((string)("Item count : " + icount));
-                        m_objLogFile.Debug((string)("Total count:" + oItemTable.Rows.Count));
+                        m_objLogFile.Debug("Item count : " + icount);
+                        m_objLogFile.Debug("Total count:" + oItemTable.Rows.Count);
                     }
                     m_objLogFile.Debug("For Loop Completed");
                     if (!((m_iMailCount <= 0 || m_iMailCount % iRecordCount == 0) &&

@@ -88,7 +88,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_objMailbox">mailbox of the folder; null for a public folder</param>
         private bool ExportCheckedFolders(EdbFolder p_objParentFolder, RDOFolder p_ParentRDOFolderObj, List<string> p_arlChecked, EdbMailbox p_objMailbox)
         {
-            if (m_boolStopExport || null == p_objParentFolder || null == (object)p_ParentRDOFolderObj)
+            if (m_boolStopExport || null == p_objParentFolder || null == p_ParentRDOFolderObj)
             {
                 return false;
             }
@@ -213,7 +213,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <returns>true when a new PST was started</returns>
         private bool SplitPst()
         {
-            if (m_iSplitLimit <= 0 || null == (object)m_objDestPstStore || !File.Exists(m_strDestination)
+            if (m_iSplitLimit <= 0 || null == m_objDestPstStore || !File.Exists(m_strDestination)
                 || new FileInfo(m_strDestination).Length < (m_iSplitLimit << 30))
             {
                 return false;

@@ -192,26 +192,26 @@ namespace PrinoVex.Recovery.EdbExportLib
                             {
                                 RDOMail p_objEmbeddedMessage = null;
                                 var parentItemFolder = (RDOFolder)(p_RDOMailObj.Parent);
-                                var parentItemFolderItems = (RDOItems)parentItemFolder.Items;
+                                var parentItemFolderItems = parentItemFolder.Items;
                                 if (null != parentItemFolderItems)
                                 {
-                                    p_objEmbeddedMessage = (RDOMail)parentItemFolderItems.Add(rdoItemType.olMailItem);
+                                    p_objEmbeddedMessage = parentItemFolderItems.Add(rdoItemType.olMailItem);
                                 }
                                 else
                                 {
-                                    p_objEmbeddedMessage = (RDOMail)parentItemFolder.Items.Add(rdoItemType.olMailItem);
+                                    p_objEmbeddedMessage = parentItemFolder.Items.Add(rdoItemType.olMailItem);
                                 }
                                 EmailItemToRDOMail(objAttach.Message, ref p_objEmbeddedMessage, true, "0");
 
                                 // PR-25668
-                                m_attachmentsarr = (RDOAttachments)p_RDOMailObj.Attachments;
+                                m_attachmentsarr = p_RDOMailObj.Attachments;
                                 if (null != m_attachmentsarr)
                                 {
                                     m_objAttachments = m_attachmentsarr.Add(p_objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
                                 }
                                 else
                                 {
-                                    m_objAttachments = (RDOAttachment)p_RDOMailObj.Attachments.Add(p_objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
+                                    m_objAttachments = p_RDOMailObj.Attachments.Add(p_objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
                                 }
                                 // release objects pr 25668
                                 if (null != p_objEmbeddedMessage && Marshal.IsComObject(p_objEmbeddedMessage)) Marshal.ReleaseComObject(p_objEmbeddedMessage); p_objEmbeddedMessage = null;
@@ -219,14 +219,14 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
                             else
                             {
-                                m_attachmentsarr = (RDOAttachments)p_RDOMailObj.Attachments;
+                                m_attachmentsarr = p_RDOMailObj.Attachments;
                                 if (null != m_attachmentsarr)
                                 {
                                     m_objAttachments = m_attachmentsarr.Add(objAttach.m_btAttachmentData, null, null, objAttach.m_strAttachmentFileName);
                                 }
                                 else
                                 {
-                                    m_objAttachments = (RDOAttachment)p_RDOMailObj.Attachments.Add(objAttach.m_btAttachmentData, null, null, objAttach.m_strAttachmentFileName);
+                                    m_objAttachments = p_RDOMailObj.Attachments.Add(objAttach.m_btAttachmentData, null, null, objAttach.m_strAttachmentFileName);
                                 }
 
                                 if (objAttach.m_btAttachmentData.Length > 0)
