@@ -1303,9 +1303,9 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// </summary>
         /// <param name="p_strMailboxName">destination mailbox name</param>
         /// <param name="p_objMailbox">source EDBMailbox object</param>
-        /// <param name="p_arlChekedFolderIds">List of folders to migrate</param>
+        /// <param name="p_arlCheckedFolderIds">List of folders to migrate</param>
         /// <returns>true if export succeeds</returns>
-        public bool ExportMailboxToExchange(string p_strMailboxName, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlChekedFolderIds)
+        public bool ExportMailboxToExchange(string p_strMailboxName, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlCheckedFolderIds)
         {
 
             bool blRetVal = false;
@@ -1400,7 +1400,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
                         }
                         m_objLogFile.Error("Start export...");
-                        if (ExportItemsToExchange(ref objSession, ref objDefaultStore, p_objMailbox, p_arlChekedFolderIds))
+                        if (ExportItemsToExchange(ref objSession, ref objDefaultStore, p_objMailbox, p_arlCheckedFolderIds))
                         {
                             blRetVal = true;
                         }
@@ -2070,14 +2070,14 @@ namespace PrinoVex.Recovery.EdbExportLib
             return sbEscaped.ToString();
         }
 
-        private void CheckAnyPublicSubFolderSelected(EdbFolder p_ParentdFolderObj, EDBPublicFolder p_PublicFolder, System.Collections.Generic.List<string> p_arlListOfCheckedFolders)
+        private void CheckAnyPublicSubFolderSelected(EdbFolder p_ParentFolderObj, EDBPublicFolder p_PublicFolder, System.Collections.Generic.List<string> p_arlListOfCheckedFolders)
         {
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolders.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolders.Contains(p_ParentFolderObj.strFolderID))))
             {
                 return;
             }
 
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolders.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolders.Contains(p_ParentFolderObj.strFolderID))))
             {
                 m_IsAnyFolderSelected = true;
                 return;
@@ -2085,9 +2085,9 @@ namespace PrinoVex.Recovery.EdbExportLib
             
             try
             {
-                for (int i = 0; i < p_ParentdFolderObj.alistSubFolderIds.Count; i++)
+                for (int i = 0; i < p_ParentFolderObj.alistSubFolderIds.Count; i++)
                 {
-                    EdbFolder objEdbSubFolder = (EdbFolder)p_PublicFolder.PublicFolders[p_ParentdFolderObj.alistSubFolderIds[i]];
+                    EdbFolder objEdbSubFolder = (EdbFolder)p_PublicFolder.PublicFolders[p_ParentFolderObj.alistSubFolderIds[i]];
 
                     if (p_arlListOfCheckedFolders.Contains(objEdbSubFolder.strFolderID))
                     {
@@ -2272,16 +2272,16 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <summary>
         /// This method checks whether the given mailbox folder or any of its subfolders is selected for export.
 		/// </summary>
-        /// <param name="p_ParentdFolderObj">EdbFolder object to check</param>
+        /// <param name="p_ParentFolderObj">EdbFolder object to check</param>
         /// <param name="p_objMailbox">EdbMailbox object; it is used to access the mailbox folder structure</param>
         /// <param name="p_arlListOfCheckedFolder">list of selected folders</param>
-        private void CheckAnyFolderSelected(EdbFolder p_ParentdFolderObj, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlListOfCheckedFolder)
+        private void CheckAnyFolderSelected(EdbFolder p_ParentFolderObj, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlListOfCheckedFolder)
         {
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolder.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolder.Contains(p_ParentFolderObj.strFolderID))))
             {
                 return;
             }
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolder.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolder.Contains(p_ParentFolderObj.strFolderID))))
             {
                 m_IsAnyFolderSelected = true;
                 return;
@@ -2290,9 +2290,9 @@ namespace PrinoVex.Recovery.EdbExportLib
             EdbFolder objEdbSubFolder = null;
             try
             {
-                for (i = 0; i < p_ParentdFolderObj.alistSubFolderIds.Count; i++)
+                for (i = 0; i < p_ParentFolderObj.alistSubFolderIds.Count; i++)
                 {
-                    objEdbSubFolder = (EdbFolder)p_objMailbox.MailBoxFolders[(p_ParentdFolderObj.alistSubFolderIds[i])];
+                    objEdbSubFolder = (EdbFolder)p_objMailbox.MailBoxFolders[(p_ParentFolderObj.alistSubFolderIds[i])];
                     if (p_arlListOfCheckedFolder.Contains(objEdbSubFolder.strFolderID))
                     {
                         m_IsAnyFolderSelected = true;
@@ -2481,7 +2481,7 @@ namespace PrinoVex.Recovery.EdbExportLib
             string strSubject = "";
             string strStartDate = "";
             string strFollowUpText = "";
-            int iSyntemOutboxCount = 0;
+            int iSystemOutboxCount = 0;
             bool bIsMailDest = false;
             
 
@@ -2628,7 +2628,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         }
                                         else
                                         {
-                                            iSyntemOutboxCount++;
+                                            iSystemOutboxCount++;
                                         }
 
                                         try
@@ -2837,7 +2837,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                                 }
                                                 else
                                                 {
-                                                    iSyntemOutboxCount++;
+                                                    iSystemOutboxCount++;
                                                 }
                                             }
 
@@ -2921,7 +2921,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                             }
                                             else
                                             {
-                                                iSyntemOutboxCount++;
+                                                iSystemOutboxCount++;
                                             }
                                             try
                                             {
@@ -3004,9 +3004,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     m_objLogFile.Debug("Get folder items failed for folder : " + p_FolderObj.strFolderName);
                 }
-                if (0 != iSyntemOutboxCount)
+                if (0 != iSystemOutboxCount)
                 {
-                    m_objLogFile.Debug("System mails count : " + iSyntemOutboxCount + " in Folder : " + p_FolderObj.strFolderName);
+                    m_objLogFile.Debug("System mails count : " + iSystemOutboxCount + " in Folder : " + p_FolderObj.strFolderName);
                 }
 
             }
@@ -3018,37 +3018,37 @@ namespace PrinoVex.Recovery.EdbExportLib
         }
         private RDOFolder findFolder(string p_strSourceFolderPath, string p_strFolderName)
         {
-            RDOFolder objtarrgetFolder = null;
+            RDOFolder objTargetFolder = null;
             RDOFolder mrdoFolderObj = null;
-            string[] strFoleders = null;
+            string[] strFolders = null;
             int iIndex = -1;
             string strFolderExists = null;
             string strFoldername = "";
-            string strOrgFLoderName = p_strFolderName;
+            string strOrgFolderName = p_strFolderName;
             try
             {
-                strOrgFLoderName = strOrgFLoderName.Replace("\\", "_");
-                p_strSourceFolderPath = p_strSourceFolderPath.Replace(p_strFolderName, strOrgFLoderName);
-                iIndex = p_strSourceFolderPath.IndexOf(strOrgFLoderName);
+                strOrgFolderName = strOrgFolderName.Replace("\\", "_");
+                p_strSourceFolderPath = p_strSourceFolderPath.Replace(p_strFolderName, strOrgFolderName);
+                iIndex = p_strSourceFolderPath.IndexOf(strOrgFolderName);
                 if (iIndex != -1)
                 {
                     mrdoFolderObj = m_objDestPstStore.IPMRootFolder;
-                    strFoleders = p_strSourceFolderPath.Split(new char[] { '\\' });
+                    strFolders = p_strSourceFolderPath.Split(new char[] { '\\' });
 
-                    for (int icount = 1; icount < strFoleders.Length; icount++)
+                    for (int icount = 1; icount < strFolders.Length; icount++)
                     {
                         try
                         {
                             try
                             {
-                                if (0 == strFoleders[icount].Length)
+                                if (0 == strFolders[icount].Length)
                                 {
                                     continue;
                                 }
                                 strFolderExists = null;
-                                strFoldername = strFoleders[icount];
+                                strFoldername = strFolders[icount];
                                 m_objLogFile.Debug("Adding folder : " + strFoldername);
-                                objtarrgetFolder = mrdoFolderObj.Folders.Add(
+                                objTargetFolder = mrdoFolderObj.Folders.Add(
                                     strFoldername, rdoDefaultFolders.olFolderInbox);
                             }
                             catch (System.Exception ie)
@@ -3060,11 +3060,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                                 strFolderExists = strFoldername.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%");
                                 for (int i = 1; i <= iFolderCount; ++i)
                                 {
-                                    RDOFolder g_rdoFolderObject = (mrdoFolderObj.Folders).get__Item(i);
-                                    if (g_rdoFolderObject.Name.CompareTo(strFolderExists) == 0)
+                                    RDOFolder objRDOFolder = (mrdoFolderObj.Folders).get__Item(i);
+                                    if (objRDOFolder.Name.CompareTo(strFolderExists) == 0)
                                     {
-                                        mrdoFolderObj = g_rdoFolderObject;
-                                        objtarrgetFolder = mrdoFolderObj;
+                                        mrdoFolderObj = objRDOFolder;
+                                        objTargetFolder = mrdoFolderObj;
 
                                         break;
                                     }
@@ -3072,7 +3072,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
                             if (null == strFolderExists)
                             {
-                                mrdoFolderObj = objtarrgetFolder;
+                                mrdoFolderObj = objTargetFolder;
                             }
                         }
                         catch (System.Exception ieinn)
@@ -3098,7 +3098,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 m_objLogFile.Error(ie.Message);
                 m_objLogFile.Error(ie.StackTrace);
             }
-            return objtarrgetFolder;
+            return objTargetFolder;
         }
         #endregion
 
@@ -3116,7 +3116,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// </summary>
         private void raiseUpdateEvent()
         {
-            bool blConvertionstarted = false;
+            bool blConversionStarted = false;
             if (null != CountUpdated)
             {
                 UpdateCountEventArgs objupCntArgs = new UpdateCountEventArgs();
@@ -3136,51 +3136,51 @@ namespace PrinoVex.Recovery.EdbExportLib
                     if (m_iMailCount > 0)
                     {
                         objupCntArgs.m_iCountArray[0] = m_iMailCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iContCount > 0)
                     {
                         objupCntArgs.m_iCountArray[1] = m_iContCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iAppCount > 0)
                     {
                         objupCntArgs.m_iCountArray[2] = m_iAppCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iNoteCount > 0)
                     {
                         objupCntArgs.m_iCountArray[3] = m_iNoteCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iTaskCount > 0)
                     {
                         objupCntArgs.m_iCountArray[4] = m_iTaskCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iJrnlCount > 0)
                     {
                         objupCntArgs.m_iCountArray[5] = m_iJrnlCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
                 }
 
                 if (m_bIsFirstUpdate)
                 {
                     objupCntArgs.m_bIsFirstUpdate = m_bIsFirstUpdate;
-                    blConvertionstarted = true;
+                    blConversionStarted = true;
                 }
                 if (m_bIsLastUpdate)
                 {
                     objupCntArgs.m_bIsLastUpdate = m_bIsLastUpdate;
-                    blConvertionstarted = true;
+                    blConversionStarted = true;
                 }
-                if (blConvertionstarted)
+                if (blConversionStarted)
                 {
                     CountUpdated(new object(), objupCntArgs);
                 }
