@@ -143,7 +143,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         internal long FileOffset = 0;
         internal int Size = 0;
 
-        internal int EnryptionType = 0;
+        internal int EncryptionType = 0;
         
         internal int MapRecordNo = 0;
         internal int MapPageNo = 0;
