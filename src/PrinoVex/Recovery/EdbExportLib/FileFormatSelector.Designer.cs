@@ -93,7 +93,7 @@ namespace PrinoVex.Recovery.EdbExportLib
             this.Name = "FileFormatSelector";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "PST File Format";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FIleFormatSelector_FormClosing);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FileFormatSelector_FormClosing);
             this.panel1.ResumeLayout(false);
             this.panel2.ResumeLayout(false);
             this.panel2.PerformLayout();

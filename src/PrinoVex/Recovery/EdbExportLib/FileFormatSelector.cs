@@ -66,7 +66,7 @@ namespace PrinoVex.Recovery.EdbExportLib
             Close();
         }
 
-        private void FIleFormatSelector_FormClosing(object sender, FormClosingEventArgs e)
+        private void FileFormatSelector_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (!m_AllowClose)
             {
