@@ -64,10 +64,10 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to export a Mailbox to PST.
         /// </summary>
         /// <param name="p_objMailbox">EdbMailbox object for Mailbox</param>
-        /// <param name="m_StrExportFilePath">Destination File path</param>
+        /// <param name="p_strExportFilePath">Destination File path</param>
         /// <returns>Returns true if export succeeds.</returns>
 
-        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string m_StrExportFilePath)
+        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string p_strExportFilePath)
         {
             bool blRetVal = false;
             string strMsg;
@@ -100,18 +100,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -119,7 +119,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
                     // code for creating pst store
                     m_bIsFirstUpdate = true;
@@ -133,7 +133,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         break;
                     }
                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
-                        m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
+                        p_strExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
 
                     // created PST Store created. Sarting Migration for Mailbox
                     m_objLogFile.Error("Session created successfully for " + strMailboxName);
@@ -204,9 +204,9 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to export a Mailbox to PST.
         /// </summary>
         /// <param name="p_objMailbox">EdbMailbox object for Mailbox</param>
-        /// <param name="m_StrExportFilePath">Destination File path</param>
+        /// <param name="p_strExportFilePath">Destination File path</param>
         /// <returns>Returns true if export succeeds.</returns>
-        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string m_StrExportFilePath, System.Collections.Generic.List<string> p_arlFolderIds, int p_intSplitLimit)
+        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string p_strExportFilePath, System.Collections.Generic.List<string> p_arlFolderIds, int p_intSplitLimit)
         {
             bool blRetVal = false;
             string appName = System.Configuration.ConfigurationManager.AppSettings["ProductName"].ToString();
@@ -249,18 +249,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -268,9 +268,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
-                    m_strDestination = m_StrExportFilePath;
+                    m_strDestination = p_strExportFilePath;
                     // code for creating pst store
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
@@ -461,11 +461,11 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// this method is used to export a Mailbox from given Exchange server to PST.
         /// </summary>
         /// <param name="p_objMailbox">EdbMailbox object for mailbox</param>
-        /// <param name="m_StrExportFilePath">Destination file path</param>
+        /// <param name="p_strExportFilePath">Destination file path</param>
         /// <param name="p_arlFoldersChecked">List of folders for split</param>
         /// <param name="p_intSplitLimit">Split limit</param>
         /// <returns>True if export succeeds else false</returns>
-        public bool ExportMailboxToPSTCheckedFolderSplit(ref EdbMailbox p_objMailbox, string m_StrExportFilePath, System.Collections.Generic.List<string> p_arlFoldersChecked, int p_intSplitLimit
+        public bool ExportMailboxToPSTCheckedFolderSplit(ref EdbMailbox p_objMailbox, string p_strExportFilePath, System.Collections.Generic.List<string> p_arlFoldersChecked, int p_intSplitLimit
             , System.Collections.Generic.Queue<string> p_objList
             )
         {
@@ -508,18 +508,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -527,9 +527,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
-                    m_strDestination = m_StrExportFilePath;
+                    m_strDestination = p_strExportFilePath;
                     // code for creating pst store
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
@@ -542,7 +542,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         break;
                     }
                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
-                        m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
+                        p_strExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
 
                     // created PST Store created. Sarting Migration for Mailbox
                     m_objLogFile.Error("Session created successfully for " + strMailboxName);
@@ -701,14 +701,14 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to migrate a public folder to PST.
         /// </summary>
         /// <param name="p_objFolder">EDBPublicFolder object of Public Folder</param>
-        /// <param name="m_StrExportFilePath">Destination File path.</param>
+        /// <param name="p_strExportFilePath">Destination File path.</param>
         /// <returns>Returns true if export succeeds.</returns>
 
-        public bool ExportPublicFolderToPST(PrinoVex.Recovery.Edb.EDBPublicFolder p_objFolder, string m_StrExportFilePath)
+        public bool ExportPublicFolderToPST(PrinoVex.Recovery.Edb.EDBPublicFolder p_objFolder, string p_strExportFilePath)
         {
             bool blRetVal = false;
-            RDOFolder m_objFolder = null;
-            RDOFolder m_objIPMRootFolder = null;
+            RDOFolder objRDOFolder = null;
+            RDOFolder objIPMRootFolder = null;
             do
             {
                 try
@@ -735,18 +735,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     m_strFolderName = strMailboxName;
                     m_strFolderId = "0000000000000000";
-                    if (System.IO.File.Exists(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst")))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
                             exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -754,7 +754,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
                     m_objRDOSession = new RDOSessionClass();
                     if (m_objRDOSession == null)
@@ -765,7 +765,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     // code for creating pst store
                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
-                        m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
+                        p_strExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
                     
                     // created PST Store created. Sarting Migration for Mailbox
                     m_objLogFile.Error("Session created successfully for " + strMailboxName);
@@ -777,7 +777,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
-                    m_objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
+                    objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
 
                     for (int fldrCount = 0; fldrCount < p_objFolder.alistSubFolderIds.Count; fldrCount++)
                     {
@@ -786,7 +786,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                             EdbFolder objFolder = (EdbFolder)p_objFolder.PublicFolders[p_objFolder.alistSubFolderIds[fldrCount]];
 
-                            ExportEdbPublicSubFolders(objFolder, m_objIPMRootFolder);
+                            ExportEdbPublicSubFolders(objFolder, objIPMRootFolder);
                         }
                         catch (Exception exx)
                         {
@@ -809,11 +809,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                 finally
                 {
                     
-                    if (m_objIPMRootFolder != null)
+                    if (objIPMRootFolder != null)
                     {
-                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                     }
-                    m_objIPMRootFolder = null;
+                    objIPMRootFolder = null;
                     //Release RDOIPSStore
                     if (m_objDestPstStore != null)
                     {
@@ -847,7 +847,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         public bool ExportPublicFolderToPST(PrinoVex.Recovery.Edb.EDBPublicFolder p_objFolder, string p_strDestination, System.Collections.Generic.List<string> p_arlChecked, int p_intSplitLimit)
         {
             bool blRetVal = false;
-            RDOFolder m_objIPMRootFolder = null;
+            RDOFolder objIPMRootFolder = null;
             string appName = System.Configuration.ConfigurationManager.AppSettings["ProductName"].ToString();
             string strMsg;
             try
@@ -925,11 +925,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         m_objRDOSession.Logoff();
                                     }
                                     
-                                    if (m_objIPMRootFolder != null)
+                                    if (objIPMRootFolder != null)
                                     {
-                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                                     }
-                                    m_objIPMRootFolder = null;
+                                    objIPMRootFolder = null;
                                     //Release RDOIPSStore
                                     if (m_objDestPstStore != null)
                                     {
@@ -951,7 +951,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
                                              newDestpath, 1, appName, null, null);
                                     m_objDestPstStore.ValidateIPMTree();
-                                    m_objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
+                                    objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
                                     m_strDestination = newDestpath;
                                     m_objLogFile.Debug("Remaining file saved at path : " + m_strDestination);
                                     string appPath = System.Windows.Forms.Application.ExecutablePath;
@@ -995,7 +995,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
-                    m_objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
+                    objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
                     for (int fldrCount = 0; fldrCount < p_objFolder.alistSubFolderIds.Count; fldrCount++)
                     {
                         try
@@ -1003,9 +1003,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                             
                             EdbFolder objFolder = (EdbFolder)p_objFolder.PublicFolders[p_objFolder.alistSubFolderIds[fldrCount]];
                             
-                            RDOFolder m_objTopFolder = m_objDestPstStore.IPMRootFolder.Folders.Add(objFolder.strFolderName, rdoDefaultFolders.olFolderInbox);
-                            ExportEdbPublicSubFolders(objFolder, m_objTopFolder, p_arlChecked);
-                            m_objLogFile.Debug("Export Completed for Public Folder To PST" + m_objTopFolder.Name);
+                            RDOFolder objTopFolder = m_objDestPstStore.IPMRootFolder.Folders.Add(objFolder.strFolderName, rdoDefaultFolders.olFolderInbox);
+                            ExportEdbPublicSubFolders(objFolder, objTopFolder, p_arlChecked);
+                            m_objLogFile.Debug("Export Completed for Public Folder To PST" + objTopFolder.Name);
                         }
                         catch (Exception exx)
                         {
@@ -1047,11 +1047,11 @@ namespace PrinoVex.Recovery.EdbExportLib
             finally
             {
 
-                if (m_objIPMRootFolder != null)
+                if (objIPMRootFolder != null)
                 {
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                 }
-                m_objIPMRootFolder = null;
+                objIPMRootFolder = null;
                 //Release RDOIPSStore
                 if (m_objDestPstStore != null)
                 {
@@ -1823,7 +1823,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         private bool ExportItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objPstStore, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlCheckedFolderIds)
         {
             bool blRetVal = false;
-            RDOFolder m_objIPMRootFolder = null;
+            RDOFolder objIPMRootFolder = null;
             try
             {
                 try
@@ -1870,7 +1870,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     m_objLogFile.Error("Accessing IPMRoot folder");
                     try
                     {
-                        m_objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                        objIPMRootFolder = p_objPstStore.IPMRootFolder;
                     }
                     catch (System.Exception exIPM)
                     {
@@ -1881,7 +1881,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         try
                         {
                             p_objPstStore = p_objSession.GetSharedMailbox(m_strTempName);
-                            m_objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                            objIPMRootFolder = p_objPstStore.IPMRootFolder;
                         }
                         catch (System.Exception exIPMAgain)
                         {
@@ -1897,7 +1897,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         try
                         {
                             EdbFolder objFolder = (EdbFolder)p_objMailbox.MailBoxFolders[p_objMailbox.alistSubFolderIds[fldrCount]];
-                            ExportEdbFolders(ref objFolder, m_objIPMRootFolder, p_arlCheckedFolderIds, p_objMailbox);
+                            ExportEdbFolders(ref objFolder, objIPMRootFolder, p_arlCheckedFolderIds, p_objMailbox);
                         }
                         catch (System.Exception exFor)
                         {
@@ -1921,11 +1921,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                 finally
                 {
                     //Release Folder
-                    if (m_objIPMRootFolder != null)
+                    if (objIPMRootFolder != null)
                     {
-                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                     }
-                    m_objIPMRootFolder = null;
+                    objIPMRootFolder = null;
                     //Release RDOIPSStore
                     if (p_objPstStore != null)
                     {
