@@ -76,14 +76,14 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <returns>this function returns<br>(i) True: when it converts EDB message in to RDO message successfully.</br><br>(ii) False: when it does not convert EDB message in to RDO message successfully.</br></returns>
         internal static bool EmailItemToRDOMail(EdbMessage p_objEdbMsg, ref RDOMail p_RDOMailObj, bool p_boolIsRead, string p_strFlagStatus)
         {
-            bool p_boolIsSucceeded = false;
-            string p_strTo = null;
-            string p_strCC = null;
-            string p_strBCC = null;
+            bool blIsSucceeded = false;
+            string strTo = null;
+            string strCC = null;
+            string strBCC = null;
             int i = 1;
             int n = 0;
 
-            System.Text.ASCIIEncoding m_EncodingObj = new System.Text.ASCIIEncoding();
+            System.Text.ASCIIEncoding objEncoding = new System.Text.ASCIIEncoding();
             try
             {
                 //-- temporary fix for charset encoding
@@ -176,10 +176,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                 #region "Attachments"
                 if (p_objEdbMsg.Attachments != null && p_objEdbMsg.Attachments.Length > 0)
                 {
-                    RDOAttachment m_objAttachments = null;
-                    RDOAttachments m_attachmentsarr = null;
-                    bool m_attachmentisinlinepic = false;
-                    int m_iProcessedInlineAttachmentCount = 0;
+                    RDOAttachment objAttachment = null;
+                    RDOAttachments objAttachments = null;
+                    bool blIsInlinePicture = false;
+                    int iProcessedInlineAttachmentCount = 0;
 
                     foreach (EdbAttachment objAttach in p_objEdbMsg.Attachments)
                     {
@@ -190,78 +190,78 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                             if (objAttach.IsEmbedded && objAttach.Message != null)
                             {
-                                RDOMail p_objEmbeddedMessage = null;
+                                RDOMail objEmbeddedMessage = null;
                                 var parentItemFolder = (RDOFolder)(p_RDOMailObj.Parent);
                                 var parentItemFolderItems = parentItemFolder.Items;
                                 if (null != parentItemFolderItems)
                                 {
-                                    p_objEmbeddedMessage = parentItemFolderItems.Add(rdoItemType.olMailItem);
+                                    objEmbeddedMessage = parentItemFolderItems.Add(rdoItemType.olMailItem);
                                 }
                                 else
                                 {
-                                    p_objEmbeddedMessage = parentItemFolder.Items.Add(rdoItemType.olMailItem);
+                                    objEmbeddedMessage = parentItemFolder.Items.Add(rdoItemType.olMailItem);
                                 }
-                                EmailItemToRDOMail(objAttach.Message, ref p_objEmbeddedMessage, true, "0");
+                                EmailItemToRDOMail(objAttach.Message, ref objEmbeddedMessage, true, "0");
 
                                 // PR-25668
-                                m_attachmentsarr = p_RDOMailObj.Attachments;
-                                if (null != m_attachmentsarr)
+                                objAttachments = p_RDOMailObj.Attachments;
+                                if (null != objAttachments)
                                 {
-                                    m_objAttachments = m_attachmentsarr.Add(p_objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
+                                    objAttachment = objAttachments.Add(objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
                                 }
                                 else
                                 {
-                                    m_objAttachments = p_RDOMailObj.Attachments.Add(p_objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
+                                    objAttachment = p_RDOMailObj.Attachments.Add(objEmbeddedMessage, (int)rdoAttachmentType.olEmbeddeditem, null, objAttach.m_strAttachmentFileName);
                                 }
                                 // release objects pr 25668
-                                if (null != p_objEmbeddedMessage && Marshal.IsComObject(p_objEmbeddedMessage)) Marshal.ReleaseComObject(p_objEmbeddedMessage); p_objEmbeddedMessage = null;
+                                if (null != objEmbeddedMessage && Marshal.IsComObject(objEmbeddedMessage)) Marshal.ReleaseComObject(objEmbeddedMessage); objEmbeddedMessage = null;
                                 if (null != parentItemFolderItems && Marshal.IsComObject(parentItemFolderItems)) Marshal.ReleaseComObject(parentItemFolderItems); parentItemFolderItems = null;
                             }
                             else
                             {
-                                m_attachmentsarr = p_RDOMailObj.Attachments;
-                                if (null != m_attachmentsarr)
+                                objAttachments = p_RDOMailObj.Attachments;
+                                if (null != objAttachments)
                                 {
-                                    m_objAttachments = m_attachmentsarr.Add(objAttach.m_btAttachmentData, null, null, objAttach.m_strAttachmentFileName);
+                                    objAttachment = objAttachments.Add(objAttach.m_btAttachmentData, null, null, objAttach.m_strAttachmentFileName);
                                 }
                                 else
                                 {
-                                    m_objAttachments = p_RDOMailObj.Attachments.Add(objAttach.m_btAttachmentData, null, null, objAttach.m_strAttachmentFileName);
+                                    objAttachment = p_RDOMailObj.Attachments.Add(objAttach.m_btAttachmentData, null, null, objAttach.m_strAttachmentFileName);
                                 }
 
                                 if (objAttach.m_btAttachmentData.Length > 0)
                                 {
 
-                                    m_objAttachments.AsArray = objAttach.m_btAttachmentData;
+                                    objAttachment.AsArray = objAttach.m_btAttachmentData;
                                 }
                             }
-                            m_attachmentisinlinepic = false;
+                            blIsInlinePicture = false;
                             if (!string.IsNullOrEmpty(objAttach.m_strAttachmentFileName))
                             {
-                                m_objAttachments.DisplayName = objAttach.m_strAttachmentFileName;
+                                objAttachment.DisplayName = objAttach.m_strAttachmentFileName;
                             }
                             if (!string.IsNullOrEmpty(objAttach.m_strAttachmentFileName))
                             {
-                                m_objAttachments.FileName = objAttach.m_strAttachmentFileName;
+                                objAttachment.FileName = objAttach.m_strAttachmentFileName;
                             }
 
                             if (!string.IsNullOrEmpty(objAttach.m_strContentId))
                             {
-                                m_objAttachments.set_Fields(0x3712001E, objAttach.m_strContentId);
+                                objAttachment.set_Fields(0x3712001E, objAttach.m_strContentId);
 
                                 if (p_RDOMailObj.HTMLBody != null &&
                                     p_RDOMailObj.HTMLBody.IndexOf(objAttach.m_strContentId) != -1)
                                 {
-                                    m_attachmentisinlinepic = true;
-                                    m_iProcessedInlineAttachmentCount = m_iProcessedInlineAttachmentCount + 1;
+                                    blIsInlinePicture = true;
+                                    iProcessedInlineAttachmentCount = iProcessedInlineAttachmentCount + 1;
 
                                 }
                             }
-                            if (m_attachmentisinlinepic && objAttach.IsHidden)
+                            if (blIsInlinePicture && objAttach.IsHidden)
                             {
-                                m_objAttachments.Hidden = objAttach.IsHidden;
+                                objAttachment.Hidden = objAttach.IsHidden;
                             }
-                            m_objAttachments.Save();
+                            objAttachment.Save();
                         }
                         catch (Exception excp)
                         {
@@ -270,21 +270,21 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         finally
                         {
-                            if (m_objAttachments != null)
+                            if (objAttachment != null)
                             {
-                                if (Marshal.IsComObject(m_objAttachments)) Marshal.ReleaseComObject(m_objAttachments);
+                                if (Marshal.IsComObject(objAttachment)) Marshal.ReleaseComObject(objAttachment);
                             }
-                            m_objAttachments = null;
-                            if (m_attachmentsarr != null)
+                            objAttachment = null;
+                            if (objAttachments != null)
                             {
-                                if (Marshal.IsComObject(m_attachmentsarr)) Marshal.ReleaseComObject(m_attachmentsarr);
+                                if (Marshal.IsComObject(objAttachments)) Marshal.ReleaseComObject(objAttachments);
                             }
-                            m_attachmentsarr = null;
+                            objAttachments = null;
                         }
                     }
                     try
                     {
-                        if (m_iProcessedInlineAttachmentCount == p_objEdbMsg.Attachments.Length)
+                        if (iProcessedInlineAttachmentCount == p_objEdbMsg.Attachments.Length)
                         {
                             p_RDOMailObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/8514000B", true);
                         }
@@ -302,29 +302,29 @@ namespace PrinoVex.Recovery.EdbExportLib
                     i = 1;
                     long nRecipientCount = p_objEdbMsg.BCC.Length;
                     n = 0;
-                    foreach (EdbRecipient m_objRecipient in p_objEdbMsg.BCC)
+                    foreach (EdbRecipient objRecipient in p_objEdbMsg.BCC)
                     {
-                        if (!string.IsNullOrEmpty(m_objRecipient.strEmail))
+                        if (!string.IsNullOrEmpty(objRecipient.strEmail))
                         {
-                            p_strBCC += m_objRecipient.strEmail;
+                            strBCC += objRecipient.strEmail;
                             if (i != nRecipientCount)
                             {
-                                p_strBCC += ";";
+                                strBCC += ";";
                             }
                         }
-                        else if (!string.IsNullOrEmpty(m_objRecipient.strName))
+                        else if (!string.IsNullOrEmpty(objRecipient.strName))
                         {
-                            p_strBCC += m_objRecipient.strName;
+                            strBCC += objRecipient.strName;
                             if (i != nRecipientCount)
                             {
-                                p_strBCC += ";";
+                                strBCC += ";";
                             }
                         }
 
                         i = i + 1;
                         n = n + 1;
                     }
-                    p_RDOMailObj.BCC = p_strBCC;
+                    p_RDOMailObj.BCC = strBCC;
                 }
                 #endregion
 
@@ -334,29 +334,29 @@ namespace PrinoVex.Recovery.EdbExportLib
                     i = 1;
                     long nRecipientCount = p_objEdbMsg.CC.Length;
                     n = 0;
-                    foreach (EdbRecipient m_objRecipient in p_objEdbMsg.CC)
+                    foreach (EdbRecipient objRecipient in p_objEdbMsg.CC)
                     {
-                        if (!string.IsNullOrEmpty(m_objRecipient.strEmail))
+                        if (!string.IsNullOrEmpty(objRecipient.strEmail))
                         {
-                            p_strCC += m_objRecipient.strEmail;
+                            strCC += objRecipient.strEmail;
                             if (i != nRecipientCount)
                             {
-                                p_strCC += ";";
+                                strCC += ";";
                             }
                         }
-                        else if (!string.IsNullOrEmpty(m_objRecipient.strName))
+                        else if (!string.IsNullOrEmpty(objRecipient.strName))
                         {
-                            p_strCC += m_objRecipient.strName;
+                            strCC += objRecipient.strName;
                             if (i != nRecipientCount)
                             {
-                                p_strCC += ";";
+                                strCC += ";";
                             }
                         }
 
                         i = i + 1;
                         n = n + 1;
                     }
-                    p_RDOMailObj.CC = p_strCC;
+                    p_RDOMailObj.CC = strCC;
                 }
                 #endregion
 
@@ -366,29 +366,29 @@ namespace PrinoVex.Recovery.EdbExportLib
                     i = 1;
                     long nRecipientCount = p_objEdbMsg.To.Length;
                     n = 0;
-                    foreach (EdbRecipient m_objRecipient in p_objEdbMsg.To)
+                    foreach (EdbRecipient objRecipient in p_objEdbMsg.To)
                     {
-                        if (!string.IsNullOrEmpty(m_objRecipient.strEmail))
+                        if (!string.IsNullOrEmpty(objRecipient.strEmail))
                         {
-                            p_strTo += m_objRecipient.strEmail;
+                            strTo += objRecipient.strEmail;
                             if (i != nRecipientCount)
                             {
-                                p_strTo += ";";
+                                strTo += ";";
                             }
                         }
-                        else if (!string.IsNullOrEmpty(m_objRecipient.strName))
+                        else if (!string.IsNullOrEmpty(objRecipient.strName))
                         {
-                            p_strTo += m_objRecipient.strName;
+                            strTo += objRecipient.strName;
                             if (i != nRecipientCount)
                             {
-                                p_strTo += ";";
+                                strTo += ";";
                             }
                         }
 
                         i = i + 1;
                         n = n + 1;
                     }
-                    p_RDOMailObj.To = p_strTo;
+                    p_RDOMailObj.To = strTo;
                 }
                 #endregion
 
@@ -528,14 +528,14 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 #endregion
 
-                p_boolIsSucceeded = true;
+                blIsSucceeded = true;
             }
             catch (Exception excp)
             {
                 EdbEngineExporter.m_objLogFile.Debug(excp.Message);
                 EdbEngineExporter.m_objLogFile.Debug(excp.StackTrace);
             }
-            return p_boolIsSucceeded;
+            return blIsSucceeded;
         }
 
         /// <summary>
@@ -546,7 +546,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <returns>this function returns<br>(i) True: when it converts EDB Contact in to RDO Contact successfully.</br><br>(ii) False: when it does not convert EDB Contact in to RDO Contact successfully.</br></returns>
         internal static bool EdbContactToRDOContact(ref EdbContact p_objContact, ref RDOContactItem p_rdoContObj)
         {
-            bool p_boolisSucceeded = false;
+            bool blIsSucceeded = false;
             try
             {
                 try
@@ -1381,15 +1381,15 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                 }
 
-                p_boolisSucceeded = true;
+                blIsSucceeded = true;
            }
            catch (Exception excp)
            {
-               p_boolisSucceeded = false;
+               blIsSucceeded = false;
                EdbEngineExporter.m_objLogFile.Error(excp.Message);
                EdbEngineExporter.m_objLogFile.Error(excp.StackTrace);
            }
-           return p_boolisSucceeded;
+           return blIsSucceeded;
         }
 
         /// <summary>
@@ -1401,7 +1401,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         internal static bool EdbCalendarToRDOAppointment(ref EdbCalendar p_objCalendar,
                                                          ref RDOAppointmentItem p_rdoAppObj)
         {
-            bool p_boolisSucceeded = false;
+            bool blIsSucceeded = false;
 
             try
             {
@@ -1425,7 +1425,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 //--Ajout - # - Start - Feb 2011
                 if (p_objCalendar.Attachments != null && p_objCalendar.Attachments.Length > 0)
                 {
-                    RDOAttachment m_objAttachments = null;
+                    RDOAttachment objAttachment = null;
                     int t = 0;
                     int m = p_objCalendar.Attachments.Length;
                     t = 0;
@@ -1434,25 +1434,25 @@ namespace PrinoVex.Recovery.EdbExportLib
                         if (objEncAttach.m_btAttachmentData == null || objEncAttach.m_btAttachmentData.Length < 1) continue;
                         try
                         {
-                            m_objAttachments = p_rdoAppObj.Attachments.Add(objEncAttach.m_btAttachmentData, null, null, objEncAttach.m_strAttachmentFileName);
+                            objAttachment = p_rdoAppObj.Attachments.Add(objEncAttach.m_btAttachmentData, null, null, objEncAttach.m_strAttachmentFileName);
                             if (objEncAttach.m_btAttachmentData.Length > 0)
                             {
 
-                                m_objAttachments.AsArray = objEncAttach.m_btAttachmentData;
+                                objAttachment.AsArray = objEncAttach.m_btAttachmentData;
                             }
                             if (!string.IsNullOrEmpty(objEncAttach.m_strAttachmentFileName))
                             {
-                                m_objAttachments.DisplayName = objEncAttach.m_strAttachmentFileName;
+                                objAttachment.DisplayName = objEncAttach.m_strAttachmentFileName;
                             }
                             if (!string.IsNullOrEmpty(objEncAttach.m_strAttachmentFileName))
                             {
-                                m_objAttachments.FileName = objEncAttach.m_strAttachmentFileName;
+                                objAttachment.FileName = objEncAttach.m_strAttachmentFileName;
                             }
                             if (!string.IsNullOrEmpty(objEncAttach.m_strContentId))
                             {
-                                m_objAttachments.set_Fields(0x3712001E, objEncAttach.m_strContentId);
+                                objAttachment.set_Fields(0x3712001E, objEncAttach.m_strContentId);
                             }
-                            m_objAttachments.Save();
+                            objAttachment.Save();
                         }
 
                         catch (Exception excp)
@@ -1463,11 +1463,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         finally
                         {
-                            if (m_objAttachments != null)
+                            if (objAttachment != null)
                             {
-                                if (Marshal.IsComObject(m_objAttachments)) Marshal.ReleaseComObject(m_objAttachments);
+                                if (Marshal.IsComObject(objAttachment)) Marshal.ReleaseComObject(objAttachment);
                             }
-                            m_objAttachments = null;
+                            objAttachment = null;
                         }
                     }
                 }
@@ -1482,34 +1482,34 @@ namespace PrinoVex.Recovery.EdbExportLib
                         try
                         {
                             bool isResolveNeeded = true;
-                            Attendee m_objAttendee = (Attendee)p_objCalendar.Attendees[i];
-                            if (string.IsNullOrEmpty(m_objAttendee.Name) && string.IsNullOrEmpty(m_objAttendee.EmailID))
+                            Attendee objAttendee = (Attendee)p_objCalendar.Attendees[i];
+                            if (string.IsNullOrEmpty(objAttendee.Name) && string.IsNullOrEmpty(objAttendee.EmailID))
                             {
                                 continue;
                             }
                             iRecipient++;
 
-                            if (i == 0 && !string.IsNullOrEmpty(m_objAttendee.Name))
+                            if (i == 0 && !string.IsNullOrEmpty(objAttendee.Name))
                             {
-                                p_rdoAppObj.Recipients.Add(m_objAttendee.Name);
+                                p_rdoAppObj.Recipients.Add(objAttendee.Name);
                             }
                             else
                             {
 
-                                if (!string.IsNullOrEmpty(m_objAttendee.Name))
+                                if (!string.IsNullOrEmpty(objAttendee.Name))
                                 {
-                                    p_rdoAppObj.Recipients.Add(m_objAttendee.Name);
+                                    p_rdoAppObj.Recipients.Add(objAttendee.Name);
                                 }
-                                else if (!string.IsNullOrEmpty(m_objAttendee.EmailID))
+                                else if (!string.IsNullOrEmpty(objAttendee.EmailID))
                                 {
-                                    p_rdoAppObj.Recipients.Add(m_objAttendee.EmailID);
+                                    p_rdoAppObj.Recipients.Add(objAttendee.EmailID);
                                 }
                             }
-                            if (!string.IsNullOrEmpty(m_objAttendee.Name) &&
-                                !string.IsNullOrEmpty(m_objAttendee.EmailID) &&
-                                 m_objAttendee.EmailID.IndexOf("@") != -1)
+                            if (!string.IsNullOrEmpty(objAttendee.Name) &&
+                                !string.IsNullOrEmpty(objAttendee.EmailID) &&
+                                 objAttendee.EmailID.IndexOf("@") != -1)
                             {
-                                p_rdoAppObj.Recipients[iRecipient].Address = m_objAttendee.EmailID;
+                                p_rdoAppObj.Recipients[iRecipient].Address = objAttendee.EmailID;
                                 isResolveNeeded = false;
                             }
                             if (i == 0)
@@ -1519,12 +1519,12 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
 
                             p_rdoAppObj.Recipients[iRecipient].set_Fields
-                                ("http://schemas.microsoft.com/mapi/proptag/0x0C150003", m_objAttendee.AttendeeType);
+                                ("http://schemas.microsoft.com/mapi/proptag/0x0C150003", objAttendee.AttendeeType);
 
-                            if (isResolveNeeded && !string.IsNullOrEmpty(m_objAttendee.EmailID))
+                            if (isResolveNeeded && !string.IsNullOrEmpty(objAttendee.EmailID))
                             {
                                 p_rdoAppObj.Recipients[iRecipient].set_Fields
-                                    ("http://schemas.microsoft.com/mapi/proptag/0x3003001E", m_objAttendee.EmailID);
+                                    ("http://schemas.microsoft.com/mapi/proptag/0x3003001E", objAttendee.EmailID);
                             }
 
                         }
@@ -1672,8 +1672,8 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
                             if (p_objCalendar.PatternEndDate == DateTime.Parse("12/31/9999 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture) || p_objCalendar.PatternEndDate == DateTime.Parse("9/1/4500 5:29:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                             {
-                                RDORecurrencePattern m_objPattern = p_rdoAppObj.GetRecurrencePattern();
-                                m_objPattern.NoEndDate = true;
+                                RDORecurrencePattern objPattern = p_rdoAppObj.GetRecurrencePattern();
+                                objPattern.NoEndDate = true;
                             }
                         }
                         catch (Exception excp)
@@ -1711,15 +1711,15 @@ namespace PrinoVex.Recovery.EdbExportLib
                     EdbEngineExporter.m_objLogFile.Debug(excp.Message);
                     EdbEngineExporter.m_objLogFile.Debug(excp.StackTrace);
                 }
-                p_boolisSucceeded = true;
+                blIsSucceeded = true;
             }
             catch (Exception excp)
             {
-                p_boolisSucceeded = false;
+                blIsSucceeded = false;
                 EdbEngineExporter.m_objLogFile.Error(excp.Message);
                 EdbEngineExporter.m_objLogFile.Error(excp.StackTrace);
             }
-            return p_boolisSucceeded;
+            return blIsSucceeded;
         }
 
         /// <summary>
@@ -1732,7 +1732,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         internal static bool EdbNoteToRDONote(ref EdbNote p_objNote,
                                               ref RDONoteItem rdoNoteObj, string p_strSubjectViewTab)
         {
-            bool p_boolisSucceded = false;
+            bool blIsSucceeded = false;
             try
             {
                 if (!string.IsNullOrEmpty(p_objNote.strSubject))
@@ -1803,14 +1803,14 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                 }
 
-                p_boolisSucceded = true;
+                blIsSucceeded = true;
             }
             catch (Exception excp)
             {
                 EdbEngineExporter.m_objLogFile.Error(excp.Message);
                 EdbEngineExporter.m_objLogFile.Error(excp.StackTrace);
             }
-            return p_boolisSucceded;
+            return blIsSucceeded;
         }
 
         /// <summary>
@@ -1822,7 +1822,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <returns>this function returns<br>(i) True: when it converts EDB journal in to RDO journal successfully.</br><br>(ii) False: when it does not converts EDB journal in to RDO journal successfully.</br></returns>
         internal static bool EdbJournalToRDOJournal(ref EdbJounal p_objJournal, ref RDOJournalItem p_rdoJrnlObj, string p_strStart)
         {
-            bool p_boolisSuccessfull = false;
+            bool blIsSucceeded = false;
             try
             {
 
@@ -1966,14 +1966,14 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                 }
 
-                p_boolisSuccessfull = true;
+                blIsSucceeded = true;
             }
             catch (Exception excp)
             {
                 EdbEngineExporter.m_objLogFile.Error(excp.Message);
                 EdbEngineExporter.m_objLogFile.Error(excp.StackTrace);
             }
-            return p_boolisSuccessfull;
+            return blIsSucceeded;
         }
 
         /// <summary>
@@ -1984,10 +1984,10 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <returns>this function returns<br>(i) True: when it converts EDB task in to RDO task successfully.</br><br>(ii) False: when it does not convert EDB task in to RDO task successfully.</br></returns>
         internal static bool EdbTaskToRDOTask(ref EdbTask p_objTask, ref RDOTaskItem p_rdoTaskObj)
         {
-            bool p_boolisSucceeded = false;
-            string p_strTo = null;
-            string p_strCC = null;
-            string p_strBCC = null;
+            bool blIsSucceeded = false;
+            string strTo = null;
+            string strCC = null;
+            string strBCC = null;
             int i = 1;
             int n = 0;
             try
@@ -2177,29 +2177,29 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         int nRecipientCount = p_objTask.BCC.Length;
                         n = 0;
-                        foreach (EdbRecipient m_objRecipient in p_objTask.BCC)
+                        foreach (EdbRecipient objRecipient in p_objTask.BCC)
                         {
-                            if (!string.IsNullOrEmpty(m_objRecipient.strEmail))
+                            if (!string.IsNullOrEmpty(objRecipient.strEmail))
                             {
-                                p_strBCC += m_objRecipient.strEmail;
+                                strBCC += objRecipient.strEmail;
                                 if (i != nRecipientCount)
                                 {
-                                    p_strBCC += ";";
+                                    strBCC += ";";
                                 }
                             }
-                            else if (!string.IsNullOrEmpty(m_objRecipient.strName))
+                            else if (!string.IsNullOrEmpty(objRecipient.strName))
                             {
-                                p_strBCC += m_objRecipient.strName;
+                                strBCC += objRecipient.strName;
                                 if (i != nRecipientCount)
                                 {
-                                    p_strBCC += ";";
+                                    strBCC += ";";
                                 }
                             }
 
                             i = i + 1;
                             n = n + 1;
                         }
-                        p_rdoTaskObj.BCC = p_strBCC;
+                        p_rdoTaskObj.BCC = strBCC;
                     }
                     #endregion
 
@@ -2209,29 +2209,29 @@ namespace PrinoVex.Recovery.EdbExportLib
                         i = 1;
                         int nRecipientCount = p_objTask.CC.Length;
                         n = 0;
-                        foreach (EdbRecipient m_objRecipient in p_objTask.CC)
+                        foreach (EdbRecipient objRecipient in p_objTask.CC)
                         {
-                            if (!string.IsNullOrEmpty(m_objRecipient.strEmail))
+                            if (!string.IsNullOrEmpty(objRecipient.strEmail))
                             {
-                                p_strCC += m_objRecipient.strEmail;
+                                strCC += objRecipient.strEmail;
                                 if (i != nRecipientCount)
                                 {
-                                    p_strCC += ";";
+                                    strCC += ";";
                                 }
                             }
-                            else if (!string.IsNullOrEmpty(m_objRecipient.strName))
+                            else if (!string.IsNullOrEmpty(objRecipient.strName))
                             {
-                                p_strCC += m_objRecipient.strName;
+                                strCC += objRecipient.strName;
                                 if (i != nRecipientCount)
                                 {
-                                    p_strCC += ";";
+                                    strCC += ";";
                                 }
                             }
 
                             i = i + 1;
                             n = n + 1;
                         }
-                        p_rdoTaskObj.CC = p_strCC;
+                        p_rdoTaskObj.CC = strCC;
                     }
                     #endregion
 
@@ -2241,29 +2241,29 @@ namespace PrinoVex.Recovery.EdbExportLib
                         i = 1;
                         int nRecipientCount = p_objTask.To.Length;
                         n = 0;
-                        foreach (EdbRecipient m_objRecipient in p_objTask.To)
+                        foreach (EdbRecipient objRecipient in p_objTask.To)
                         {
-                            if (!string.IsNullOrEmpty(m_objRecipient.strEmail))
+                            if (!string.IsNullOrEmpty(objRecipient.strEmail))
                             {
-                                p_strTo += m_objRecipient.strEmail;
+                                strTo += objRecipient.strEmail;
                                 if (i != nRecipientCount)
                                 {
-                                    p_strTo += ";";
+                                    strTo += ";";
                                 }
                             }
-                            else if (!string.IsNullOrEmpty(m_objRecipient.strName))
+                            else if (!string.IsNullOrEmpty(objRecipient.strName))
                             {
-                                p_strTo += m_objRecipient.strName;
+                                strTo += objRecipient.strName;
                                 if (i != nRecipientCount)
                                 {
-                                    p_strTo += ";";
+                                    strTo += ";";
                                 }
                             }
 
                             i = i + 1;
                             n = n + 1;
                         }
-                        p_rdoTaskObj.To = p_strTo;
+                        p_rdoTaskObj.To = strTo;
                     }
                     #endregion
                 }
@@ -2306,9 +2306,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                 //Task attachment
                 if (p_objTask.objTaskAttachment != null)
                 {
-                    RDOAttachment m_objAttachments = null;
-                    bool m_attachmentisinlinepic = false;
-                    int m_iProcessedInlineAttachmentCount = 0;
+                    RDOAttachment objAttachment = null;
+                    bool blIsInlinePicture = false;
+                    int iProcessedInlineAttachmentCount = 0;
 
                     string strPath = Path.Combine(System.Environment.CurrentDirectory, "temp");
                     int t = 0;
@@ -2324,43 +2324,43 @@ namespace PrinoVex.Recovery.EdbExportLib
                         {
                             try
                             {
-                                m_objAttachments = p_rdoTaskObj.Attachments.Add(
+                                objAttachment = p_rdoTaskObj.Attachments.Add(
                                     objEncAttach.m_btAttachmentData, null, null, objEncAttach.m_strAttachmentFileName);
 
-                                m_attachmentisinlinepic = false;
+                                blIsInlinePicture = false;
                                 if (objEncAttach.m_btAttachmentData.Length > 0)
                                 {
 
-                                    m_objAttachments.AsArray = objEncAttach.m_btAttachmentData;
+                                    objAttachment.AsArray = objEncAttach.m_btAttachmentData;
                                 }
 
                                 if (!string.IsNullOrEmpty(objEncAttach.m_strAttachmentFileName))
                                 {
-                                    m_objAttachments.DisplayName = objEncAttach.m_strAttachmentFileName;
+                                    objAttachment.DisplayName = objEncAttach.m_strAttachmentFileName;
                                 }
 
                                 if (!string.IsNullOrEmpty(objEncAttach.m_strAttachmentFileName))
                                 {
-                                    m_objAttachments.FileName = objEncAttach.m_strAttachmentFileName;
+                                    objAttachment.FileName = objEncAttach.m_strAttachmentFileName;
                                 }
 
                                 if (!string.IsNullOrEmpty(objEncAttach.m_strContentId))
                                 {
-                                    m_objAttachments.set_Fields(0x3712001E, objEncAttach.m_strContentId);
+                                    objAttachment.set_Fields(0x3712001E, objEncAttach.m_strContentId);
 
                                     if (p_rdoTaskObj.HTMLBody != null &&
                                         p_rdoTaskObj.HTMLBody.IndexOf(objEncAttach.m_strContentId) != -1)
                                     {
-                                        m_attachmentisinlinepic = true;
-                                        m_iProcessedInlineAttachmentCount = m_iProcessedInlineAttachmentCount + 1;
+                                        blIsInlinePicture = true;
+                                        iProcessedInlineAttachmentCount = iProcessedInlineAttachmentCount + 1;
                                     }
 
                                 }
-                                if (m_attachmentisinlinepic && objEncAttach.IsHidden)
+                                if (blIsInlinePicture && objEncAttach.IsHidden)
                                 {
-                                    m_objAttachments.Hidden = objEncAttach.IsHidden;
+                                    objAttachment.Hidden = objEncAttach.IsHidden;
                                 }
-                                m_objAttachments.Save();
+                                objAttachment.Save();
                             }
 
                             catch (Exception excp)
@@ -2371,11 +2371,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
                             finally
                             {
-                                if (m_objAttachments != null)
+                                if (objAttachment != null)
                                 {
-                                    if (Marshal.IsComObject(m_objAttachments)) Marshal.ReleaseComObject(m_objAttachments);
+                                    if (Marshal.IsComObject(objAttachment)) Marshal.ReleaseComObject(objAttachment);
                                 }
-                                m_objAttachments = null;
+                                objAttachment = null;
                             }
                         }
                         else
@@ -2406,7 +2406,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     try
                     {
-                        if (m_iProcessedInlineAttachmentCount == p_objTask.objTaskAttachment.Length)
+                        if (iProcessedInlineAttachmentCount == p_objTask.objTaskAttachment.Length)
                         {
                             p_rdoTaskObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/8514000B", true);
                         }
@@ -2416,14 +2416,14 @@ namespace PrinoVex.Recovery.EdbExportLib
                         // do nothing important point
                     }
                 }
-                p_boolisSucceeded = true;
+                blIsSucceeded = true;
             }
             catch (Exception excp)
             {
                 EdbEngineExporter.m_objLogFile.Error(excp.Message);
                 EdbEngineExporter.m_objLogFile.Error(excp.StackTrace);
             }
-            return p_boolisSucceeded;
+            return blIsSucceeded;
         }
     }
 }
