@@ -205,20 +205,20 @@ namespace PrinoVex.Recovery.EDB
         {
             try
             {
-                ArrayList objArrylst = new ArrayList();
+                ArrayList arlMailboxNames = new ArrayList();
                 foreach (string strKey in m_hshMailboxes.Keys)
                 {
-                    objArrylst.Add(strKey);
+                    arlMailboxNames.Add(strKey);
                 }
 
-                for (int iCounter = 0; iCounter < objArrylst.Count; iCounter++)
+                for (int iCounter = 0; iCounter < arlMailboxNames.Count; iCounter++)
                 {
                     try
                     {
                         dgViewForPSTColl.Rows.Add();
 
                         //write into main grid control
-                        dgViewForPSTColl.Rows[iCounter].Cells[0].Value = objArrylst[iCounter].ToString();
+                        dgViewForPSTColl.Rows[iCounter].Cells[0].Value = arlMailboxNames[iCounter].ToString();
                         dgViewForPSTColl.Rows[iCounter].Cells[1].Value = "<<Enter exchange mailbox name>>";
                         m_arlListMailboxesServer.Add(null);
                     }
@@ -399,8 +399,8 @@ namespace PrinoVex.Recovery.EDB
                 string strUName = (string)uName;
                 m_isUserDirectoryEntryNotFound = false;
                 // the default naming context, read from the rootDSE (Mono: of the server in mainsoft.directoryservices/settings)
-                DirectoryEntry doman = new DirectoryEntry();
-                DirectorySearcher searcher = new DirectorySearcher(doman);
+                DirectoryEntry objDomain = new DirectoryEntry();
+                DirectorySearcher searcher = new DirectorySearcher(objDomain);
                 searcher.Filter = "(&(objectClass=USER)(sAMAccountName=" + EscapeLdapFilterValue(strUName) + "))";
                 if (searcher != null && searcher.FindOne() != null)
                 {

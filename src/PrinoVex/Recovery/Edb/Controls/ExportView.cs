@@ -31,11 +31,11 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         #endregion
         #region PUBLIC METHODS
-        public ExportView(Frmain m_objFrmMain,bool p_blIsPublicStore)
+        public ExportView(Frmain p_objFrmMain,bool p_blIsPublicStore)
         {
             InitializeComponent();
             IsPublicStore = p_blIsPublicStore;
-            m_objFrmMain.ExportClicked += new Frmain.ExportClickedEventHandler(ExportClickedMethod);
+            p_objFrmMain.ExportClicked += new Frmain.ExportClickedEventHandler(ExportClickedMethod);
             objExportOptions = new ExportOptions();
             
             objExportOptions.ExportMailboxesClicked += new ExportOptions.ExportMailboxesEventHandler(ExportMailboxes);
@@ -43,7 +43,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             objExportToExchange = new ExportToExchange();
         }
 
-        public ExportView(Frmain m_objFrmMain, bool p_blIsPublicStore, Hashtable p_hshFolderList, string p_strDestination)
+        public ExportView(Frmain p_objFrmMain, bool p_blIsPublicStore, Hashtable p_hshFolderList, string p_strDestination)
         {
             InitializeComponent();
             IsPublicStore = p_blIsPublicStore;
@@ -58,7 +58,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
 
             m_hshSelectedMailboxes = p_hshFolderList;
-            m_objFrmMain.ExportClicked += new Frmain.ExportClickedEventHandler(ExportClickedMethod);
+            p_objFrmMain.ExportClicked += new Frmain.ExportClickedEventHandler(ExportClickedMethod);
             objExportOptions = new ExportOptions();
 
             objExportOptions.ExportMailboxesClicked += new ExportOptions.ExportMailboxesEventHandler(ExportMailboxes);
@@ -76,7 +76,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        public ExportView(Frmain m_objFrmMain, bool p_blIsPublicStore, Hashtable p_hshFolderList, string p_strDestination, OutlookView p_ObjOutlook)
+        public ExportView(Frmain p_objFrmMain, bool p_blIsPublicStore, Hashtable p_hshFolderList, string p_strDestination, OutlookView p_ObjOutlook)
         {
             InitializeComponent();
             IsPublicStore = p_blIsPublicStore;
@@ -91,7 +91,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
             objOutLookView = p_ObjOutlook;
             m_hshSelectedMailboxes = p_hshFolderList;
-            m_objFrmMain.ExportClicked += new Frmain.ExportClickedEventHandler(ExportClickedMethod);
+            p_objFrmMain.ExportClicked += new Frmain.ExportClickedEventHandler(ExportClickedMethod);
             objExportOptions = new ExportOptions();
 
             objExportOptions.ExportMailboxesClicked += new ExportOptions.ExportMailboxesEventHandler(ExportMailboxes);
@@ -297,17 +297,17 @@ namespace PrinoVex.Recovery.EDB.Controls
                     int iNoOfRecords = m_hshSelectedMailboxes.Count;
                     objExportProgress.dataGridViewExport.Rows.Clear();
 
-                    ArrayList aklKey = new ArrayList();
+                    ArrayList arlKeys = new ArrayList();
                     foreach (string Key in m_hshSelectedMailboxes.Keys)
                     {
-                        aklKey.Add(Key);
+                        arlKeys.Add(Key);
                     }
                     for (int i = 0; i < iNoOfRecords; i++)
                     {
                         int currentRows = objExportProgress.dataGridViewExport.Rows.Add();
                         DataGridViewRow row = objExportProgress.dataGridViewExport.Rows[currentRows];
 
-                        row.Cells[0].Value = aklKey[i];
+                        row.Cells[0].Value = arlKeys[i];
                         row.Cells[2].Value = row.Cells[3].Value = row.Cells[4].Value = row.Cells[5].Value = row.Cells[6].Value = row.Cells[7].Value = "0";
                     }
                 }
@@ -316,16 +316,16 @@ namespace PrinoVex.Recovery.EDB.Controls
                     int iNoOfRecords = m_hshSelectedMailboxes.Count;
                     objExportData.dataGridViewExport.Rows.Clear();
 
-                    ArrayList aklKey = new ArrayList();
+                    ArrayList arlKeys = new ArrayList();
                     foreach (string Key in m_hshSelectedMailboxes.Keys)
                     {
-                        aklKey.Add(Key);
+                        arlKeys.Add(Key);
                     }
                     for (int i = 0; i < iNoOfRecords; i++)
                     {
                         int currentRows = objExportData.dataGridViewExport.Rows.Add();
                         DataGridViewRow row = objExportData.dataGridViewExport.Rows[currentRows];
-                        row.Cells[0].Value = aklKey[i];
+                        row.Cells[0].Value = arlKeys[i];
                         row.Cells[2].Value = row.Cells[3].Value = row.Cells[4].Value = row.Cells[5].Value = row.Cells[6].Value = row.Cells[7].Value = "0";
                     }
                 }
