@@ -1548,11 +1548,11 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method exports public folders into the root folder of the given store.
         /// </summary>
         /// <param name="p_objSession">Logged on session</param>
-        /// <param name="p_objPstStore">Target store</param>
+        /// <param name="p_objStore">Target store</param>
         /// <param name="p_objPublicFolder">source EDBPublicFolder object</param>
         /// <param name="p_arlFolderList">List of folders to migrate</param>
         /// <returns>True if export succeeds else false</returns>
-        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objPstStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
+        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
         {
             bool blRetVal = false;
             RDOFolder objIPMRootFolder = null;
@@ -1584,14 +1584,14 @@ namespace PrinoVex.Recovery.EdbExportLib
                     return blRetVal;
                 }
                 m_objLogFile.Error("Session created successfully for " + strMailboxName);
-                if (p_objPstStore == null)
+                if (p_objStore == null)
                 {
                     m_strDisplayMsg = "Failed to export : Unable to create PST store.";
                     return blRetVal;
                 }
                 m_bIsFirstUpdate = true;
                 raiseUpdateEvent();
-                objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                objIPMRootFolder = p_objStore.IPMRootFolder;
 
                 for (int fldrCount = 0; fldrCount < p_objPublicFolder.alistSubFolderIds.Count; fldrCount++)
                 {
@@ -1626,11 +1626,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 objIPMRootFolder = null;
                 //Release RDOStore
-                if (p_objPstStore != null)
+                if (p_objStore != null)
                 {
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objStore);
                 }
-                p_objPstStore = null;
+                p_objStore = null;
                 //Release RDOSession
                 if (p_objSession != null)
                 {
@@ -1647,12 +1647,12 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method exports public folders into the public store, using a private store for temporary items.
         /// </summary>
         /// <param name="p_objSession">Logged on session</param>
-        /// <param name="p_objPstStore">Public folder store</param>
+        /// <param name="p_objStore">Public folder store</param>
         /// <param name="p_objPrivStore">Private store</param>
         /// <param name="p_objPublicFolder">source EDBPublicFolder object</param>
         /// <param name="p_arlFolderList">List of folders to migrate</param>
         /// <returns>True if export succeeds else false</returns>
-        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objPstStore, ref RDOStore p_objPrivStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
+        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objStore, ref RDOStore p_objPrivStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
         {
             bool blRetVal = false;
             RDOFolder objIPMRootFolder = null;
@@ -1688,7 +1688,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 raiseUpdateEvent();
                 try
                 {
-                    objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                    objIPMRootFolder = p_objStore.IPMRootFolder;
                     objPrivIPMRootFolder = p_objPrivStore.IPMRootFolder;
                     m_objLogFile.Error("IPM Root folder accessed successfully...");
                 }
@@ -1754,11 +1754,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 m_objIPMRootFolder = null;
                 //Release RDOStore
-                if (p_objPstStore != null)
+                if (p_objStore != null)
                 {
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objStore);
                 }
-                p_objPstStore = null;
+                p_objStore = null;
                 //Release temp folder
                 if (m_objRDOPrivTempFolder != null)
                 {
@@ -1816,11 +1816,11 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to export a mailbox into a given Exchange store.
         /// </summary>
         /// <param name="p_objSession">Logged on session</param>
-        /// <param name="p_objPstStore">Target store</param>
+        /// <param name="p_objStore">Target store</param>
         /// <param name="p_objMailbox">EdbMailbox object for mailbox</param>
         /// <param name="p_arlCheckedFolderIds">List of folders to migrate</param>
         /// <returns>True if export succeeds else false</returns>
-        private bool ExportItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objPstStore, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlCheckedFolderIds)
+        private bool ExportItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objStore, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlCheckedFolderIds)
         {
             bool blRetVal = false;
             RDOFolder objIPMRootFolder = null;
@@ -1860,7 +1860,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         blRetVal = false;
                         return blRetVal;
                     }
-                    if (p_objPstStore == null)
+                    if (p_objStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
                         m_objLogFile.Error(m_strDisplayMsg);
@@ -1870,7 +1870,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     m_objLogFile.Error("Accessing IPMRoot folder");
                     try
                     {
-                        objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                        objIPMRootFolder = p_objStore.IPMRootFolder;
                     }
                     catch (System.Exception exIPM)
                     {
@@ -1880,8 +1880,8 @@ namespace PrinoVex.Recovery.EdbExportLib
                         //Try again
                         try
                         {
-                            p_objPstStore = p_objSession.GetSharedMailbox(m_strTempName);
-                            objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                            p_objStore = p_objSession.GetSharedMailbox(m_strTempName);
+                            objIPMRootFolder = p_objStore.IPMRootFolder;
                         }
                         catch (System.Exception exIPMAgain)
                         {
@@ -1927,11 +1927,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     objIPMRootFolder = null;
                     //Release RDOIPSStore
-                    if (p_objPstStore != null)
+                    if (p_objStore != null)
                     {
-                        if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(p_objStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objStore);
                     }
-                    p_objPstStore = null;
+                    p_objStore = null;
                     //Release RDOSession
                     if (p_objSession != null)
                     {
