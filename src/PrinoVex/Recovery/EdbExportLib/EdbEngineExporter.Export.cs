@@ -64,10 +64,10 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to export a Mailbox to PST.
         /// </summary>
         /// <param name="p_objMailbox">EdbMailbox object for Mailbox</param>
-        /// <param name="m_StrExportFilePath">Destination File path</param>
+        /// <param name="p_strExportFilePath">Destination File path</param>
         /// <returns>Returns true if export succeeds.</returns>
 
-        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string m_StrExportFilePath)
+        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string p_strExportFilePath)
         {
             bool blRetVal = false;
             string strMsg;
@@ -100,18 +100,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string) (folderPath));
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -119,7 +119,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
                     // code for creating pst store
                     m_bIsFirstUpdate = true;
@@ -133,10 +133,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                         break;
                     }
                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
-                        m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
+                        p_strExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
 
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         strMsg = "Failed to export : Unable to create PST store.";
@@ -204,9 +204,9 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to export a Mailbox to PST.
         /// </summary>
         /// <param name="p_objMailbox">EdbMailbox object for Mailbox</param>
-        /// <param name="m_StrExportFilePath">Destination File path</param>
+        /// <param name="p_strExportFilePath">Destination File path</param>
         /// <returns>Returns true if export succeeds.</returns>
-        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string m_StrExportFilePath, System.Collections.Generic.List<string> p_arlFolderIds, int p_intSplitLimit)
+        public bool ExportMailboxToPST(ref EdbMailbox p_objMailbox, string p_strExportFilePath, System.Collections.Generic.List<string> p_arlFolderIds, int p_intSplitLimit)
         {
             bool blRetVal = false;
             string appName = System.Configuration.ConfigurationManager.AppSettings["ProductName"].ToString();
@@ -249,18 +249,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string) (folderPath));
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -268,9 +268,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
-                    m_strDestination = m_StrExportFilePath;
+                    m_strDestination = p_strExportFilePath;
                     // code for creating pst store
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
@@ -370,7 +370,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         m_objLogFile.Error(exc.StackTrace);
                     }
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
@@ -461,11 +461,11 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// this method is used to export a Mailbox from given Exchange server to PST.
         /// </summary>
         /// <param name="p_objMailbox">EdbMailbox object for mailbox</param>
-        /// <param name="m_StrExportFilePath">Destination file path</param>
+        /// <param name="p_strExportFilePath">Destination file path</param>
         /// <param name="p_arlFoldersChecked">List of folders for split</param>
         /// <param name="p_intSplitLimit">Split limit</param>
         /// <returns>True if export succeeds else false</returns>
-        public bool ExportMailboxToPSTCheckedFolderSplit(ref EdbMailbox p_objMailbox, string m_StrExportFilePath, System.Collections.Generic.List<string> p_arlFoldersChecked, int p_intSplitLimit
+        public bool ExportMailboxToPSTCheckedFolderSplit(ref EdbMailbox p_objMailbox, string p_strExportFilePath, System.Collections.Generic.List<string> p_arlFoldersChecked, int p_intSplitLimit
             , System.Collections.Generic.Queue<string> p_objList
             )
         {
@@ -508,18 +508,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     strMailboxName = RemoveInvalidCharacters(strMailboxName);
 
-                    if (System.IO.File.Exists((string)(Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string)(folderPath));
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -527,9 +527,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
-                    m_strDestination = m_StrExportFilePath;
+                    m_strDestination = p_strExportFilePath;
                     // code for creating pst store
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
@@ -542,10 +542,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                         break;
                     }
                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
-                        m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
+                        p_strExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
 
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         strMsg = "Failed to export : Unable to create PST store.";
@@ -701,14 +701,14 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to migrate a public folder to PST.
         /// </summary>
         /// <param name="p_objFolder">EDBPublicFolder object of Public Folder</param>
-        /// <param name="m_StrExportFilePath">Destination File path.</param>
+        /// <param name="p_strExportFilePath">Destination File path.</param>
         /// <returns>Returns true if export succeeds.</returns>
 
-        public bool ExportPublicFolderToPST(PrinoVex.Recovery.Edb.EDBPublicFolder p_objFolder, string m_StrExportFilePath)
+        public bool ExportPublicFolderToPST(PrinoVex.Recovery.Edb.EDBPublicFolder p_objFolder, string p_strExportFilePath)
         {
             bool blRetVal = false;
-            RDOFolder m_objFolder = null;
-            RDOFolder m_objIPMRootFolder = null;
+            RDOFolder objRDOFolder = null;
+            RDOFolder objIPMRootFolder = null;
             do
             {
                 try
@@ -735,18 +735,18 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                     m_strFolderName = strMailboxName;
                     m_strFolderId = "0000000000000000";
-                    if (System.IO.File.Exists((string) (Path.Combine(m_StrExportFilePath, strMailboxName + ".pst"))))
+                    if (System.IO.File.Exists(Path.Combine(p_strExportFilePath, strMailboxName + ".pst")))
                     {
                         bool exists = true;
                         int count = 1;
                         string folderPath = null;
                         while (exists)
                         {
-                            folderPath = Path.Combine(m_StrExportFilePath, strMailboxName + "(" + count + ").pst");
-                            exists = System.IO.File.Exists((string) (folderPath));
+                            folderPath = Path.Combine(p_strExportFilePath, strMailboxName + "(" + count + ").pst");
+                            exists = System.IO.File.Exists(folderPath);
                             if (!exists)
                             {
-                                m_StrExportFilePath = folderPath;
+                                p_strExportFilePath = folderPath;
                                 break;
                             }
                             ++count;
@@ -754,7 +754,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     else
                     {
-                        m_StrExportFilePath = Path.Combine(m_StrExportFilePath, strMailboxName + ".pst");
+                        p_strExportFilePath = Path.Combine(p_strExportFilePath, strMailboxName + ".pst");
                     }
                     m_objRDOSession = new RDOSessionClass();
                     if (m_objRDOSession == null)
@@ -765,10 +765,10 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     // code for creating pst store
                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
-                        m_StrExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
+                        p_strExportFilePath, 1, "PrinoVex Exchange Recovery", null, null);
                     
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
@@ -777,7 +777,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
-                    m_objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
+                    objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
 
                     for (int fldrCount = 0; fldrCount < p_objFolder.alistSubFolderIds.Count; fldrCount++)
                     {
@@ -786,7 +786,7 @@ namespace PrinoVex.Recovery.EdbExportLib
 
                             EdbFolder objFolder = (EdbFolder)p_objFolder.PublicFolders[p_objFolder.alistSubFolderIds[fldrCount]];
 
-                            ExportEdbPublicSubFolders(objFolder, m_objIPMRootFolder);
+                            ExportEdbPublicSubFolders(objFolder, objIPMRootFolder);
                         }
                         catch (Exception exx)
                         {
@@ -809,11 +809,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                 finally
                 {
                     
-                    if (m_objIPMRootFolder != null)
+                    if (objIPMRootFolder != null)
                     {
-                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                     }
-                    m_objIPMRootFolder = null;
+                    objIPMRootFolder = null;
                     //Release RDOIPSStore
                     if (m_objDestPstStore != null)
                     {
@@ -847,7 +847,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         public bool ExportPublicFolderToPST(PrinoVex.Recovery.Edb.EDBPublicFolder p_objFolder, string p_strDestination, System.Collections.Generic.List<string> p_arlChecked, int p_intSplitLimit)
         {
             bool blRetVal = false;
-            RDOFolder m_objIPMRootFolder = null;
+            RDOFolder objIPMRootFolder = null;
             string appName = System.Configuration.ConfigurationManager.AppSettings["ProductName"].ToString();
             string strMsg;
             try
@@ -870,7 +870,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         blRetVal = false;
                         break;
                     }
-                    m_objLogFile.Error((string)("Exporting :" + p_objFolder.Name + " folder"));
+                    m_objLogFile.Error("Exporting :" + p_objFolder.Name + " folder");
 
                     string strMailboxName = p_objFolder.Name;
                     m_strMailBoxName = strMailboxName = "Public Folder";
@@ -925,11 +925,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         m_objRDOSession.Logoff();
                                     }
                                     
-                                    if (m_objIPMRootFolder != null)
+                                    if (objIPMRootFolder != null)
                                     {
-                                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                                        if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                                     }
-                                    m_objIPMRootFolder = null;
+                                    objIPMRootFolder = null;
                                     //Release RDOIPSStore
                                     if (m_objDestPstStore != null)
                                     {
@@ -951,7 +951,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objDestPstStore = m_objRDOSession.LogonPstStore(
                                              newDestpath, 1, appName, null, null);
                                     m_objDestPstStore.ValidateIPMTree();
-                                    m_objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
+                                    objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
                                     m_strDestination = newDestpath;
                                     m_objLogFile.Debug("Remaining file saved at path : " + m_strDestination);
                                     string appPath = System.Windows.Forms.Application.ExecutablePath;
@@ -986,7 +986,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
 
                     // created PST Store created. Sarting Migration for Mailbox
-                    m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
+                    m_objLogFile.Error("Session created successfully for " + strMailboxName);
                     if (m_objDestPstStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
@@ -995,7 +995,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     }
                     m_bIsFirstUpdate = true;
                     raiseUpdateEvent();
-                    m_objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
+                    objIPMRootFolder = m_objDestPstStore.IPMRootFolder;
                     for (int fldrCount = 0; fldrCount < p_objFolder.alistSubFolderIds.Count; fldrCount++)
                     {
                         try
@@ -1003,9 +1003,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                             
                             EdbFolder objFolder = (EdbFolder)p_objFolder.PublicFolders[p_objFolder.alistSubFolderIds[fldrCount]];
                             
-                            RDOFolder m_objTopFolder = m_objDestPstStore.IPMRootFolder.Folders.Add(objFolder.strFolderName, rdoDefaultFolders.olFolderInbox);
-                            ExportEdbPublicSubFolders(objFolder, m_objTopFolder, p_arlChecked);
-                            m_objLogFile.Debug("Export Completed for Public Folder To PST" + m_objTopFolder.Name);
+                            RDOFolder objTopFolder = m_objDestPstStore.IPMRootFolder.Folders.Add(objFolder.strFolderName, rdoDefaultFolders.olFolderInbox);
+                            ExportEdbPublicSubFolders(objFolder, objTopFolder, p_arlChecked);
+                            m_objLogFile.Debug("Export Completed for Public Folder To PST" + objTopFolder.Name);
                         }
                         catch (Exception exx)
                         {
@@ -1047,11 +1047,11 @@ namespace PrinoVex.Recovery.EdbExportLib
             finally
             {
 
-                if (m_objIPMRootFolder != null)
+                if (objIPMRootFolder != null)
                 {
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                 }
-                m_objIPMRootFolder = null;
+                objIPMRootFolder = null;
                 //Release RDOIPSStore
                 if (m_objDestPstStore != null)
                 {
@@ -1090,7 +1090,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     return false;
                 }
-                if (null == p_objParentFolder || null == (object)p_ParentRDOFolderObj)
+                if (null == p_objParentFolder || null == p_ParentRDOFolderObj)
                 {
                     return false;
                 }
@@ -1192,7 +1192,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     {
                         continue;
                     }
-                    if (null == (object)objMySubFolder)
+                    if (null == objMySubFolder)
                     {
                         continue;
                     }
@@ -1237,7 +1237,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         catch (Exception exc)
                         {
-                            if (null != (object)p_ParentRDOFolderObj)
+                            if (null != p_ParentRDOFolderObj)
                             {
                                 int iIndex = 0;
                                 int iFolderCount = p_ParentRDOFolderObj.Folders.Count;
@@ -1265,7 +1265,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objLogFile.Error(iInnerException.Message);
                                     m_objLogFile.Error(iInnerException.StackTrace);
                                 }
-                                if (null == (object)objMyRdoSubFolder)
+                                if (null == objMyRdoSubFolder)
                                 {
                                     strFolderName = string.Concat(objMySubFolder.strFolderName.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%"), "_" , iTryCount.ToString());
                                 }
@@ -1303,9 +1303,9 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// </summary>
         /// <param name="p_strMailboxName">destination mailbox name</param>
         /// <param name="p_objMailbox">source EDBMailbox object</param>
-        /// <param name="p_arlChekedFolderIds">List of folders to migrate</param>
+        /// <param name="p_arlCheckedFolderIds">List of folders to migrate</param>
         /// <returns>true if export succeeds</returns>
-        public bool ExportMailboxToExchange(string p_strMailboxName, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlChekedFolderIds)
+        public bool ExportMailboxToExchange(string p_strMailboxName, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlCheckedFolderIds)
         {
 
             bool blRetVal = false;
@@ -1400,7 +1400,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
                         }
                         m_objLogFile.Error("Start export...");
-                        if (ExportItemsToExchange(ref objSession, ref objDefaultStore, p_objMailbox, p_arlChekedFolderIds))
+                        if (ExportItemsToExchange(ref objSession, ref objDefaultStore, p_objMailbox, p_arlCheckedFolderIds))
                         {
                             blRetVal = true;
                         }
@@ -1490,7 +1490,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         //Get Public Store
                         RDOStore objFoundStore = objSession.Stores.FindExchangePublicFoldersStore();
                         m_objLogFile.Error("Public Store accessed successfully...");
-                        if (null == (object)objFoundStore)
+                        if (null == objFoundStore)
                         {
                             m_objLogFile.Error("Public Store accessing failed...");
                             return blRetVal;
@@ -1548,11 +1548,11 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method exports public folders into the root folder of the given store.
         /// </summary>
         /// <param name="p_objSession">Logged on session</param>
-        /// <param name="p_objPstStore">Target store</param>
+        /// <param name="p_objStore">Target store</param>
         /// <param name="p_objPublicFolder">source EDBPublicFolder object</param>
         /// <param name="p_arlFolderList">List of folders to migrate</param>
         /// <returns>True if export succeeds else false</returns>
-        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objPstStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
+        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
         {
             bool blRetVal = false;
             RDOFolder objIPMRootFolder = null;
@@ -1583,15 +1583,15 @@ namespace PrinoVex.Recovery.EdbExportLib
                     m_strDisplayMsg = "Failed to export : Unable to create Session.";
                     return blRetVal;
                 }
-                m_objLogFile.Error((string)("Session created successfully for " + strMailboxName));
-                if (p_objPstStore == null)
+                m_objLogFile.Error("Session created successfully for " + strMailboxName);
+                if (p_objStore == null)
                 {
                     m_strDisplayMsg = "Failed to export : Unable to create PST store.";
                     return blRetVal;
                 }
                 m_bIsFirstUpdate = true;
                 raiseUpdateEvent();
-                objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                objIPMRootFolder = p_objStore.IPMRootFolder;
 
                 for (int fldrCount = 0; fldrCount < p_objPublicFolder.alistSubFolderIds.Count; fldrCount++)
                 {
@@ -1626,11 +1626,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 objIPMRootFolder = null;
                 //Release RDOStore
-                if (p_objPstStore != null)
+                if (p_objStore != null)
                 {
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objStore);
                 }
-                p_objPstStore = null;
+                p_objStore = null;
                 //Release RDOSession
                 if (p_objSession != null)
                 {
@@ -1647,12 +1647,12 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method exports public folders into the public store, using a private store for temporary items.
         /// </summary>
         /// <param name="p_objSession">Logged on session</param>
-        /// <param name="p_objPstStore">Public folder store</param>
+        /// <param name="p_objStore">Public folder store</param>
         /// <param name="p_objPrivStore">Private store</param>
         /// <param name="p_objPublicFolder">source EDBPublicFolder object</param>
         /// <param name="p_arlFolderList">List of folders to migrate</param>
         /// <returns>True if export succeeds else false</returns>
-        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objPstStore, ref RDOStore p_objPrivStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
+        private bool ExportPublicItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objStore, ref RDOStore p_objPrivStore, PrinoVex.Recovery.Edb.EDBPublicFolder p_objPublicFolder, System.Collections.Generic.List<string> p_arlFolderList)
         {
             bool blRetVal = false;
             RDOFolder objIPMRootFolder = null;
@@ -1688,7 +1688,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 raiseUpdateEvent();
                 try
                 {
-                    objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                    objIPMRootFolder = p_objStore.IPMRootFolder;
                     objPrivIPMRootFolder = p_objPrivStore.IPMRootFolder;
                     m_objLogFile.Error("IPM Root folder accessed successfully...");
                 }
@@ -1754,11 +1754,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 m_objIPMRootFolder = null;
                 //Release RDOStore
-                if (p_objPstStore != null)
+                if (p_objStore != null)
                 {
-                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(p_objStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objStore);
                 }
-                p_objPstStore = null;
+                p_objStore = null;
                 //Release temp folder
                 if (m_objRDOPrivTempFolder != null)
                 {
@@ -1816,14 +1816,14 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// This method is used to export a mailbox into a given Exchange store.
         /// </summary>
         /// <param name="p_objSession">Logged on session</param>
-        /// <param name="p_objPstStore">Target store</param>
+        /// <param name="p_objStore">Target store</param>
         /// <param name="p_objMailbox">EdbMailbox object for mailbox</param>
         /// <param name="p_arlCheckedFolderIds">List of folders to migrate</param>
         /// <returns>True if export succeeds else false</returns>
-        private bool ExportItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objPstStore, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlCheckedFolderIds)
+        private bool ExportItemsToExchange(ref RDOSession p_objSession, ref RDOStore p_objStore, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlCheckedFolderIds)
         {
             bool blRetVal = false;
-            RDOFolder m_objIPMRootFolder = null;
+            RDOFolder objIPMRootFolder = null;
             try
             {
                 try
@@ -1860,7 +1860,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         blRetVal = false;
                         return blRetVal;
                     }
-                    if (p_objPstStore == null)
+                    if (p_objStore == null)
                     {
                         m_strDisplayMsg = "Failed to export : Unable to create PST store.";
                         m_objLogFile.Error(m_strDisplayMsg);
@@ -1870,7 +1870,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     m_objLogFile.Error("Accessing IPMRoot folder");
                     try
                     {
-                        m_objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                        objIPMRootFolder = p_objStore.IPMRootFolder;
                     }
                     catch (System.Exception exIPM)
                     {
@@ -1880,8 +1880,8 @@ namespace PrinoVex.Recovery.EdbExportLib
                         //Try again
                         try
                         {
-                            p_objPstStore = p_objSession.GetSharedMailbox(m_strTempName);
-                            m_objIPMRootFolder = p_objPstStore.IPMRootFolder;
+                            p_objStore = p_objSession.GetSharedMailbox(m_strTempName);
+                            objIPMRootFolder = p_objStore.IPMRootFolder;
                         }
                         catch (System.Exception exIPMAgain)
                         {
@@ -1897,7 +1897,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         try
                         {
                             EdbFolder objFolder = (EdbFolder)p_objMailbox.MailBoxFolders[p_objMailbox.alistSubFolderIds[fldrCount]];
-                            ExportEdbFolders(ref objFolder, m_objIPMRootFolder, p_arlCheckedFolderIds, p_objMailbox);
+                            ExportEdbFolders(ref objFolder, objIPMRootFolder, p_arlCheckedFolderIds, p_objMailbox);
                         }
                         catch (System.Exception exFor)
                         {
@@ -1921,17 +1921,17 @@ namespace PrinoVex.Recovery.EdbExportLib
                 finally
                 {
                     //Release Folder
-                    if (m_objIPMRootFolder != null)
+                    if (objIPMRootFolder != null)
                     {
-                        if (System.Runtime.InteropServices.Marshal.IsComObject(m_objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(m_objIPMRootFolder);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(objIPMRootFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objIPMRootFolder);
                     }
-                    m_objIPMRootFolder = null;
+                    objIPMRootFolder = null;
                     //Release RDOIPSStore
-                    if (p_objPstStore != null)
+                    if (p_objStore != null)
                     {
-                        if (System.Runtime.InteropServices.Marshal.IsComObject(p_objPstStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objPstStore);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(p_objStore)) System.Runtime.InteropServices.Marshal.ReleaseComObject(p_objStore);
                     }
-                    p_objPstStore = null;
+                    p_objStore = null;
                     //Release RDOSession
                     if (p_objSession != null)
                     {
@@ -1987,7 +1987,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     string strSearchuser = result.Properties["sAMAccountName"].Value.ToString();
                     m_objLogFile.Debug("searced User is " + strSearchuser);
 
-                    strRetvalue = (string)(result.Properties["legacyExchangeDN"].Value.ToString());
+                    strRetvalue = result.Properties["legacyExchangeDN"].Value.ToString();
                     m_objLogFile.Debug("legacyExchangeDN " + strRetvalue);
                     try
                     {
@@ -2070,14 +2070,14 @@ namespace PrinoVex.Recovery.EdbExportLib
             return sbEscaped.ToString();
         }
 
-        private void CheckAnyPublicSubFolderSelected(EdbFolder p_ParentdFolderObj, EDBPublicFolder p_PublicFolder, System.Collections.Generic.List<string> p_arlListOfCheckedFolders)
+        private void CheckAnyPublicSubFolderSelected(EdbFolder p_ParentFolderObj, EDBPublicFolder p_PublicFolder, System.Collections.Generic.List<string> p_arlListOfCheckedFolders)
         {
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolders.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolders.Contains(p_ParentFolderObj.strFolderID))))
             {
                 return;
             }
 
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolders.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolders.Contains(p_ParentFolderObj.strFolderID))))
             {
                 m_IsAnyFolderSelected = true;
                 return;
@@ -2085,9 +2085,9 @@ namespace PrinoVex.Recovery.EdbExportLib
             
             try
             {
-                for (int i = 0; i < p_ParentdFolderObj.alistSubFolderIds.Count; i++)
+                for (int i = 0; i < p_ParentFolderObj.alistSubFolderIds.Count; i++)
                 {
-                    EdbFolder objEdbSubFolder = (EdbFolder)p_PublicFolder.PublicFolders[p_ParentdFolderObj.alistSubFolderIds[i]];
+                    EdbFolder objEdbSubFolder = (EdbFolder)p_PublicFolder.PublicFolders[p_ParentFolderObj.alistSubFolderIds[i]];
 
                     if (p_arlListOfCheckedFolders.Contains(objEdbSubFolder.strFolderID))
                     {
@@ -2125,7 +2125,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     return false;
                 }
-                if (null == p_objParentFolder || null == (object)p_ParentRDOFolderObj)
+                if (null == p_objParentFolder || null == p_ParentRDOFolderObj)
                 {
                     return false;
                 }
@@ -2210,7 +2210,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         catch (Exception exc)
                         {
-                            if (null != (object)p_ParentRDOFolderObj)
+                            if (null != p_ParentRDOFolderObj)
                             {
                                 int iIndex = 0;
                                 int iFolderCount = p_ParentRDOFolderObj.Folders.Count;
@@ -2240,7 +2240,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objLogFile.Error(iInnerException.Message);
                                     m_objLogFile.Error(iInnerException.StackTrace);
                                 }
-                                if (null == (object)objMyRdoSubFolder)
+                                if (null == objMyRdoSubFolder)
                                 {
                                     strFolderName = string.Concat(objMySubFolder.strFolderName.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%"), "_", iTryCount.ToString());
                                 }
@@ -2252,7 +2252,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                     }
                     ExportEdbFolders(ref objMySubFolder, objMyRdoSubFolder);
-                    if (null != (object)objMyRdoSubFolder)
+                    if (null != objMyRdoSubFolder)
                     {
                         if (System.Runtime.InteropServices.Marshal.IsComObject(objMyRdoSubFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(objMyRdoSubFolder);
                         objMyRdoSubFolder = null;
@@ -2272,16 +2272,16 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <summary>
         /// This method checks whether the given mailbox folder or any of its subfolders is selected for export.
 		/// </summary>
-        /// <param name="p_ParentdFolderObj">EdbFolder object to check</param>
+        /// <param name="p_ParentFolderObj">EdbFolder object to check</param>
         /// <param name="p_objMailbox">EdbMailbox object; it is used to access the mailbox folder structure</param>
         /// <param name="p_arlListOfCheckedFolder">list of selected folders</param>
-        private void CheckAnyFolderSelected(EdbFolder p_ParentdFolderObj, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlListOfCheckedFolder)
+        private void CheckAnyFolderSelected(EdbFolder p_ParentFolderObj, EdbMailbox p_objMailbox, System.Collections.Generic.List<string> p_arlListOfCheckedFolder)
         {
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolder.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || p_arlListOfCheckedFolder.Contains(p_ParentFolderObj.strFolderID))))
             {
                 return;
             }
-            if (!(p_ParentdFolderObj != null && (p_ParentdFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolder.Contains(p_ParentdFolderObj.strFolderID))))
+            if (!(p_ParentFolderObj != null && (p_ParentFolderObj.alistSubFolderIds.Count != 0 || !p_arlListOfCheckedFolder.Contains(p_ParentFolderObj.strFolderID))))
             {
                 m_IsAnyFolderSelected = true;
                 return;
@@ -2290,9 +2290,9 @@ namespace PrinoVex.Recovery.EdbExportLib
             EdbFolder objEdbSubFolder = null;
             try
             {
-                for (i = 0; i < p_ParentdFolderObj.alistSubFolderIds.Count; i++)
+                for (i = 0; i < p_ParentFolderObj.alistSubFolderIds.Count; i++)
                 {
-                    objEdbSubFolder = (EdbFolder)p_objMailbox.MailBoxFolders[(p_ParentdFolderObj.alistSubFolderIds[i])];
+                    objEdbSubFolder = (EdbFolder)p_objMailbox.MailBoxFolders[(p_ParentFolderObj.alistSubFolderIds[i])];
                     if (p_arlListOfCheckedFolder.Contains(objEdbSubFolder.strFolderID))
                     {
                         m_IsAnyFolderSelected = true;
@@ -2327,7 +2327,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     return false;
                 }
-                if (null == p_objParentFolder || null == (object)p_ParentRDOFolderObj)
+                if (null == p_objParentFolder || null == p_ParentRDOFolderObj)
                 {
                     return false;
                 }
@@ -2400,7 +2400,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         }
                         catch (Exception exc)
                         {
-                            if (null != (object)p_ParentRDOFolderObj)
+                            if (null != p_ParentRDOFolderObj)
                             {
                                 int iIndex = 0;
                                 int iFolderCount = p_ParentRDOFolderObj.Folders.Count;
@@ -2428,7 +2428,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     m_objLogFile.Error(iInnerException.Message);
                                     m_objLogFile.Error(iInnerException.StackTrace);
                                 }
-                                if (null == (object)objMyRdoSubFolder)
+                                if (null == objMyRdoSubFolder)
                                 {
                                     strFolderName = string.Concat(objMySubFolder.strFolderName.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%"), "_", iTryCount.ToString());
                                 }
@@ -2481,7 +2481,7 @@ namespace PrinoVex.Recovery.EdbExportLib
             string strSubject = "";
             string strStartDate = "";
             string strFollowUpText = "";
-            int iSyntemOutboxCount = 0;
+            int iSystemOutboxCount = 0;
             bool bIsMailDest = false;
             
 
@@ -2495,7 +2495,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                     return;
                 }
                 oItemTable = p_FolderObj.GetFolderItems();
-                m_objLogFile.Debug((string)"All Data items Fetched ");
+                m_objLogFile.Debug("All Data items Fetched ");
                 if (null != oItemTable)
                 {
 
@@ -2505,7 +2505,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                         {
                             string strItemId = oItemTable.Rows[icount]["Id"].ToString();
                             string strItemType = oItemTable.Rows[icount]["Type"].ToString();
-                            m_objLogFile.Debug((string)("Type exporting : " + strItemType));
+                            m_objLogFile.Debug("Type exporting : " + strItemType);
                             if (m_boolStopExport)
                             {
                                 return;
@@ -2566,7 +2566,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         catch (System.Exception)
                                         {
                                         }
-                                        if ((null == (object)oEdbNote))
+                                        if ((null == oEdbNote))
                                         {
                                             continue;
                                         }
@@ -2612,7 +2612,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         p_rdoTempPrivFolder.Items.Add(
                                         (rdoItemType.olMailItem));
                                     p_FolderObj.GetMessageAsObject(strItemId, false, out oEdbEmailItem);
-                                    if (null == (object)oEdbEmailItem)
+                                    if (null == oEdbEmailItem)
                                     {
                                         continue;
                                     }
@@ -2628,7 +2628,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                         }
                                         else
                                         {
-                                            iSyntemOutboxCount++;
+                                            iSystemOutboxCount++;
                                         }
 
                                         try
@@ -2667,7 +2667,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                             rdoItemType.olContactItem);
                                     p_FolderObj.GetContact(strItemId, out oEdbContact);
 
-                                    if (null == (object)oEdbContact)
+                                    if (null == oEdbContact)
                                     {
                                         continue;
                                     }
@@ -2699,7 +2699,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     (RDOAppointmentItem)p_rdoFolder.Items.Add(
                                             rdoItemType.olAppointmentItem);
                                     p_FolderObj.GetCalendar(strItemId, out oEdbCalendar);
-                                    if (null == (object)oEdbCalendar)
+                                    if (null == oEdbCalendar)
                                     {
                                         continue;
                                     }
@@ -2734,7 +2734,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     (RDOTaskItem)p_rdoFolder.Items.Add(
                                             rdoItemType.olTaskItem);
                                     p_FolderObj.GetTask(strItemId, out oEdbTask);
-                                    if (null == (object)oEdbTask)
+                                    if (null == oEdbTask)
                                     {
                                         continue;
                                     }
@@ -2766,7 +2766,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     catch (System.Exception)
                                     {
                                     }
-                                    if ((null == (object)oEdbJournal))
+                                    if ((null == oEdbJournal))
                                     {
                                         continue;
                                     }
@@ -2819,7 +2819,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     p_rdoTempPrivFolder.Items.Add(
                                     (rdoItemType.olMailItem));
                                         p_FolderObj.GetMessageAsObject(strItemId, false, out oEdbEmailItem);
-                                        if (null == (object)oEdbEmailItem)
+                                        if (null == oEdbEmailItem)
                                         {
                                             continue;
                                         }
@@ -2837,7 +2837,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                                 }
                                                 else
                                                 {
-                                                    iSyntemOutboxCount++;
+                                                    iSystemOutboxCount++;
                                                 }
                                             }
 
@@ -2902,7 +2902,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                     p_rdoTempPrivFolder.Items.Add(
                                     (rdoItemType.olMailItem));
                                         p_FolderObj.GetMessageAsObject(strItemId, false, out oEdbEmailItem);
-                                        if (null == (object)oEdbEmailItem)
+                                        if (null == oEdbEmailItem)
                                         {
                                             continue;
                                         }
@@ -2921,7 +2921,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                                             }
                                             else
                                             {
-                                                iSyntemOutboxCount++;
+                                                iSystemOutboxCount++;
                                             }
                                             try
                                             {
@@ -2986,8 +2986,8 @@ namespace PrinoVex.Recovery.EdbExportLib
                         m_bUpdateUICount[3] = false;
                         m_bUpdateUICount[4] = false;
                         m_bUpdateUICount[5] = false;
-                        m_objLogFile.Debug((string)("Item count : " + icount));
-                        m_objLogFile.Debug((string)("Total count:" + oItemTable.Rows.Count));
+                        m_objLogFile.Debug("Item count : " + icount);
+                        m_objLogFile.Debug("Total count:" + oItemTable.Rows.Count);
                     }
                     m_objLogFile.Debug("For Loop Completed");
                     if (!((m_iMailCount <= 0 || m_iMailCount % iRecordCount == 0) &&
@@ -3004,9 +3004,9 @@ namespace PrinoVex.Recovery.EdbExportLib
                 {
                     m_objLogFile.Debug("Get folder items failed for folder : " + p_FolderObj.strFolderName);
                 }
-                if (0 != iSyntemOutboxCount)
+                if (0 != iSystemOutboxCount)
                 {
-                    m_objLogFile.Debug("System mails count : " + iSyntemOutboxCount + " in Folder : " + p_FolderObj.strFolderName);
+                    m_objLogFile.Debug("System mails count : " + iSystemOutboxCount + " in Folder : " + p_FolderObj.strFolderName);
                 }
 
             }
@@ -3018,37 +3018,37 @@ namespace PrinoVex.Recovery.EdbExportLib
         }
         private RDOFolder findFolder(string p_strSourceFolderPath, string p_strFolderName)
         {
-            RDOFolder objtarrgetFolder = null;
+            RDOFolder objTargetFolder = null;
             RDOFolder mrdoFolderObj = null;
-            string[] strFoleders = null;
+            string[] strFolders = null;
             int iIndex = -1;
             string strFolderExists = null;
             string strFoldername = "";
-            string strOrgFLoderName = p_strFolderName;
+            string strOrgFolderName = p_strFolderName;
             try
             {
-                strOrgFLoderName = strOrgFLoderName.Replace("\\", "_");
-                p_strSourceFolderPath = p_strSourceFolderPath.Replace(p_strFolderName, strOrgFLoderName);
-                iIndex = p_strSourceFolderPath.IndexOf(strOrgFLoderName);
+                strOrgFolderName = strOrgFolderName.Replace("\\", "_");
+                p_strSourceFolderPath = p_strSourceFolderPath.Replace(p_strFolderName, strOrgFolderName);
+                iIndex = p_strSourceFolderPath.IndexOf(strOrgFolderName);
                 if (iIndex != -1)
                 {
                     mrdoFolderObj = m_objDestPstStore.IPMRootFolder;
-                    strFoleders = p_strSourceFolderPath.Split(new char[] { '\\' });
+                    strFolders = p_strSourceFolderPath.Split(new char[] { '\\' });
 
-                    for (int icount = 1; icount < strFoleders.Length; icount++)
+                    for (int icount = 1; icount < strFolders.Length; icount++)
                     {
                         try
                         {
                             try
                             {
-                                if (0 == strFoleders[icount].Length)
+                                if (0 == strFolders[icount].Length)
                                 {
                                     continue;
                                 }
                                 strFolderExists = null;
-                                strFoldername = strFoleders[icount];
+                                strFoldername = strFolders[icount];
                                 m_objLogFile.Debug("Adding folder : " + strFoldername);
-                                objtarrgetFolder = mrdoFolderObj.Folders.Add(
+                                objTargetFolder = mrdoFolderObj.Folders.Add(
                                     strFoldername, rdoDefaultFolders.olFolderInbox);
                             }
                             catch (System.Exception ie)
@@ -3060,11 +3060,11 @@ namespace PrinoVex.Recovery.EdbExportLib
                                 strFolderExists = strFoldername.Replace("%2F", "/").Replace("%5C", "_").Replace("%25", "%");
                                 for (int i = 1; i <= iFolderCount; ++i)
                                 {
-                                    RDOFolder g_rdoFolderObject = (mrdoFolderObj.Folders).get__Item(i);
-                                    if (g_rdoFolderObject.Name.CompareTo(strFolderExists) == 0)
+                                    RDOFolder objRDOFolder = (mrdoFolderObj.Folders).get__Item(i);
+                                    if (objRDOFolder.Name.CompareTo(strFolderExists) == 0)
                                     {
-                                        mrdoFolderObj = g_rdoFolderObject;
-                                        objtarrgetFolder = mrdoFolderObj;
+                                        mrdoFolderObj = objRDOFolder;
+                                        objTargetFolder = mrdoFolderObj;
 
                                         break;
                                     }
@@ -3072,7 +3072,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                             }
                             if (null == strFolderExists)
                             {
-                                mrdoFolderObj = objtarrgetFolder;
+                                mrdoFolderObj = objTargetFolder;
                             }
                         }
                         catch (System.Exception ieinn)
@@ -3098,7 +3098,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 m_objLogFile.Error(ie.Message);
                 m_objLogFile.Error(ie.StackTrace);
             }
-            return objtarrgetFolder;
+            return objTargetFolder;
         }
         #endregion
 
@@ -3116,7 +3116,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// </summary>
         private void raiseUpdateEvent()
         {
-            bool blConvertionstarted = false;
+            bool blConversionStarted = false;
             if (null != CountUpdated)
             {
                 UpdateCountEventArgs objupCntArgs = new UpdateCountEventArgs();
@@ -3136,51 +3136,51 @@ namespace PrinoVex.Recovery.EdbExportLib
                     if (m_iMailCount > 0)
                     {
                         objupCntArgs.m_iCountArray[0] = m_iMailCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iContCount > 0)
                     {
                         objupCntArgs.m_iCountArray[1] = m_iContCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iAppCount > 0)
                     {
                         objupCntArgs.m_iCountArray[2] = m_iAppCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iNoteCount > 0)
                     {
                         objupCntArgs.m_iCountArray[3] = m_iNoteCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iTaskCount > 0)
                     {
                         objupCntArgs.m_iCountArray[4] = m_iTaskCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
 
                     if (m_iJrnlCount > 0)
                     {
                         objupCntArgs.m_iCountArray[5] = m_iJrnlCount;
-                        blConvertionstarted = true;
+                        blConversionStarted = true;
                     }
                 }
 
                 if (m_bIsFirstUpdate)
                 {
                     objupCntArgs.m_bIsFirstUpdate = m_bIsFirstUpdate;
-                    blConvertionstarted = true;
+                    blConversionStarted = true;
                 }
                 if (m_bIsLastUpdate)
                 {
                     objupCntArgs.m_bIsLastUpdate = m_bIsLastUpdate;
-                    blConvertionstarted = true;
+                    blConversionStarted = true;
                 }
-                if (blConvertionstarted)
+                if (blConversionStarted)
                 {
                     CountUpdated(new object(), objupCntArgs);
                 }
