@@ -251,7 +251,7 @@ namespace EdbConverter.Tests
             Assert.True(Folder(alice.MailBoxFolders, "Tasks").GetTask(EdbSample.TaskId, out task));
             Assert.Equal(new[] { "Send invoices", "Invoices for March" }, new[] { task.strSubject, task.strBody });
             Assert.Equal(50, task.PercentComplete);
-            EdbJounal journal;
+            EdbJournal journal;
             Assert.True(Folder(alice.MailBoxFolders, "Journal").GetJournal(EdbSample.JournalId, out journal));
             Assert.Equal(new[] { "Call with Dan", "Talked about the contract" }, new[] { journal.strSubject, journal.strBody });
         }
@@ -295,7 +295,7 @@ namespace EdbConverter.Tests
             EdbNote note = new EdbNote();
             Assert.True(note.SetMessageTableFields(ref row, ref table));
             row = HtmlRow();
-            EdbJounal journal = new EdbJounal();
+            EdbJournal journal = new EdbJournal();
             Assert.True(journal.SetMessageTableFields(ref row, ref table));
             row = HtmlRow();
             EdbTask task = new EdbTask();

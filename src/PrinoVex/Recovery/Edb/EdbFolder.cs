@@ -469,7 +469,7 @@ namespace PrinoVex
                 /// <param name="p_strMessageIndex">Journal id from the content table</param>
                 /// <param name="p_objEdbJournal">Journal object</param>
                 /// <returns></returns>
-                public bool GetJournal(string p_strMessageIndex, out EdbJounal p_objEdbJournal)
+                public bool GetJournal(string p_strMessageIndex, out EdbJournal p_objEdbJournal)
                 {
                     bool blRetVal = false;
                     string strMessageClass = "IPM.Journal";
@@ -478,7 +478,7 @@ namespace PrinoVex
                     p_objEdbJournal = null;
                     try
                     {
-                        if (!EdbJounal.m_hshJournalMap.Contains(p_strMessageIndex))
+                        if (!EdbJournal.m_hshJournalMap.Contains(p_strMessageIndex))
                         {
                             if (EdbFileHeader.m_intPageSize == 32768)
                             {
@@ -496,10 +496,10 @@ namespace PrinoVex
                                 strTableName = "Msg";
                             }
                             blRetVal = EdbTable.FindRecord(strTableName, p_strMessageIndex, ref strMessageClass);
-                            if (blRetVal && EdbJounal.m_hshJournalMap.Contains(p_strMessageIndex))
+                            if (blRetVal && EdbJournal.m_hshJournalMap.Contains(p_strMessageIndex))
                             {
-                                p_objEdbJournal = (EdbJounal)EdbJounal.m_hshJournalMap[p_strMessageIndex];
-                                EdbJounal.m_hshJournalMap.Remove(p_strMessageIndex);
+                                p_objEdbJournal = (EdbJournal)EdbJournal.m_hshJournalMap[p_strMessageIndex];
+                                EdbJournal.m_hshJournalMap.Remove(p_strMessageIndex);
                                 if (m_dtabItems != null && p_objEdbJournal != null)
                                 {
                                     dtrRows = m_dtabItems.Select("Id = '" + p_strMessageIndex + "'");

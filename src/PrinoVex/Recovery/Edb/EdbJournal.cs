@@ -11,7 +11,7 @@ namespace PrinoVex.Recovery.Edb
     /// <summary>
     /// journal entry
     /// </summary>
-    public class EdbJounal
+    public class EdbJournal
     {
         internal static Hashtable m_hshJournalMap = new Hashtable();
         private int m_iDuration;
@@ -326,7 +326,7 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Journal object constructor
         /// </summary>
-        internal EdbJounal()
+        internal EdbJournal()
         {
             Importance = 1;
         }

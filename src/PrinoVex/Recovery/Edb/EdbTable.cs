@@ -101,7 +101,7 @@ namespace PrinoVex.Recovery.Edb
             EdbAttachment objAttachment = null;
             EdbContact objContact = null;
             EdbCalendar objCalendar = null;
-            EdbJounal objEdbJounal = null;
+            EdbJournal objEdbJounal = null;
             EdbNote objEdbNote = null; 
             EdbTask objEdbTask = null;
             string strRecordID = "";
@@ -236,7 +236,7 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 break;
                             case "IPM.Journal":
-                                objEdbJounal = new EdbJounal();
+                                objEdbJounal = new EdbJournal();
                                 if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
                                     objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
@@ -249,7 +249,7 @@ namespace PrinoVex.Recovery.Edb
                                     strRecordID = objMsgID[0].ToString();
                                     if (strRecordID != "")
                                     {
-                                        EdbJounal.m_hshJournalMap[strRecordID] = objEdbJounal;
+                                        EdbJournal.m_hshJournalMap[strRecordID] = objEdbJounal;
                                     }
                                 }
                                 break;
@@ -362,7 +362,7 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 else if (p_strType.Contains(".Journal"))
                                 {
-                                    objEdbJounal = new EdbJounal();
+                                    objEdbJounal = new EdbJournal();
                                     if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
                                         objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
@@ -374,7 +374,7 @@ namespace PrinoVex.Recovery.Edb
                                         strRecordID = objMsgID[0].ToString();
                                         if (strRecordID != "")
                                         {
-                                            EdbJounal.m_hshJournalMap[strRecordID] = objEdbJounal;
+                                            EdbJournal.m_hshJournalMap[strRecordID] = objEdbJounal;
                                         }
                                     }
 
@@ -593,7 +593,7 @@ namespace PrinoVex.Recovery.Edb
                                             objMessage.AddItemToGlobalHash();
                                             break;
                                         case "IPF.Journal":
-                                            objEdbJounal = new EdbJounal();
+                                            objEdbJounal = new EdbJournal();
                                             objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref strFolderIdKey);
                                             objEdbJounal.AddItemToGlobalHash();
                                             break;

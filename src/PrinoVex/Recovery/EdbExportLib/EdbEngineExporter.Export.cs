@@ -2472,7 +2472,7 @@ namespace PrinoVex.Recovery.EdbExportLib
             EdbCalendar oEdbCalendar = null;
             EdbNote oEdbNote = null;
             EdbTask oEdbTask = null;
-            EdbJounal oEdbJournal = null;
+            EdbJournal oEdbJournal = null;
             DataTable oItemTable = null;
             EdbMessage oEdbEmailItem = new EdbMessage();
             bool blIsRead;

@@ -1826,7 +1826,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_strStart">this parameter holds start time of EDB journal.</param>
         /// <returns>this function returns<br>(i) True: when it converts EDB journal in to RDO journal successfully.</br><br>(ii) False: when it does not converts EDB journal in to RDO journal successfully.</br></returns>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static bool EdbJournalToRDOJournal(ref EdbJounal p_objJournal, ref RDOJournalItem p_rdoJrnlObj, string p_strStart)
+        internal static bool EdbJournalToRDOJournal(ref EdbJournal p_objJournal, ref RDOJournalItem p_rdoJrnlObj, string p_strStart)
         {
             bool p_boolisSuccessfull = false;
             try

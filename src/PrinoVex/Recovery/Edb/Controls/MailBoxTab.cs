@@ -143,7 +143,7 @@ namespace PrinoVex.Recovery.Edb.Controls
             }
             else if (p_strItemClass.StartsWith("IPM.Activity") || p_strItemClass.StartsWith("IPM.Journal"))
             {
-                EdbJounal objJournal;
+                EdbJournal objJournal;
                 if (p_objFolder.GetJournal(p_strItemId, out objJournal) && objJournal != null)
                 {
                     SetHeader(objDetails, objJournal.strFrom, objJournal.To, objJournal.CC, objJournal.strSubject, objJournal.StartTime.ToString());
