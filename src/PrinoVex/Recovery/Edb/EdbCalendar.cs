@@ -4,7 +4,6 @@ namespace PrinoVex.Recovery.Edb
 
     using System;
     using System.Collections.Concurrent;
-    using System.Runtime.CompilerServices;
     using System.Collections;
     using System.Collections.Generic;
     using System.Data;
@@ -52,222 +51,169 @@ namespace PrinoVex.Recovery.Edb
         #region Properties
         public EdbAttachment[] Attachments
         {
-            [MethodImpl(MethodImplOptions.NoInlining)] get { return objCalenderAttachments; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return objCalenderAttachments; }
             internal set { objCalenderAttachments = value; }
         }
 
         public string strAppointmentId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strAppointmentId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strAppointmentId = value; }
         }
 
         public string strFolderId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strFolderId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strFolderId = value; }
         }
 
         public string Subject
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strSubject; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_strSubject = value; }
         }
 
         public string Location
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strLocation; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strLocation = value; }
         }
 
         public string AllAttendees
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strAllAttendees; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strAllAttendees = value; }
         }
 
         public string From
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strFrom; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strFrom = value; }
         }
 
         public DateTime StartDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_StartDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_StartDate = value; }
         }
 
         public DateTime EndDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_EndDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_EndDate = value; }
         }
 
         public string strType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strType = value; }
         }
 
         public string Body
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strBody; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strBody = value; }
         }
 
         public string RTFBody
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strRtfBody; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strRtfBody = value; }
         }
 
         public string strDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strDate = value; }
         }
 
 
         public EdbRecipient[] To
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_objTo; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_objTo = value; }
         }
 
         public EdbRecipient[] CC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_objCC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_objCC = value; }
         }
 
         public EdbRecipient[] BCC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_objBCC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_objBCC = value; }
         }
 
         public string Categories
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strCategories; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strCategories = value; }
         }
 
         public int Importance
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_iImportance; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_iImportance = value; }
         }
 
         public int RecurrenceType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_iRecurrType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_iRecurrType = value; }
         }
 
         public string RecurrencePattern
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strRecurrPattern; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strRecurrPattern = value; }
         }
 
         public string RecurrenceState
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strRecurrState; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strRecurrState = value; }
         }
 
         public string TimeZone
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strTimeZone; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strTimeZone = value; }
         }
 
         public DateTime PatternStartDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_patternStartDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_patternStartDate = value; }
         }
 
         public DateTime PatternEndDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_patternEndDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_patternEndDate = value; }
         }
 
         public DateTime StartTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_StartTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_StartTime = value; }
         }
 
         public DateTime EndTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_EndTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_EndTime = value; }
         }
 
         public ArrayList Attendees
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_arrAttendees; }
         }
 
         #endregion Properties
         #region Constrctor - Destructor
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal EdbCalendar()
         {
             Importance = (int)EnumMsgImportance.IMPORTANCE_NORMAL;
@@ -276,7 +222,6 @@ namespace PrinoVex.Recovery.Edb
         #endregion Constrctor - Destructor
 
         #region Private Methods
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsUnicodeEncodingAlternate(string p_strText)
         {
             bool bIsUnicodeEncoded = false;
@@ -319,7 +264,6 @@ namespace PrinoVex.Recovery.Edb
             return bIsUnicodeEncoded;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string ConvertAssciStringFromUnicode(string strUnicode)
         {
             string strANSIExtText = "";
@@ -345,7 +289,6 @@ namespace PrinoVex.Recovery.Edb
             return strANSIExtText;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ParseHexString(String text, out Byte[] byteArray)
         {
             byteArray = null;
@@ -359,7 +302,6 @@ namespace PrinoVex.Recovery.Edb
                 byteArray[loop] = Byte.Parse(text.Substring(loop * 2, 2), System.Globalization.NumberStyles.HexNumber);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsASCII(string value)
         {
             return Encoding.UTF8.GetByteCount(value) == value.Length;
@@ -372,7 +314,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_binRead"></param>
         /// <param name="p_searchParam"></param>
         /// <returns>returns true if sequence is found, false otherwise</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool searchSpecifiedChars(ref Stream p_memStrm, ref BinaryReader p_binRead, ref SearchCriteria p_searchParam)
         {
             bool isFound = false;
@@ -478,7 +419,6 @@ namespace PrinoVex.Recovery.Edb
             return isFound;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag, out string p_strName, out string p_strEmail)
         {
             bool bRetVal = false;
@@ -671,7 +611,6 @@ namespace PrinoVex.Recovery.Edb
         }
 
         //b. read attendeess 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool GetAttendees(ref byte[] p_btData)
         {
             bool bRetVal = false;
@@ -779,7 +718,6 @@ namespace PrinoVex.Recovery.Edb
         }
 
         //a. fills properties to use in idividual record parsing
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool SetMessageTableFields_2003(ref Dictionary<string, ArrayList> p_dictColVal, ref string p_strTableName)
         {
             bool bReturnValue = false;
@@ -1231,7 +1169,6 @@ namespace PrinoVex.Recovery.Edb
 
             return bReturnValue;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool SetMessageTableFields_2007(ref Dictionary<string, ArrayList> p_dictColVal, ref string p_strTableName)
         {
             bool bReturnValue = false;
@@ -1670,7 +1607,6 @@ namespace PrinoVex.Recovery.Edb
 
             return bReturnValue;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addColValues(string colName, ref Dictionary<string, ArrayList> p_dictColVal)
         {
             ArrayList m_arrTemp = null;
@@ -1696,7 +1632,6 @@ namespace PrinoVex.Recovery.Edb
                 sw.Close();
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool SetMessageTableFields_2010(ref Dictionary<string, ArrayList> p_dictColVal, ref string p_strTableName)
         {
             bool bReturnValue = false;
@@ -2201,7 +2136,6 @@ namespace PrinoVex.Recovery.Edb
         #endregion Private Methods
         #region Public Methods
         //this method adds all parsed msg from message table to a single structure
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool AddItemToGlobalHash()
         {
             bool bRetVal = false;
@@ -2255,7 +2189,6 @@ namespace PrinoVex.Recovery.Edb
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool InitializeDatatable(ref DataTable p_dtabFolderItems)
         {
             bool bRetVal = false;
@@ -2280,7 +2213,6 @@ namespace PrinoVex.Recovery.Edb
             }
             return bRetVal;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetDatatableValues(ref DataTable p_dtabFolderItems)
         {
             bool bRetVal = false;
@@ -2329,7 +2261,6 @@ namespace PrinoVex.Recovery.Edb
 
         //this method is to fill these fields which are required to sort in our datatable and are available
         //in views only, not in message table
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetPropertiesFromViewTable(DataRow p_dtRow)
         {
             DateTime dtTemp;
@@ -2359,7 +2290,6 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region static
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static EdbCalendar()
         {
             m_hshCalendarMap = new Hashtable();
