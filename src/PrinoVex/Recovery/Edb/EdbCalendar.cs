@@ -18,7 +18,7 @@ namespace PrinoVex.Recovery.Edb
         #region Declarations
 
         internal static Hashtable m_hshCalendarMap;
-        public EdbAttachment[] objCalenderAttachments;
+        public EdbAttachment[] objCalendarAttachments;
         private string m_strAppointmentId;
         private string m_strFolderId;
         private string m_strSubject;
@@ -51,8 +51,8 @@ namespace PrinoVex.Recovery.Edb
         #region Properties
         public EdbAttachment[] Attachments
         {
-            get { return objCalenderAttachments; }
-            internal set { objCalenderAttachments = value; }
+            get { return objCalendarAttachments; }
+            internal set { objCalendarAttachments = value; }
         }
 
         public string strAppointmentId
@@ -264,7 +264,7 @@ namespace PrinoVex.Recovery.Edb
             return bIsUnicodeEncoded;
         }
 
-        private string ConvertAssciStringFromUnicode(string strUnicode)
+        private string ConvertAsciiStringFromUnicode(string strUnicode)
         {
             string strANSIExtText = "";
 
@@ -587,11 +587,11 @@ namespace PrinoVex.Recovery.Edb
 
                         strTemp.Length = 0;
 
-                        byte byteIndivisualRead = binRead.ReadByte();
-                        while (byteIndivisualRead != 0 && memStrm.Position < memStrm.Length)
+                        byte byteIndividualRead = binRead.ReadByte();
+                        while (byteIndividualRead != 0 && memStrm.Position < memStrm.Length)
                         {
-                            strTemp.Append(Char.ConvertFromUtf32(byteIndivisualRead));
-                            byteIndivisualRead = binRead.ReadByte();
+                            strTemp.Append(Char.ConvertFromUtf32(byteIndividualRead));
+                            byteIndividualRead = binRead.ReadByte();
                         }
 
                         p_strEmail = strTemp.ToString();
@@ -659,19 +659,19 @@ namespace PrinoVex.Recovery.Edb
                     binRead.BaseStream.Seek(2, SeekOrigin.Current);
 
                     Int16 i16Header = binRead.ReadInt16();
-                    byte extenstionType = binRead.ReadByte();
+                    byte extensionType = binRead.ReadByte();
                     byte[] btRecord = null;
-                    if (extenstionType == (byte)0xD1 || extenstionType == (byte)0xB1)
+                    if (extensionType == (byte)0xD1 || extensionType == (byte)0xB1)
                     {
                         binRead.BaseStream.Seek(3, SeekOrigin.Current);
                         btRecord = binRead.ReadBytes(i16Header - 3 - 1);
                     }
-                    else if (extenstionType == (byte)0xDB || extenstionType == (byte)0xBB || extenstionType == (byte)0x10 || extenstionType == (byte)0x9B)
+                    else if (extensionType == (byte)0xDB || extensionType == (byte)0xBB || extensionType == (byte)0x10 || extensionType == (byte)0x9B)
                     {
                         binRead.BaseStream.Seek(1, SeekOrigin.Current);
                         btRecord = binRead.ReadBytes(i16Header - 1 - 1);
                     }
-                    else if (extenstionType == (byte)0x18)
+                    else if (extensionType == (byte)0x18)
                     {
                         byte bRead = binRead.ReadByte();
                         int untilNull = 1;
@@ -683,7 +683,7 @@ namespace PrinoVex.Recovery.Edb
 
                         btRecord = binRead.ReadBytes(i16Header - untilNull - 1);
                     }
-                    else if (extenstionType == (byte)0x91)
+                    else if (extensionType == (byte)0x91)
                     {
                         memstrm.Position = memstrm.Position + 2;
                         btRecord = binRead.ReadBytes(i16Header - 3);
@@ -696,7 +696,7 @@ namespace PrinoVex.Recovery.Edb
                     string strName = "";
                     string strEmail = "";
 
-                    if (TraverseRecord(ref btRecord, ref extenstionType, out strName, out strEmail))
+                    if (TraverseRecord(ref btRecord, ref extensionType, out strName, out strEmail))
                     {
                         arrRecipient[i] = new Attendee();
                         arrRecipient[i].Name = strName;
@@ -836,7 +836,7 @@ namespace PrinoVex.Recovery.Edb
                                             if (EdbAttachment.GetAttachmentIds(strHexBody, out sArrAttachmentId)
                                                 && sArrAttachmentId != null)
                                             {
-                                                this.objCalenderAttachments = new EdbAttachment[sArrAttachmentId.Length];
+                                                this.objCalendarAttachments = new EdbAttachment[sArrAttachmentId.Length];
 
                                                 for (int i = 0; i < sArrAttachmentId.Length; i++)
                                                 {
@@ -844,7 +844,7 @@ namespace PrinoVex.Recovery.Edb
 
                                                     EdbAttachment.GetAttachment(sArrAttachmentId[i], false, p_strTableName, out objEdbAttachment);
 
-                                                    this.objCalenderAttachments[i] = objEdbAttachment;
+                                                    this.objCalendarAttachments[i] = objEdbAttachment;
                                                 }
                                             }
                                         }
@@ -954,7 +954,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -967,7 +967,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -976,7 +976,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -1289,7 +1289,7 @@ namespace PrinoVex.Recovery.Edb
                                             if (EdbAttachment.GetAttachmentIds(strHexBody, out sArrAttachmentId)
                                                 && sArrAttachmentId != null)
                                             {
-                                                this.objCalenderAttachments = new EdbAttachment[sArrAttachmentId.Length];
+                                                this.objCalendarAttachments = new EdbAttachment[sArrAttachmentId.Length];
 
                                                 for (int i = 0; i < sArrAttachmentId.Length; i++)
                                                 {
@@ -1297,7 +1297,7 @@ namespace PrinoVex.Recovery.Edb
 
                                                     EdbAttachment.GetAttachment(sArrAttachmentId[i], false, p_strTableName, out objEdbAttachment);
 
-                                                    this.objCalenderAttachments[i] = objEdbAttachment;
+                                                    this.objCalendarAttachments[i] = objEdbAttachment;
                                                 }
                                             }
                                         }
@@ -1389,7 +1389,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -1398,7 +1398,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -1408,7 +1408,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -1776,7 +1776,7 @@ namespace PrinoVex.Recovery.Edb
                                             if (EdbAttachment.GetAttachmentIds(strHexBody, out sArrAttachmentId)
                                                 && sArrAttachmentId != null)
                                             {
-                                                this.objCalenderAttachments = new EdbAttachment[sArrAttachmentId.Length];
+                                                this.objCalendarAttachments = new EdbAttachment[sArrAttachmentId.Length];
 
                                                 for (int i = 0; i < sArrAttachmentId.Length; i++)
                                                 {
@@ -1784,7 +1784,7 @@ namespace PrinoVex.Recovery.Edb
 
                                                     EdbAttachment.GetAttachment(sArrAttachmentId[i], false, p_strTableName, out objEdbAttachment);
 
-                                                    this.objCalenderAttachments[i] = objEdbAttachment;
+                                                    this.objCalendarAttachments[i] = objEdbAttachment;
                                                 }
                                             }
                                         }
@@ -1890,7 +1890,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -1899,7 +1899,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 
@@ -1908,7 +1908,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
                                     }
                                     break;
 

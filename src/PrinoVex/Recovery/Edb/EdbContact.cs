@@ -29,7 +29,7 @@ namespace PrinoVex.Recovery.Edb
         private string m_strContactAccount;                     //Account of the contact
         private DateTime m_Birthday;                            //Birthday of the contact
         private string m_strBillingInformation;                 //Billing details of the contact
-        private string m_strBusinesssFaxNumber;                 //Business fax number of the contact
+        private string m_strBusinessFaxNumber;                 //Business fax number of the contact
         private string m_strChildren;                           //Children details of the contact
         private string m_strLanguage;                           //Language details of the contact
         private string m_strGender;                             //Gender of the contact
@@ -160,10 +160,10 @@ namespace PrinoVex.Recovery.Edb
          *  Description: Business Fax number of the contact.
          *******************************************************************/   
 
-        public string BusinesssFaxNumber
+        public string BusinessFaxNumber
         {
-            get { return this.m_strBusinesssFaxNumber; }
-            internal set { this.m_strBusinesssFaxNumber = value; }
+            get { return this.m_strBusinessFaxNumber; }
+            internal set { this.m_strBusinessFaxNumber = value; }
         }
 
         /*******************************************************************
@@ -1202,10 +1202,10 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /*******************************************************************
-        *  Method      : ConvertAssciStringFromUnicode
+        *  Method      : ConvertAsciiStringFromUnicode
         *  Description : Method to convert the string to ASCII from Unicode
         *******************************************************************/
-        private string ConvertAssciStringFromUnicode(string strUnicode)
+        private string ConvertAsciiStringFromUnicode(string strUnicode)
         {
             string strASCII="";
             System.Text.UnicodeEncoding unicode = new System.Text.UnicodeEncoding();
@@ -1586,7 +1586,7 @@ namespace PrinoVex.Recovery.Edb
                                     strHomeFax = arrTagValue[0].ToString();
                                     break;
                                 case "S3a24":
-                                    BusinesssFaxNumber = arrTagValue[0].ToString();
+                                    BusinessFaxNumber = arrTagValue[0].ToString();
                                     break;
                                 case "S3a23":
                                     strOtherFax = arrTagValue[0].ToString();
@@ -2373,7 +2373,7 @@ namespace PrinoVex.Recovery.Edb
                                     strOtherFax = arrTagValue[0].ToString();
                                     break;
                                 case "S3a24":
-                                    BusinesssFaxNumber = arrTagValue[0].ToString();
+                                    BusinessFaxNumber = arrTagValue[0].ToString();
                                     break;
                                 case "S3a25":
                                     strHomeFax = arrTagValue[0].ToString();

@@ -565,7 +565,7 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             Categories = arrColVal[0].ToString();
                                         }
-                                        Categories = GetCommaSeperated(Categories);
+                                        Categories = GetCommaSeparated(Categories);
                                         break;
 
                                     case "MS8025":
@@ -573,11 +573,11 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             Categories = arrColVal[0].ToString();
                                         }
-                                        Categories = GetCommaSeperated(Categories);
+                                        Categories = GetCommaSeparated(Categories);
                                         break;
                                     case "MS80db":
                                         Categories = arrColVal[0].ToString();
-                                        Categories = GetCommaSeperated(Categories);
+                                        Categories = GetCommaSeparated(Categories);
                                         break;
                                     case "Be1b":
                                         if (arrColVal[0].ToString() == "true")
@@ -762,7 +762,7 @@ namespace PrinoVex.Recovery.Edb
             return res;
         }
 
-        private string GetCommaSeperated(string p_strCategories)
+        private string GetCommaSeparated(string p_strCategories)
         {
             string strReturn = p_strCategories;
             byte[] byteData = System.Text.Encoding.UTF8.GetBytes(strReturn);
@@ -808,9 +808,9 @@ namespace PrinoVex.Recovery.Edb
                     length = byteslength / 2;
                     arrLength.Add(length);
                 }
-                for (int occClumn = 0; occClumn < arrLength.Count; occClumn++)
+                for (int occColumn = 0; occColumn < arrLength.Count; occColumn++)
                 {
-                    if (Int32.Parse(arrLength[occClumn].ToString()) < 0)
+                    if (Int32.Parse(arrLength[occColumn].ToString()) < 0)
                     {
                         boolBiasByOne = true;
                     }
@@ -824,10 +824,10 @@ namespace PrinoVex.Recovery.Edb
                 {
                     br.BaseStream.Position = (long)(pos - 1);
                 }
-                for (int intMVOccClumn = 0; intMVOccClumn < arrLength.Count; intMVOccClumn++)
+                for (int intMVOccColumn = 0; intMVOccColumn < arrLength.Count; intMVOccColumn++)
                 {
                     Int32 intEachMVLength = 0;
-                    intEachMVLength = Int32.Parse(arrLength[intMVOccClumn].ToString());
+                    intEachMVLength = Int32.Parse(arrLength[intMVOccColumn].ToString());
                     byte[] value1 = br.ReadBytes(intEachMVLength);
                     strMV = strMV + System.Text.Encoding.UTF8.GetString(value1) + ",";
                 }

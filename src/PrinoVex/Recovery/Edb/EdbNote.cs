@@ -167,10 +167,10 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String l_strByteaBody = l_ColValue[0].ToString();
-                                        Byte[] l_arrBytaBody = EdbHelper.HexStringToByteArray(l_strByteaBody);
+                                        String l_strHexBody = l_ColValue[0].ToString();
+                                        Byte[] l_arrByteBody = EdbHelper.HexStringToByteArray(l_strHexBody);
                                         Encoding enc = EdbHelper.GetCodePageEncoding(p_dictColVal);
-                                        strBody = enc.GetString(l_arrBytaBody);
+                                        strBody = enc.GetString(l_arrByteBody);
                                     }
                                     catch (Exception excep)
                                     {
@@ -362,10 +362,10 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String l_strByteaBody = l_ColValue[0].ToString();
-                                        Byte[] l_arrBytaBody = EdbHelper.HexStringToByteArray(l_strByteaBody);
+                                        String l_strHexBody = l_ColValue[0].ToString();
+                                        Byte[] l_arrByteBody = EdbHelper.HexStringToByteArray(l_strHexBody);
                                         Encoding enc = EdbHelper.GetCodePageEncoding(p_dictColVal);
-                                        strBody = enc.GetString(l_arrBytaBody);
+                                        strBody = enc.GetString(l_arrByteBody);
                                     }
                                     catch (Exception excep)
                                     {

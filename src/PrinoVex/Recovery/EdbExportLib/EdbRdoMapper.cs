@@ -1173,7 +1173,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 try
                 {
-                    p_rdoContObj.BusinessFaxNumber = p_objContact.BusinesssFaxNumber;
+                    p_rdoContObj.BusinessFaxNumber = p_objContact.BusinessFaxNumber;
                 }
                 catch
                 {
