@@ -419,7 +419,7 @@ namespace PrinoVex.Recovery.Edb
             return isFound;
         }
 
-        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag, out string p_strName, out string p_strEmail)
+        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_btFlag, out string p_strName, out string p_strEmail)
         {
             bool bRetVal = false;
             p_strName = "";
@@ -431,7 +431,7 @@ namespace PrinoVex.Recovery.Edb
                 BinaryReader binRead = new BinaryReader(memStrm);
 
                 // extract name and email info
-                if (p_intFlag == (byte)0xD1 || p_intFlag == (byte)0xB1 || p_intFlag == (byte)0x91)
+                if (p_btFlag == (byte)0xD1 || p_btFlag == (byte)0xB1 || p_btFlag == (byte)0x91)
                 {
                     StringBuilder strEmail = new StringBuilder();
                     byte byteRead = binRead.ReadByte();
@@ -548,7 +548,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
                 // extract email and name
-                if (p_intFlag == (byte)0x18 || p_intFlag == (byte)0xBB || p_intFlag == (byte)0xDB || p_intFlag == (byte)0x10 || p_intFlag == (byte)0x9B)
+                if (p_btFlag == (byte)0x18 || p_btFlag == (byte)0xBB || p_btFlag == (byte)0xDB || p_btFlag == (byte)0x10 || p_btFlag == (byte)0x9B)
                 {
                     StringBuilder strTemp = new StringBuilder();
                     long readerPos = binRead.BaseStream.Position;
@@ -624,22 +624,22 @@ namespace PrinoVex.Recovery.Edb
                 Int16 shAttendees = binRead.ReadInt16();
                 binRead.ReadInt16();
 
-                SearchCriteria p_SearchCriteria = new SearchCriteria();
-                p_SearchCriteria.i16charsTosearch = new Int16[] { 0x04E4 };
-                p_SearchCriteria.bIsUnicodeChar = new bool[] { true };
-                p_SearchCriteria.bsearchDir = new bool[] { true };
-                p_SearchCriteria.bResetPos = new bool[] { false };
-                p_SearchCriteria.lPosfound = null;
+                SearchCriteria objSearchCriteria = new SearchCriteria();
+                objSearchCriteria.i16charsTosearch = new Int16[] { 0x04E4 };
+                objSearchCriteria.bIsUnicodeChar = new bool[] { true };
+                objSearchCriteria.bsearchDir = new bool[] { true };
+                objSearchCriteria.bResetPos = new bool[] { false };
+                objSearchCriteria.lPosfound = null;
 
-                searchSpecifiedChars(ref memstrm, ref binRead, ref p_SearchCriteria);
+                searchSpecifiedChars(ref memstrm, ref binRead, ref objSearchCriteria);
 
                 int i32RecordStartPos = 0;
-                if ((p_SearchCriteria.lPosfound != null) && (p_SearchCriteria.lPosfound[0] != -1))
+                if ((objSearchCriteria.lPosfound != null) && (objSearchCriteria.lPosfound[0] != -1))
                 {
-                    i32RecordStartPos = (int)p_SearchCriteria.lPosfound[0] - 1;
+                    i32RecordStartPos = (int)objSearchCriteria.lPosfound[0] - 1;
                     binRead.BaseStream.Seek(i32RecordStartPos, SeekOrigin.Begin);
                 }
-                else if ((p_SearchCriteria.lPosfound != null) && (p_SearchCriteria.lPosfound[0] == -1))
+                else if ((objSearchCriteria.lPosfound != null) && (objSearchCriteria.lPosfound[0] == -1))
                 {
                     memstrm.Position = 4;
                     i32RecordStartPos = (Int16)binRead.ReadInt16() * 4;
@@ -722,17 +722,17 @@ namespace PrinoVex.Recovery.Edb
         {
             bool bReturnValue = false;
 
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
 
-            if (p_dictColVal.TryGetValue("L81eb", out m_arrTemp) || p_dictColVal.TryGetValue("L81e8", out m_arrTemp))
+            if (p_dictColVal.TryGetValue("L81eb", out arrTemp) || p_dictColVal.TryGetValue("L81e8", out arrTemp))
             {
-                if (m_arrTemp != null)
+                if (arrTemp != null)
                 {
-                    if (m_arrTemp.Count > 0)
+                    if (arrTemp.Count > 0)
                     {
                         try
                         {
-                            int rectype = int.Parse(m_arrTemp[0].ToString());
+                            int rectype = int.Parse(arrTemp[0].ToString());
                             if ((rectype >= (int)EnumRecurrences.DAILY) && (rectype <= (int)EnumRecurrences.YEARLY))
                             {
                                 this.RecurrenceType = rectype;
@@ -758,18 +758,18 @@ namespace PrinoVex.Recovery.Edb
             {
                 foreach (String key in p_dictColVal.Keys)
                 {
-                    ArrayList p_arrColVal = p_dictColVal[key];
+                    ArrayList arrColVal = p_dictColVal[key];
 
                     try
                     {
-                        if (p_arrColVal != null && p_arrColVal[0] != null)
+                        if (arrColVal != null && arrColVal[0] != null)
                         {
                             switch (key)
                             {
                                 case "L26":
                                     try
                                     {
-                                        this.Importance = Int32.Parse(p_arrColVal[0].ToString());
+                                        this.Importance = Int32.Parse(arrColVal[0].ToString());
                                         this.Importance += (int)EnumMsgImportance.IMPORTANCE_NORMAL;
                                     }
                                     catch (System.Exception eiErr)
@@ -782,7 +782,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS80db"://Categories
                                     try
                                     {
-                                        this.Categories = p_arrColVal[0].ToString();
+                                        this.Categories = arrColVal[0].ToString();
                                     }
                                     catch (System.Exception eCatErr)
                                     {
@@ -792,7 +792,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N1009"://rtfbody
-                                    string myStr = p_arrColVal[0].ToString();
+                                    string myStr = arrColVal[0].ToString();
                                     string RtfBody = null;
                                     byte[] RtfData = null;
 
@@ -806,7 +806,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String strHexBody = p_arrColVal[0].ToString();
+                                        String strHexBody = arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
                                         Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
@@ -819,7 +819,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N67b0":
-                                    this.strAppointmentId = p_arrColVal[0].ToString();
+                                    this.strAppointmentId = arrColVal[0].ToString();
                                     break;
 
                                 case "N67b3":
@@ -858,7 +858,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b4":
                                     try
                                     {
-                                        string hexText = p_arrColVal[0].ToString();
+                                        string hexText = arrColVal[0].ToString();
                                         m_arrAttendees = null;
                                         if (!(hexText.StartsWith("0000")))
                                         {
@@ -882,11 +882,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8136":
                                     try
                                     {
-                                        string strRecurrencePatternTimeZone = p_arrColVal[0].ToString();
+                                        string strRecurrenceState = arrColVal[0].ToString();
 
-                                        if (strRecurrencePatternTimeZone != null)
+                                        if (strRecurrenceState != null)
                                         {
-                                            this.RecurrenceState = strRecurrencePatternTimeZone;
+                                            this.RecurrenceState = strRecurrenceState;
                                         }
                                     }
                                     catch (Exception imgExp)
@@ -900,11 +900,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N818d":
                                     try
                                     {
-                                        string strRecurrencePatternTimeZone = p_arrColVal[0].ToString();
+                                        string strRecurrenceState = arrColVal[0].ToString();
 
-                                        if (strRecurrencePatternTimeZone != null)
+                                        if (strRecurrenceState != null)
                                         {
-                                            this.RecurrenceState = strRecurrencePatternTimeZone;
+                                            this.RecurrenceState = strRecurrenceState;
                                         }
                                     }
                                     catch (Exception imgExp)
@@ -918,11 +918,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N818b":
                                     try
                                     {
-                                        string strRecurrencePatternTimeZone = p_arrColVal[0].ToString();
+                                        string strRecurrenceState = arrColVal[0].ToString();
 
-                                        if (strRecurrencePatternTimeZone != null)
+                                        if (strRecurrenceState != null)
                                         {
-                                            this.RecurrenceState = strRecurrencePatternTimeZone;
+                                            this.RecurrenceState = strRecurrenceState;
                                         }
                                     }
                                     catch (Exception imgExp)
@@ -934,60 +934,60 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "Q6748":
-                                    this.strFolderId = p_arrColVal[0].ToString();
+                                    this.strFolderId = arrColVal[0].ToString();
                                     break;
 
                                 case "S1a":
-                                    this.strType = p_arrColVal[0].ToString();
+                                    this.strType = arrColVal[0].ToString();
                                     break;
 
                                 case "S1000":
-                                    this.Body = p_arrColVal[0].ToString();
+                                    this.Body = arrColVal[0].ToString();
                                     break;
 
                                 case "Se1d":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     break;
 
                                 case "S70":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8068":
-                                    this.From = p_arrColVal[0].ToString();
+                                    this.From = arrColVal[0].ToString();
                                     break;
 
                                 case "S810c":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8208":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8186":
-                                    this.AllAttendees = p_arrColVal[0].ToString();
+                                    this.AllAttendees = arrColVal[0].ToString();
                                     break;
 
                                 case "S81e6":
                                     try
                                     {
-                                        this.RecurrencePattern = p_arrColVal[0].ToString();
+                                        this.RecurrencePattern = arrColVal[0].ToString();
                                     }
                                     catch (Exception eCDErr)
                                     {
@@ -999,7 +999,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "S8201":
                                     try
                                     {
-                                        this.TimeZone = p_arrColVal[0].ToString();
+                                        this.TimeZone = arrColVal[0].ToString();
                                     }
                                     catch (Exception tzErr)
                                     {
@@ -1011,7 +1011,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c3":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1024,7 +1024,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814e":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1037,7 +1037,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c4":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1050,7 +1050,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814d":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1063,7 +1063,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T6709":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1077,7 +1077,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1091,8 +1091,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T818a":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1105,8 +1105,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T818f":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1119,8 +1119,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8197":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternStartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1133,8 +1133,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8196":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternEndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1173,17 +1173,17 @@ namespace PrinoVex.Recovery.Edb
         {
             bool bReturnValue = false;
 
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
 
-            if (p_dictColVal.TryGetValue("L8200", out m_arrTemp) || p_dictColVal.TryGetValue("L8208", out m_arrTemp))
+            if (p_dictColVal.TryGetValue("L8200", out arrTemp) || p_dictColVal.TryGetValue("L8208", out arrTemp))
             {
-                if (m_arrTemp != null)
+                if (arrTemp != null)
                 {
-                    if (m_arrTemp.Count > 0)
+                    if (arrTemp.Count > 0)
                     {
                         try
                         {
-                            int rectype = int.Parse(m_arrTemp[0].ToString());
+                            int rectype = int.Parse(arrTemp[0].ToString());
                             if ((rectype >= (int)EnumRecurrences.DAILY) && (rectype <= (int)EnumRecurrences.YEARLY))
                             {
                                 this.RecurrenceType = rectype;
@@ -1210,18 +1210,18 @@ namespace PrinoVex.Recovery.Edb
             {
                 foreach (String key in p_dictColVal.Keys)
                 {
-                    ArrayList p_arrColVal = p_dictColVal[key];
+                    ArrayList arrColVal = p_dictColVal[key];
 
                     try
                     {
-                        if (p_arrColVal != null && p_arrColVal[0] != null)
+                        if (arrColVal != null && arrColVal[0] != null)
                         {
                             switch (key)
                             {
                                 case "L26":
                                     try
                                     {
-                                        this.Importance = Int32.Parse(p_arrColVal[0].ToString());
+                                        this.Importance = Int32.Parse(arrColVal[0].ToString());
                                         this.Importance += (int)EnumMsgImportance.IMPORTANCE_NORMAL;
                                     }
                                     catch (System.Exception eiErr)
@@ -1234,7 +1234,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS8003"://Categories
                                     try
                                     {
-                                        this.Categories = p_arrColVal[0].ToString();
+                                        this.Categories = arrColVal[0].ToString();
                                     }
                                     catch (System.Exception eCatErr)
                                     {
@@ -1245,7 +1245,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                                 case "N1009":
-                                    string myStr = p_arrColVal[0].ToString();
+                                    string myStr = arrColVal[0].ToString();
                                     string RtfBody = null;
                                     byte[] RtfData = null;
                                     this.RTFBody = null;
@@ -1259,7 +1259,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String strHexBody = p_arrColVal[0].ToString();
+                                        String strHexBody = arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
                                         Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
@@ -1272,7 +1272,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N67b0":
-                                    this.strAppointmentId = p_arrColVal[0].ToString();
+                                    this.strAppointmentId = arrColVal[0].ToString();
                                     break;
 
                                 case "N67b3":
@@ -1310,7 +1310,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b4":
                                     try
                                     {
-                                        string hexText = p_arrColVal[0].ToString();
+                                        string hexText = arrColVal[0].ToString();
                                         m_arrAttendees = null;
                                         if (!(hexText.StartsWith("0000")))
                                         {
@@ -1334,7 +1334,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N81ae":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1347,7 +1347,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8017":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1359,7 +1359,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8172":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1369,61 +1369,61 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "Q6748":
-                                    this.strFolderId = p_arrColVal[0].ToString();
+                                    this.strFolderId = arrColVal[0].ToString();
                                     break;
 
                                 case "S1a":
-                                    this.strType = p_arrColVal[0].ToString();
+                                    this.strType = arrColVal[0].ToString();
                                     break;
 
                                 case "S1000":
-                                    this.Body = p_arrColVal[0].ToString();
+                                    this.Body = arrColVal[0].ToString();
                                     break;
 
                                 case "Se1d":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     break;
 
                                 case "S70":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8009":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8019":
 
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8068":
-                                    this.From = p_arrColVal[0].ToString();
+                                    this.From = arrColVal[0].ToString();
                                     break;
 
                                 case "S8186":
-                                    this.AllAttendees = p_arrColVal[0].ToString();
+                                    this.AllAttendees = arrColVal[0].ToString();
                                     break;
 
                                 case "S81fe":
                                     try
                                     {
-                                        this.RecurrencePattern = p_arrColVal[0].ToString();
+                                        this.RecurrencePattern = arrColVal[0].ToString();
 
                                     }
                                     catch (Exception eCDErr)
@@ -1436,7 +1436,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "S8215":
                                     try
                                     {
-                                        this.TimeZone = p_arrColVal[0].ToString();
+                                        this.TimeZone = arrColVal[0].ToString();
                                     }
                                     catch (Exception tzErr)
                                     {
@@ -1448,7 +1448,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c3":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1461,7 +1461,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814e":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1474,7 +1474,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c4":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1487,7 +1487,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814d":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1500,7 +1500,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T6709":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1514,7 +1514,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1528,8 +1528,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81b4":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1542,8 +1542,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81ad":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1557,8 +1557,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81bd":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternStartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1571,8 +1571,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81bb":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternEndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1609,7 +1609,7 @@ namespace PrinoVex.Recovery.Edb
         }
         private void addColValues(string colName, ref Dictionary<string, ArrayList> p_dictColVal)
         {
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
             StreamWriter sw = null;
 
             if (!File.Exists(@"D:\Column  Information\" + colName + ".csv"))
@@ -1619,12 +1619,12 @@ namespace PrinoVex.Recovery.Edb
             }
             using (sw = File.AppendText(@"D:\Column  Information\" + colName + ".csv"))
             {
-                if (p_dictColVal.TryGetValue(colName, out m_arrTemp))
+                if (p_dictColVal.TryGetValue(colName, out arrTemp))
                 {
-                    if (m_arrTemp[0] != null)
+                    if (arrTemp[0] != null)
                     {
                         sw.WriteLine("");
-                        string l = m_arrTemp[0].ToString();
+                        string l = arrTemp[0].ToString();
                         DateTime t1 = DateTime.FromFileTime(long.Parse(l));
                         sw.WriteLine(t1.ToString());
                     }
@@ -1636,17 +1636,17 @@ namespace PrinoVex.Recovery.Edb
         {
             bool bReturnValue = false;
 
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
 
-            if (p_dictColVal.TryGetValue("L8043", out m_arrTemp) || p_dictColVal.TryGetValue("L8042", out m_arrTemp))
+            if (p_dictColVal.TryGetValue("L8043", out arrTemp) || p_dictColVal.TryGetValue("L8042", out arrTemp))
             {
-                if (m_arrTemp != null)
+                if (arrTemp != null)
                 {
-                    if (m_arrTemp.Count > 0)
+                    if (arrTemp.Count > 0)
                     {
                         try
                         {
-                            int rectype = int.Parse(m_arrTemp[0].ToString());
+                            int rectype = int.Parse(arrTemp[0].ToString());
                             if ((rectype >= (int)EnumRecurrences.DAILY) && (rectype <= (int)EnumRecurrences.YEARLY))
                             {
                                 this.RecurrenceType = rectype;
@@ -1673,18 +1673,18 @@ namespace PrinoVex.Recovery.Edb
             {
                 foreach (String key in p_dictColVal.Keys)
                 {
-                    ArrayList p_arrColVal = p_dictColVal[key];
+                    ArrayList arrColVal = p_dictColVal[key];
 
                     try
                     {
-                        if (p_arrColVal != null && p_arrColVal[0] != null)
+                        if (arrColVal != null && arrColVal[0] != null)
                         {
                             switch (key)
                             {
                                 case "L26":
                                     try
                                     {
-                                        this.Importance = Int32.Parse(p_arrColVal[0].ToString());
+                                        this.Importance = Int32.Parse(arrColVal[0].ToString());
                                         this.Importance += (int)EnumMsgImportance.IMPORTANCE_NORMAL;
                                     }
                                     catch (System.Exception eiErr)
@@ -1697,12 +1697,12 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS8003":
                                     try
                                     {
-                                        this.Categories = p_arrColVal[0].ToString();
+                                        this.Categories = arrColVal[0].ToString();
 
                                         byte[] bytes = System.Text.Encoding.UTF8.GetBytes(Categories);
-                                        string hexKom = BitConverter.ToString(bytes);
-                                        hexKom = hexKom.Replace("-", "");
-                                        if (hexKom.StartsWith("0400"))
+                                        string strCategoriesHex = BitConverter.ToString(bytes);
+                                        strCategoriesHex = strCategoriesHex.Replace("-", "");
+                                        if (strCategoriesHex.StartsWith("0400"))
                                         {
                                             try
                                             {
@@ -1733,7 +1733,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                                 case "N1009":
-                                    string myStr = p_arrColVal[0].ToString();
+                                    string myStr = arrColVal[0].ToString();
                                     string RtfBody = null;
                                     byte[] RtfData = null;
                                     this.RTFBody = null;
@@ -1746,7 +1746,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String strHexBody = p_arrColVal[0].ToString();
+                                        String strHexBody = arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
                                         Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
@@ -1759,7 +1759,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N67b0":
-                                    this.strAppointmentId = p_arrColVal[0].ToString();
+                                    this.strAppointmentId = arrColVal[0].ToString();
                                     break;
 
                                 case "N67b3":
@@ -1798,7 +1798,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b4":
                                     try
                                     {
-                                        string hexText = p_arrColVal[0].ToString();
+                                        string hexText = arrColVal[0].ToString();
                                         m_arrAttendees = null;
                                         if (!(hexText.StartsWith("0000")))
                                         {
@@ -1848,7 +1848,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8048":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1860,7 +1860,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8047":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1870,52 +1870,52 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "Q6748":
-                                    this.strFolderId = p_arrColVal[0].ToString();
+                                    this.strFolderId = arrColVal[0].ToString();
                                     break;
 
                                 case "S1a":
-                                    this.strType = p_arrColVal[0].ToString();
+                                    this.strType = arrColVal[0].ToString();
                                     break;
 
                                 case "S1000":
-                                    this.Body = p_arrColVal[0].ToString();
+                                    this.Body = arrColVal[0].ToString();
                                     break;
 
                                 case "Se1d":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     break;
 
                                 case "S70":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8004":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8048":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAsciiStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8042":
                                     try
                                     {
-                                        this.RecurrencePattern = p_arrColVal[0].ToString();
+                                        this.RecurrencePattern = arrColVal[0].ToString();
                                     }
                                     catch (Exception eCDErr)
                                     {
@@ -1927,7 +1927,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "S8051":
                                     try
                                     {
-                                        this.TimeZone = p_arrColVal[0].ToString();
+                                        this.TimeZone = arrColVal[0].ToString();
                                     }
                                     catch (Exception tzErr)
                                     {
@@ -1937,17 +1937,17 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "S8068":
-                                    this.From = p_arrColVal[0].ToString();
+                                    this.From = arrColVal[0].ToString();
                                     break;
 
                                 case "S8186":
-                                    this.AllAttendees = p_arrColVal[0].ToString();
+                                    this.AllAttendees = arrColVal[0].ToString();
                                     break;
 
                                 case "T803d":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1960,7 +1960,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T803e":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1973,7 +1973,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T6709":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1987,7 +1987,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -2001,8 +2001,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8032":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2015,8 +2015,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T808a":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2029,8 +2029,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8040":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternStartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2043,8 +2043,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8041":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternEndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2058,8 +2058,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T3007":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2072,8 +2072,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T3008":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2086,8 +2086,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T800b":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2100,8 +2100,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T803c":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
