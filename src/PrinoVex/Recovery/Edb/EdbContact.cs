@@ -1228,16 +1228,16 @@ namespace PrinoVex.Recovery.Edb
         *  Method      : addColValues
         *  Description : Add all column values into a text
         *******************************************************************/
-        private void addColValues(string f_strFileName, string colName, string p_strValue)
+        private void addColValues(string p_strFileName, string colName, string p_strValue)
         {
             StreamWriter fileNameWrite = null;
 
-            if (!File.Exists(@"D:\Column  Information\" + f_strFileName + ".txt"))
+            if (!File.Exists(@"D:\Column  Information\" + p_strFileName + ".txt"))
             {
-                fileNameWrite = File.CreateText(@"D:\Column  Information\" + f_strFileName + ".txt");
+                fileNameWrite = File.CreateText(@"D:\Column  Information\" + p_strFileName + ".txt");
                 fileNameWrite.Close();
             }
-            using (fileNameWrite = File.AppendText(@"D:\Column  Information\" + f_strFileName + ".txt"))
+            using (fileNameWrite = File.AppendText(@"D:\Column  Information\" + p_strFileName + ".txt"))
             {
                 fileNameWrite.Write(colName + " ");
                 fileNameWrite.WriteLine(p_strValue);
@@ -1355,35 +1355,35 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS3a58":
                                     {
                                         Children = arrTagValue[0].ToString();
-                                        Byte[] tLogBytes = System.Text.Encoding.UTF8.GetBytes(Children);
-                                        string output = BitConverter.ToString(tLogBytes).Replace("-", "");
-                                        int strMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
-                                        if (strMatchCount == -1 || strMatchCount == 0)
+                                        Byte[] btChildren = System.Text.Encoding.UTF8.GetBytes(Children);
+                                        string output = BitConverter.ToString(btChildren).Replace("-", "");
+                                        int intMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
+                                        if (intMatchCount == -1 || intMatchCount == 0)
                                         {
                                         }
                                         else
                                         {
-                                            MemoryStream ms = new MemoryStream(tLogBytes);
+                                            MemoryStream ms = new MemoryStream(btChildren);
                                             BinaryReader br = new BinaryReader(ms);
-                                            br.BaseStream.Position = strMatchCount + 1;
+                                            br.BaseStream.Position = intMatchCount + 1;
                                             Children = "";
                                             int len = 0, prevLen = 0;
-                                            for (int i = 0; i < strMatchCount; i++)
+                                            for (int i = 0; i < intMatchCount; i++)
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (tLogBytes[i] - Convert.ToInt32(prevLen));
+                                                    len = (btChildren[i] - Convert.ToInt32(prevLen));
                                                 }
                                                 else
                                                 {
-                                                    len = (tLogBytes[i]) - 1;
+                                                    len = (btChildren[i]) - 1;
                                                 }
                                                 Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(len));
                                                 Children += ",";
                                                 prevLen = len;
                                             }
                                             int position = (int)br.BaseStream.Position;
-                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(tLogBytes.Length - position));
+                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(btChildren.Length - position));
                                         }
                                         break;
                                     }
@@ -1962,9 +1962,9 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 try
                                                 {
-                                                    Byte[] strCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
+                                                    Byte[] btCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
                                                     string strUncompressedBody = "";
-                                                    if (EdbHelper.LzfuDecoderVersion2(strCompressedRTFBody, out strUncompressedBody))
+                                                    if (EdbHelper.LzfuDecoderVersion2(btCompressedRTFBody, out strUncompressedBody))
                                                     {
                                                         strRTFBody = strUncompressedBody;
                                                     }
@@ -2125,35 +2125,35 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         Children = arrTagValue[0].ToString();
 
-                                        Byte[] tLogBytes = System.Text.Encoding.UTF8.GetBytes(Children);
-                                        string output = BitConverter.ToString(tLogBytes).Replace("-", "");
-                                        int strMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
-                                        if (strMatchCount == -1 || strMatchCount == 0)
+                                        Byte[] btChildren = System.Text.Encoding.UTF8.GetBytes(Children);
+                                        string output = BitConverter.ToString(btChildren).Replace("-", "");
+                                        int intMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
+                                        if (intMatchCount == -1 || intMatchCount == 0)
                                         {
                                         }
                                         else
                                         {
-                                            MemoryStream ms = new MemoryStream(tLogBytes);
+                                            MemoryStream ms = new MemoryStream(btChildren);
                                             BinaryReader br = new BinaryReader(ms);
-                                            br.BaseStream.Position = strMatchCount + 1;
+                                            br.BaseStream.Position = intMatchCount + 1;
                                             Children = "";
                                             int len = 0, prevLen = 0;
-                                            for (int i = 0; i < strMatchCount; i++)
+                                            for (int i = 0; i < intMatchCount; i++)
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (tLogBytes[i] - Convert.ToInt32(prevLen));
+                                                    len = (btChildren[i] - Convert.ToInt32(prevLen));
                                                 }
                                                 else
                                                 {
-                                                    len = (tLogBytes[i]) - 1;
+                                                    len = (btChildren[i]) - 1;
                                                 }
                                                 Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(len));
                                                 Children += ",";
                                                 prevLen = len;
                                             }
                                             int position = (int)br.BaseStream.Position;
-                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(tLogBytes.Length - position));
+                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(btChildren.Length - position));
                                         }
                                         break;
                                     }
@@ -2168,9 +2168,9 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 try
                                                 {
-                                                    Byte[] strCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
+                                                    Byte[] btCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
                                                     string strUncompressedBody = "";
-                                                    if (EdbHelper.LzfuDecoderVersion2(strCompressedRTFBody, out strUncompressedBody))
+                                                    if (EdbHelper.LzfuDecoderVersion2(btCompressedRTFBody, out strUncompressedBody))
                                                     {
                                                         strRTFBody = strUncompressedBody;
                                                     }
