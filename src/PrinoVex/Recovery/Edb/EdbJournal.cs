@@ -611,8 +611,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 4096)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -626,8 +626,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 8192)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -641,8 +641,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 8192)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -656,8 +656,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 32768)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -669,8 +669,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8225":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -681,9 +681,9 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8226":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            DateTime typTimeCreatedOnServer = DateTime.FromFileTime(msecs);
-                                            strEndDate = typTimeCreatedOnServer.ToString();
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            DateTime dtEndDate = DateTime.FromFileTime(fileTime);
+                                            strEndDate = dtEndDate.ToString();
                                         }
                                         catch (Exception ex)
                                         {
@@ -1017,8 +1017,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T80a9":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1029,8 +1029,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T820e":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1041,8 +1041,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8094":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1053,8 +1053,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8095":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1065,8 +1065,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8089":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1077,9 +1077,9 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8226":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            DateTime typTimeCreatedOnServer = DateTime.FromFileTime(msecs);
-                                            strEndDate = typTimeCreatedOnServer.ToString();
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            DateTime dtEndDate = DateTime.FromFileTime(fileTime);
+                                            strEndDate = dtEndDate.ToString();
                                         }
                                         catch (Exception ex)
                                         {
