@@ -197,8 +197,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        Int64 l_intEpochDate = Convert.ToInt64(l_ColValue[0].ToString());
-                                        DateTime l_dtDate = DateTime.FromFileTime(l_intEpochDate);
+                                        Int64 l_lngFileTime = Convert.ToInt64(l_ColValue[0].ToString());
+                                        DateTime l_dtDate = DateTime.FromFileTime(l_lngFileTime);
                                         strDate = l_dtDate.ToString();
                                     }
                                     catch (Exception excep)
@@ -230,11 +230,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b3":
                                     try
                                     {
-                                        ArrayList l_ColValue23 = null;
-                                        l_ColValue23 = p_dictColVal["N67b3"];
-                                        if (l_ColValue23[0] != null)
+                                        ArrayList l_ColAttachment = null;
+                                        l_ColAttachment = p_dictColVal["N67b3"];
+                                        if (l_ColAttachment[0] != null)
                                         {
-                                            string l_ColString = l_ColValue23[0].ToString();
+                                            string l_ColString = l_ColAttachment[0].ToString();
                                             string[] arrayAttachment;
                                             if (EdbAttachment.GetAttachmentIds(
                                                 l_ColString, out arrayAttachment))
@@ -381,8 +381,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        Int64 l_intEpochDate = Convert.ToInt64(l_ColValue[0].ToString());
-                                        DateTime l_dtDate = DateTime.FromFileTime(l_intEpochDate);
+                                        Int64 l_lngFileTime = Convert.ToInt64(l_ColValue[0].ToString());
+                                        DateTime l_dtDate = DateTime.FromFileTime(l_lngFileTime);
                                         strDate = l_dtDate.ToString();
                                     }
                                     catch (Exception excep)
@@ -414,11 +414,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b3":
                                     try
                                     {
-                                        ArrayList l_ColValue23 = null;
-                                        l_ColValue23 = p_dictColVal["N67b3"];
-                                        if (l_ColValue23[0] != null)
+                                        ArrayList l_ColAttachment = null;
+                                        l_ColAttachment = p_dictColVal["N67b3"];
+                                        if (l_ColAttachment[0] != null)
                                         {
-                                            string l_ColString = l_ColValue23[0].ToString();
+                                            string l_ColString = l_ColAttachment[0].ToString();
                                             string[] arrayAttachment;
                                             if (EdbAttachment.GetAttachmentIds(
                                                 l_ColString, out arrayAttachment))
