@@ -105,8 +105,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D8121":
                                     try
                                     {
-                                        String i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        String strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -121,8 +121,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D8147":
                                     try
                                     {
-                                        String i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        String strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -137,8 +137,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D815e":
                                     try
                                     {
-                                        String i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        String strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -612,11 +612,11 @@ namespace PrinoVex.Recovery.Edb
                         {
                             try
                             {
-                                byte[] bytArrMessageBody = EdbHelper.HexStringToByteArray(arrBodyCol[0].ToString());
+                                byte[] bytArrRTFBody = EdbHelper.HexStringToByteArray(arrBodyCol[0].ToString());
 
                                 string temp;
 
-                                if (EdbHelper.lzfuDecoder(bytArrMessageBody, out temp))
+                                if (EdbHelper.lzfuDecoder(bytArrRTFBody, out temp))
                                 {
                                     strRTFBody = temp;
                                 }
@@ -666,8 +666,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D808d":
                                     try
                                     {
-                                        string i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        string strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -682,8 +682,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D80cd":
                                     try
                                     {
-                                        string i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        string strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -698,8 +698,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D8147":
                                     try
                                     {
-                                        string i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        string strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -714,8 +714,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D8121":
                                     try
                                     {
-                                        string i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        string strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -730,8 +730,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "D8098":
                                     try
                                     {
-                                        string i = arLst[0].ToString();
-                                        PercentComplete = (Int32)(float.Parse(i) * 100);
+                                        string strPercent = arLst[0].ToString();
+                                        PercentComplete = (Int32)(float.Parse(strPercent) * 100);
 
                                         if (PercentComplete < 0 || PercentComplete > 100)
                                         {
@@ -1018,10 +1018,10 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         if (EdbFileHeader.m_intPageSize == 32768)
                                         {
-                                            String strEndDateCol = arLst[0].ToString();
-                                            if (strEndDateCol != null && strEndDateCol != "")
+                                            String strStartDateCol = arLst[0].ToString();
+                                            if (strStartDateCol != null && strStartDateCol != "")
                                             {
-                                                this.StartDate = DateTime.FromFileTime(Int64.Parse(strEndDateCol));
+                                                this.StartDate = DateTime.FromFileTime(Int64.Parse(strStartDateCol));
                                             }
                                         }
                                     }
@@ -1072,11 +1072,11 @@ namespace PrinoVex.Recovery.Edb
                         {
                             try
                             {
-                                byte[] bytArrMessageBody = EdbHelper.HexStringToByteArray(arrBodyCol[0].ToString());
+                                byte[] bytArrRTFBody = EdbHelper.HexStringToByteArray(arrBodyCol[0].ToString());
 
                                 string temp;
 
-                                if (EdbHelper.LzfuDecoderVersion2(bytArrMessageBody, out temp))
+                                if (EdbHelper.LzfuDecoderVersion2(bytArrRTFBody, out temp))
                                 {
                                     strRTFBody = temp;
                                 }
