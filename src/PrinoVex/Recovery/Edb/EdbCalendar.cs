@@ -431,7 +431,7 @@ namespace PrinoVex.Recovery.Edb
                 BinaryReader binRead = new BinaryReader(memStrm);
 
                 // extract name and email info
-                if (p_btFlag == (byte)0xD1 || p_btFlag == (byte)0xB1 || p_btFlag == (byte)0x91)
+                if (p_btFlag == 0xD1 || p_btFlag == 0xB1 || p_btFlag == 0x91)
                 {
                     StringBuilder strEmail = new StringBuilder();
                     byte byteRead = binRead.ReadByte();
@@ -548,7 +548,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
                 // extract email and name
-                if (p_btFlag == (byte)0x18 || p_btFlag == (byte)0xBB || p_btFlag == (byte)0xDB || p_btFlag == (byte)0x10 || p_btFlag == (byte)0x9B)
+                if (p_btFlag == 0x18 || p_btFlag == 0xBB || p_btFlag == 0xDB || p_btFlag == 0x10 || p_btFlag == 0x9B)
                 {
                     StringBuilder strTemp = new StringBuilder();
                     long readerPos = binRead.BaseStream.Position;
@@ -642,7 +642,7 @@ namespace PrinoVex.Recovery.Edb
                 else if ((objSearchCriteria.lPosfound != null) && (objSearchCriteria.lPosfound[0] == -1))
                 {
                     memstrm.Position = 4;
-                    i32RecordStartPos = (Int16)binRead.ReadInt16() * 4;
+                    i32RecordStartPos = binRead.ReadInt16() * 4;
                     binRead.BaseStream.Seek(i32RecordStartPos, SeekOrigin.Current);
                 }
 
@@ -661,17 +661,17 @@ namespace PrinoVex.Recovery.Edb
                     Int16 i16Header = binRead.ReadInt16();
                     byte extensionType = binRead.ReadByte();
                     byte[] btRecord = null;
-                    if (extensionType == (byte)0xD1 || extensionType == (byte)0xB1)
+                    if (extensionType == 0xD1 || extensionType == 0xB1)
                     {
                         binRead.BaseStream.Seek(3, SeekOrigin.Current);
                         btRecord = binRead.ReadBytes(i16Header - 3 - 1);
                     }
-                    else if (extensionType == (byte)0xDB || extensionType == (byte)0xBB || extensionType == (byte)0x10 || extensionType == (byte)0x9B)
+                    else if (extensionType == 0xDB || extensionType == 0xBB || extensionType == 0x10 || extensionType == 0x9B)
                     {
                         binRead.BaseStream.Seek(1, SeekOrigin.Current);
                         btRecord = binRead.ReadBytes(i16Header - 1 - 1);
                     }
-                    else if (extensionType == (byte)0x18)
+                    else if (extensionType == 0x18)
                     {
                         byte bRead = binRead.ReadByte();
                         int untilNull = 1;
@@ -683,7 +683,7 @@ namespace PrinoVex.Recovery.Edb
 
                         btRecord = binRead.ReadBytes(i16Header - untilNull - 1);
                     }
-                    else if (extensionType == (byte)0x91)
+                    else if (extensionType == 0x91)
                     {
                         memstrm.Position = memstrm.Position + 2;
                         btRecord = binRead.ReadBytes(i16Header - 3);

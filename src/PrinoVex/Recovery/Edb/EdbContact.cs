@@ -1372,7 +1372,7 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (btChildren[i] - Convert.ToInt32(prevLen));
+                                                    len = (btChildren[i] - prevLen);
                                                 }
                                                 else
                                                 {
@@ -2142,7 +2142,7 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (btChildren[i] - Convert.ToInt32(prevLen));
+                                                    len = (btChildren[i] - prevLen);
                                                 }
                                                 else
                                                 {

@@ -818,11 +818,11 @@ namespace PrinoVex.Recovery.Edb
 
                 if (boolBiasByOne)
                 {
-                    br.BaseStream.Position = (long)(pos - 2);
+                    br.BaseStream.Position = pos - 2;
                 }
                 else
                 {
-                    br.BaseStream.Position = (long)(pos - 1);
+                    br.BaseStream.Position = pos - 1;
                 }
                 for (int intMVOccColumn = 0; intMVOccColumn < arrLength.Count; intMVOccColumn++)
                 {
