@@ -1416,8 +1416,6 @@ namespace PrinoVex.Recovery.Edb
                                     break;
                                 case "Se1d":
                                     strDisplayName = arrTagValue[0].ToString();
-                                    Byte[] array1 = System.Text.Encoding.UTF8.GetBytes(strDisplayName);
-                                    string output3 = BitConverter.ToString(array1);
                                     break;
                                 case "S3a06":
                                     FirstName = arrTagValue[0].ToString();
@@ -1889,7 +1887,6 @@ namespace PrinoVex.Recovery.Edb
                                         try
                                         {
                                             string strBodyValue = "";
-                                            EdbContact obContact = new EdbContact();
                                             ArrayList arrBodyContact = null;
                                             arrBodyContact = p_dictColVal["N1013"];
 
@@ -2214,7 +2211,6 @@ namespace PrinoVex.Recovery.Edb
                                         try
                                         {
                                             string strBodyValue = "";
-                                            EdbContact obContact = new EdbContact();
                                             ArrayList arrBodyContact = null;
                                             arrBodyContact = p_dictColVal["N1013"];
 
