@@ -1133,7 +1133,7 @@ namespace PrinoVex.Recovery.Edb
             m_strType = "";
             m_strDate = "";
             m_strAnniversaryDate = "";
-            Importance = 1;             //Default
+            Importance = (int)EnumMsgImportance.IMPORTANCE_NORMAL;             //Default
             InternetCodePageID = -1;    
         }
         #endregion

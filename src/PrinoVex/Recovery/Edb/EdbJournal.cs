@@ -328,7 +328,7 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         internal EdbJournal()
         {
-            Importance = 1;
+            Importance = (int)EnumMsgImportance.IMPORTANCE_NORMAL;
         }
         
         /// <summary>

@@ -84,7 +84,7 @@ namespace PrinoVex.Recovery.Edb
 
         internal EdbTask()
         {
-            this.Importance = 1;
+            this.Importance = (int)EnumMsgImportance.IMPORTANCE_NORMAL;
         }
 
         internal bool SetMessageTableFields(ref Dictionary<string, System.Collections.ArrayList> p_dictColVal, ref string p_strTableName)
