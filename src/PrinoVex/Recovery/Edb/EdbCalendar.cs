@@ -4,7 +4,6 @@ namespace PrinoVex.Recovery.Edb
 
     using System;
     using System.Collections.Concurrent;
-    using System.Runtime.CompilerServices;
     using System.Collections;
     using System.Collections.Generic;
     using System.Data;
@@ -19,7 +18,7 @@ namespace PrinoVex.Recovery.Edb
         #region Declarations
 
         internal static Hashtable m_hshCalendarMap;
-        public EdbAttachment[] objCalenderAttachments;
+        public EdbAttachment[] objCalendarAttachments;
         private string m_strAppointmentId;
         private string m_strFolderId;
         private string m_strSubject;
@@ -52,222 +51,169 @@ namespace PrinoVex.Recovery.Edb
         #region Properties
         public EdbAttachment[] Attachments
         {
-            [MethodImpl(MethodImplOptions.NoInlining)] get { return objCalenderAttachments; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            internal set { objCalenderAttachments = value; }
+            get { return objCalendarAttachments; }
+            internal set { objCalendarAttachments = value; }
         }
 
         public string strAppointmentId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strAppointmentId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strAppointmentId = value; }
         }
 
         public string strFolderId
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strFolderId; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strFolderId = value; }
         }
 
         public string Subject
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strSubject; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_strSubject = value; }
         }
 
         public string Location
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strLocation; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strLocation = value; }
         }
 
         public string AllAttendees
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strAllAttendees; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strAllAttendees = value; }
         }
 
         public string From
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strFrom; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strFrom = value; }
         }
 
         public DateTime StartDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_StartDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_StartDate = value; }
         }
 
         public DateTime EndDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_EndDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_EndDate = value; }
         }
 
         public string strType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strType = value; }
         }
 
         public string Body
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strBody; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strBody = value; }
         }
 
         public string RTFBody
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strRtfBody; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strRtfBody = value; }
         }
 
         public string strDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strDate = value; }
         }
 
 
         public EdbRecipient[] To
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_objTo; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_objTo = value; }
         }
 
         public EdbRecipient[] CC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_objCC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_objCC = value; }
         }
 
         public EdbRecipient[] BCC
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_objBCC; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_objBCC = value; }
         }
 
         public string Categories
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strCategories; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strCategories = value; }
         }
 
         public int Importance
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_iImportance; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_iImportance = value; }
         }
 
         public int RecurrenceType
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_iRecurrType; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_iRecurrType = value; }
         }
 
         public string RecurrencePattern
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strRecurrPattern; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strRecurrPattern = value; }
         }
 
         public string RecurrenceState
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strRecurrState; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strRecurrState = value; }
         }
 
         public string TimeZone
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_strTimeZone; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_strTimeZone = value; }
         }
 
         public DateTime PatternStartDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_patternStartDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_patternStartDate = value; }
         }
 
         public DateTime PatternEndDate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_patternEndDate; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             internal set { m_patternEndDate = value; }
         }
 
         public DateTime StartTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_StartTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_StartTime = value; }
         }
 
         public DateTime EndTime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_EndTime; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { m_EndTime = value; }
         }
 
         public ArrayList Attendees
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return m_arrAttendees; }
         }
 
         #endregion Properties
         #region Constrctor - Destructor
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal EdbCalendar()
         {
             Importance = (int)EnumMsgImportance.IMPORTANCE_NORMAL;
@@ -276,7 +222,6 @@ namespace PrinoVex.Recovery.Edb
         #endregion Constrctor - Destructor
 
         #region Private Methods
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsUnicodeEncodingAlternate(string p_strText)
         {
             bool bIsUnicodeEncoded = false;
@@ -319,8 +264,7 @@ namespace PrinoVex.Recovery.Edb
             return bIsUnicodeEncoded;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private string ConvertAssciStringFromUnicode(string strUnicode)
+        private string ConvertAsciiStringFromUnicode(string strUnicode)
         {
             string strANSIExtText = "";
 
@@ -345,7 +289,6 @@ namespace PrinoVex.Recovery.Edb
             return strANSIExtText;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void ParseHexString(String text, out Byte[] byteArray)
         {
             byteArray = null;
@@ -359,7 +302,6 @@ namespace PrinoVex.Recovery.Edb
                 byteArray[loop] = Byte.Parse(text.Substring(loop * 2, 2), System.Globalization.NumberStyles.HexNumber);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static bool IsASCII(string value)
         {
             return Encoding.UTF8.GetByteCount(value) == value.Length;
@@ -372,7 +314,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_binRead"></param>
         /// <param name="p_searchParam"></param>
         /// <returns>returns true if sequence is found, false otherwise</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool searchSpecifiedChars(ref Stream p_memStrm, ref BinaryReader p_binRead, ref SearchCriteria p_searchParam)
         {
             bool isFound = false;
@@ -478,8 +419,7 @@ namespace PrinoVex.Recovery.Edb
             return isFound;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag, out string p_strName, out string p_strEmail)
+        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_btFlag, out string p_strName, out string p_strEmail)
         {
             bool bRetVal = false;
             p_strName = "";
@@ -491,7 +431,7 @@ namespace PrinoVex.Recovery.Edb
                 BinaryReader binRead = new BinaryReader(memStrm);
 
                 // extract name and email info
-                if (p_intFlag == (byte)0xD1 || p_intFlag == (byte)0xB1 || p_intFlag == (byte)0x91)
+                if (p_btFlag == 0xD1 || p_btFlag == 0xB1 || p_btFlag == 0x91)
                 {
                     StringBuilder strEmail = new StringBuilder();
                     byte byteRead = binRead.ReadByte();
@@ -608,7 +548,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
                 // extract email and name
-                if (p_intFlag == (byte)0x18 || p_intFlag == (byte)0xBB || p_intFlag == (byte)0xDB || p_intFlag == (byte)0x10 || p_intFlag == (byte)0x9B)
+                if (p_btFlag == 0x18 || p_btFlag == 0xBB || p_btFlag == 0xDB || p_btFlag == 0x10 || p_btFlag == 0x9B)
                 {
                     StringBuilder strTemp = new StringBuilder();
                     long readerPos = binRead.BaseStream.Position;
@@ -647,11 +587,11 @@ namespace PrinoVex.Recovery.Edb
 
                         strTemp.Length = 0;
 
-                        byte byteIndivisualRead = binRead.ReadByte();
-                        while (byteIndivisualRead != 0 && memStrm.Position < memStrm.Length)
+                        byte byteIndividualRead = binRead.ReadByte();
+                        while (byteIndividualRead != 0 && memStrm.Position < memStrm.Length)
                         {
-                            strTemp.Append(Char.ConvertFromUtf32(byteIndivisualRead));
-                            byteIndivisualRead = binRead.ReadByte();
+                            strTemp.Append(Char.ConvertFromUtf32(byteIndividualRead));
+                            byteIndividualRead = binRead.ReadByte();
                         }
 
                         p_strEmail = strTemp.ToString();
@@ -671,7 +611,6 @@ namespace PrinoVex.Recovery.Edb
         }
 
         //b. read attendeess 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool GetAttendees(ref byte[] p_btData)
         {
             bool bRetVal = false;
@@ -685,25 +624,25 @@ namespace PrinoVex.Recovery.Edb
                 Int16 shAttendees = binRead.ReadInt16();
                 binRead.ReadInt16();
 
-                SearchCriteria p_SearchCriteria = new SearchCriteria();
-                p_SearchCriteria.i16charsTosearch = new Int16[] { 0x04E4 };
-                p_SearchCriteria.bIsUnicodeChar = new bool[] { true };
-                p_SearchCriteria.bsearchDir = new bool[] { true };
-                p_SearchCriteria.bResetPos = new bool[] { false };
-                p_SearchCriteria.lPosfound = null;
+                SearchCriteria objSearchCriteria = new SearchCriteria();
+                objSearchCriteria.i16charsTosearch = new Int16[] { 0x04E4 };
+                objSearchCriteria.bIsUnicodeChar = new bool[] { true };
+                objSearchCriteria.bsearchDir = new bool[] { true };
+                objSearchCriteria.bResetPos = new bool[] { false };
+                objSearchCriteria.lPosfound = null;
 
-                searchSpecifiedChars(ref memstrm, ref binRead, ref p_SearchCriteria);
+                searchSpecifiedChars(ref memstrm, ref binRead, ref objSearchCriteria);
 
                 int i32RecordStartPos = 0;
-                if ((p_SearchCriteria.lPosfound != null) && (p_SearchCriteria.lPosfound[0] != -1))
+                if ((objSearchCriteria.lPosfound != null) && (objSearchCriteria.lPosfound[0] != -1))
                 {
-                    i32RecordStartPos = (int)p_SearchCriteria.lPosfound[0] - 1;
+                    i32RecordStartPos = (int)objSearchCriteria.lPosfound[0] - 1;
                     binRead.BaseStream.Seek(i32RecordStartPos, SeekOrigin.Begin);
                 }
-                else if ((p_SearchCriteria.lPosfound != null) && (p_SearchCriteria.lPosfound[0] == -1))
+                else if ((objSearchCriteria.lPosfound != null) && (objSearchCriteria.lPosfound[0] == -1))
                 {
                     memstrm.Position = 4;
-                    i32RecordStartPos = (Int16)binRead.ReadInt16() * 4;
+                    i32RecordStartPos = binRead.ReadInt16() * 4;
                     binRead.BaseStream.Seek(i32RecordStartPos, SeekOrigin.Current);
                 }
 
@@ -720,19 +659,19 @@ namespace PrinoVex.Recovery.Edb
                     binRead.BaseStream.Seek(2, SeekOrigin.Current);
 
                     Int16 i16Header = binRead.ReadInt16();
-                    byte extenstionType = binRead.ReadByte();
+                    byte extensionType = binRead.ReadByte();
                     byte[] btRecord = null;
-                    if (extenstionType == (byte)0xD1 || extenstionType == (byte)0xB1)
+                    if (extensionType == 0xD1 || extensionType == 0xB1)
                     {
                         binRead.BaseStream.Seek(3, SeekOrigin.Current);
                         btRecord = binRead.ReadBytes(i16Header - 3 - 1);
                     }
-                    else if (extenstionType == (byte)0xDB || extenstionType == (byte)0xBB || extenstionType == (byte)0x10 || extenstionType == (byte)0x9B)
+                    else if (extensionType == 0xDB || extensionType == 0xBB || extensionType == 0x10 || extensionType == 0x9B)
                     {
                         binRead.BaseStream.Seek(1, SeekOrigin.Current);
                         btRecord = binRead.ReadBytes(i16Header - 1 - 1);
                     }
-                    else if (extenstionType == (byte)0x18)
+                    else if (extensionType == 0x18)
                     {
                         byte bRead = binRead.ReadByte();
                         int untilNull = 1;
@@ -744,7 +683,7 @@ namespace PrinoVex.Recovery.Edb
 
                         btRecord = binRead.ReadBytes(i16Header - untilNull - 1);
                     }
-                    else if (extenstionType == (byte)0x91)
+                    else if (extensionType == 0x91)
                     {
                         memstrm.Position = memstrm.Position + 2;
                         btRecord = binRead.ReadBytes(i16Header - 3);
@@ -757,7 +696,7 @@ namespace PrinoVex.Recovery.Edb
                     string strName = "";
                     string strEmail = "";
 
-                    if (TraverseRecord(ref btRecord, ref extenstionType, out strName, out strEmail))
+                    if (TraverseRecord(ref btRecord, ref extensionType, out strName, out strEmail))
                     {
                         arrRecipient[i] = new Attendee();
                         arrRecipient[i].Name = strName;
@@ -779,22 +718,21 @@ namespace PrinoVex.Recovery.Edb
         }
 
         //a. fills properties to use in idividual record parsing
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool SetMessageTableFields_2003(ref Dictionary<string, ArrayList> p_dictColVal, ref string p_strTableName)
         {
             bool bReturnValue = false;
 
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
 
-            if (p_dictColVal.TryGetValue("L81eb", out m_arrTemp) || p_dictColVal.TryGetValue("L81e8", out m_arrTemp))
+            if (p_dictColVal.TryGetValue("L81eb", out arrTemp) || p_dictColVal.TryGetValue("L81e8", out arrTemp))
             {
-                if (m_arrTemp != null)
+                if (arrTemp != null)
                 {
-                    if (m_arrTemp.Count > 0)
+                    if (arrTemp.Count > 0)
                     {
                         try
                         {
-                            int rectype = int.Parse(m_arrTemp[0].ToString());
+                            int rectype = int.Parse(arrTemp[0].ToString());
                             if ((rectype >= (int)EnumRecurrences.DAILY) && (rectype <= (int)EnumRecurrences.YEARLY))
                             {
                                 this.RecurrenceType = rectype;
@@ -820,18 +758,18 @@ namespace PrinoVex.Recovery.Edb
             {
                 foreach (String key in p_dictColVal.Keys)
                 {
-                    ArrayList p_arrColVal = p_dictColVal[key];
+                    ArrayList arrColVal = p_dictColVal[key];
 
                     try
                     {
-                        if (p_arrColVal != null && p_arrColVal[0] != null)
+                        if (arrColVal != null && arrColVal[0] != null)
                         {
                             switch (key)
                             {
                                 case "L26":
                                     try
                                     {
-                                        this.Importance = Int32.Parse(p_arrColVal[0].ToString());
+                                        this.Importance = Int32.Parse(arrColVal[0].ToString());
                                         this.Importance += (int)EnumMsgImportance.IMPORTANCE_NORMAL;
                                     }
                                     catch (System.Exception eiErr)
@@ -844,7 +782,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS80db"://Categories
                                     try
                                     {
-                                        this.Categories = p_arrColVal[0].ToString();
+                                        this.Categories = arrColVal[0].ToString();
                                     }
                                     catch (System.Exception eCatErr)
                                     {
@@ -854,7 +792,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N1009"://rtfbody
-                                    string myStr = p_arrColVal[0].ToString();
+                                    string myStr = arrColVal[0].ToString();
                                     string RtfBody = null;
                                     byte[] RtfData = null;
 
@@ -868,7 +806,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String strHexBody = p_arrColVal[0].ToString();
+                                        String strHexBody = arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
                                         Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
@@ -881,7 +819,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N67b0":
-                                    this.strAppointmentId = p_arrColVal[0].ToString();
+                                    this.strAppointmentId = arrColVal[0].ToString();
                                     break;
 
                                 case "N67b3":
@@ -898,7 +836,7 @@ namespace PrinoVex.Recovery.Edb
                                             if (EdbAttachment.GetAttachmentIds(strHexBody, out sArrAttachmentId)
                                                 && sArrAttachmentId != null)
                                             {
-                                                this.objCalenderAttachments = new EdbAttachment[sArrAttachmentId.Length];
+                                                this.objCalendarAttachments = new EdbAttachment[sArrAttachmentId.Length];
 
                                                 for (int i = 0; i < sArrAttachmentId.Length; i++)
                                                 {
@@ -906,7 +844,7 @@ namespace PrinoVex.Recovery.Edb
 
                                                     EdbAttachment.GetAttachment(sArrAttachmentId[i], false, p_strTableName, out objEdbAttachment);
 
-                                                    this.objCalenderAttachments[i] = objEdbAttachment;
+                                                    this.objCalendarAttachments[i] = objEdbAttachment;
                                                 }
                                             }
                                         }
@@ -920,7 +858,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b4":
                                     try
                                     {
-                                        string hexText = p_arrColVal[0].ToString();
+                                        string hexText = arrColVal[0].ToString();
                                         m_arrAttendees = null;
                                         if (!(hexText.StartsWith("0000")))
                                         {
@@ -944,11 +882,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8136":
                                     try
                                     {
-                                        string strRecurrencePatternTimeZone = p_arrColVal[0].ToString();
+                                        string strRecurrenceState = arrColVal[0].ToString();
 
-                                        if (strRecurrencePatternTimeZone != null)
+                                        if (strRecurrenceState != null)
                                         {
-                                            this.RecurrenceState = strRecurrencePatternTimeZone;
+                                            this.RecurrenceState = strRecurrenceState;
                                         }
                                     }
                                     catch (Exception imgExp)
@@ -962,11 +900,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N818d":
                                     try
                                     {
-                                        string strRecurrencePatternTimeZone = p_arrColVal[0].ToString();
+                                        string strRecurrenceState = arrColVal[0].ToString();
 
-                                        if (strRecurrencePatternTimeZone != null)
+                                        if (strRecurrenceState != null)
                                         {
-                                            this.RecurrenceState = strRecurrencePatternTimeZone;
+                                            this.RecurrenceState = strRecurrenceState;
                                         }
                                     }
                                     catch (Exception imgExp)
@@ -980,11 +918,11 @@ namespace PrinoVex.Recovery.Edb
                                 case "N818b":
                                     try
                                     {
-                                        string strRecurrencePatternTimeZone = p_arrColVal[0].ToString();
+                                        string strRecurrenceState = arrColVal[0].ToString();
 
-                                        if (strRecurrencePatternTimeZone != null)
+                                        if (strRecurrenceState != null)
                                         {
-                                            this.RecurrenceState = strRecurrencePatternTimeZone;
+                                            this.RecurrenceState = strRecurrenceState;
                                         }
                                     }
                                     catch (Exception imgExp)
@@ -996,60 +934,60 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "Q6748":
-                                    this.strFolderId = p_arrColVal[0].ToString();
+                                    this.strFolderId = arrColVal[0].ToString();
                                     break;
 
                                 case "S1a":
-                                    this.strType = p_arrColVal[0].ToString();
+                                    this.strType = arrColVal[0].ToString();
                                     break;
 
                                 case "S1000":
-                                    this.Body = p_arrColVal[0].ToString();
+                                    this.Body = arrColVal[0].ToString();
                                     break;
 
                                 case "Se1d":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     break;
 
                                 case "S70":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8068":
-                                    this.From = p_arrColVal[0].ToString();
+                                    this.From = arrColVal[0].ToString();
                                     break;
 
                                 case "S810c":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8208":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8186":
-                                    this.AllAttendees = p_arrColVal[0].ToString();
+                                    this.AllAttendees = arrColVal[0].ToString();
                                     break;
 
                                 case "S81e6":
                                     try
                                     {
-                                        this.RecurrencePattern = p_arrColVal[0].ToString();
+                                        this.RecurrencePattern = arrColVal[0].ToString();
                                     }
                                     catch (Exception eCDErr)
                                     {
@@ -1061,7 +999,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "S8201":
                                     try
                                     {
-                                        this.TimeZone = p_arrColVal[0].ToString();
+                                        this.TimeZone = arrColVal[0].ToString();
                                     }
                                     catch (Exception tzErr)
                                     {
@@ -1073,7 +1011,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c3":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1086,7 +1024,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814e":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1099,7 +1037,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c4":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1112,7 +1050,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814d":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1125,7 +1063,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T6709":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1139,7 +1077,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1153,8 +1091,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T818a":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1167,8 +1105,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T818f":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1181,8 +1119,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8197":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternStartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1195,8 +1133,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8196":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternEndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1231,22 +1169,21 @@ namespace PrinoVex.Recovery.Edb
 
             return bReturnValue;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool SetMessageTableFields_2007(ref Dictionary<string, ArrayList> p_dictColVal, ref string p_strTableName)
         {
             bool bReturnValue = false;
 
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
 
-            if (p_dictColVal.TryGetValue("L8200", out m_arrTemp) || p_dictColVal.TryGetValue("L8208", out m_arrTemp))
+            if (p_dictColVal.TryGetValue("L8200", out arrTemp) || p_dictColVal.TryGetValue("L8208", out arrTemp))
             {
-                if (m_arrTemp != null)
+                if (arrTemp != null)
                 {
-                    if (m_arrTemp.Count > 0)
+                    if (arrTemp.Count > 0)
                     {
                         try
                         {
-                            int rectype = int.Parse(m_arrTemp[0].ToString());
+                            int rectype = int.Parse(arrTemp[0].ToString());
                             if ((rectype >= (int)EnumRecurrences.DAILY) && (rectype <= (int)EnumRecurrences.YEARLY))
                             {
                                 this.RecurrenceType = rectype;
@@ -1273,18 +1210,18 @@ namespace PrinoVex.Recovery.Edb
             {
                 foreach (String key in p_dictColVal.Keys)
                 {
-                    ArrayList p_arrColVal = p_dictColVal[key];
+                    ArrayList arrColVal = p_dictColVal[key];
 
                     try
                     {
-                        if (p_arrColVal != null && p_arrColVal[0] != null)
+                        if (arrColVal != null && arrColVal[0] != null)
                         {
                             switch (key)
                             {
                                 case "L26":
                                     try
                                     {
-                                        this.Importance = Int32.Parse(p_arrColVal[0].ToString());
+                                        this.Importance = Int32.Parse(arrColVal[0].ToString());
                                         this.Importance += (int)EnumMsgImportance.IMPORTANCE_NORMAL;
                                     }
                                     catch (System.Exception eiErr)
@@ -1297,7 +1234,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS8003"://Categories
                                     try
                                     {
-                                        this.Categories = p_arrColVal[0].ToString();
+                                        this.Categories = arrColVal[0].ToString();
                                     }
                                     catch (System.Exception eCatErr)
                                     {
@@ -1308,7 +1245,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                                 case "N1009":
-                                    string myStr = p_arrColVal[0].ToString();
+                                    string myStr = arrColVal[0].ToString();
                                     string RtfBody = null;
                                     byte[] RtfData = null;
                                     this.RTFBody = null;
@@ -1322,7 +1259,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String strHexBody = p_arrColVal[0].ToString();
+                                        String strHexBody = arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
                                         Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
@@ -1335,7 +1272,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N67b0":
-                                    this.strAppointmentId = p_arrColVal[0].ToString();
+                                    this.strAppointmentId = arrColVal[0].ToString();
                                     break;
 
                                 case "N67b3":
@@ -1352,7 +1289,7 @@ namespace PrinoVex.Recovery.Edb
                                             if (EdbAttachment.GetAttachmentIds(strHexBody, out sArrAttachmentId)
                                                 && sArrAttachmentId != null)
                                             {
-                                                this.objCalenderAttachments = new EdbAttachment[sArrAttachmentId.Length];
+                                                this.objCalendarAttachments = new EdbAttachment[sArrAttachmentId.Length];
 
                                                 for (int i = 0; i < sArrAttachmentId.Length; i++)
                                                 {
@@ -1360,7 +1297,7 @@ namespace PrinoVex.Recovery.Edb
 
                                                     EdbAttachment.GetAttachment(sArrAttachmentId[i], false, p_strTableName, out objEdbAttachment);
 
-                                                    this.objCalenderAttachments[i] = objEdbAttachment;
+                                                    this.objCalendarAttachments[i] = objEdbAttachment;
                                                 }
                                             }
                                         }
@@ -1373,7 +1310,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b4":
                                     try
                                     {
-                                        string hexText = p_arrColVal[0].ToString();
+                                        string hexText = arrColVal[0].ToString();
                                         m_arrAttendees = null;
                                         if (!(hexText.StartsWith("0000")))
                                         {
@@ -1397,7 +1334,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N81ae":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1410,7 +1347,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8017":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1422,7 +1359,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8172":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1432,61 +1369,61 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "Q6748":
-                                    this.strFolderId = p_arrColVal[0].ToString();
+                                    this.strFolderId = arrColVal[0].ToString();
                                     break;
 
                                 case "S1a":
-                                    this.strType = p_arrColVal[0].ToString();
+                                    this.strType = arrColVal[0].ToString();
                                     break;
 
                                 case "S1000":
-                                    this.Body = p_arrColVal[0].ToString();
+                                    this.Body = arrColVal[0].ToString();
                                     break;
 
                                 case "Se1d":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     break;
 
                                 case "S70":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8009":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8019":
 
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8068":
-                                    this.From = p_arrColVal[0].ToString();
+                                    this.From = arrColVal[0].ToString();
                                     break;
 
                                 case "S8186":
-                                    this.AllAttendees = p_arrColVal[0].ToString();
+                                    this.AllAttendees = arrColVal[0].ToString();
                                     break;
 
                                 case "S81fe":
                                     try
                                     {
-                                        this.RecurrencePattern = p_arrColVal[0].ToString();
+                                        this.RecurrencePattern = arrColVal[0].ToString();
 
                                     }
                                     catch (Exception eCDErr)
@@ -1499,7 +1436,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "S8215":
                                     try
                                     {
-                                        this.TimeZone = p_arrColVal[0].ToString();
+                                        this.TimeZone = arrColVal[0].ToString();
                                     }
                                     catch (Exception tzErr)
                                     {
@@ -1511,7 +1448,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c3":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1524,7 +1461,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814e":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -1537,7 +1474,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T10c4":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1550,7 +1487,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T814d":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -1563,7 +1500,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T6709":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1577,7 +1514,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -1591,8 +1528,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81b4":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1605,8 +1542,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81ad":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1620,8 +1557,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81bd":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternStartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1634,8 +1571,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T81bb":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternEndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -1670,10 +1607,9 @@ namespace PrinoVex.Recovery.Edb
 
             return bReturnValue;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addColValues(string colName, ref Dictionary<string, ArrayList> p_dictColVal)
         {
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
             StreamWriter sw = null;
 
             if (!File.Exists(@"D:\Column  Information\" + colName + ".csv"))
@@ -1683,12 +1619,12 @@ namespace PrinoVex.Recovery.Edb
             }
             using (sw = File.AppendText(@"D:\Column  Information\" + colName + ".csv"))
             {
-                if (p_dictColVal.TryGetValue(colName, out m_arrTemp))
+                if (p_dictColVal.TryGetValue(colName, out arrTemp))
                 {
-                    if (m_arrTemp[0] != null)
+                    if (arrTemp[0] != null)
                     {
                         sw.WriteLine("");
-                        string l = m_arrTemp[0].ToString();
+                        string l = arrTemp[0].ToString();
                         DateTime t1 = DateTime.FromFileTime(long.Parse(l));
                         sw.WriteLine(t1.ToString());
                     }
@@ -1696,22 +1632,21 @@ namespace PrinoVex.Recovery.Edb
                 sw.Close();
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool SetMessageTableFields_2010(ref Dictionary<string, ArrayList> p_dictColVal, ref string p_strTableName)
         {
             bool bReturnValue = false;
 
-            ArrayList m_arrTemp = null;
+            ArrayList arrTemp = null;
 
-            if (p_dictColVal.TryGetValue("L8043", out m_arrTemp) || p_dictColVal.TryGetValue("L8042", out m_arrTemp))
+            if (p_dictColVal.TryGetValue("L8043", out arrTemp) || p_dictColVal.TryGetValue("L8042", out arrTemp))
             {
-                if (m_arrTemp != null)
+                if (arrTemp != null)
                 {
-                    if (m_arrTemp.Count > 0)
+                    if (arrTemp.Count > 0)
                     {
                         try
                         {
-                            int rectype = int.Parse(m_arrTemp[0].ToString());
+                            int rectype = int.Parse(arrTemp[0].ToString());
                             if ((rectype >= (int)EnumRecurrences.DAILY) && (rectype <= (int)EnumRecurrences.YEARLY))
                             {
                                 this.RecurrenceType = rectype;
@@ -1738,18 +1673,18 @@ namespace PrinoVex.Recovery.Edb
             {
                 foreach (String key in p_dictColVal.Keys)
                 {
-                    ArrayList p_arrColVal = p_dictColVal[key];
+                    ArrayList arrColVal = p_dictColVal[key];
 
                     try
                     {
-                        if (p_arrColVal != null && p_arrColVal[0] != null)
+                        if (arrColVal != null && arrColVal[0] != null)
                         {
                             switch (key)
                             {
                                 case "L26":
                                     try
                                     {
-                                        this.Importance = Int32.Parse(p_arrColVal[0].ToString());
+                                        this.Importance = Int32.Parse(arrColVal[0].ToString());
                                         this.Importance += (int)EnumMsgImportance.IMPORTANCE_NORMAL;
                                     }
                                     catch (System.Exception eiErr)
@@ -1762,12 +1697,12 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS8003":
                                     try
                                     {
-                                        this.Categories = p_arrColVal[0].ToString();
+                                        this.Categories = arrColVal[0].ToString();
 
                                         byte[] bytes = System.Text.Encoding.UTF8.GetBytes(Categories);
-                                        string hexKom = BitConverter.ToString(bytes);
-                                        hexKom = hexKom.Replace("-", "");
-                                        if (hexKom.StartsWith("0400"))
+                                        string strCategoriesHex = BitConverter.ToString(bytes);
+                                        strCategoriesHex = strCategoriesHex.Replace("-", "");
+                                        if (strCategoriesHex.StartsWith("0400"))
                                         {
                                             try
                                             {
@@ -1798,7 +1733,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                                 case "N1009":
-                                    string myStr = p_arrColVal[0].ToString();
+                                    string myStr = arrColVal[0].ToString();
                                     string RtfBody = null;
                                     byte[] RtfData = null;
                                     this.RTFBody = null;
@@ -1811,7 +1746,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N1013":
                                     try
                                     {
-                                        String strHexBody = p_arrColVal[0].ToString();
+                                        String strHexBody = arrColVal[0].ToString();
                                         byte[] byteArrFromHexStr = EdbHelper.HexStringToByteArray(strHexBody);
                                         Encoding objEncoding = EdbHelper.GetCodePageEncoding(p_dictColVal);
                                         this.Body = objEncoding.GetString(byteArrFromHexStr);
@@ -1824,7 +1759,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "N67b0":
-                                    this.strAppointmentId = p_arrColVal[0].ToString();
+                                    this.strAppointmentId = arrColVal[0].ToString();
                                     break;
 
                                 case "N67b3":
@@ -1841,7 +1776,7 @@ namespace PrinoVex.Recovery.Edb
                                             if (EdbAttachment.GetAttachmentIds(strHexBody, out sArrAttachmentId)
                                                 && sArrAttachmentId != null)
                                             {
-                                                this.objCalenderAttachments = new EdbAttachment[sArrAttachmentId.Length];
+                                                this.objCalendarAttachments = new EdbAttachment[sArrAttachmentId.Length];
 
                                                 for (int i = 0; i < sArrAttachmentId.Length; i++)
                                                 {
@@ -1849,7 +1784,7 @@ namespace PrinoVex.Recovery.Edb
 
                                                     EdbAttachment.GetAttachment(sArrAttachmentId[i], false, p_strTableName, out objEdbAttachment);
 
-                                                    this.objCalenderAttachments[i] = objEdbAttachment;
+                                                    this.objCalendarAttachments[i] = objEdbAttachment;
                                                 }
                                             }
                                         }
@@ -1863,7 +1798,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N67b4":
                                     try
                                     {
-                                        string hexText = p_arrColVal[0].ToString();
+                                        string hexText = arrColVal[0].ToString();
                                         m_arrAttendees = null;
                                         if (!(hexText.StartsWith("0000")))
                                         {
@@ -1913,7 +1848,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8048":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1925,7 +1860,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8047":
                                     try
                                     {
-                                        this.RecurrenceState = p_arrColVal[0].ToString();
+                                        this.RecurrenceState = arrColVal[0].ToString();
                                     }
                                     catch (Exception imgExp)
                                     {
@@ -1935,52 +1870,52 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "Q6748":
-                                    this.strFolderId = p_arrColVal[0].ToString();
+                                    this.strFolderId = arrColVal[0].ToString();
                                     break;
 
                                 case "S1a":
-                                    this.strType = p_arrColVal[0].ToString();
+                                    this.strType = arrColVal[0].ToString();
                                     break;
 
                                 case "S1000":
-                                    this.Body = p_arrColVal[0].ToString();
+                                    this.Body = arrColVal[0].ToString();
                                     break;
 
                                 case "Se1d":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     break;
 
                                 case "S70":
-                                    this.Subject = p_arrColVal[0].ToString();
+                                    this.Subject = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Subject) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Subject = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Subject = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8004":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8048":
-                                    this.Location = p_arrColVal[0].ToString();
+                                    this.Location = arrColVal[0].ToString();
                                     if (IsUnicodeEncodingAlternate(this.Location) == false)
                                     {
                                         // convrt to ansi string
-                                        this.Location = ConvertAssciStringFromUnicode(p_arrColVal[0].ToString());
+                                        this.Location = ConvertAsciiStringFromUnicode(arrColVal[0].ToString());
                                     }
                                     break;
 
                                 case "S8042":
                                     try
                                     {
-                                        this.RecurrencePattern = p_arrColVal[0].ToString();
+                                        this.RecurrencePattern = arrColVal[0].ToString();
                                     }
                                     catch (Exception eCDErr)
                                     {
@@ -1992,7 +1927,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "S8051":
                                     try
                                     {
-                                        this.TimeZone = p_arrColVal[0].ToString();
+                                        this.TimeZone = arrColVal[0].ToString();
                                     }
                                     catch (Exception tzErr)
                                     {
@@ -2002,17 +1937,17 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "S8068":
-                                    this.From = p_arrColVal[0].ToString();
+                                    this.From = arrColVal[0].ToString();
                                     break;
 
                                 case "S8186":
-                                    this.AllAttendees = p_arrColVal[0].ToString();
+                                    this.AllAttendees = arrColVal[0].ToString();
                                     break;
 
                                 case "T803d":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.StartDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception sdErr)
@@ -2025,7 +1960,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T803e":
                                     try
                                     {
-                                        long l = Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long l = Convert.ToInt64(arrColVal[0].ToString());
                                         this.EndDate = DateTime.FromFileTime(l);
                                     }
                                     catch (Exception edErr)
@@ -2038,7 +1973,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T6709":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -2052,7 +1987,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T39":
                                     try
                                     {
-                                        long nLong = System.Convert.ToInt64(p_arrColVal[0].ToString());
+                                        long nLong = System.Convert.ToInt64(arrColVal[0].ToString());
                                         System.DateTime nDate = System.DateTime.FromFileTime(nLong);
                                         strDate = nDate.ToString();
                                     }
@@ -2066,8 +2001,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8032":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2080,8 +2015,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T808a":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndTime = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2094,8 +2029,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8040":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternStartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2108,8 +2043,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8041":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.PatternEndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2123,8 +2058,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T3007":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2137,8 +2072,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T3008":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2151,8 +2086,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T800b":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.StartDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2165,8 +2100,8 @@ namespace PrinoVex.Recovery.Edb
                                 case "T803c":
                                     try
                                     {
-                                        string strDate = p_arrColVal[0].ToString();
-                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strDate));
+                                        string strFileTime = arrColVal[0].ToString();
+                                        DateTime dtTemp = DateTime.FromFileTime(long.Parse(strFileTime));
                                         this.EndDate = dtTemp;
                                     }
                                     catch (Exception dateExp)
@@ -2201,7 +2136,6 @@ namespace PrinoVex.Recovery.Edb
         #endregion Private Methods
         #region Public Methods
         //this method adds all parsed msg from message table to a single structure
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool AddItemToGlobalHash()
         {
             bool bRetVal = false;
@@ -2255,7 +2189,6 @@ namespace PrinoVex.Recovery.Edb
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool InitializeDatatable(ref DataTable p_dtabFolderItems)
         {
             bool bRetVal = false;
@@ -2280,7 +2213,6 @@ namespace PrinoVex.Recovery.Edb
             }
             return bRetVal;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SetDatatableValues(ref DataTable p_dtabFolderItems)
         {
             bool bRetVal = false;
@@ -2329,7 +2261,6 @@ namespace PrinoVex.Recovery.Edb
 
         //this method is to fill these fields which are required to sort in our datatable and are available
         //in views only, not in message table
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetPropertiesFromViewTable(DataRow p_dtRow)
         {
             DateTime dtTemp;
@@ -2359,7 +2290,6 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region static
-        [MethodImpl(MethodImplOptions.NoInlining)]
         static EdbCalendar()
         {
             m_hshCalendarMap = new Hashtable();

@@ -29,7 +29,7 @@ namespace PrinoVex.Recovery.Edb
         private string m_strContactAccount;                     //Account of the contact
         private DateTime m_Birthday;                            //Birthday of the contact
         private string m_strBillingInformation;                 //Billing details of the contact
-        private string m_strBusinesssFaxNumber;                 //Business fax number of the contact
+        private string m_strBusinessFaxNumber;                 //Business fax number of the contact
         private string m_strChildren;                           //Children details of the contact
         private string m_strLanguage;                           //Language details of the contact
         private string m_strGender;                             //Gender of the contact
@@ -160,10 +160,10 @@ namespace PrinoVex.Recovery.Edb
          *  Description: Business Fax number of the contact.
          *******************************************************************/   
 
-        public string BusinesssFaxNumber
+        public string BusinessFaxNumber
         {
-            get { return this.m_strBusinesssFaxNumber; }
-            internal set { this.m_strBusinesssFaxNumber = value; }
+            get { return this.m_strBusinessFaxNumber; }
+            internal set { this.m_strBusinessFaxNumber = value; }
         }
 
         /*******************************************************************
@@ -1133,7 +1133,7 @@ namespace PrinoVex.Recovery.Edb
             m_strType = "";
             m_strDate = "";
             m_strAnniversaryDate = "";
-            Importance = 1;             //Default
+            Importance = (int)EnumMsgImportance.IMPORTANCE_NORMAL;             //Default
             InternetCodePageID = -1;    
         }
         #endregion
@@ -1202,10 +1202,10 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /*******************************************************************
-        *  Method      : ConvertAssciStringFromUnicode
+        *  Method      : ConvertAsciiStringFromUnicode
         *  Description : Method to convert the string to ASCII from Unicode
         *******************************************************************/
-        private string ConvertAssciStringFromUnicode(string strUnicode)
+        private string ConvertAsciiStringFromUnicode(string strUnicode)
         {
             string strASCII="";
             System.Text.UnicodeEncoding unicode = new System.Text.UnicodeEncoding();
@@ -1228,16 +1228,16 @@ namespace PrinoVex.Recovery.Edb
         *  Method      : addColValues
         *  Description : Add all column values into a text
         *******************************************************************/
-        private void addColValues(string f_strFileName, string colName, string p_strValue)
+        private void addColValues(string p_strFileName, string colName, string p_strValue)
         {
             StreamWriter fileNameWrite = null;
 
-            if (!File.Exists(@"D:\Column  Information\" + f_strFileName + ".txt"))
+            if (!File.Exists(@"D:\Column  Information\" + p_strFileName + ".txt"))
             {
-                fileNameWrite = File.CreateText(@"D:\Column  Information\" + f_strFileName + ".txt");
+                fileNameWrite = File.CreateText(@"D:\Column  Information\" + p_strFileName + ".txt");
                 fileNameWrite.Close();
             }
-            using (fileNameWrite = File.AppendText(@"D:\Column  Information\" + f_strFileName + ".txt"))
+            using (fileNameWrite = File.AppendText(@"D:\Column  Information\" + p_strFileName + ".txt"))
             {
                 fileNameWrite.Write(colName + " ");
                 fileNameWrite.WriteLine(p_strValue);
@@ -1355,35 +1355,35 @@ namespace PrinoVex.Recovery.Edb
                                 case "MS3a58":
                                     {
                                         Children = arrTagValue[0].ToString();
-                                        Byte[] tLogBytes = System.Text.Encoding.UTF8.GetBytes(Children);
-                                        string output = BitConverter.ToString(tLogBytes).Replace("-", "");
-                                        int strMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
-                                        if (strMatchCount == -1 || strMatchCount == 0)
+                                        Byte[] btChildren = System.Text.Encoding.UTF8.GetBytes(Children);
+                                        string output = BitConverter.ToString(btChildren).Replace("-", "");
+                                        int intMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
+                                        if (intMatchCount == -1 || intMatchCount == 0)
                                         {
                                         }
                                         else
                                         {
-                                            MemoryStream ms = new MemoryStream(tLogBytes);
+                                            MemoryStream ms = new MemoryStream(btChildren);
                                             BinaryReader br = new BinaryReader(ms);
-                                            br.BaseStream.Position = strMatchCount + 1;
+                                            br.BaseStream.Position = intMatchCount + 1;
                                             Children = "";
                                             int len = 0, prevLen = 0;
-                                            for (int i = 0; i < strMatchCount; i++)
+                                            for (int i = 0; i < intMatchCount; i++)
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (tLogBytes[i] - Convert.ToInt32(prevLen));
+                                                    len = (btChildren[i] - prevLen);
                                                 }
                                                 else
                                                 {
-                                                    len = (tLogBytes[i]) - 1;
+                                                    len = (btChildren[i]) - 1;
                                                 }
                                                 Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(len));
                                                 Children += ",";
                                                 prevLen = len;
                                             }
                                             int position = (int)br.BaseStream.Position;
-                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(tLogBytes.Length - position));
+                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(btChildren.Length - position));
                                         }
                                         break;
                                     }
@@ -1416,8 +1416,6 @@ namespace PrinoVex.Recovery.Edb
                                     break;
                                 case "Se1d":
                                     strDisplayName = arrTagValue[0].ToString();
-                                    Byte[] array1 = System.Text.Encoding.UTF8.GetBytes(strDisplayName);
-                                    string output3 = BitConverter.ToString(array1);
                                     break;
                                 case "S3a06":
                                     FirstName = arrTagValue[0].ToString();
@@ -1586,7 +1584,7 @@ namespace PrinoVex.Recovery.Edb
                                     strHomeFax = arrTagValue[0].ToString();
                                     break;
                                 case "S3a24":
-                                    BusinesssFaxNumber = arrTagValue[0].ToString();
+                                    BusinessFaxNumber = arrTagValue[0].ToString();
                                     break;
                                 case "S3a23":
                                     strOtherFax = arrTagValue[0].ToString();
@@ -1889,7 +1887,6 @@ namespace PrinoVex.Recovery.Edb
                                         try
                                         {
                                             string strBodyValue = "";
-                                            EdbContact obContact = new EdbContact();
                                             ArrayList arrBodyContact = null;
                                             arrBodyContact = p_dictColVal["N1013"];
 
@@ -1962,9 +1959,9 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 try
                                                 {
-                                                    Byte[] strCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
+                                                    Byte[] btCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
                                                     string strUncompressedBody = "";
-                                                    if (EdbHelper.LzfuDecoderVersion2(strCompressedRTFBody, out strUncompressedBody))
+                                                    if (EdbHelper.LzfuDecoderVersion2(btCompressedRTFBody, out strUncompressedBody))
                                                     {
                                                         strRTFBody = strUncompressedBody;
                                                     }
@@ -2125,35 +2122,35 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         Children = arrTagValue[0].ToString();
 
-                                        Byte[] tLogBytes = System.Text.Encoding.UTF8.GetBytes(Children);
-                                        string output = BitConverter.ToString(tLogBytes).Replace("-", "");
-                                        int strMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
-                                        if (strMatchCount == -1 || strMatchCount == 0)
+                                        Byte[] btChildren = System.Text.Encoding.UTF8.GetBytes(Children);
+                                        string output = BitConverter.ToString(btChildren).Replace("-", "");
+                                        int intMatchCount = output.IndexOf("1A", StringComparison.OrdinalIgnoreCase) / 2;
+                                        if (intMatchCount == -1 || intMatchCount == 0)
                                         {
                                         }
                                         else
                                         {
-                                            MemoryStream ms = new MemoryStream(tLogBytes);
+                                            MemoryStream ms = new MemoryStream(btChildren);
                                             BinaryReader br = new BinaryReader(ms);
-                                            br.BaseStream.Position = strMatchCount + 1;
+                                            br.BaseStream.Position = intMatchCount + 1;
                                             Children = "";
                                             int len = 0, prevLen = 0;
-                                            for (int i = 0; i < strMatchCount; i++)
+                                            for (int i = 0; i < intMatchCount; i++)
                                             {
                                                 if (i != 0)
                                                 {
-                                                    len = (tLogBytes[i] - Convert.ToInt32(prevLen));
+                                                    len = (btChildren[i] - prevLen);
                                                 }
                                                 else
                                                 {
-                                                    len = (tLogBytes[i]) - 1;
+                                                    len = (btChildren[i]) - 1;
                                                 }
                                                 Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(len));
                                                 Children += ",";
                                                 prevLen = len;
                                             }
                                             int position = (int)br.BaseStream.Position;
-                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(tLogBytes.Length - position));
+                                            Children += System.Text.Encoding.UTF8.GetString(br.ReadBytes(btChildren.Length - position));
                                         }
                                         break;
                                     }
@@ -2168,9 +2165,9 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 try
                                                 {
-                                                    Byte[] strCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
+                                                    Byte[] btCompressedRTFBody = EdbHelper.HexStringToByteArray(arrRTFBody[0].ToString());
                                                     string strUncompressedBody = "";
-                                                    if (EdbHelper.LzfuDecoderVersion2(strCompressedRTFBody, out strUncompressedBody))
+                                                    if (EdbHelper.LzfuDecoderVersion2(btCompressedRTFBody, out strUncompressedBody))
                                                     {
                                                         strRTFBody = strUncompressedBody;
                                                     }
@@ -2214,7 +2211,6 @@ namespace PrinoVex.Recovery.Edb
                                         try
                                         {
                                             string strBodyValue = "";
-                                            EdbContact obContact = new EdbContact();
                                             ArrayList arrBodyContact = null;
                                             arrBodyContact = p_dictColVal["N1013"];
 
@@ -2373,7 +2369,7 @@ namespace PrinoVex.Recovery.Edb
                                     strOtherFax = arrTagValue[0].ToString();
                                     break;
                                 case "S3a24":
-                                    BusinesssFaxNumber = arrTagValue[0].ToString();
+                                    BusinessFaxNumber = arrTagValue[0].ToString();
                                     break;
                                 case "S3a25":
                                     strHomeFax = arrTagValue[0].ToString();

@@ -11,7 +11,7 @@ namespace PrinoVex.Recovery.Edb
     /// <summary>
     /// journal entry
     /// </summary>
-    public class EdbJounal
+    public class EdbJournal
     {
         internal static Hashtable m_hshJournalMap = new Hashtable();
         private int m_iDuration;
@@ -326,9 +326,9 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Journal object constructor
         /// </summary>
-        internal EdbJounal()
+        internal EdbJournal()
         {
-            Importance = 1;
+            Importance = (int)EnumMsgImportance.IMPORTANCE_NORMAL;
         }
         
         /// <summary>
@@ -565,7 +565,7 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             Categories = arrColVal[0].ToString();
                                         }
-                                        Categories = GetCommaSeperated(Categories);
+                                        Categories = GetCommaSeparated(Categories);
                                         break;
 
                                     case "MS8025":
@@ -573,11 +573,11 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             Categories = arrColVal[0].ToString();
                                         }
-                                        Categories = GetCommaSeperated(Categories);
+                                        Categories = GetCommaSeparated(Categories);
                                         break;
                                     case "MS80db":
                                         Categories = arrColVal[0].ToString();
-                                        Categories = GetCommaSeperated(Categories);
+                                        Categories = GetCommaSeparated(Categories);
                                         break;
                                     case "Be1b":
                                         if (arrColVal[0].ToString() == "true")
@@ -611,8 +611,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 4096)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -626,8 +626,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 8192)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -641,8 +641,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 8192)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -656,8 +656,8 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             if (EdbFileHeader.m_intPageSize == 32768)
                                             {
-                                                long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                                StartTime = DateTime.FromFileTime(msecs);
+                                                long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                                StartTime = DateTime.FromFileTime(fileTime);
                                             }
                                         }
                                         catch (Exception ex)
@@ -669,8 +669,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8225":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -681,9 +681,9 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8226":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            DateTime typTimeCreatedOnServer = DateTime.FromFileTime(msecs);
-                                            strEndDate = typTimeCreatedOnServer.ToString();
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            DateTime dtEndDate = DateTime.FromFileTime(fileTime);
+                                            strEndDate = dtEndDate.ToString();
                                         }
                                         catch (Exception ex)
                                         {
@@ -762,7 +762,7 @@ namespace PrinoVex.Recovery.Edb
             return res;
         }
 
-        private string GetCommaSeperated(string p_strCategories)
+        private string GetCommaSeparated(string p_strCategories)
         {
             string strReturn = p_strCategories;
             byte[] byteData = System.Text.Encoding.UTF8.GetBytes(strReturn);
@@ -808,9 +808,9 @@ namespace PrinoVex.Recovery.Edb
                     length = byteslength / 2;
                     arrLength.Add(length);
                 }
-                for (int occClumn = 0; occClumn < arrLength.Count; occClumn++)
+                for (int occColumn = 0; occColumn < arrLength.Count; occColumn++)
                 {
-                    if (Int32.Parse(arrLength[occClumn].ToString()) < 0)
+                    if (Int32.Parse(arrLength[occColumn].ToString()) < 0)
                     {
                         boolBiasByOne = true;
                     }
@@ -818,16 +818,16 @@ namespace PrinoVex.Recovery.Edb
 
                 if (boolBiasByOne)
                 {
-                    br.BaseStream.Position = (long)(pos - 2);
+                    br.BaseStream.Position = pos - 2;
                 }
                 else
                 {
-                    br.BaseStream.Position = (long)(pos - 1);
+                    br.BaseStream.Position = pos - 1;
                 }
-                for (int intMVOccClumn = 0; intMVOccClumn < arrLength.Count; intMVOccClumn++)
+                for (int intMVOccColumn = 0; intMVOccColumn < arrLength.Count; intMVOccColumn++)
                 {
                     Int32 intEachMVLength = 0;
-                    intEachMVLength = Int32.Parse(arrLength[intMVOccClumn].ToString());
+                    intEachMVLength = Int32.Parse(arrLength[intMVOccColumn].ToString());
                     byte[] value1 = br.ReadBytes(intEachMVLength);
                     strMV = strMV + System.Text.Encoding.UTF8.GetString(value1) + ",";
                 }
@@ -1017,8 +1017,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T80a9":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1029,8 +1029,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T820e":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1041,8 +1041,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8094":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1053,8 +1053,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8095":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1065,8 +1065,8 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8089":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            StartTime = DateTime.FromFileTime(msecs);
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            StartTime = DateTime.FromFileTime(fileTime);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1077,9 +1077,9 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8226":
                                         try
                                         {
-                                            long msecs = Convert.ToInt64(arrColVal[0].ToString());
-                                            DateTime typTimeCreatedOnServer = DateTime.FromFileTime(msecs);
-                                            strEndDate = typTimeCreatedOnServer.ToString();
+                                            long fileTime = Convert.ToInt64(arrColVal[0].ToString());
+                                            DateTime dtEndDate = DateTime.FromFileTime(fileTime);
+                                            strEndDate = dtEndDate.ToString();
                                         }
                                         catch (Exception ex)
                                         {

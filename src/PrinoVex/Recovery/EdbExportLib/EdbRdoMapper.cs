@@ -1170,7 +1170,7 @@ namespace PrinoVex.Recovery.EdbExportLib
                 }
                 try
                 {
-                    p_rdoContObj.BusinessFaxNumber = p_objContact.BusinesssFaxNumber;
+                    p_rdoContObj.BusinessFaxNumber = p_objContact.BusinessFaxNumber;
                 }
                 catch
                 {
@@ -1820,7 +1820,7 @@ namespace PrinoVex.Recovery.EdbExportLib
         /// <param name="p_rdoJrnlObj">this parameter holds RDO Journal object.</param>
         /// <param name="p_strStart">this parameter holds start time of EDB journal.</param>
         /// <returns>this function returns<br>(i) True: when it converts EDB journal in to RDO journal successfully.</br><br>(ii) False: when it does not converts EDB journal in to RDO journal successfully.</br></returns>
-        internal static bool EdbJournalToRDOJournal(ref EdbJounal p_objJournal, ref RDOJournalItem p_rdoJrnlObj, string p_strStart)
+        internal static bool EdbJournalToRDOJournal(ref EdbJournal p_objJournal, ref RDOJournalItem p_rdoJrnlObj, string p_strStart)
         {
             bool blIsSucceeded = false;
             try
