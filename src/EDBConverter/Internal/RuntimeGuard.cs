@@ -3,7 +3,7 @@ namespace EDBConverter.Internal
     internal class RuntimeGuard
     {
         private static bool isInitialized;
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] internal static void Initialize() {}
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public RuntimeGuard() {}
+        internal static void Initialize() {}
+        public RuntimeGuard() {}
     }
 }

@@ -8,7 +8,6 @@ namespace PrinoVex.Recovery.EDB.Controls
     using System.Diagnostics;
     using System.Drawing;
     using System.IO;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using FarsiLibrary.Win;
     using PrinoVex.Gadgets;
@@ -112,7 +111,6 @@ namespace PrinoVex.Recovery.EDB.Controls
         private ImageList imageList_Tree;
         #endregion Member Variables
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -122,7 +120,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             base.Dispose(disposing);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -417,7 +414,6 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public OutlookView(string edbFilePath, string stmFilePath,bool Par, int p_intThreadCount,bool p_IsAdvanceScane)
         {
             InitializeComponent();
@@ -435,14 +431,12 @@ namespace PrinoVex.Recovery.EDB.Controls
             scanEdbThread.RunWorkerAsync(ThreadDataObject);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public OutlookView()
         {
             folderTree = folderTree;
             m_hshMailboxFolders = new Hashtable();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Boolean loadEDBFile(string edbFilePath, string stmFilePath, bool p_IsAdvanceScan)
         {
             Boolean bStatus = false;
@@ -486,7 +480,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bStatus;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void initDataTable()
         {
             m_CalendarFolder = new DataTable();
@@ -549,7 +542,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             m_TasksFolder.Columns.Add("Type", typeof(string));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RecoveryStatusUpdateHandler(string p_strMessage, int p_intPercent)
         {
             if (UpdateFrmProgressEvent != null)
@@ -576,7 +568,6 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         #region exchange recoveryering code
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool clearAll()
         {
             folderTree.Enabled = false;
@@ -584,7 +575,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetEDBFolderImageTag(EdbFolder p_folderObj)
         {
             String p_strfolderName = p_folderObj.strFolderName;
@@ -636,7 +626,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return p_strImageTag;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int getEDBFolderImageIndex(EdbFolder p_folderObj)
         {
             String p_strfolderName = p_folderObj.strFolderName;
@@ -688,7 +677,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return p_strImageTag;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ListAllFolders()
         {
             try
@@ -717,7 +705,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ExportNodePST(ref ArrayList p_alstFolderIds)
         {
             bool bReturnVal = false;
@@ -736,7 +723,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bReturnVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void scanEdbThread_DoWork(object sender, DoWorkEventArgs e)
         {
             string p_strEdbFilePath = null;
@@ -814,7 +800,6 @@ namespace PrinoVex.Recovery.EDB.Controls
         /// Opens the scan report for appending; where it cannot be written (e.g. a read-only program folder)
         /// the scan goes on without it.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private StreamWriter OpenScanReport(string p_strReportPath)
         {
             try
@@ -828,14 +813,12 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void scanEdbThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             populateTree();
             RecoveryStatusUpdateHandler(m_strMessage, 100);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void folderTree_AfterSelect(object sender, TreeViewEventArgs e)
         {
             if (m_bPopulatingItems)
@@ -857,12 +840,10 @@ namespace PrinoVex.Recovery.EDB.Controls
             objPopulateThread.RunWorkerAsync(node);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void objPopulateThread_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void objPopulateThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             folderTree.Enabled = true;
@@ -937,7 +918,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void objPopulateThread_DoWork(object sender, DoWorkEventArgs e)
         {
             TreeNode node = (TreeNode)e.Argument;
@@ -953,7 +933,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             m_bPopulatingItems = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool populateData(TreeNode p_SelectedNode)
         {
             PrinoVex.Recovery.Edb.EdbMailbox mailbox;
@@ -1006,12 +985,10 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void f_FolderObj_PopulateItemCount(int count)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void processGridForDisplay(object threadData)
         {
             ThreadData2 objThreadData = (ThreadData2)threadData;
@@ -1053,7 +1030,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private DataTable GetDummyDataSource(string p_strSelectedNodeText)
         {
             switch (p_strSelectedNodeText.ToUpper())
@@ -1085,7 +1061,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsDuplicateTab(string p_strTabName, out FarsiLibrary.Win.FATabStripItem p_userMailboxTab)
         {
             bool bDuplicate = false;
@@ -1110,7 +1085,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bDuplicate;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void folderTree_AfterCheck(object sender, TreeViewEventArgs e)
         {
             try
@@ -1245,12 +1219,10 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void populateEmailThread_DoWork(object sender, DoWorkEventArgs e)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal Boolean CheckAllFolders(ref PrinoVex.Recovery.Edb.EdbMailbox p_objMailBox, ref PrinoVex.Recovery.Edb.EdbFolder f_objFolder)
         {
             TreeNode objMailBoxNode = null;
@@ -1299,7 +1271,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bRetValue;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckAllNodes(ref TreeNode p_objParentNode, ref PrinoVex.Recovery.Edb.EdbMailbox p_objMailbox, ref PrinoVex.Recovery.Edb.EdbFolder p_objFolder)
         {
             try
