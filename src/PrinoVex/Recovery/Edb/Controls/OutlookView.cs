@@ -875,10 +875,10 @@ namespace PrinoVex.Recovery.EDB.Controls
                 if (m_dtabFolderItems != null)
                 {
                     objMailBoxTab.ItemGrid.DataSource = m_dtabFolderItems;
-                    ThreadData2 objThreadData2 = new ThreadData2();
+                    GridThreadData objGridThreadData = new GridThreadData();
 
-                    objThreadData2.Grid = objMailBoxTab.ItemGrid;
-                    objThreadData2.FolderName = m_strFolderName;
+                    objGridThreadData.Grid = objMailBoxTab.ItemGrid;
+                    objGridThreadData.FolderName = m_strFolderName;
 
                     if (m_dtabFolderItems != null) m_objLogFile.Debug("item count : " + m_dtabFolderItems.Rows.Count);
                 }
@@ -991,7 +991,7 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         private void processGridForDisplay(object threadData)
         {
-            ThreadData2 objThreadData = (ThreadData2)threadData;
+            GridThreadData objThreadData = (GridThreadData)threadData;
             DataGridView grid = objThreadData.Grid;
             string p_strFolderName = objThreadData.FolderName;
 

@@ -4,7 +4,7 @@ using Microsoft.Win32;
 
 namespace PrinoVex.Recovery.EDB
 {
-    public struct ThreadData2
+    public struct GridThreadData
     {
         public DataGridView Grid;
         public string FolderName;
