@@ -414,7 +414,7 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         }
 
-        public OutlookView(string edbFilePath, string stmFilePath,bool Par, int p_intThreadCount,bool p_IsAdvanceScane)
+        public OutlookView(string edbFilePath, string stmFilePath,bool p_IsPublicStore, int p_intThreadCount,bool p_IsAdvanceScan)
         {
             InitializeComponent();
             m_hshMailboxFolders = new Hashtable();
@@ -424,10 +424,10 @@ namespace PrinoVex.Recovery.EDB.Controls
             ThreadDataObject.StmPath = stmFilePath;
             edbPath = edbFilePath;
             ThreadDataObject.ScanThreadCount = p_intThreadCount;
-            ThreadDataObject.IsAdvanceScan = p_IsAdvanceScane;
+            ThreadDataObject.IsAdvanceScan = p_IsAdvanceScan;
             initDataTable();
             folderTree.ImageList = imageList_Tree;
-            IsPublicStore = Par;
+            IsPublicStore = p_IsPublicStore;
             scanEdbThread.RunWorkerAsync(ThreadDataObject);
         }
 
