@@ -634,43 +634,43 @@ namespace PrinoVex.Recovery.EDB.Controls
             switch (p_strfolderName.ToUpper())
             {
                 case "INBOX":
-                    p_strImageTag = 9;
+                    p_strImageTag = (int)TreeImageTag.INBOX;
                     break;
                 case "OUTBOX":
-                    p_strImageTag = 12;
+                    p_strImageTag = (int)TreeImageTag.OUTBOX;
                     break;
                 case "SENT ITEMS":
-                    p_strImageTag = 10;
+                    p_strImageTag = (int)TreeImageTag.SENT;
                     break;
                 case "DRAFTS":
-                    p_strImageTag = 8;
+                    p_strImageTag = (int)TreeImageTag.DRAFTS;
                     break;
                 case "JUNK E-MAIL":
-                    p_strImageTag = 13;
+                    p_strImageTag = (int)TreeImageTag.JUNK;
                     break;
                 case "DELETED ITEMS":
-                    p_strImageTag = 5;
+                    p_strImageTag = (int)TreeImageTag.DELETED;
                     break;
                 case "CONTACTS":
-                    p_strImageTag = 1;
+                    p_strImageTag = (int)TreeImageTag.CONTACT;
                     break;
                 case "JOURNAL":
-                    p_strImageTag = 7;
+                    p_strImageTag = (int)TreeImageTag.JOURNAL;
                     break;
                 case "NOTES":
-                    p_strImageTag = 3;
+                    p_strImageTag = (int)TreeImageTag.NOTE;
                     break;
                 case "TASKS":
-                    p_strImageTag = 11;
+                    p_strImageTag = (int)TreeImageTag.TASK;
                     break;
                 case "CALENDAR":
-                    p_strImageTag = 2;
+                    p_strImageTag = (int)TreeImageTag.CALENDAR;
                     break;
                 case "SEARCH ROOT":
-                    p_strImageTag = 0;
+                    p_strImageTag = (int)TreeImageTag.FOLDER;
                     break;
                 default:
-                    p_strImageTag = 0;
+                    p_strImageTag = (int)TreeImageTag.FOLDER;
                     break;
             }
 
@@ -858,7 +858,7 @@ namespace PrinoVex.Recovery.EDB.Controls
                 if (!IsDuplicateTab(m_strMailboxName, out objExistingTab))
                 {
                     objExistingTab = new FarsiLibrary.Win.FATabStripItem(m_strMailboxName, null);
-                    objExistingTab.Image = imageList_Tree.Images[4];
+                    objExistingTab.Image = imageList_Tree.Images[(int)TreeImageTag.MAILBOX];
 
                     objExistingTab.Dock = DockStyle.Fill;
                     objFATStrip.AddTab(objExistingTab, true);
