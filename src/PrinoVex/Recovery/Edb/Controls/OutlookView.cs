@@ -629,52 +629,52 @@ namespace PrinoVex.Recovery.EDB.Controls
         private int getEDBFolderImageIndex(EdbFolder p_folderObj)
         {
             String p_strfolderName = p_folderObj.strFolderName;
-            int p_strImageTag = 0;
+            int intImageIndex = 0;
 
             switch (p_strfolderName.ToUpper())
             {
                 case "INBOX":
-                    p_strImageTag = (int)TreeImageTag.INBOX;
+                    intImageIndex = (int)TreeImageTag.INBOX;
                     break;
                 case "OUTBOX":
-                    p_strImageTag = (int)TreeImageTag.OUTBOX;
+                    intImageIndex = (int)TreeImageTag.OUTBOX;
                     break;
                 case "SENT ITEMS":
-                    p_strImageTag = (int)TreeImageTag.SENT;
+                    intImageIndex = (int)TreeImageTag.SENT;
                     break;
                 case "DRAFTS":
-                    p_strImageTag = (int)TreeImageTag.DRAFTS;
+                    intImageIndex = (int)TreeImageTag.DRAFTS;
                     break;
                 case "JUNK E-MAIL":
-                    p_strImageTag = (int)TreeImageTag.JUNK;
+                    intImageIndex = (int)TreeImageTag.JUNK;
                     break;
                 case "DELETED ITEMS":
-                    p_strImageTag = (int)TreeImageTag.DELETED;
+                    intImageIndex = (int)TreeImageTag.DELETED;
                     break;
                 case "CONTACTS":
-                    p_strImageTag = (int)TreeImageTag.CONTACT;
+                    intImageIndex = (int)TreeImageTag.CONTACT;
                     break;
                 case "JOURNAL":
-                    p_strImageTag = (int)TreeImageTag.JOURNAL;
+                    intImageIndex = (int)TreeImageTag.JOURNAL;
                     break;
                 case "NOTES":
-                    p_strImageTag = (int)TreeImageTag.NOTE;
+                    intImageIndex = (int)TreeImageTag.NOTE;
                     break;
                 case "TASKS":
-                    p_strImageTag = (int)TreeImageTag.TASK;
+                    intImageIndex = (int)TreeImageTag.TASK;
                     break;
                 case "CALENDAR":
-                    p_strImageTag = (int)TreeImageTag.CALENDAR;
+                    intImageIndex = (int)TreeImageTag.CALENDAR;
                     break;
                 case "SEARCH ROOT":
-                    p_strImageTag = (int)TreeImageTag.FOLDER;
+                    intImageIndex = (int)TreeImageTag.FOLDER;
                     break;
                 default:
-                    p_strImageTag = (int)TreeImageTag.FOLDER;
+                    intImageIndex = (int)TreeImageTag.FOLDER;
                     break;
             }
 
-            return p_strImageTag;
+            return intImageIndex;
         }
 
         private void ListAllFolders()
