@@ -40,7 +40,7 @@ namespace PrinoVex.UIFramework
             this.onlineSupport.Text = "Online Support";
             this.firstLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.firstLink_LinkClicked);
             this.helpLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.helpLink_LinkClicked);
-            this.linkLabelKnowledgeBase.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.linkLabelKnowledgeBase.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabelKnowledgeBase_LinkClicked);
             this.reportIssue.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.reportIssue_LinkClicked);
             this.onlineSupport.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.onlineSupport_LinkClicked);
             // 

@@ -128,9 +128,9 @@ namespace PrinoVex.UIFramework
                 thirdlinktext = value;
             }
         }
-        public string ForthLink
+        public string FourthLink
         {
-            get { return forthlink; }
+            get { return fourthlink; }
             set
             {
                 if (value != null && value.Length > m_iMinLength)
@@ -143,12 +143,12 @@ namespace PrinoVex.UIFramework
                 }
                 else if (value != null)
                     reportIssue.Text = value;
-                forthlink = value;
+                fourthlink = value;
             }
         }
-        public string ForthLinkText
+        public string FourthLinkText
         {
-            get { return forthlinktext; }
+            get { return fourthlinktext; }
             set
             {
                 if (value != null && value.Length > m_iMinLength)
@@ -161,7 +161,7 @@ namespace PrinoVex.UIFramework
                 }
                 else if (value != null)
                     reportIssueText.Text = value;
-                forthlinktext = value;
+                fourthlinktext = value;
             }
         }
         public string FifthLink
@@ -276,7 +276,7 @@ namespace PrinoVex.UIFramework
             Util.LaunchWebsite("http://messenger.providesupport.com/messenger/example.html");
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void linkLabelKnowledgeBase_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Util.LaunchWebsite("http://kb.example/");
         }
@@ -296,8 +296,8 @@ namespace PrinoVex.UIFramework
         private string secondlinktext=null;
         private string thirdlink=null;
         private string thirdlinktext=null;
-        private string forthlink=null;
-        private string forthlinktext=null;
+        private string fourthlink=null;
+        private string fourthlinktext=null;
         private string fifthlink=null;
         private string fifthlinktext=null;
         private string headertext=null;
