@@ -38,7 +38,7 @@ namespace PrinoVex.UIFramework
         public XPListViewItem Add(XPListViewItem item)
         {
             // Call base
-            XPListViewItem lItem = (XPListViewItem)base.Add((System.Windows.Forms.ListViewItem)item);
+            XPListViewItem lItem = (XPListViewItem)base.Add(item);
             // Add group to ListViewItemCollection
             ListViewAPI.AddItemToGroup((XPListView)lItem.ListView, lItem.Index, lItem.GroupIndex);
             // Raise events
@@ -68,7 +68,7 @@ namespace PrinoVex.UIFramework
         public void AddRange(XPListViewItem[] values)
         {
             // Call base
-            base.AddRange((System.Windows.Forms.ListViewItem[])values);
+            base.AddRange(values);
 
             // Add groups and raise events
             foreach (XPListViewItem item in values)
@@ -85,19 +85,19 @@ namespace PrinoVex.UIFramework
 
         public bool Contains(XPListViewItem item)
         {
-            bool containsItem = base.Contains((System.Windows.Forms.ListViewItem)item);
+            bool containsItem = base.Contains(item);
             return containsItem;
         }
 
         public int IndexOf(XPListViewItem item)
         {
-            int iItem = base.IndexOf((System.Windows.Forms.ListViewItem)item);
+            int iItem = base.IndexOf(item);
             return iItem;
         }
 
         public XPListViewItem Insert(int index, XPListViewItem item)
         {
-            XPListViewItem xItem = (XPListViewItem)base.Insert(index, (System.Windows.Forms.ListViewItem)item);
+            XPListViewItem xItem = (XPListViewItem)base.Insert(index, item);
             ListViewAPI.AddItemToGroup((XPListView)xItem.ListView, xItem.Index, xItem.GroupIndex);
             if (ItemAdded != null)
             {
@@ -118,7 +118,7 @@ namespace PrinoVex.UIFramework
             {
                 ItemRemoved(this, new ListViewItemEventArgs(item));
             }
-            base.Remove((System.Windows.Forms.ListViewItem)item);
+            base.Remove(item);
         }
 
         public void CopyTo(XPListViewItem[] array, int index)
