@@ -53,16 +53,12 @@ namespace PrinoVex.UIFramework
 
         public XPListViewItem Add(string text)
         {
-            XPListViewItem temp = new XPListViewItem(text);
-            XPListViewItem item = Add(temp);
-            return item;
+            return Add(new XPListViewItem(text));
         }
 
         public XPListViewItem Add(string text, int imageIndex, int groupindex)
         {
-            XPListViewItem temp = new XPListViewItem(text, imageIndex, groupindex);
-            XPListViewItem item = Add(temp);
-            return item;
+            return Add(new XPListViewItem(text, imageIndex, groupindex));
         }
 
         public void AddRange(XPListViewItem[] values)
@@ -85,14 +81,12 @@ namespace PrinoVex.UIFramework
 
         public bool Contains(XPListViewItem item)
         {
-            bool containsItem = base.Contains(item);
-            return containsItem;
+            return base.Contains(item);
         }
 
         public int IndexOf(XPListViewItem item)
         {
-            int iItem = base.IndexOf(item);
-            return iItem;
+            return base.IndexOf(item);
         }
 
         public XPListViewItem Insert(int index, XPListViewItem item)

@@ -20,8 +20,7 @@ namespace PrinoVex.UIFramework
 
         protected override object CreateInstance(Type itemType)
         {
-            XPListViewItem Item = new XPListViewItem();
-            return Item;
+            return new XPListViewItem();
         }
 
         protected override System.Type CreateCollectionItemType()
