@@ -26,7 +26,6 @@ namespace PrinoVex.UIFramework
         {
             pen = new Pen(_borderColor, penWidth);
             _edge = INT_Edge;
-            _borderColor = BorderColor;
         }
 
 

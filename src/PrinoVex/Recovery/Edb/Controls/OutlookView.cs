@@ -433,7 +433,6 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         public OutlookView()
         {
-            folderTree = folderTree;
             m_hshMailboxFolders = new Hashtable();
         }
 
