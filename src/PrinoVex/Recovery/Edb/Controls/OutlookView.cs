@@ -67,7 +67,7 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         #endregion Public Events
 
-        #region Member Vairables
+        #region Member Variables
 
         private IContainer components;
         private Splitter mainSplitter;
@@ -565,7 +565,7 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        #region exchange recoveryering code
+        #region exchange recovery code
 
         internal bool clearAll()
         {
