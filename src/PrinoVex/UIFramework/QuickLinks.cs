@@ -25,9 +25,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        firstLink.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        firstLink.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         firstLink.Text = value;
                 }
@@ -43,9 +43,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        firstLinkText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        firstLinkText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         firstLinkText.Text = value;
                 }
@@ -62,9 +62,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        helpLink.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        helpLink.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         helpLink.Text = value;
                 }
@@ -81,9 +81,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length >= m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        helpText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        helpText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         helpText.Text = value;
                 }
@@ -99,9 +99,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        linkLabelKnowledgeBase.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        linkLabelKnowledgeBase.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         linkLabelKnowledgeBase.Text = value;
                 }
@@ -117,9 +117,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        KnowledgeBaseText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        KnowledgeBaseText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         KnowledgeBaseText.Text = value;
                 }
@@ -135,9 +135,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        reportIssue.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        reportIssue.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         reportIssue.Text = value;
                 }
@@ -153,9 +153,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        reportIssueText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        reportIssueText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         reportIssueText.Text = value;
                 }
@@ -171,9 +171,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        onlineSupport.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        onlineSupport.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         onlineSupport.Text = value;
                 }
@@ -189,9 +189,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        OnlineSupportText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        OnlineSupportText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         OnlineSupportText.Text = value;
                 }
@@ -208,9 +208,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        linkPanel.HeaderText = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        linkPanel.HeaderText = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         linkPanel.HeaderText = value;
                 }
