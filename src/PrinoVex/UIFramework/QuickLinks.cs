@@ -25,9 +25,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        firstLink.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        firstLink.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         firstLink.Text = value;
                 }
@@ -43,9 +43,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        firstLinkText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        firstLinkText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         firstLinkText.Text = value;
                 }
@@ -62,9 +62,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        helpLink.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        helpLink.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         helpLink.Text = value;
                 }
@@ -81,9 +81,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length >= m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        helpText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        helpText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         helpText.Text = value;
                 }
@@ -99,9 +99,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        linkLabelKnowledgeBase.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        linkLabelKnowledgeBase.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         linkLabelKnowledgeBase.Text = value;
                 }
@@ -117,9 +117,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        KnowledgeBaseText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        KnowledgeBaseText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         KnowledgeBaseText.Text = value;
                 }
@@ -128,40 +128,40 @@ namespace PrinoVex.UIFramework
                 thirdlinktext = value;
             }
         }
-        public string ForthLink
+        public string FourthLink
         {
-            get { return forthlink; }
+            get { return fourthlink; }
             set
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        reportIssue.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        reportIssue.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         reportIssue.Text = value;
                 }
                 else if (value != null)
                     reportIssue.Text = value;
-                forthlink = value;
+                fourthlink = value;
             }
         }
-        public string ForthLinkText
+        public string FourthLinkText
         {
-            get { return forthlinktext; }
+            get { return fourthlinktext; }
             set
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        reportIssueText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        reportIssueText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         reportIssueText.Text = value;
                 }
                 else if (value != null)
                     reportIssueText.Text = value;
-                forthlinktext = value;
+                fourthlinktext = value;
             }
         }
         public string FifthLink
@@ -171,9 +171,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        onlineSupport.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        onlineSupport.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         onlineSupport.Text = value;
                 }
@@ -189,9 +189,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        OnlineSupportText.Text = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        OnlineSupportText.Text = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         OnlineSupportText.Text = value;
                 }
@@ -208,9 +208,9 @@ namespace PrinoVex.UIFramework
             {
                 if (value != null && value.Length > m_iMinLength)
                 {
-                    int iopfstindex = value.IndexOf(' ', 50);
-                    if (iopfstindex != -1)
-                        linkPanel.HeaderText = value.Substring(0, iopfstindex) + "\r\n" + value.Substring(iopfstindex + 1, value.Length - 1 - iopfstindex);
+                    int iSpaceIndex = value.IndexOf(' ', 50);
+                    if (iSpaceIndex != -1)
+                        linkPanel.HeaderText = value.Substring(0, iSpaceIndex) + "\r\n" + value.Substring(iSpaceIndex + 1, value.Length - 1 - iSpaceIndex);
                     else
                         linkPanel.HeaderText = value;
                 }
@@ -276,7 +276,7 @@ namespace PrinoVex.UIFramework
             Util.LaunchWebsite("http://messenger.providesupport.com/messenger/example.html");
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void linkLabelKnowledgeBase_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Util.LaunchWebsite("http://kb.example/");
         }
@@ -296,8 +296,8 @@ namespace PrinoVex.UIFramework
         private string secondlinktext=null;
         private string thirdlink=null;
         private string thirdlinktext=null;
-        private string forthlink=null;
-        private string forthlinktext=null;
+        private string fourthlink=null;
+        private string fourthlinktext=null;
         private string fifthlink=null;
         private string fifthlinktext=null;
         private string headertext=null;

@@ -8,7 +8,6 @@ namespace PrinoVex.Recovery.EDB.Controls
     using System.Diagnostics;
     using System.Drawing;
     using System.IO;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using FarsiLibrary.Win;
     using PrinoVex.Gadgets;
@@ -68,7 +67,7 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         #endregion Public Events
 
-        #region Member Vairables
+        #region Member Variables
 
         private IContainer components;
         private Splitter mainSplitter;
@@ -112,7 +111,6 @@ namespace PrinoVex.Recovery.EDB.Controls
         private ImageList imageList_Tree;
         #endregion Member Variables
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -122,7 +120,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             base.Dispose(disposing);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -417,8 +414,7 @@ namespace PrinoVex.Recovery.EDB.Controls
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public OutlookView(string edbFilePath, string stmFilePath,bool Par, int p_intThreadCount,bool p_IsAdvanceScane)
+        public OutlookView(string edbFilePath, string stmFilePath,bool p_IsPublicStore, int p_intThreadCount,bool p_IsAdvanceScan)
         {
             InitializeComponent();
             m_hshMailboxFolders = new Hashtable();
@@ -428,21 +424,18 @@ namespace PrinoVex.Recovery.EDB.Controls
             ThreadDataObject.StmPath = stmFilePath;
             edbPath = edbFilePath;
             ThreadDataObject.ScanThreadCount = p_intThreadCount;
-            ThreadDataObject.IsAdvanceScan = p_IsAdvanceScane;
+            ThreadDataObject.IsAdvanceScan = p_IsAdvanceScan;
             initDataTable();
             folderTree.ImageList = imageList_Tree;
-            IsPublicStore = Par;
+            IsPublicStore = p_IsPublicStore;
             scanEdbThread.RunWorkerAsync(ThreadDataObject);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public OutlookView()
         {
-            folderTree = folderTree;
             m_hshMailboxFolders = new Hashtable();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Boolean loadEDBFile(string edbFilePath, string stmFilePath, bool p_IsAdvanceScan)
         {
             Boolean bStatus = false;
@@ -486,7 +479,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bStatus;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void initDataTable()
         {
             m_CalendarFolder = new DataTable();
@@ -549,7 +541,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             m_TasksFolder.Columns.Add("Type", typeof(string));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RecoveryStatusUpdateHandler(string p_strMessage, int p_intPercent)
         {
             if (UpdateFrmProgressEvent != null)
@@ -574,9 +565,8 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        #region exchange recoveryering code
+        #region exchange recovery code
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool clearAll()
         {
             folderTree.Enabled = false;
@@ -584,7 +574,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetEDBFolderImageTag(EdbFolder p_folderObj)
         {
             String p_strfolderName = p_folderObj.strFolderName;
@@ -636,59 +625,57 @@ namespace PrinoVex.Recovery.EDB.Controls
             return p_strImageTag;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int getEDBFolderImageIndex(EdbFolder p_folderObj)
         {
             String p_strfolderName = p_folderObj.strFolderName;
-            int p_strImageTag = 0;
+            int intImageIndex = 0;
 
             switch (p_strfolderName.ToUpper())
             {
                 case "INBOX":
-                    p_strImageTag = 9;
+                    intImageIndex = (int)TreeImageTag.INBOX;
                     break;
                 case "OUTBOX":
-                    p_strImageTag = 12;
+                    intImageIndex = (int)TreeImageTag.OUTBOX;
                     break;
                 case "SENT ITEMS":
-                    p_strImageTag = 10;
+                    intImageIndex = (int)TreeImageTag.SENT;
                     break;
                 case "DRAFTS":
-                    p_strImageTag = 8;
+                    intImageIndex = (int)TreeImageTag.DRAFTS;
                     break;
                 case "JUNK E-MAIL":
-                    p_strImageTag = 13;
+                    intImageIndex = (int)TreeImageTag.JUNK;
                     break;
                 case "DELETED ITEMS":
-                    p_strImageTag = 5;
+                    intImageIndex = (int)TreeImageTag.DELETED;
                     break;
                 case "CONTACTS":
-                    p_strImageTag = 1;
+                    intImageIndex = (int)TreeImageTag.CONTACT;
                     break;
                 case "JOURNAL":
-                    p_strImageTag = 7;
+                    intImageIndex = (int)TreeImageTag.JOURNAL;
                     break;
                 case "NOTES":
-                    p_strImageTag = 3;
+                    intImageIndex = (int)TreeImageTag.NOTE;
                     break;
                 case "TASKS":
-                    p_strImageTag = 11;
+                    intImageIndex = (int)TreeImageTag.TASK;
                     break;
                 case "CALENDAR":
-                    p_strImageTag = 2;
+                    intImageIndex = (int)TreeImageTag.CALENDAR;
                     break;
                 case "SEARCH ROOT":
-                    p_strImageTag = 0;
+                    intImageIndex = (int)TreeImageTag.FOLDER;
                     break;
                 default:
-                    p_strImageTag = 0;
+                    intImageIndex = (int)TreeImageTag.FOLDER;
                     break;
             }
 
-            return p_strImageTag;
+            return intImageIndex;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ListAllFolders()
         {
             try
@@ -717,7 +704,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool ExportNodePST(ref ArrayList p_alstFolderIds)
         {
             bool bReturnVal = false;
@@ -736,7 +722,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bReturnVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void scanEdbThread_DoWork(object sender, DoWorkEventArgs e)
         {
             string p_strEdbFilePath = null;
@@ -814,7 +799,6 @@ namespace PrinoVex.Recovery.EDB.Controls
         /// Opens the scan report for appending; where it cannot be written (e.g. a read-only program folder)
         /// the scan goes on without it.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private StreamWriter OpenScanReport(string p_strReportPath)
         {
             try
@@ -828,14 +812,12 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void scanEdbThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             populateTree();
             RecoveryStatusUpdateHandler(m_strMessage, 100);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void folderTree_AfterSelect(object sender, TreeViewEventArgs e)
         {
             if (m_bPopulatingItems)
@@ -857,12 +839,10 @@ namespace PrinoVex.Recovery.EDB.Controls
             objPopulateThread.RunWorkerAsync(node);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void objPopulateThread_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void objPopulateThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             folderTree.Enabled = true;
@@ -877,7 +857,7 @@ namespace PrinoVex.Recovery.EDB.Controls
                 if (!IsDuplicateTab(m_strMailboxName, out objExistingTab))
                 {
                     objExistingTab = new FarsiLibrary.Win.FATabStripItem(m_strMailboxName, null);
-                    objExistingTab.Image = imageList_Tree.Images[4];
+                    objExistingTab.Image = imageList_Tree.Images[(int)TreeImageTag.MAILBOX];
 
                     objExistingTab.Dock = DockStyle.Fill;
                     objFATStrip.AddTab(objExistingTab, true);
@@ -894,10 +874,10 @@ namespace PrinoVex.Recovery.EDB.Controls
                 if (m_dtabFolderItems != null)
                 {
                     objMailBoxTab.ItemGrid.DataSource = m_dtabFolderItems;
-                    ThreadData2 objThreadData2 = new ThreadData2();
+                    GridThreadData objGridThreadData = new GridThreadData();
 
-                    objThreadData2.Grid = objMailBoxTab.ItemGrid;
-                    objThreadData2.FolderName = m_strFolderName;
+                    objGridThreadData.Grid = objMailBoxTab.ItemGrid;
+                    objGridThreadData.FolderName = m_strFolderName;
 
                     if (m_dtabFolderItems != null) m_objLogFile.Debug("item count : " + m_dtabFolderItems.Rows.Count);
                 }
@@ -937,7 +917,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void objPopulateThread_DoWork(object sender, DoWorkEventArgs e)
         {
             TreeNode node = (TreeNode)e.Argument;
@@ -953,7 +932,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             m_bPopulatingItems = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool populateData(TreeNode p_SelectedNode)
         {
             PrinoVex.Recovery.Edb.EdbMailbox mailbox;
@@ -1006,15 +984,13 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void f_FolderObj_PopulateItemCount(int count)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void processGridForDisplay(object threadData)
         {
-            ThreadData2 objThreadData = (ThreadData2)threadData;
+            GridThreadData objThreadData = (GridThreadData)threadData;
             DataGridView grid = objThreadData.Grid;
             string p_strFolderName = objThreadData.FolderName;
 
@@ -1053,7 +1029,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private DataTable GetDummyDataSource(string p_strSelectedNodeText)
         {
             switch (p_strSelectedNodeText.ToUpper())
@@ -1085,7 +1060,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsDuplicateTab(string p_strTabName, out FarsiLibrary.Win.FATabStripItem p_userMailboxTab)
         {
             bool bDuplicate = false;
@@ -1110,7 +1084,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bDuplicate;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void folderTree_AfterCheck(object sender, TreeViewEventArgs e)
         {
             try
@@ -1245,12 +1218,10 @@ namespace PrinoVex.Recovery.EDB.Controls
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void populateEmailThread_DoWork(object sender, DoWorkEventArgs e)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal Boolean CheckAllFolders(ref PrinoVex.Recovery.Edb.EdbMailbox p_objMailBox, ref PrinoVex.Recovery.Edb.EdbFolder f_objFolder)
         {
             TreeNode objMailBoxNode = null;
@@ -1299,7 +1270,6 @@ namespace PrinoVex.Recovery.EDB.Controls
             return bRetValue;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckAllNodes(ref TreeNode p_objParentNode, ref PrinoVex.Recovery.Edb.EdbMailbox p_objMailbox, ref PrinoVex.Recovery.Edb.EdbFolder p_objFolder)
         {
             try
