@@ -28,9 +28,9 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             add { s_recet += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             remove { s_recet -= value; }
         }
 
@@ -52,7 +52,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Initializes a new instance of the Edb2003 class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2003()
         {
 
@@ -64,7 +63,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strEdbPath"></param>
         /// <param name="p_strStmPath"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2003(string p_strEdbPath, string p_strStmPath, int p_intScanThreadCount)
         {
 
@@ -104,7 +102,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strEdbPath"></param>
         /// <param name="p_strStmPath"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2003(string p_strEdbPath, string p_strStmPath)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -145,7 +142,6 @@ namespace PrinoVex.Recovery.Edb
         /// Long Value Pages are populated into the Hashtables m_hshLeafPages and 
         /// m_hshLongValuePages in the EdbEngine class
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPrivateStore()
         {
 
@@ -262,7 +258,6 @@ namespace PrinoVex.Recovery.Edb
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void EdbEngine_UpdateScanStatus(string p_strMessage, int p_intPer)
         {
             try
@@ -282,7 +277,6 @@ namespace PrinoVex.Recovery.Edb
         /// Long Value Pages are populated into the Hashtables m_hshLeafPages and 
         /// m_hshLongValuePages in the EdbEngine class
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPublicStore()
         {
 

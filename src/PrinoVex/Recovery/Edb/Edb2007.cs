@@ -18,9 +18,9 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             add { A_retes += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             remove { A_retes -= value; }
         }
 
@@ -40,7 +40,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Edb2007 constructor to initialise the objects.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007()
         {
             XmlConfigurator.Configure();
@@ -51,7 +50,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_strEdbPath">EDB file path</param>
         /// <param name="p_strStmPath">STM file path</param>
         /// <param name="p_intScanThreadCount">no of threads to scan simultaneously</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007(string p_strEdbPath, string p_strStmPath, int p_intScanThreadCount)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -89,7 +87,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strEdbPath">EDB file path</param>
         /// <param name="p_strStmPath">STM file path</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007(string p_strEdbPath, string p_strStmPath)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -126,7 +123,6 @@ namespace PrinoVex.Recovery.Edb
         /// This function initializes the private store data.
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPrivateStore()
         {
             bool bRetVal = false;
@@ -242,7 +238,6 @@ namespace PrinoVex.Recovery.Edb
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void EdbEngine_UpdateScanStatus(string p_strMessage, int p_intPer)
         {
             try
@@ -262,7 +257,6 @@ namespace PrinoVex.Recovery.Edb
         /// This function initializes the public store data.
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPublicStore()
         {
             bool bRetVal = false;

@@ -18,9 +18,9 @@ namespace PrinoVex.Recovery.Edb
 
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             add { recet += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             remove { recet -= value; }
         }
 
@@ -35,12 +35,10 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region "Constructors"
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2010()
         {
             XmlConfigurator.Configure();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2010(string p_strEdbPath, string p_strStmPath, int p_intScanThreadCount)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -73,7 +71,6 @@ namespace PrinoVex.Recovery.Edb
             XmlConfigurator.Configure();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2010(string p_strEdbPath, string p_strStmPath)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -106,7 +103,6 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region "Public Functions"
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPrivateStore()
         {
 
@@ -221,7 +217,6 @@ namespace PrinoVex.Recovery.Edb
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void EdbEngine_UpdateScanStatus(string p_strMessage, int p_intPer)
         {
             try
@@ -237,7 +232,6 @@ namespace PrinoVex.Recovery.Edb
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPublicStore()
         {
             bool bRetVal = false;

@@ -54,9 +54,7 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         public static bool VerifyUnicode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return EdbEngine.g_bVerifyUnicode; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { EdbEngine.g_bVerifyUnicode = value; }
         }
 
@@ -96,7 +94,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Initializes the helper object of the engine
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected EdbEngine()
         {
             m_objHelper = new EdbHelper();
@@ -114,9 +111,9 @@ namespace PrinoVex.Recovery.Edb
         public delegate void RecoveryStatusUpdate(string p_strMessage, int p_intPercentage);
         public virtual event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             add { shet += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             remove { shet -= value; }
         }
 
@@ -141,7 +138,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="strEdbPath"></param>
         /// <param name="strStmPath"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static EdbEngine CreateEdbInstance(string strEdbPath, string strStmPath)
         {
 
@@ -194,7 +190,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="strStmPath"></param>
         /// <param name="p_intScanThreadCount"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static EdbEngine CreateEdbInstanceForAdvanceScan(string strEdbPath, string strStmPath, int p_intScanThreadCount)
         {
 
@@ -245,7 +240,6 @@ namespace PrinoVex.Recovery.Edb
         /// To Reset all the values in the EdbParser
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CloseEDBEngine()
         {
 
@@ -321,7 +315,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_ixFinalKey"></param>
         /// <param name="p_hshTableIDs"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool AddToCollection(int p_intPageNumber,
             int p_intFDPNo, IntX p_ixFinalKey,
             ref Hashtable p_hshTableIDs)
@@ -397,7 +390,6 @@ namespace PrinoVex.Recovery.Edb
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool SortAllKeysArrayLists(Hashtable p_hshPages)
         {
             if (p_hshPages == null || p_hshPages.Count == 0)
@@ -432,7 +424,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strTableName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ReadTableLeafPages(string p_strTableName)
         {
             object sysobj = new object();

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using Oyster.Math;
 
@@ -29,7 +28,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Initializes a new instance of the EdbHelper class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal EdbHelper()
         {
         }
@@ -42,7 +40,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strEdbPath">EDB file path</param>
         /// <returns>True when the file carries the ESE signature</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool ReadFileHeader(string p_strEdbPath)
         {
             FileStream objStream = null;
@@ -87,7 +84,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_objReader">Reader on the EDB file</param>
         /// <param name="p_intPageNo">Page number</param>
         /// <returns>The page</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static EdbPage GetEdbPageInstance(BinaryReader p_objReader, int p_intPageNo)
         {
             EdbPage objPage = new EdbPage(0);
@@ -113,7 +109,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Converts a string of hex digits (two a byte) into bytes.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static byte[] HexStringToByteArray(string p_strHex)
         {
             byte[] btResult = new byte[p_strHex.Length / 2];
@@ -127,7 +122,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// The encoding of an item's text in the code page its row names (L3fde), else the system's default.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static Encoding GetCodePageEncoding(System.Collections.Generic.Dictionary<string, System.Collections.ArrayList> p_dictColVal)
         {
             System.Collections.ArrayList arrCodePage = null;
@@ -137,7 +131,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Returns the path of a new, empty temporary .eml file.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string GenerateEmlPath()
         {
             string strTempFile = Path.GetTempFileName();
@@ -149,7 +142,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Searches the stream for the characters of the criteria; the positions found are set in lPosfound.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool searchSpecifiedChars(ref Stream p_objStream, ref BinaryReader p_objReader, ref SearchCriteria p_objCriteria)
         {
             return EdbCalendar.searchSpecifiedChars(ref p_objStream, ref p_objReader, ref p_objCriteria);
@@ -158,7 +150,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Decompresses compressed RTF (LZFu, or MELA uncompressed).
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool LzfuDecoderVersion2(byte[] p_btCompressed, out string p_strRtf)
         {
             return EdbMessage.LzfuDecoderVersion2(p_btCompressed, out p_strRtf);
@@ -167,7 +158,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Decompresses compressed RTF (LZFu), older decoder.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool lzfuDecoder(byte[] p_btCompressed, out string p_strRtf)
         {
             return EdbMessage.lzfuDecoder(p_btCompressed, out p_strRtf);
@@ -179,7 +169,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_btData">Compressed value, leading byte included</param>
         /// <returns>The characters</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static string AsciiDeCompressionAlgorithm(ref byte[] p_btData)
         {
             StringBuilder sbResult = new StringBuilder((p_btData.Length - 1) * 8 / 7);
@@ -207,7 +196,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_btIn">Compressed value</param>
         /// <param name="p_btOut">Uncompressed bytes (what could be decoded)</param>
         /// <returns>True when the whole uncompressed size was decoded</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool DecompressWin2k3(ref byte[] p_btIn, out byte[] p_btOut)
         {
             p_btOut = new byte[0];
@@ -291,7 +279,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_blIsPublicFolder">Public store scan</param>
         /// <returns>True when the store was read</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal bool ProcessAdvanceScan(bool p_blIsPublicFolder)
         {
             bool bRetVal = false;
@@ -388,7 +375,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Raises updateScanStatus
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateScanStatus(string p_strMessage, int p_intPercentage)
         {
             if (updateScanStatus != null)
@@ -402,7 +388,6 @@ namespace PrinoVex.Recovery.Edb
         /// the key of its first record, to the pages of its FDP (long-value pages apart).
         /// </summary>
         /// <param name="p_objParam">AdvScanThreadParam of the thread</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ScanPages(object p_objParam)
         {
             AdvScanThreadParam objParam = (AdvScanThreadParam)p_objParam;
