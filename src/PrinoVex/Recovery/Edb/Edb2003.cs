@@ -14,7 +14,7 @@ namespace PrinoVex.Recovery.Edb
     /// Class implements the EdbEngine to read Exchange 2003 version EDB files
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal partial class Edb2003 : EdbEngine
+    internal class Edb2003 : EdbEngine
     {
         #region "Public Events"
 

@@ -7,8 +7,12 @@ using log4net;
 using log4net.Config;
 namespace PrinoVex.Recovery.Edb
 {
+    /// <summary>
+    /// This class is used to read and recover data from Microsoft Exchange EDB file for Exchange 2007 and above version.
+    /// It parses the file in read only manner.
+    /// </summary>
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    internal partial class Edb2007 : EdbEngine
+    internal class Edb2007 : EdbEngine
     {
         #region "Public Events"
         private RecoveryStatusUpdate A_retes = null;

@@ -106,11 +106,4 @@ namespace PrinoVex.Recovery.Edb
             m_intPgBodySize = 0;
         }
     }
-
-    /// <summary>
-    /// EdbEngine
-    /// </summary>
-    internal partial class Edb2003 : EdbEngine
-    {
-    }
 }
