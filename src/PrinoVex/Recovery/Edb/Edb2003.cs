@@ -21,7 +21,7 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Scan Status Events
         /// </summary>
-        private RecoveryStatusUpdate s_recet = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
 
         /// <summary>
         /// Recovery status event
@@ -29,9 +29,9 @@ namespace PrinoVex.Recovery.Edb
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { s_recet += value; }
+            add { m_evtRecoveryStatusUpdate += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { s_recet -= value; }
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
         #endregion
@@ -170,9 +170,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
 
 
@@ -180,9 +180,9 @@ namespace PrinoVex.Recovery.Edb
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -209,9 +209,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         m_objLogFile.Error("Mailboxes " + EdbMailbox.hshMailbox.Count.ToString());
                     }
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Mailbox repository read complete", 60);
+                        m_evtRecoveryStatusUpdate("Mailbox repository read complete", 60);
                     }
                     if (EdbMailbox.hshMailbox.Count != 0)
                     {
@@ -239,9 +239,9 @@ namespace PrinoVex.Recovery.Edb
                             ((EdbTable)EdbTable.m_hshEDBTable[intTableID]).ReadTable(true);
                         }
                     }
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -262,9 +262,9 @@ namespace PrinoVex.Recovery.Edb
         {
             try
             {
-                if (s_recet != null)
+                if (m_evtRecoveryStatusUpdate != null)
                 {
-                    s_recet(p_strMessage, p_intPer);
+                    m_evtRecoveryStatusUpdate(p_strMessage, p_intPer);
                 }
             }
             catch
@@ -308,9 +308,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
 
 
@@ -319,9 +319,9 @@ namespace PrinoVex.Recovery.Edb
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -338,9 +338,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         throw new EdbException((uint)EdbErrorCodes.EDB_E_NOT_FOUND, "Could find Folder repository");
                     }
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }

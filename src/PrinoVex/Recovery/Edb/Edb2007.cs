@@ -15,7 +15,7 @@ namespace PrinoVex.Recovery.Edb
     internal class Edb2007 : EdbEngine
     {
         #region "Public Events"
-        private RecoveryStatusUpdate A_retes = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
 
         /// <summary>
         /// This event provides the recovery status to the user when not using thread
@@ -23,9 +23,9 @@ namespace PrinoVex.Recovery.Edb
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { A_retes += value; }
+            add { m_evtRecoveryStatusUpdate += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { A_retes -= value; }
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
         #endregion
@@ -154,9 +154,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
 
 
@@ -164,9 +164,9 @@ namespace PrinoVex.Recovery.Edb
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -193,9 +193,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         m_objLogFile.Error("Mailboxes " + EdbMailbox.hshMailbox.Count.ToString());
                     }
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Mailbox repository read complete", 60);
+                        m_evtRecoveryStatusUpdate("Mailbox repository read complete", 60);
                     }
                     if (EdbMailbox.hshMailbox.Count != 0)
                     {
@@ -223,9 +223,9 @@ namespace PrinoVex.Recovery.Edb
                             ((EdbTable)EdbTable.m_hshEDBTable[intTableID]).ReadTable(true);
                         }
                     }
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -246,9 +246,9 @@ namespace PrinoVex.Recovery.Edb
         {
             try
             {
-                if (A_retes != null)
+                if (m_evtRecoveryStatusUpdate != null)
                 {
-                    A_retes(p_strMessage, p_intPer);
+                    m_evtRecoveryStatusUpdate(p_strMessage, p_intPer);
                 }
             }
             catch
@@ -290,17 +290,17 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
                     if (EdbTable.m_hshTabNameMap.ContainsKey("Folders"))
                     {
@@ -315,9 +315,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         throw new EdbException((uint)EdbErrorCodes.EDB_E_NOT_FOUND, "Could find Folder repository");
                     }
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }

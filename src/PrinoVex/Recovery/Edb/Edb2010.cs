@@ -14,14 +14,14 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Scan Status Events
         /// </summary>
-        private RecoveryStatusUpdate recet = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
 
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { recet += value; }
+            add { m_evtRecoveryStatusUpdate += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { recet -= value; }
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
         #endregion
@@ -133,9 +133,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
@@ -143,9 +143,9 @@ namespace PrinoVex.Recovery.Edb
 
                     objTableCatalog.ReadTable(true);
 
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -172,9 +172,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         m_objLogFile.Error("Mailboxes " + EdbMailbox.hshMailbox.Count.ToString());
                     }
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Mailbox repository read complete", 60);
+                        m_evtRecoveryStatusUpdate("Mailbox repository read complete", 60);
                     }
 
                     if (EdbMailbox.hshMailbox.Count != 0)
@@ -197,9 +197,9 @@ namespace PrinoVex.Recovery.Edb
 
                         }
                     }
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -221,9 +221,9 @@ namespace PrinoVex.Recovery.Edb
         {
             try
             {
-                if (recet != null)
+                if (m_evtRecoveryStatusUpdate != null)
                 {
-                    recet(p_strMessage, p_intPer);
+                    m_evtRecoveryStatusUpdate(p_strMessage, p_intPer);
                 }
             }
             catch
@@ -263,18 +263,18 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
 
                     objTableCatalog.ReadTable(true);
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
                     if (EdbTable.m_hshTabNameMap.ContainsKey("Folders"))
                     {
@@ -292,9 +292,9 @@ namespace PrinoVex.Recovery.Edb
                         throw new EdbException(0xE0000065, "Could find Folder repository");
                     }
 
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
 

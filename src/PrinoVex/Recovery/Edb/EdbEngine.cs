@@ -104,7 +104,7 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Recovery status event
         /// </summary>
-        private RecoveryStatusUpdate shet = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
         /// <summary>
         /// Scan Status Events
         /// </summary>
@@ -112,9 +112,9 @@ namespace PrinoVex.Recovery.Edb
         public virtual event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { shet += value; }
+            add { m_evtRecoveryStatusUpdate += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { shet -= value; }
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
 
