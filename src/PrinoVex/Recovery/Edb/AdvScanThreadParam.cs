@@ -13,7 +13,7 @@ namespace PrinoVex.Recovery.Edb
         public long m_lngStartOffset;
         public long m_lngEndOffset;
         public System.IO.FileStream m_fileStream;
-        public System.Threading.ManualResetEvent m_objDonEvent;
+        public System.Threading.ManualResetEvent m_objDoneEvent;
 
         #endregion
 
@@ -44,7 +44,7 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         public System.Threading.ManualResetEvent DoneEvent
         {
-            get { return m_objDonEvent; }
+            get { return m_objDoneEvent; }
         }
         #endregion
 
@@ -54,15 +54,15 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_lngStartOffset">long - Starting offset to be used to scan</param>
         /// <param name="p_lngEndOffset">long - Ending offset to be used to scan</param>
-        /// <param name="p_memStream">File file stream to read data</param>
+        /// <param name="p_fileStream">File file stream to read data</param>
         /// <param name="p_objDoneEvent">ManualResetEvent - Thread done Event</param>
-        public AdvScanThreadParam(long p_lngStartOffset, long p_lngEndOffset, System.IO.FileStream p_memStream, ManualResetEvent p_objDoneEvent)
+        public AdvScanThreadParam(long p_lngStartOffset, long p_lngEndOffset, System.IO.FileStream p_fileStream, ManualResetEvent p_objDoneEvent)
         {
 
             m_lngStartOffset = p_lngStartOffset;
             m_lngEndOffset = p_lngEndOffset;
-            m_fileStream = p_memStream;
-            m_objDonEvent = p_objDoneEvent;
+            m_fileStream = p_fileStream;
+            m_objDoneEvent = p_objDoneEvent;
         }
         #endregion
     }

@@ -22,7 +22,7 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Default value
         /// </summary>
-        internal string m_strDefualt;
+        internal string m_strDefault;
         /// <summary>
         /// Column Type
         /// </summary>

@@ -83,7 +83,7 @@ namespace PrinoVex.Recovery.Edb
         internal static uint m_ui32Signature;
         internal static uint m_ui32FileFormatVer;
         internal static uint m_ui32FileType;
-        internal static ulong m_ui64DatebaseTime;
+        internal static ulong m_ui64DatabaseTime;
         internal static uint m_intEdbFormat;
         internal static int m_intPageSize;
         internal static int m_intHeaderSize;
@@ -99,7 +99,7 @@ namespace PrinoVex.Recovery.Edb
             m_ui32Signature = 0x0;
             m_ui32FileFormatVer = 0x0;
             m_ui32FileType = 0x0;
-            m_ui64DatebaseTime = 0x0;
+            m_ui64DatabaseTime = 0x0;
             m_intEdbFormat = 0x0;
             m_intPageSize = 0x0;
             m_intHeaderSize = 0x0;

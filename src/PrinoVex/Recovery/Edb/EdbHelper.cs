@@ -65,7 +65,7 @@ namespace PrinoVex.Recovery.Edb
                 }
                 EdbFileHeader.m_ui32FileFormatVer = objReader.ReadUInt32();
                 EdbFileHeader.m_ui32FileType = objReader.ReadUInt32();
-                EdbFileHeader.m_ui64DatebaseTime = objReader.ReadUInt64();
+                EdbFileHeader.m_ui64DatabaseTime = objReader.ReadUInt64();
                 objStream.Seek(0xE8, SeekOrigin.Begin);
                 EdbFileHeader.m_intEdbFormat = objReader.ReadUInt32();
                 EdbFileHeader.m_intPageSize = objReader.ReadInt32();

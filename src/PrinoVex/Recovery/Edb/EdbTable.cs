@@ -1107,7 +1107,7 @@ namespace PrinoVex.Recovery.Edb
 
                     objEdbColumn.m_strColName = StrVals[0];
                     if (n >= 4)
-                        objEdbColumn.m_strDefualt = StrVals[3];
+                        objEdbColumn.m_strDefault = StrVals[3];
 
                     if (ColId >= 256 && ColId <= 65535)
                     {
@@ -1449,13 +1449,13 @@ namespace PrinoVex.Recovery.Edb
                         }
                         else
                         {
-                            strColumns[idx] = objEdbColumn.m_strDefualt;
+                            strColumns[idx] = objEdbColumn.m_strDefault;
                         }
                     }
                     //Fixed column not present in the record
                     else if (objEdbColumn.m_i32ColOrder >= 1 && objEdbColumn.m_i32ColOrder < 128 && objEdbColumn.m_i32ColOrder > count)
                     {
-                        strColumns[idx] = objEdbColumn.m_strDefualt;
+                        strColumns[idx] = objEdbColumn.m_strDefault;
                     }
                     else
                     {
@@ -1581,7 +1581,7 @@ namespace PrinoVex.Recovery.Edb
                         }
                         else
                         {
-                            strTmpRec = objEdbColumn.m_strDefualt;
+                            strTmpRec = objEdbColumn.m_strDefault;
                         }
                         strRecord = strRecord + strTmpRec;
 
