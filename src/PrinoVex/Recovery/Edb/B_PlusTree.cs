@@ -64,11 +64,11 @@ namespace PrinoVex.Recovery.Edb
             {
                 p_objPgLst = new ArrayList();
                 EdbPage pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, p_intPage);
-                int d1 = 8;
-                short TempPageNumber = 0;
-                short pnsize = 0;
-                short tagmicfree_1 = 0;
-                byte[] bynumberpointer = new byte[4];
+                int intAddr = 8;
+                short i16RecOffset = 0;
+                short i16RecSize = 0;
+                short i16TagFlg = 0;
+                byte[] btTag = new byte[4];
                 int TagCount = 1;
                 byte[] btTemp = pg.pageBody;
                 Stream stmTemp = new MemoryStream(btTemp);
@@ -76,13 +76,13 @@ namespace PrinoVex.Recovery.Edb
               
                 while (TagCount < pg.m_pgHead.TagMicFree)
                 {
-                    brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - d1, SeekOrigin.Begin);
-                    bynumberpointer = brPageRec.ReadBytes(4);
-                    TempPageNumber = 0;
-                    if (EdbTable.ScanPageTag(ref bynumberpointer, out TempPageNumber, out tagmicfree_1, out pnsize) &&
-                        TempPageNumber < EdbFileHeader.m_intPageSize && TempPageNumber > 0)
+                    brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - intAddr, SeekOrigin.Begin);
+                    btTag = brPageRec.ReadBytes(4);
+                    i16RecOffset = 0;
+                    if (EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize) &&
+                        i16RecOffset < EdbFileHeader.m_intPageSize && i16RecOffset > 0)
                     {
-                        BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)TempPageNumber, ref tagmicfree_1, pnsize);
+                        BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
                         EdbPage lpg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pgRecord.m_intChildPgNo);
                         if ((lpg.m_pgHead.Flags & ((int)EdbPageFlgs.Leaf | (int)EdbPageFlgs.New))
                             == ((int)EdbPageFlgs.Leaf | (int)EdbPageFlgs.New))
@@ -90,7 +90,7 @@ namespace PrinoVex.Recovery.Edb
                             p_objPgLst.Add(pgRecord.m_intChildPgNo);
                         }
                     }
-                    d1 += 4;
+                    intAddr += 4;
                     TagCount++;
                 }
             }
@@ -163,11 +163,11 @@ namespace PrinoVex.Recovery.Edb
                 EdbPage pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, p_intNodeId);
                 //2. scan each Tag and retrieve page recs.
 
-                int d1 = 8; 
-                short TempPageNumber = 0;
-                short pnsize = 0 ;
-                short tagmicfree_1 = 0;
-                byte[] bynumberpointer = new byte[4];
+                int intAddr = 8; 
+                short i16RecOffset = 0;
+                short i16RecSize = 0 ;
+                short i16TagFlg = 0;
+                byte[] btTag = new byte[4];
                 byte[] btTemp = pg.pageBody;
                 Stream stmTemp = new MemoryStream(btTemp);
                 BinaryReader brPageRec = new BinaryReader(stmTemp);
@@ -181,13 +181,13 @@ namespace PrinoVex.Recovery.Edb
                 {
                     while (p_intTagCount < pg.m_pgHead.TagMicFree)
                     {
-                        brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - d1, SeekOrigin.Begin);
-                        bynumberpointer = brPageRec.ReadBytes(4);
-                        TempPageNumber = 0;
-                        if (EdbTable.ScanPageTag(ref bynumberpointer, out TempPageNumber, out tagmicfree_1, out pnsize) &&
-                            TempPageNumber < EdbFileHeader.m_intPageSize && TempPageNumber > 0)
+                        brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - intAddr, SeekOrigin.Begin);
+                        btTag = brPageRec.ReadBytes(4);
+                        i16RecOffset = 0;
+                        if (EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize) &&
+                            i16RecOffset < EdbFileHeader.m_intPageSize && i16RecOffset > 0)
                         {
-                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)TempPageNumber, ref tagmicfree_1, pnsize);
+                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
                             //3.For root or non-leaf child pages call this function again with 
                             //the child page number
                             EdbPage pgNode = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pgRecord.m_intChildPgNo);
@@ -206,7 +206,7 @@ namespace PrinoVex.Recovery.Edb
                                 }
                             }
                         }
-                        d1 += 4;
+                        intAddr += 4;
                         p_intTagCount++;
                     }
                 }
@@ -240,10 +240,10 @@ namespace PrinoVex.Recovery.Edb
                 EdbPage pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, p_intNodeId);
                 //2. scan each Tag and retrieve page recs.
 
-                int d1 = 8; //unsigned 32 - 4 / unsigned 16 - 2
-                short TempPageNumber = 0;
-                short pnsize = 0 , tagmicfree_1 = 0;
-                byte[] bynumberpointer = new byte[4];
+                int intAddr = 8; //unsigned 32 - 4 / unsigned 16 - 2
+                short i16RecOffset = 0;
+                short i16RecSize = 0 , i16TagFlg = 0;
+                byte[] btTag = new byte[4];
                 byte[] btTemp = pg.pageBody;
                 Stream stmTemp = new MemoryStream(btTemp);
                 BinaryReader brPageRec = new BinaryReader(stmTemp);
@@ -271,13 +271,13 @@ namespace PrinoVex.Recovery.Edb
                 {
                     while (p_intTagCount < pg.m_pgHead.TagMicFree)
                     {
-                        brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - d1, SeekOrigin.Begin);
-                        bynumberpointer = brPageRec.ReadBytes(4);
-                        TempPageNumber = 0;
-                        if (EdbTable.ScanPageTag(ref bynumberpointer, out TempPageNumber, out tagmicfree_1, out pnsize) &&
-                            TempPageNumber < EdbFileHeader.m_intPageSize && TempPageNumber > 0)
+                        brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - intAddr, SeekOrigin.Begin);
+                        btTag = brPageRec.ReadBytes(4);
+                        i16RecOffset = 0;
+                        if (EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize) &&
+                            i16RecOffset < EdbFileHeader.m_intPageSize && i16RecOffset > 0)
                         {
-                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)TempPageNumber, ref tagmicfree_1, pnsize);
+                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
                             //3.For root or non-leaf child pages call this function again with 
                             //the child page number
                             EdbPage pgNode = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pgRecord.m_intChildPgNo);
@@ -315,7 +315,7 @@ namespace PrinoVex.Recovery.Edb
                                 }
                             }
                         }
-                        d1 += 4;
+                        intAddr += 4;
                         p_intTagCount++;
                     }// end of while
                 }// end of if  
@@ -427,10 +427,10 @@ namespace PrinoVex.Recovery.Edb
             {
                 //Get the leaf page
                 EdbPage pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, p_intBranchPgNo);
-                int d1 = 4; //unsigned 32 - 4 / unsigned 16 - 2
-                short TempPageNumber =0;
-                short pnsize = 0, tagmicfree_1 = 0;
-                byte[] bynumberpointer = new byte[4];
+                int intAddr = 4; //unsigned 32 - 4 / unsigned 16 - 2
+                short i16RecOffset =0;
+                short i16RecSize = 0, i16TagFlg = 0;
+                byte[] btTag = new byte[4];
                 string cmnkey="";
                 byte[] btTemp = pg.pageBody;
                 Stream stmTemp = new MemoryStream(btTemp);
@@ -445,12 +445,12 @@ namespace PrinoVex.Recovery.Edb
                 {
                     while (p_intTagCount < pg.m_pgHead.TagMicFree)
                     {
-                        brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - d1, SeekOrigin.Begin);
-                        bynumberpointer = brPageRec.ReadBytes(4);
+                        brPageRec.BaseStream.Seek(EdbFileHeader.m_intPgBodySize - intAddr, SeekOrigin.Begin);
+                        btTag = brPageRec.ReadBytes(4);
                         //getting the necessary details from the tag
-                        if (EdbTable.ScanPageTag(ref bynumberpointer, out TempPageNumber, out tagmicfree_1, out pnsize))
+                        if (EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize))
                        {
-						if (TempPageNumber >= EdbFileHeader.m_intPageSize)
+						if (i16RecOffset >= EdbFileHeader.m_intPageSize)
 						    break;
 						//tag 0 contains the common key part among the leaves, hence the first tag is commonly used though present in non-leaf nodes.
                         BranchRecord pgRecord = null;
@@ -461,12 +461,12 @@ namespace PrinoVex.Recovery.Edb
                             //4.2.1.The logic to calculate common page key is the first tag is common in all pages. 
                             //**********FLAG SHOULD NOT BE 0X1.
                             if ((pg.m_pgHead.Flags & (int)EdbPageFlgs.Root) != ((int)EdbPageFlgs.Root))
-                                cmnkey = GetCommonPageKey(ref btTemp, (int)TempPageNumber, tagmicfree_1, pnsize);
+                                cmnkey = GetCommonPageKey(ref btTemp, (int)i16RecOffset, i16TagFlg, i16RecSize);
                         }
                         else
                         {
                             string finalkey = "";
-                            pgRecord = GetBranchPageRecord(ref btTemp, (int)TempPageNumber, ref tagmicfree_1, pnsize);
+                            pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
                             //4.Traverse through branch page.
 
                             if (pgRecord.m_strLocalPgKey == "" && p_intTagCount == pg.m_pgHead.TagMicFree-1)
@@ -479,7 +479,7 @@ namespace PrinoVex.Recovery.Edb
 
                             //4.3.Get the local page key and append it with common page key
                             //4.3.1.Get the size of the local page key 
-                            if ((short)(tagmicfree_1 & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                            if ((short)(i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                             {
                                 finalkey = cmnkey.Substring(0,pgRecord.m_ui16CommonPgKeySize*2);
                             }
@@ -505,7 +505,7 @@ namespace PrinoVex.Recovery.Edb
                         }
                     }//if ends
                         p_intTagCount++;
-                        d1 = d1 + 4;
+                        intAddr = intAddr + 4;
                     }//while ends
                 }// else ends
             }//try ends

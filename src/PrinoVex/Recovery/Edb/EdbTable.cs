@@ -740,10 +740,10 @@ namespace PrinoVex.Recovery.Edb
                                         }
                                         else
                                         {
-                                            String m_strType = null;
+                                            String strType = null;
 
                                             Boolean status = GetTableRecord(ref objEdbPg, ref i16RecOffset, ref i16TagFlg,
-                                                         ref i16RecSize, ref m_strType); 
+                                                         ref i16RecSize, ref strType); 
                                             
                                         }
 
@@ -880,9 +880,9 @@ namespace PrinoVex.Recovery.Edb
 
             int ColId = 0;
             int ColType = 0;
-            int ColOrder = 0;
-            UInt16[] VariableLength = null;
             int ColLength = 0;
+            UInt16[] VariableLength = null;
+            int ColFlags = 0;
             int ColLocale = 0;
             Byte ColCollation = 0;
             Int16 ColCodePage = 0;
@@ -1002,20 +1002,20 @@ namespace PrinoVex.Recovery.Edb
 
                             break;
                         case 5:
-                            ColOrder = objMsObjectReader.ReadInt32();
-                            strHex += ColOrder.ToString() + ",";
-                            if (type == 2)
-                            {
-                                objEdbColumn.m_i32Length = ColOrder;
-
-                            }
-                            break;
-                        case 6:
                             ColLength = objMsObjectReader.ReadInt32();
                             strHex += ColLength.ToString() + ",";
                             if (type == 2)
                             {
-                                objEdbColumn.m_i32Flag = ColLength;
+                                objEdbColumn.m_i32Length = ColLength;
+
+                            }
+                            break;
+                        case 6:
+                            ColFlags = objMsObjectReader.ReadInt32();
+                            strHex += ColFlags.ToString() + ",";
+                            if (type == 2)
+                            {
+                                objEdbColumn.m_i32Flag = ColFlags;
                             }
                             break;
                         case 7:
@@ -2420,28 +2420,28 @@ namespace PrinoVex.Recovery.Edb
         {
             Boolean blnFoundRecords = false;
 
-            String m_strHex = "";
+            String strKey = "";
             Int32 objtypeId;
             EdbTable objEdbTable = null;
-            int m_intLeafpageNo = 0;
-            int m_intLeafpageNo1 = 0;
+            int intLeafPgNo = 0;
+            int intLeafPgNo1 = 0;
             EdbEngine.m_objLogFile.Error("In Find Record");
             try
             {
                 if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
                 {
-                    m_strHex = "7F" + p_strRecordIndex;
+                    strKey = "7F" + p_strRecordIndex;
                 }
                 else
                 {
-                    m_strHex = "7F" + p_strRecordIndex + "08";
+                    strKey = "7F" + p_strRecordIndex + "08";
                 }
                 
                 EdbEngine.m_objLogFile.Debug("Find!!!");
 
                 EdbEngine.m_objLogFile.Debug("Wrapper Test Statement");
 
-                EdbEngine.m_objLogFile.Debug("Wrapper " + m_strHex);
+                EdbEngine.m_objLogFile.Debug("Wrapper " + strKey);
 
                 if (!(m_hshTabNameMap.Contains(p_strTableName)))
                 {
@@ -2473,7 +2473,7 @@ namespace PrinoVex.Recovery.Edb
                         LeafNodeDictionaryCollection<IntX, int>
                                 objLeaf = (LeafNodeDictionaryCollection<IntX, int>)EdbEngine.m_hshLeafPages[objtypeId];
 
-                        objLeaf.Search(IntX.Parse(m_strHex,16), out m_intLeafpageNo, out m_intLeafpageNo1);
+                        objLeaf.Search(IntX.Parse(strKey,16), out intLeafPgNo, out intLeafPgNo1);
                     }
                     else
                     {
@@ -2484,17 +2484,17 @@ namespace PrinoVex.Recovery.Edb
                         objEdbTable.ReadTable(false);
                         EdbEngine.m_objLogFile.Debug("Search root " + objEdbTable.m_i32RootPgNo.ToString());
 
-                        m_intLeafpageNo = objBTree.SearchLeafPage(objEdbTable.m_i32RootPgNo, ref m_strHex);
-                        EdbEngine.m_objLogFile.Debug("Rec found "+p_strTableName+" page " + m_intLeafpageNo.ToString());
-                        if (m_intLeafpageNo == 0)
+                        intLeafPgNo = objBTree.SearchLeafPage(objEdbTable.m_i32RootPgNo, ref strKey);
+                        EdbEngine.m_objLogFile.Debug("Rec found "+p_strTableName+" page " + intLeafPgNo.ToString());
+                        if (intLeafPgNo == 0)
                         {
                             throw (new EdbException(0xE0000009, "Could not find record with key " + p_strRecordIndex));
                         }
                     }
-                    blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(m_intLeafpageNo, ref m_strHex, ref objBTree, ref p_strType);
+                    blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(intLeafPgNo, ref strKey, ref objBTree, ref p_strType);
                     if (blnFoundRecords == false)
                     {
-                        blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(m_intLeafpageNo1, ref m_strHex, ref objBTree, ref p_strType);
+                        blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(intLeafPgNo1, ref strKey, ref objBTree, ref p_strType);
                     }
                 }
                 else
@@ -2736,7 +2736,7 @@ namespace PrinoVex.Recovery.Edb
         //Builds the key of a record from the common page key prefix
         //and the key suffix stored in the record.
         public String GetLocalPageKey(ref EdbPage objEdbPg, ref Int16 p_intRecOffset, ref Int16 p_i16TagFlg,
-                                     ref Int16 p_i16Size,ref string m_strCommonKey)
+                                     ref Int16 p_i16Size,ref string p_strCommonKey)
         {
             Int16 sCommonPageKeySize = 0;
             Int16 sKeySuffixSize = 0;
@@ -2800,7 +2800,7 @@ namespace PrinoVex.Recovery.Edb
                     if (sCommonPageKeySize != 0)
                     {
                         //Present
-                        strKeyPrefix = m_strCommonKey.Substring(0, sCommonPageKeySize * 2);
+                        strKeyPrefix = p_strCommonKey.Substring(0, sCommonPageKeySize * 2);
                     }
 
                     strKeyPrefix = strKeyPrefix + strRecordFromLeafPg;
