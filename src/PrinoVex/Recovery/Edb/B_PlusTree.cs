@@ -356,7 +356,7 @@ namespace PrinoVex.Recovery.Edb
                 objBranchRcrd = new BranchRecord();
 
                 binRdr.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
-                if (EdbFileHeader.m_intPageSize == 32 * 1024 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     UInt16 ui16Size = binRdr.ReadUInt16();
                     p_i16TagFlg = (short)EdbTable.GetPageTagFlag(ref ui16Size);
@@ -562,7 +562,7 @@ namespace PrinoVex.Recovery.Edb
             }
             catch (Exception ex)
             {
-                throw new EdbException(0xE0000007, "Error occurred while comparing keys : Idx key - " + p_strIndexKey + " Local Key - " + p_strLocalPgKey + System.Environment.NewLine + ex.Message);
+                throw new EdbException((uint)EdbErrorCodes.ERROR_COMPARING_KEYS, "Error occurred while comparing keys : Idx key - " + p_strIndexKey + " Local Key - " + p_strLocalPgKey + System.Environment.NewLine + ex.Message);
             }
             return p_boolisGreater;
         }
@@ -595,7 +595,7 @@ namespace PrinoVex.Recovery.Edb
             }
             catch (Exception ex)
             {
-                throw new EdbException(0xE0000006, "Error occurred while reading common page key.");
+                throw new EdbException((uint)EdbErrorCodes.ERROR_READING_COMMON_PAGE, "Error occurred while reading common page key.");
             }
             finally
             {

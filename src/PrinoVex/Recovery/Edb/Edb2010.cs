@@ -161,7 +161,7 @@ namespace PrinoVex.Recovery.Edb
                     }
                     else
                     {
-                        throw new EdbException(0xE0000033, "Could find Mailbox repository");
+                        throw new EdbException((uint)EdbErrorCodes.MAILBOX_TABLE_NOT_FOUND, "Could find Mailbox repository");
                     }
 
                     if (EdbMailbox.hshMailbox.Count == 0)
@@ -289,7 +289,7 @@ namespace PrinoVex.Recovery.Edb
                     }
                     else
                     {
-                        throw new EdbException(0xE0000065, "Could find Folder repository");
+                        throw new EdbException((uint)EdbErrorCodes.FOLDER_TABLE_NOT_FOUND, "Could find Folder repository");
                     }
 
                     if (m_evtRecoveryStatusUpdate != null)

@@ -150,26 +150,26 @@ namespace PrinoVex.Recovery.Edb
                 {
                     switch (EdbFileHeader.m_intPageSize)
                     {
-                        case 4096:
+                        case (int)PageSize.EXCHANGE2003:
                             objEngine = new Edb2003(strEdbPath, strStmPath);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2003;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2003");
                             break;
-                        case 8192:
+                        case (int)PageSize.EXCHANGE2007:
                             objEngine = new Edb2007(strEdbPath, strStmPath);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2007;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2007");
                             break;
-                        case 32768:
+                        case (int)PageSize.EXCHANGE2010_32K:
                             objEngine = new Edb2010(strEdbPath, strStmPath);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2010;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2010");
                             break;
                         default:
-                            throw new EdbException(0xE000000A, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
+                            throw new EdbException((uint)EdbErrorCodes.UNKNOWN_FORMAT, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
                     }
                 }
             }
@@ -204,26 +204,26 @@ namespace PrinoVex.Recovery.Edb
 
                     switch (EdbFileHeader.m_intPageSize)
                     {
-                        case 4096:
+                        case (int)PageSize.EXCHANGE2003:
                             objEngine = new Edb2003(strEdbPath, strStmPath, p_intScanThreadCount);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2003;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2003");
                             break;
-                        case 8192:
+                        case (int)PageSize.EXCHANGE2007:
                             objEngine = new Edb2007(strEdbPath, strStmPath, p_intScanThreadCount);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2007;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2007");
                             break;
-                        case 32768:
+                        case (int)PageSize.EXCHANGE2010_32K:
                             objEngine = new Edb2010(strEdbPath, strStmPath, p_intScanThreadCount);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2010;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2010");
                             break;
                         default:
-                            throw new EdbException(0xE000000A, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
+                            throw new EdbException((uint)EdbErrorCodes.UNKNOWN_FORMAT, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
                     }
                 }
             }

@@ -72,7 +72,7 @@ namespace PrinoVex.Recovery.Edb
                 // ESE98 files (Exchange 2000/2003) leave the page size 0: 4 KiB pages
                 if (EdbFileHeader.m_intPageSize == 0)
                 {
-                    EdbFileHeader.m_intPageSize = 4096;
+                    EdbFileHeader.m_intPageSize = (int)PageSize.EXCHANGE2003;
                 }
             }
             return true;

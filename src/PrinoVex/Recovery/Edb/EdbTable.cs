@@ -122,7 +122,7 @@ namespace PrinoVex.Recovery.Edb
                         ArrayList objTagValue = (ArrayList)p_dictColVal["L3705"];
                         EdbEngine.m_objLogFile.Debug("L3705 Value " + objTagValue[0]);
                         if (objTagValue[0] != null && objTagValue[0].ToString() == "1" &&
-                            EdbFileHeader.m_intPageSize == 32768)
+                            EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                         {
                             key = "2k10_Attach";
                         }
@@ -201,7 +201,7 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.Contact":
                                 objContact = new EdbContact();
-                                if (EdbFileHeader.m_intPageSize == 32768)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                     objContact.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objContact.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -218,9 +218,9 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.Appointment":
                                 objCalendar = new EdbCalendar();
-                                if (EdbFileHeader.m_intPageSize == 4096)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                     objCalendar.SetMessageTableFields_2003(ref p_dictColVal, ref p_objTable.m_strTableName);
-                                else if (EdbFileHeader.m_intPageSize == 8192)
+                                else if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                     objCalendar.SetMessageTableFields_2007(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objCalendar.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -237,7 +237,7 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.Journal":
                                 objEdbJounal = new EdbJounal();
-                                if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                     objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objEdbJounal.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -255,7 +255,7 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.Task":
                                 objEdbTask = new EdbTask();
-                                if (EdbFileHeader.m_intPageSize == 32768)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                     objEdbTask.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objEdbTask.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -272,7 +272,7 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.StickyNote":
                                 objEdbNote = new EdbNote();
-                                if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                     objEdbNote.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objEdbNote.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -326,7 +326,7 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".StickyNote"))
                                 {
                                     objEdbNote = new EdbNote();
-                                    if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         objEdbNote.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objEdbNote.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -344,7 +344,7 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".Task"))
                                 {
                                     objEdbTask = new EdbTask();
-                                    if (EdbFileHeader.m_intPageSize == 32768)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         objEdbTask.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objEdbTask.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -363,7 +363,7 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".Journal"))
                                 {
                                     objEdbJounal = new EdbJounal();
-                                    if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objEdbJounal.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -382,9 +382,9 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".Appointment"))
                                 {
                                     objCalendar = new EdbCalendar();
-                                    if (EdbFileHeader.m_intPageSize == 4096)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                         objCalendar.SetMessageTableFields_2003(ref p_dictColVal, ref p_objTable.m_strTableName);
-                                    else if (EdbFileHeader.m_intPageSize == 8192)
+                                    else if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         objCalendar.SetMessageTableFields_2007(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objCalendar.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -402,7 +402,7 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".Contact"))
                                 {
                                     objContact = new EdbContact();
-                                    if (EdbFileHeader.m_intPageSize == 32768)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         objContact.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objContact.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -564,9 +564,9 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         case "IPF.Appointment":
                                             objCalendar = new EdbCalendar();
-                                            if (EdbFileHeader.m_intPageSize == 4096)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                                 objCalendar.SetMessageTableFields_2003(ref p_dictColVal, ref strFolderIdKey);
-                                            else if (EdbFileHeader.m_intPageSize == 8192)
+                                            else if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                                 objCalendar.SetMessageTableFields_2007(ref p_dictColVal, ref p_objTable.m_strTableName);
                                             else
                                                 objCalendar.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -575,7 +575,7 @@ namespace PrinoVex.Recovery.Edb
                                             break;
                                         case "IPF.Contact":
                                             objContact = new EdbContact();
-                                            if (EdbFileHeader.m_intPageSize == 32768)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                                 objContact.SetMessageTableFields_2010(ref p_dictColVal, ref strFolderIdKey);
                                             else
                                                 objContact.SetMessageTableFields(ref p_dictColVal, ref strFolderIdKey);
@@ -646,7 +646,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     f_i16RecOff = (Int16)(f_btTag[3] & 0x007F);
                     f_i16RecOff = (Int16)(f_i16RecOff << 8);
@@ -893,7 +893,7 @@ namespace PrinoVex.Recovery.Edb
                 objMsObjectReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
                 UInt16 tag;
 
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
 
                     tag = objMsObjectReader.ReadUInt16();
@@ -907,7 +907,7 @@ namespace PrinoVex.Recovery.Edb
                     return blnRecAdded;
                 }
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                 {
                     objMsObjectReader.ReadInt16();
                 }
@@ -923,7 +923,7 @@ namespace PrinoVex.Recovery.Edb
                 tagged = objMsObjectReader.ReadInt16();
 
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -1350,7 +1350,7 @@ namespace PrinoVex.Recovery.Edb
 
                 UInt16 tag;
 
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     tag = objRecBinReader.ReadUInt16();
                     p_i16TagFlg = (Int16)GetPageTagFlag(ref tag);
@@ -1367,7 +1367,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                 //This is a child pointer.Not required as of now
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -1383,7 +1383,7 @@ namespace PrinoVex.Recovery.Edb
                 Int16 VariableSizeLength = objRecBinReader.ReadInt16();
                 VariableSizeLength = (Int16)(VariableSizeLength & 0x1FFF);
                 if (VariableSizeLength < 0)
-                    throw new EdbException(0xE0000004, "Invalid key-size value in record");
+                    throw new EdbException((uint)EdbErrorCodes.INVALID_KEYSIZE_IN_REC, "Invalid key-size value in record");
 
                 //Read Key
                 if (VariableSizeLength != 0)
@@ -1394,7 +1394,7 @@ namespace PrinoVex.Recovery.Edb
                 NumOfVarCols = (UInt16)(var + 1 - 128);
                 VariableSizeCols = objRecBinReader.ReadUInt16();
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -1670,7 +1670,7 @@ namespace PrinoVex.Recovery.Edb
                         TaggedFlds[i].m_blTagFlgPresent = true;
                     }
 
-                    if (EdbFileHeader.m_intPageSize != 16384 && EdbFileHeader.m_intPageSize != 32768)
+                    if (EdbFileHeader.m_intPageSize != (int)PageSize.EXCHANGE2010_16K && EdbFileHeader.m_intPageSize != (int)PageSize.EXCHANGE2010_32K)
                     {
                         TaggedFlds[i].m_ui16Offset = (UInt16)(TaggedFlds[i].m_ui16Offset & 0x3FFF);
                     }
@@ -1715,7 +1715,7 @@ namespace PrinoVex.Recovery.Edb
 
 
 
-                        if (TaggedFlds[i].m_blTagFlgPresent || EdbFileHeader.m_intPageSize == 32768)
+                        if (TaggedFlds[i].m_blTagFlgPresent || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                         {
 
                             TaggedFlds[i].m_intTagFlagId = ReadColBytes[0];
@@ -2356,7 +2356,7 @@ namespace PrinoVex.Recovery.Edb
                 objRecStrm = new MemoryStream(recBytes);
                 objRecBinReader = new BinaryReader(objRecStrm);
 
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     UInt16 tag = objRecBinReader.ReadUInt16();
                     p_i16TagFlg = (Int16)GetPageTagFlag(ref tag);
@@ -2364,7 +2364,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -2375,7 +2375,7 @@ namespace PrinoVex.Recovery.Edb
 
                 objRecBinReader.BaseStream.Position += VariableSizeLength;
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                 {
                     myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
                 }
@@ -2428,7 +2428,7 @@ namespace PrinoVex.Recovery.Edb
             EdbEngine.m_objLogFile.Error("In Find Record");
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     strKey = "7F" + p_strRecordIndex;
                 }
@@ -2446,7 +2446,7 @@ namespace PrinoVex.Recovery.Edb
                 if (!(m_hshTabNameMap.Contains(p_strTableName)))
                 {
 
-                    throw (new EdbException(0xE0000097, "Could not find " + p_strTableName + " table"));
+                    throw (new EdbException((uint)EdbErrorCodes.MESSAGE_TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
 
                 }
 
@@ -2488,7 +2488,7 @@ namespace PrinoVex.Recovery.Edb
                         EdbEngine.m_objLogFile.Debug("Rec found "+p_strTableName+" page " + intLeafPgNo.ToString());
                         if (intLeafPgNo == 0)
                         {
-                            throw (new EdbException(0xE0000009, "Could not find record with key " + p_strRecordIndex));
+                            throw (new EdbException((uint)EdbErrorCodes.SEARCH_KEY_RECORD_NOT_FOUND, "Could not find record with key " + p_strRecordIndex));
                         }
                     }
                     blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(intLeafPgNo, ref strKey, ref objBTree, ref p_strType);
@@ -2503,10 +2503,10 @@ namespace PrinoVex.Recovery.Edb
                     {
 
                         case "Msg":
-                            throw (new EdbException(0xE0000097, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.MESSAGE_TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
 
                         default:
-                            throw (new EdbException(0xE0000008, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
                     }
                 }
 
@@ -2545,7 +2545,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     strKey = "7F" + p_strRecordIndex;
                 }
@@ -2596,7 +2596,7 @@ namespace PrinoVex.Recovery.Edb
                         intLeafPgNo = objTree.SearchLeafPage(objEdbTable.m_i32RootPgNo, ref strKey);
                         if (intLeafPgNo == 0)
                         {
-                            throw (new EdbException(0xE0000009, "Could not find record with key " + p_strRecordIndex));
+                            throw (new EdbException((uint)EdbErrorCodes.SEARCH_KEY_RECORD_NOT_FOUND, "Could not find record with key " + p_strRecordIndex));
                         }
                     }
                     blnFoundRecord = objEdbTable.ReadLeafPageGivenRecordKey(intLeafPgNo, ref strKey, ref objTree, ref p_strType);
@@ -2615,10 +2615,10 @@ namespace PrinoVex.Recovery.Edb
                     {
 
                         case "Msg":
-                            throw (new EdbException(0xE0000097, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.MESSAGE_TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
                             
                         default:
-                            throw (new EdbException(0xE0000008, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
                     }
                 }
 
@@ -2771,7 +2771,7 @@ namespace PrinoVex.Recovery.Edb
                     objRecStrm = new MemoryStream(recBytes);
                     objRecBinReader = new BinaryReader(objRecStrm);
 
-                    if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                     {
                         UInt16 tag;
                         tag = objRecBinReader.ReadUInt16();
@@ -2780,7 +2780,7 @@ namespace PrinoVex.Recovery.Edb
                     }
 
 
-                    if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                    if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
                     {
                         sCommonPageKeySize = (Int16)(objRecBinReader.ReadInt16() & 0x1FFF);
                     }
@@ -2788,7 +2788,7 @@ namespace PrinoVex.Recovery.Edb
                     sKeySuffixSize = (Int16)(objRecBinReader.ReadInt16() & 0x1FFF);
                     if (sKeySuffixSize < 0)
                     {
-                        throw (new EdbException(0xE0000004, "Invalid key-size value in record"));
+                        throw (new EdbException((uint)EdbErrorCodes.INVALID_KEYSIZE_IN_REC, "Invalid key-size value in record"));
                     }
 
                     if (sKeySuffixSize != 0)
