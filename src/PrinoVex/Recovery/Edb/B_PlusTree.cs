@@ -363,7 +363,7 @@ namespace PrinoVex.Recovery.Edb
                     binRdr.BaseStream.Position = binRdr.BaseStream.Position - 2;
 
                 }
-                if ((short)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                if ((short)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objBranchRcrd.m_ui16CommonPgKeySize = (UInt16)(binRdr.ReadUInt16() & 0x1FFF);
                 }
@@ -479,7 +479,7 @@ namespace PrinoVex.Recovery.Edb
 
                             //4.3.Get the local page key and append it with common page key
                             //4.3.1.Get the size of the local page key 
-                            if ((short)(i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                            if ((short)(i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                             {
                                 finalkey = cmnkey.Substring(0,pgRecord.m_ui16CommonPgKeySize*2);
                             }

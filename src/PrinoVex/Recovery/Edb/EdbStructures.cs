@@ -78,7 +78,7 @@ namespace PrinoVex.Recovery.Edb
     /// </summary>
     enum EdbTagFlags
     {
-        PGNO_FDP = 0x4,
+        CommonKeyPrefix = 0x4,
     }
 
     /// <summary>

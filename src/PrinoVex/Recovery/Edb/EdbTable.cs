@@ -907,7 +907,7 @@ namespace PrinoVex.Recovery.Edb
                     return blnRecAdded;
                 }
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objMsObjectReader.ReadInt16();
                 }
@@ -923,7 +923,7 @@ namespace PrinoVex.Recovery.Edb
                 tagged = objMsObjectReader.ReadInt16();
 
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -1367,7 +1367,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                 //This is a child pointer.Not required as of now
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -1394,7 +1394,7 @@ namespace PrinoVex.Recovery.Edb
                 NumOfVarCols = (UInt16)(var + 1 - 128);
                 VariableSizeCols = objRecBinReader.ReadUInt16();
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -2364,7 +2364,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -2375,7 +2375,7 @@ namespace PrinoVex.Recovery.Edb
 
                 objRecBinReader.BaseStream.Position += VariableSizeLength;
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
                 }
@@ -2780,7 +2780,7 @@ namespace PrinoVex.Recovery.Edb
                     }
 
 
-                    if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.PGNO_FDP) == (int)EdbTagFlags.PGNO_FDP)
+                    if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                     {
                         sCommonPageKeySize = (Int16)(objRecBinReader.ReadInt16() & 0x1FFF);
                     }
