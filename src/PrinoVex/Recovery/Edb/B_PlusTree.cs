@@ -82,7 +82,7 @@ namespace PrinoVex.Recovery.Edb
                     if (EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize) &&
                         i16RecOffset < EdbFileHeader.m_intPageSize && i16RecOffset > 0)
                     {
-                        BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
+                        BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, i16RecOffset, ref i16TagFlg, i16RecSize);
                         EdbPage lpg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pgRecord.m_intChildPgNo);
                         if ((lpg.m_pgHead.Flags & ((int)EdbPageFlgs.Leaf | (int)EdbPageFlgs.New))
                             == ((int)EdbPageFlgs.Leaf | (int)EdbPageFlgs.New))
@@ -117,19 +117,19 @@ namespace PrinoVex.Recovery.Edb
                     for (int i = 0; i < p_objPgLst.Count; i++)
                     {
                         EdbPage pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader,(int)p_objPgLst[i]);
-                        while (!p_objPgLst.Contains((int)pg.m_pgHead.PreviousPageNumber) && pg.m_pgHead.PreviousPageNumber != 0)
+                        while (!p_objPgLst.Contains(pg.m_pgHead.PreviousPageNumber) && pg.m_pgHead.PreviousPageNumber != 0)
                         {
-                            p_objPgLst.Add((int)pg.m_pgHead.PreviousPageNumber);
-                            pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, (int)pg.m_pgHead.PreviousPageNumber);
+                            p_objPgLst.Add(pg.m_pgHead.PreviousPageNumber);
+                            pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pg.m_pgHead.PreviousPageNumber);
                         }
 
                         if ((i + 1) == p_objPgLst.Count)
                         {
                             pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, (int)p_objPgLst[i]);
-                            while (!p_objPgLst.Contains((int)pg.m_pgHead.NextPageNumber) && pg.m_pgHead.NextPageNumber != 0)
+                            while (!p_objPgLst.Contains(pg.m_pgHead.NextPageNumber) && pg.m_pgHead.NextPageNumber != 0)
                             {
-                                p_objPgLst.Add((int)pg.m_pgHead.NextPageNumber);
-                                pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, (int)pg.m_pgHead.NextPageNumber);
+                                p_objPgLst.Add(pg.m_pgHead.NextPageNumber);
+                                pg = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pg.m_pgHead.NextPageNumber);
                             }
                         }
                     }
@@ -187,7 +187,7 @@ namespace PrinoVex.Recovery.Edb
                         if (EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize) &&
                             i16RecOffset < EdbFileHeader.m_intPageSize && i16RecOffset > 0)
                         {
-                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
+                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, i16RecOffset, ref i16TagFlg, i16RecSize);
                             //3.For root or non-leaf child pages call this function again with 
                             //the child page number
                             EdbPage pgNode = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pgRecord.m_intChildPgNo);
@@ -277,7 +277,7 @@ namespace PrinoVex.Recovery.Edb
                         if (EdbTable.ScanPageTag(ref btTag, out i16RecOffset, out i16TagFlg, out i16RecSize) &&
                             i16RecOffset < EdbFileHeader.m_intPageSize && i16RecOffset > 0)
                         {
-                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
+                            BranchRecord pgRecord = GetBranchPageRecord(ref btTemp, i16RecOffset, ref i16TagFlg, i16RecSize);
                             //3.For root or non-leaf child pages call this function again with 
                             //the child page number
                             EdbPage pgNode = EdbHelper.GetEdbPageInstance(m_objEdbBinReader, pgRecord.m_intChildPgNo);
@@ -363,7 +363,7 @@ namespace PrinoVex.Recovery.Edb
                     binRdr.BaseStream.Position = binRdr.BaseStream.Position - 2;
 
                 }
-                if ((short)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objBranchRcrd.m_ui16CommonPgKeySize = (UInt16)(binRdr.ReadUInt16() & 0x1FFF);
                 }
@@ -461,12 +461,12 @@ namespace PrinoVex.Recovery.Edb
                             //4.2.1.The logic to calculate common page key is the first tag is common in all pages. 
                             //**********FLAG SHOULD NOT BE 0X1.
                             if ((pg.m_pgHead.Flags & (int)EdbPageFlgs.Root) != ((int)EdbPageFlgs.Root))
-                                cmnkey = GetCommonPageKey(ref btTemp, (int)i16RecOffset, i16TagFlg, i16RecSize);
+                                cmnkey = GetCommonPageKey(ref btTemp, i16RecOffset, i16TagFlg, i16RecSize);
                         }
                         else
                         {
                             string finalkey = "";
-                            pgRecord = GetBranchPageRecord(ref btTemp, (int)i16RecOffset, ref i16TagFlg, i16RecSize);
+                            pgRecord = GetBranchPageRecord(ref btTemp, i16RecOffset, ref i16TagFlg, i16RecSize);
                             //4.Traverse through branch page.
 
                             if (pgRecord.m_strLocalPgKey == "" && p_intTagCount == pg.m_pgHead.TagMicFree-1)
@@ -479,7 +479,7 @@ namespace PrinoVex.Recovery.Edb
 
                             //4.3.Get the local page key and append it with common page key
                             //4.3.1.Get the size of the local page key 
-                            if ((short)(i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                            if ((i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                             {
                                 finalkey = cmnkey.Substring(0,pgRecord.m_ui16CommonPgKeySize*2);
                             }
@@ -511,7 +511,7 @@ namespace PrinoVex.Recovery.Edb
             }//try ends
             catch (EdbException EdbEx)
             {
-                EdbEngine.m_objLogFile.Error(EdbEx.m_uintErrorCode + " : " + EdbEx.m_strErrorMsg + " Page No :" + (int)p_intBranchPgNo);
+                EdbEngine.m_objLogFile.Error(EdbEx.m_uintErrorCode + " : " + EdbEx.m_strErrorMsg + " Page No :" + p_intBranchPgNo);
                 EdbEngine.m_objLogFile.Error(EdbEx.Message);
                 EdbEngine.m_objLogFile.Error(EdbEx.StackTrace.ToString());
             }

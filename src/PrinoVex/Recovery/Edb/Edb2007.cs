@@ -131,7 +131,7 @@ namespace PrinoVex.Recovery.Edb
         {
             bool bRetVal = false;
             ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
+            IntX ixCurrentKey = 0;
             EdbEngine.isPublicFolderScan = false;
             try
             {
@@ -265,7 +265,7 @@ namespace PrinoVex.Recovery.Edb
         {
             bool bRetVal = false;
             ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
+            IntX ixCurrentKey = 0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;

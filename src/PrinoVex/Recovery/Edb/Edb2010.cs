@@ -108,7 +108,7 @@ namespace PrinoVex.Recovery.Edb
 
             bool bRetVal = false;
             ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
+            IntX ixCurrentKey = 0;
             EdbEngine.isPublicFolderScan = false;
             if (m_IsAdvanceScan)
             {
@@ -236,7 +236,7 @@ namespace PrinoVex.Recovery.Edb
         {
             bool bRetVal = false;
             ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
+            IntX ixCurrentKey = 0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;

@@ -436,7 +436,7 @@ namespace PrinoVex.Recovery.Edb
             int intTempPageNo = 0;
             int intTempIndex = 0;
             int intTemp = 0;
-            IntX ixCurrentKey = (IntX)0;
+            IntX ixCurrentKey = 0;
             int intFdpPageNo = 0;
             EdbTable objTable = null;
 

@@ -735,7 +735,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         if (this.m_strTableName == "MSysObjects")
                                         {
-                                            GetMSysObjectRecord(ref objEdbPg, (int)i16RecOffset, (int)i16RecSize,
+                                            GetMSysObjectRecord(ref objEdbPg, i16RecOffset, i16RecSize,
                                                          i16TagFlg);
                                         }
                                         else
@@ -834,7 +834,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                tag = (ushort)((ushort)p_ui16Tag & (ushort)0xE000);
+                tag = (ushort)(p_ui16Tag & 0xE000);
                 tag = (ushort)(tag >> 13);
             }
             catch (Exception)
@@ -901,13 +901,13 @@ namespace PrinoVex.Recovery.Edb
                     objMsObjectReader.BaseStream.Position = objMsObjectReader.BaseStream.Position - sizeof(UInt16);
                 }
 
-                if ((Int16)(p_i16TagFlg & 0x2) == 0x2)
+                if ((p_i16TagFlg & 0x2) == 0x2)
                 {
                     objMsObjectReader.Close();
                     return blnRecAdded;
                 }
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objMsObjectReader.ReadInt16();
                 }
@@ -915,7 +915,7 @@ namespace PrinoVex.Recovery.Edb
                 VariableSizeLength = objMsObjectReader.ReadInt16();
                 VariableSizeLength = (Int16)(VariableSizeLength & 0x1FFF);
 
-                objMsObjectReader.ReadBytes((int)VariableSizeLength);
+                objMsObjectReader.ReadBytes(VariableSizeLength);
 
                 count = objMsObjectReader.ReadByte();
                 var = objMsObjectReader.ReadByte();
@@ -923,7 +923,7 @@ namespace PrinoVex.Recovery.Edb
                 tagged = objMsObjectReader.ReadInt16();
 
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -996,7 +996,7 @@ namespace PrinoVex.Recovery.Edb
                             }
                             else if (type == 2)
                             {
-                                objEdbColumn.m_strColType = GetDatatype((int)ColType);
+                                objEdbColumn.m_strColType = GetDatatype(ColType);
                                 objEdbColumn.m_intTypeId = ColType;
                             }
 
@@ -1049,8 +1049,8 @@ namespace PrinoVex.Recovery.Edb
                     strHex += ",";
                 }
                 
-                String[] StrVals = new String[(int)n];
-                VariableLength = new UInt16[(int)n];
+                String[] StrVals = new String[n];
+                VariableLength = new UInt16[n];
 
                 objMsObjectReader.BaseStream.Seek(p_intRecOffset + intRecPos + tagged, SeekOrigin.Begin);
                 UInt16 VarRecOff = 0, prevVarRecOff = 0;
@@ -1343,7 +1343,7 @@ namespace PrinoVex.Recovery.Edb
 
                 objRecordReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
 
-                recBytes = objRecordReader.ReadBytes((int)p_i16Size);
+                recBytes = objRecordReader.ReadBytes(p_i16Size);
 
                 objRecStrm = new MemoryStream(recBytes);
                 objRecBinReader = new BinaryReader(objRecStrm);
@@ -1358,7 +1358,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
                 //Defunct Record
-                if ((Int16)(p_i16TagFlg & 0x2) == 0x2)
+                if ((p_i16TagFlg & 0x2) == 0x2)
                 {
                     objRecBinReader.Close();
                     EdbEngine.m_objLogFile.Debug("Defunct record");
@@ -1367,7 +1367,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                 //This is a child pointer.Not required as of now
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -1387,14 +1387,14 @@ namespace PrinoVex.Recovery.Edb
 
                 //Read Key
                 if (VariableSizeLength != 0)
-                    objRecBinReader.ReadBytes((int)VariableSizeLength);
+                    objRecBinReader.ReadBytes(VariableSizeLength);
 
                 Byte count = objRecBinReader.ReadByte();
                 Byte var = objRecBinReader.ReadByte();
                 NumOfVarCols = (UInt16)(var + 1 - 128);
                 VariableSizeCols = objRecBinReader.ReadUInt16();
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -1415,7 +1415,7 @@ namespace PrinoVex.Recovery.Edb
                 }
                 else
                 {
-                    intRecPos = (Int32)intRecPos + VariableSizeCols;
+                    intRecPos = intRecPos + VariableSizeCols;
                     objRecBinReader.BaseStream.Position = intRecPos;
                 }
 
@@ -1511,7 +1511,7 @@ namespace PrinoVex.Recovery.Edb
                                 strColumns[idx] = i64LongType.ToString();
                                 break;
                             case "JET_coltypGUID":
-                                byte[] byGuid = objRecBinReader.ReadBytes((int)objEdbColumn.m_i32Length);
+                                byte[] byGuid = objRecBinReader.ReadBytes(objEdbColumn.m_i32Length);
                                 Guid objGuid = new Guid(byGuid);
                                 strColumns[idx] = objGuid.ToString();
                                 break;
@@ -1646,11 +1646,11 @@ namespace PrinoVex.Recovery.Edb
                 //Skip tagged offset
                 p_objBinRead.ReadUInt16();
                 //Take total bytes in tagged field section
-                tagFldsAndContBytes = (UInt16)p_objBinRead.ReadUInt16();
+                tagFldsAndContBytes = p_objBinRead.ReadUInt16();
                 p_hshTaggedColumns = new Hashtable();
 
                 //tagFldsAndContBytes(Array size in bytes)
-                tagFldsAndContBytes = (ushort)((Int16)tagFldsAndContBytes & 0x3FFF);
+                tagFldsAndContBytes = (ushort)(tagFldsAndContBytes & 0x3FFF);
                 //Find out the array size
                 int i32ItrLen = tagFldsAndContBytes / 4;
 
@@ -1665,7 +1665,7 @@ namespace PrinoVex.Recovery.Edb
                     TaggedFlds[i] = new EdbTaggedColumn();
                     TaggedFlds[i].m_ui16TagID = p_objBinRead.ReadUInt16();
                     TaggedFlds[i].m_ui16Offset = p_objBinRead.ReadUInt16();
-                    if ((UInt16)(TaggedFlds[i].m_ui16Offset & 0x4000) == 0x4000)
+                    if ((TaggedFlds[i].m_ui16Offset & 0x4000) == 0x4000)
                     {
                         TaggedFlds[i].m_blTagFlgPresent = true;
                     }
@@ -1926,8 +1926,8 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                arlstrings = new String[(int)p_i16NoOfVarCols];
-                arlVariableLength = new UInt16[(int)p_i16NoOfVarCols];
+                arlstrings = new String[p_i16NoOfVarCols];
+                arlVariableLength = new UInt16[p_i16NoOfVarCols];
 
                 p_objBinRead.BaseStream.Seek(p_i32DDHOff + p_i16VarOff, SeekOrigin.Begin);
                 UInt16 u16VarRecOff = 0;
@@ -1937,7 +1937,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     u16VarRecOff = p_objBinRead.ReadUInt16();
                     
-                    if ((UInt16)(u16VarRecOff & 0x8000) != 0x8000)
+                    if ((u16VarRecOff & 0x8000) != 0x8000)
                     {
                         if (idx != 0)
                         {
@@ -2351,7 +2351,7 @@ namespace PrinoVex.Recovery.Edb
                 objPageStrm = new MemoryStream(pageBody);
                 objPgBinReader = new BinaryReader(objPageStrm);
                 objPgBinReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
-                recBytes = objPgBinReader.ReadBytes((int)p_i16Size);
+                recBytes = objPgBinReader.ReadBytes(p_i16Size);
 
                 objRecStrm = new MemoryStream(recBytes);
                 objRecBinReader = new BinaryReader(objRecStrm);
@@ -2364,7 +2364,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -2375,7 +2375,7 @@ namespace PrinoVex.Recovery.Edb
 
                 objRecBinReader.BaseStream.Position += VariableSizeLength;
 
-                if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
                 }
@@ -2764,7 +2764,7 @@ namespace PrinoVex.Recovery.Edb
                 objPgBinReader = new BinaryReader(objPageStrm);
 
                 objPgBinReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
-                recBytes = objPgBinReader.ReadBytes((int)p_i16Size);
+                recBytes = objPgBinReader.ReadBytes(p_i16Size);
 
                 if (recBytes.Length != 0)
                 {
@@ -2780,7 +2780,7 @@ namespace PrinoVex.Recovery.Edb
                     }
 
 
-                    if ((Int16)(p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
+                    if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                     {
                         sCommonPageKeySize = (Int16)(objRecBinReader.ReadInt16() & 0x1FFF);
                     }

@@ -49,7 +49,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 if (m_IEnum == null
                     && m_DictArrList.Length > 0)
-                    m_IEnum = (IEnumerator<KeyValuePair<TKey, TValue>>)m_DictArrList[m_iCurrentdict].GetEnumerator();
+                    m_IEnum = m_DictArrList[m_iCurrentdict].GetEnumerator();
                 blnReturn = m_IEnum.MoveNext();
 
                 while (!blnReturn && (m_DictArrList.Length - m_iCurrentdict) > 1)
@@ -57,7 +57,7 @@ namespace PrinoVex.Recovery.Edb
                     m_iCurrentdict++;
                     if (m_DictArrList[m_iCurrentdict] != null)
                     {
-                        m_IEnum = (IEnumerator<KeyValuePair<TKey, TValue>>)m_DictArrList[m_iCurrentdict].GetEnumerator();
+                        m_IEnum = m_DictArrList[m_iCurrentdict].GetEnumerator();
                         blnReturn = m_IEnum.MoveNext();
                     }
                 }
@@ -84,13 +84,13 @@ namespace PrinoVex.Recovery.Edb
 
                     if (m_DictArrList[icounter].Count != 0 && m_DictArrList[icounter] != null)
                     {
-                        m_IEnum = (IEnumerator<KeyValuePair<TKey, TValue>>)m_DictArrList[icounter].GetEnumerator();
+                        m_IEnum = m_DictArrList[icounter].GetEnumerator();
                         m_IEnum.Reset();
                     }
                 }
                 m_iCurrentdict = 0;
                 if (m_DictArrList.Length > 0 && m_DictArrList[0] != null)
-                    m_IEnum = (IEnumerator<KeyValuePair<TKey, TValue>>)m_DictArrList[0].GetEnumerator();
+                    m_IEnum = m_DictArrList[0].GetEnumerator();
             }
             catch (Exception ex)
             {
