@@ -323,7 +323,7 @@ namespace PrinoVex.Recovery.Edb
             catch (EdbException EdbEx)
             {
                 EdbEngine.m_objLogFile.Error(EdbEx.Message + "at page : " + p_intNodeId);
-                EdbEngine.m_objLogFile.Error(EdbEx.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(EdbEx.StackTrace);
             }
             catch (Exception Ex)
             {
@@ -500,7 +500,7 @@ namespace PrinoVex.Recovery.Edb
                             catch (EdbException EX)
                             {
                                 EdbEngine.m_objLogFile.Error(EX.m_strErrorMsg);
-                                EdbEngine.m_objLogFile.Error(EX.StackTrace.ToString());
+                                EdbEngine.m_objLogFile.Error(EX.StackTrace);
                             }
                         }
                     }//if ends
@@ -513,7 +513,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 EdbEngine.m_objLogFile.Error(EdbEx.m_uintErrorCode + " : " + EdbEx.m_strErrorMsg + " Page No :" + p_intBranchPgNo);
                 EdbEngine.m_objLogFile.Error(EdbEx.Message);
-                EdbEngine.m_objLogFile.Error(EdbEx.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(EdbEx.StackTrace);
             }
             catch (Exception ex)
             {

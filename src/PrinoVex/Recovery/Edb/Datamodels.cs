@@ -60,7 +60,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception ex)
             {
                 EdbEngine.m_objLogFile.Error(ex.Message);
-                EdbEngine.m_objLogFile.Error(ex.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(ex.StackTrace);
             }
             finally
             {
@@ -150,7 +150,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception ex)
             {
                 EdbEngine.m_objLogFile.Error(ex.Message);
-                EdbEngine.m_objLogFile.Error(ex.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(ex.StackTrace);
             }
             finally
             {

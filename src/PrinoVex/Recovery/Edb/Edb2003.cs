@@ -253,7 +253,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }
@@ -352,7 +352,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }

@@ -237,7 +237,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }
@@ -329,7 +329,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }

@@ -210,7 +210,7 @@ namespace PrinoVex.Recovery.Edb
                 catch (Exception genExc)
                 {
                     EdbEngine.m_objLogFile.Error(genExc.Message);
-                    EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                    EdbEngine.m_objLogFile.Error(genExc.StackTrace);
                 }
 
             }
@@ -306,7 +306,7 @@ namespace PrinoVex.Recovery.Edb
                 catch (Exception genExc)
                 {
                     EdbEngine.m_objLogFile.Error(genExc.Message);
-                    EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                    EdbEngine.m_objLogFile.Error(genExc.StackTrace);
                 }
             }
             return bRetVal;

@@ -2321,7 +2321,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                    EdbEngine.m_objLogFile.Debug( ex.Message);
 
-                   EdbEngine.m_objLogFile.Debug( ex.StackTrace.ToString());
+                   EdbEngine.m_objLogFile.Debug( ex.StackTrace);
                    break;
                 }
 
@@ -2407,8 +2407,8 @@ namespace PrinoVex.Recovery.Edb
             }
             catch (Exception objc)
             {
-                EdbEngine.m_objLogFile.Debug( objc.StackTrace.ToString());
-                EdbEngine.m_objLogFile.Debug( objc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Debug( objc.StackTrace);
+                EdbEngine.m_objLogFile.Debug( objc.StackTrace);
                 return myTemp;
             }
         }
@@ -2515,7 +2515,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 EdbEngine.m_objLogFile.Debug(e.m_uintErrorCode + " : " + e.m_strErrorMsg);
                 EdbEngine.m_objLogFile.Debug(e.Message);
-                EdbEngine.m_objLogFile.Debug(e.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Debug(e.StackTrace);
             }
             catch (Exception ex)
             {
@@ -2627,7 +2627,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 EdbEngine.m_objLogFile.Debug(e.m_uintErrorCode + " : " + e.m_strErrorMsg);
                 EdbEngine.m_objLogFile.Debug(e.Message);
-                EdbEngine.m_objLogFile.Debug(e.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Debug(e.StackTrace);
             }
             catch (Exception ex)
             {
@@ -2810,7 +2810,7 @@ namespace PrinoVex.Recovery.Edb
             catch (EdbException e)
             {
                 EdbEngine.m_objLogFile.Error("Error :"+e.m_uintErrorCode.ToString() + " " + e.m_strErrorMsg);
-                EdbEngine.m_objLogFile.Error(e.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(e.StackTrace);
             }
             catch (Exception ex)
             {
