@@ -146,8 +146,6 @@ namespace PrinoVex.Recovery.Edb
         {
 
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = 0;
             EdbEngine.isPublicFolderScan = false;
             try
             {
@@ -281,8 +279,6 @@ namespace PrinoVex.Recovery.Edb
         {
 
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = 0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;

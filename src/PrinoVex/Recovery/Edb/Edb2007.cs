@@ -130,8 +130,6 @@ namespace PrinoVex.Recovery.Edb
         public override bool InitPrivateStore()
         {
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = 0;
             EdbEngine.isPublicFolderScan = false;
             try
             {
@@ -264,8 +262,6 @@ namespace PrinoVex.Recovery.Edb
         public override bool InitPublicStore()
         {
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = 0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;

@@ -107,8 +107,6 @@ namespace PrinoVex.Recovery.Edb
         {
 
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = 0;
             EdbEngine.isPublicFolderScan = false;
             if (m_IsAdvanceScan)
             {
@@ -235,8 +233,6 @@ namespace PrinoVex.Recovery.Edb
         public override bool InitPublicStore()
         {
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = 0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;

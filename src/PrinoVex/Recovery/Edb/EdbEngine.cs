@@ -432,10 +432,8 @@ namespace PrinoVex.Recovery.Edb
 
             ArrayList alLeafPagesNew = new ArrayList();
 
-            int intPageNumber = 0;
             int intTempPageNo = 0;
             int intTempIndex = 0;
-            int intTemp = 0;
             IntX ixCurrentKey = 0;
             int intFdpPageNo = 0;
             EdbTable objTable = null;

@@ -742,7 +742,7 @@ namespace PrinoVex.Recovery.Edb
                                         {
                                             String strType = null;
 
-                                            Boolean status = GetTableRecord(ref objEdbPg, ref i16RecOffset, ref i16TagFlg,
+                                            GetTableRecord(ref objEdbPg, ref i16RecOffset, ref i16TagFlg,
                                                          ref i16RecSize, ref strType); 
                                             
                                         }

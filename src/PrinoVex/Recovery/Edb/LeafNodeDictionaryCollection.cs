@@ -650,14 +650,12 @@ namespace PrinoVex.Recovery.Edb
                     try
                     {
 
-                        ArrayList arl = new ArrayList();
                         ArrayList arl2 = new ArrayList();
                         Dictionary<IntX, TValue> tempDict = new Dictionary<IntX, TValue>();
                         try
                         {
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader = m_objCommand.ExecuteReader();
                             while (objReader.Read())
                             {
@@ -683,7 +681,6 @@ namespace PrinoVex.Recovery.Edb
                             }
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor2 = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader2 = m_objCommand.ExecuteReader();
                             string tempstr = "";
                             while (objReader2.Read())
@@ -787,7 +784,6 @@ namespace PrinoVex.Recovery.Edb
             {
                 strquery = "select * from " + TableId;
                 m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                OleDbDataAdapter objAdaptor = new OleDbDataAdapter(m_objCommand);
                 objReader = m_objCommand.ExecuteReader();
 
                 while (objReader.Read())
@@ -922,14 +918,12 @@ namespace PrinoVex.Recovery.Edb
                     try
                     {
 
-                        ArrayList arl = new ArrayList();
                         ArrayList arl2 = new ArrayList();
                         Dictionary<IntX, TValue> tempDict = new Dictionary<IntX, TValue>();
                         try
                         {
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader = m_objCommand.ExecuteReader();
                             while (objReader.Read())
                             {
@@ -955,7 +949,6 @@ namespace PrinoVex.Recovery.Edb
                             }
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor2 = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader2 = m_objCommand.ExecuteReader();
                             string tempstr = "";
                             while (objReader2.Read())
