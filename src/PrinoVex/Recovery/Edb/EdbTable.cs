@@ -887,7 +887,7 @@ namespace PrinoVex.Recovery.Edb
             Byte ColCollation = 0;
             Int16 ColCodePage = 0;
             int IdxId = 0;
-            Int16 n = 0;
+            Int16 NumOfVarCols = 0;
             try
             {
                 objMsObjectReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
@@ -919,7 +919,7 @@ namespace PrinoVex.Recovery.Edb
 
                 count = objMsObjectReader.ReadByte();
                 var = objMsObjectReader.ReadByte();
-                n = (Int16)(var + 1 - 128);
+                NumOfVarCols = (Int16)(var + 1 - 128);
                 tagged = objMsObjectReader.ReadInt16();
 
 
@@ -1049,13 +1049,13 @@ namespace PrinoVex.Recovery.Edb
                     strHex += ",";
                 }
                 
-                String[] StrVals = new String[n];
-                VariableLength = new UInt16[n];
+                String[] StrVals = new String[NumOfVarCols];
+                VariableLength = new UInt16[NumOfVarCols];
 
                 objMsObjectReader.BaseStream.Seek(p_intRecOffset + intRecPos + tagged, SeekOrigin.Begin);
                 UInt16 VarRecOff = 0, prevVarRecOff = 0;
 
-                for (int idx = 0; idx < n; idx++)
+                for (int idx = 0; idx < NumOfVarCols; idx++)
                 {
                     VarRecOff = objMsObjectReader.ReadUInt16();
                     if ((VarRecOff & 0x8000) != 0x8000)
@@ -1077,7 +1077,7 @@ namespace PrinoVex.Recovery.Edb
                 UnicodeEncoding objUniEncoding = new UnicodeEncoding();
 
 
-                for (int j = 0; j < n; j++)
+                for (int j = 0; j < NumOfVarCols; j++)
                 {
                     Byte[] tempStrBytes = objMsObjectReader.ReadBytes(VariableLength[j]);
                     if (type == 2 && j == 3)
@@ -1096,7 +1096,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     objEdbTable.m_strTableName = StrVals[0];
 
-                    if (n >= 3)
+                    if (NumOfVarCols >= 3)
                     {
                         objEdbTable.m_strTemplateTabName = StrVals[2];
                     }
@@ -1106,7 +1106,7 @@ namespace PrinoVex.Recovery.Edb
                 {
 
                     objEdbColumn.m_strColName = StrVals[0];
-                    if (n >= 4)
+                    if (NumOfVarCols >= 4)
                         objEdbColumn.m_strDefault = StrVals[3];
 
                     if (ColId >= 256 && ColId <= 65535)
@@ -1613,9 +1613,9 @@ namespace PrinoVex.Recovery.Edb
                 blnIsPopulated = true;
 
             }
-            catch (EdbException C) {
-                EdbEngine.m_objLogFile.Error( C.Message);
-                EdbEngine.m_objLogFile.Error( C.StackTrace);
+            catch (EdbException edbExc) {
+                EdbEngine.m_objLogFile.Error( edbExc.Message);
+                EdbEngine.m_objLogFile.Error( edbExc.StackTrace);
             }
             catch (Exception ex)
             {
@@ -2185,7 +2185,7 @@ namespace PrinoVex.Recovery.Edb
 
         private Boolean IsUnicode(ref Byte[] p_objData)
         {
-            bool l = true;
+            bool blnIsUnicode = true;
             //If data is non-compressed then does the length indicate it should be Unicode
             if (p_objData.Length % 2 == 0)
             {
@@ -2207,7 +2207,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     if (p_objData[intPos] != 0)
                     {
-                        l = false;
+                        blnIsUnicode = false;
                         break;
                     }
                 }
@@ -2215,10 +2215,10 @@ namespace PrinoVex.Recovery.Edb
             }
             else
             {
-                l = false;
+                blnIsUnicode = false;
             }
 
-            return l;
+            return blnIsUnicode;
         }
 
         /// <summary>

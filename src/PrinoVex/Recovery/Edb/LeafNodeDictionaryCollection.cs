@@ -213,13 +213,13 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                     cat.ActiveConnection = "Provider=Microsoft.JET.OLEDB.4.0;data source=" + DBPath + ".mdb;";
                                     Tables tb = cat.Tables;
-                                    string t = "";
+                                    string strquery = "";
                                     for (int i = 0; i < tb.Count; i++)
                                     {
                                         try
                                         {
-                                            t = "DROP table " + tb[i].Name;
-                                            m_objCommand = new OleDbCommand(t, m_objConnection);
+                                            strquery = "DROP table " + tb[i].Name;
+                                            m_objCommand = new OleDbCommand(strquery, m_objConnection);
                                             m_objCommand.ExecuteNonQuery();
                                         }
                                         catch (Exception ex2)
@@ -255,7 +255,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (cat != null)
                                 {
                                     Tables tb = cat.Tables;
-                                    string t = "";
+                                    string strquery = "";
                                     for (int i = 0; i < tb.Count; i++)
                                     {
                                         try
@@ -268,8 +268,8 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 continue;
                                             }
-                                            t = "DROP table " + tb[i].Name;
-                                            m_objCommand = new OleDbCommand(t, m_objConnection);
+                                            strquery = "DROP table " + tb[i].Name;
+                                            m_objCommand = new OleDbCommand(strquery, m_objConnection);
                                             m_objCommand.ExecuteNonQuery();
                                         }
                                         catch (Exception ex2)
