@@ -7,7 +7,7 @@ namespace PrinoVex.Recovery.Edb
     //--------Global Enum Declaration
     internal enum enmMessageRecoveryStatus
     {
-        UNINTIALIZED,
+        UNINITIALIZED,
         INITIALIZING,
         COMPLETE,
     }
