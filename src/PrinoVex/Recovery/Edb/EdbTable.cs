@@ -867,7 +867,7 @@ namespace PrinoVex.Recovery.Edb
             BinaryReader objMsObjectReader = new BinaryReader(objPageBodyStrm);
 
             //Required For string Searching
-            String strHex = null;
+            String strRecord = null;
 
             Int16 VariableSizeLength = 0;
             byte count = 0;
@@ -941,11 +941,11 @@ namespace PrinoVex.Recovery.Edb
                     {
                         case 1:
                             ObjId = objMsObjectReader.ReadInt32();
-                            strHex = ObjId.ToString() + ",";
+                            strRecord = ObjId.ToString() + ",";
                             break;
                         case 2:
                             type = objMsObjectReader.ReadInt16();
-                            strHex += type.ToString() + ",";
+                            strRecord += type.ToString() + ",";
 
                             if (type == 1)
                             {
@@ -979,7 +979,7 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 3:
                             ColId = objMsObjectReader.ReadInt32();
-                            strHex += ColId.ToString() + ",";
+                            strRecord += ColId.ToString() + ",";
 
                             if (type == 2)
                             {
@@ -989,7 +989,7 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 4:
                             ColType = objMsObjectReader.ReadInt32();
-                            strHex += ColType.ToString() + ",";
+                            strRecord += ColType.ToString() + ",";
                             if (type == 1)
                             {
                                 objEdbTable.m_i32RootPgNo = ColType;
@@ -1003,7 +1003,7 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 5:
                             ColLength = objMsObjectReader.ReadInt32();
-                            strHex += ColLength.ToString() + ",";
+                            strRecord += ColLength.ToString() + ",";
                             if (type == 2)
                             {
                                 objEdbColumn.m_i32Length = ColLength;
@@ -1012,7 +1012,7 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 6:
                             ColFlags = objMsObjectReader.ReadInt32();
-                            strHex += ColFlags.ToString() + ",";
+                            strRecord += ColFlags.ToString() + ",";
                             if (type == 2)
                             {
                                 objEdbColumn.m_i32Flag = ColFlags;
@@ -1020,7 +1020,7 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 7:
                             ColLocale = objMsObjectReader.ReadInt32();
-                            strHex += ColLocale.ToString() + ",";
+                            strRecord += ColLocale.ToString() + ",";
                             if (type == 2)
                             {
                                 objEdbColumn.m_intLocale = ColLocale;
@@ -1028,15 +1028,15 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 8:
                             ColCollation = objMsObjectReader.ReadByte();
-                            strHex += ColCollation.ToString() + ",";
+                            strRecord += ColCollation.ToString() + ",";
                             break;
                         case 9:
                             ColCodePage = objMsObjectReader.ReadInt16();
-                            strHex += ColCodePage.ToString() + ",";
+                            strRecord += ColCodePage.ToString() + ",";
                             break;
                         case 10:
                             IdxId = objMsObjectReader.ReadInt32();
-                            strHex += IdxId.ToString() + ",";
+                            strRecord += IdxId.ToString() + ",";
                             break;
                     }
 
@@ -1046,7 +1046,7 @@ namespace PrinoVex.Recovery.Edb
                 //Handle Unexpected blank values.
                 for (; ch <= 10; ch++)
                 {
-                    strHex += ",";
+                    strRecord += ",";
                 }
                 
                 String[] StrVals = new String[NumOfVarCols];
@@ -1090,7 +1090,7 @@ namespace PrinoVex.Recovery.Edb
                     }
                 }
 
-                strHex += StrVals[0];
+                strRecord += StrVals[0];
 
                 if (type == 1)//Table Type
                 {
