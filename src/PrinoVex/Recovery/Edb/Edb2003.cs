@@ -14,24 +14,24 @@ namespace PrinoVex.Recovery.Edb
     /// Class implements the EdbEngine to read Exchange 2003 version EDB files
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal partial class Edb2003 : EdbEngine
+    internal class Edb2003 : EdbEngine
     {
         #region "Public Events"
 
         /// <summary>
         /// Scan Status Events
         /// </summary>
-        private RecoveryStatusUpdate s_recet = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
 
         /// <summary>
         /// Recovery status event
         /// </summary>
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            add { s_recet += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            remove { s_recet -= value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { m_evtRecoveryStatusUpdate += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
         #endregion
@@ -52,7 +52,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Initializes a new instance of the Edb2003 class.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2003()
         {
 
@@ -64,7 +63,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strEdbPath"></param>
         /// <param name="p_strStmPath"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2003(string p_strEdbPath, string p_strStmPath, int p_intScanThreadCount)
         {
 
@@ -104,7 +102,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strEdbPath"></param>
         /// <param name="p_strStmPath"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2003(string p_strEdbPath, string p_strStmPath)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -145,13 +142,10 @@ namespace PrinoVex.Recovery.Edb
         /// Long Value Pages are populated into the Hashtables m_hshLeafPages and 
         /// m_hshLongValuePages in the EdbEngine class
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPrivateStore()
         {
 
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
             EdbEngine.isPublicFolderScan = false;
             try
             {
@@ -174,9 +168,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
 
 
@@ -184,9 +178,9 @@ namespace PrinoVex.Recovery.Edb
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -213,9 +207,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         m_objLogFile.Error("Mailboxes " + EdbMailbox.hshMailbox.Count.ToString());
                     }
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Mailbox repository read complete", 60);
+                        m_evtRecoveryStatusUpdate("Mailbox repository read complete", 60);
                     }
                     if (EdbMailbox.hshMailbox.Count != 0)
                     {
@@ -243,9 +237,9 @@ namespace PrinoVex.Recovery.Edb
                             ((EdbTable)EdbTable.m_hshEDBTable[intTableID]).ReadTable(true);
                         }
                     }
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -257,19 +251,18 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void EdbEngine_UpdateScanStatus(string p_strMessage, int p_intPer)
         {
             try
             {
-                if (s_recet != null)
+                if (m_evtRecoveryStatusUpdate != null)
                 {
-                    s_recet(p_strMessage, p_intPer);
+                    m_evtRecoveryStatusUpdate(p_strMessage, p_intPer);
                 }
             }
             catch
@@ -282,13 +275,10 @@ namespace PrinoVex.Recovery.Edb
         /// Long Value Pages are populated into the Hashtables m_hshLeafPages and 
         /// m_hshLongValuePages in the EdbEngine class
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPublicStore()
         {
 
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;
@@ -314,9 +304,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
 
 
@@ -325,9 +315,9 @@ namespace PrinoVex.Recovery.Edb
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -344,9 +334,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         throw new EdbException((uint)EdbErrorCodes.EDB_E_NOT_FOUND, "Could find Folder repository");
                     }
-                    if (s_recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        s_recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -358,7 +348,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }

@@ -7,21 +7,25 @@ using log4net;
 using log4net.Config;
 namespace PrinoVex.Recovery.Edb
 {
+    /// <summary>
+    /// This class is used to read and recover data from Microsoft Exchange EDB file for Exchange 2007 and above version.
+    /// It parses the file in read only manner.
+    /// </summary>
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    internal partial class Edb2007 : EdbEngine
+    internal class Edb2007 : EdbEngine
     {
         #region "Public Events"
-        private RecoveryStatusUpdate A_retes = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
 
         /// <summary>
         /// This event provides the recovery status to the user when not using thread
         /// </summary>
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            add { A_retes += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            remove { A_retes -= value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { m_evtRecoveryStatusUpdate += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
         #endregion
@@ -40,7 +44,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Edb2007 constructor to initialise the objects.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007()
         {
             XmlConfigurator.Configure();
@@ -51,7 +54,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_strEdbPath">EDB file path</param>
         /// <param name="p_strStmPath">STM file path</param>
         /// <param name="p_intScanThreadCount">no of threads to scan simultaneously</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007(string p_strEdbPath, string p_strStmPath, int p_intScanThreadCount)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -89,7 +91,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strEdbPath">EDB file path</param>
         /// <param name="p_strStmPath">STM file path</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2007(string p_strEdbPath, string p_strStmPath)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -126,12 +127,9 @@ namespace PrinoVex.Recovery.Edb
         /// This function initializes the private store data.
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPrivateStore()
         {
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
             EdbEngine.isPublicFolderScan = false;
             try
             {
@@ -154,9 +152,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
 
 
@@ -164,9 +162,9 @@ namespace PrinoVex.Recovery.Edb
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -193,9 +191,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         m_objLogFile.Error("Mailboxes " + EdbMailbox.hshMailbox.Count.ToString());
                     }
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Mailbox repository read complete", 60);
+                        m_evtRecoveryStatusUpdate("Mailbox repository read complete", 60);
                     }
                     if (EdbMailbox.hshMailbox.Count != 0)
                     {
@@ -223,9 +221,9 @@ namespace PrinoVex.Recovery.Edb
                             ((EdbTable)EdbTable.m_hshEDBTable[intTableID]).ReadTable(true);
                         }
                     }
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -237,19 +235,18 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void EdbEngine_UpdateScanStatus(string p_strMessage, int p_intPer)
         {
             try
             {
-                if (A_retes != null)
+                if (m_evtRecoveryStatusUpdate != null)
                 {
-                    A_retes(p_strMessage, p_intPer);
+                    m_evtRecoveryStatusUpdate(p_strMessage, p_intPer);
                 }
             }
             catch
@@ -262,12 +259,9 @@ namespace PrinoVex.Recovery.Edb
         /// This function initializes the public store data.
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPublicStore()
         {
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;
@@ -292,17 +286,17 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
                     objTableCatalog.ReadTable(true);
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
                     if (EdbTable.m_hshTabNameMap.ContainsKey("Folders"))
                     {
@@ -317,9 +311,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         throw new EdbException((uint)EdbErrorCodes.EDB_E_NOT_FOUND, "Could find Folder repository");
                     }
-                    if (A_retes != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        A_retes("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -331,7 +325,7 @@ namespace PrinoVex.Recovery.Edb
             catch (Exception genExc)
             {
                 EdbEngine.m_objLogFile.Error(genExc.Message);
-                EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(genExc.StackTrace);
             }
             return bRetVal;
         }

@@ -14,14 +14,14 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Scan Status Events
         /// </summary>
-        private RecoveryStatusUpdate recet = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
 
         public override event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            add { recet += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            remove { recet -= value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { m_evtRecoveryStatusUpdate += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
         #endregion
@@ -35,12 +35,10 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region "Constructors"
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2010()
         {
             XmlConfigurator.Configure();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2010(string p_strEdbPath, string p_strStmPath, int p_intScanThreadCount)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -73,7 +71,6 @@ namespace PrinoVex.Recovery.Edb
             XmlConfigurator.Configure();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Edb2010(string p_strEdbPath, string p_strStmPath)
         {
             EdbEngine.m_strEdbPath = p_strEdbPath;
@@ -106,13 +103,10 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         #region "Public Functions"
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPrivateStore()
         {
 
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
             EdbEngine.isPublicFolderScan = false;
             if (m_IsAdvanceScan)
             {
@@ -137,9 +131,9 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
@@ -147,9 +141,9 @@ namespace PrinoVex.Recovery.Edb
 
                     objTableCatalog.ReadTable(true);
 
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
 
 
@@ -165,7 +159,7 @@ namespace PrinoVex.Recovery.Edb
                     }
                     else
                     {
-                        throw new EdbException(0xE0000033, "Could find Mailbox repository");
+                        throw new EdbException((uint)EdbErrorCodes.MAILBOX_TABLE_NOT_FOUND, "Could find Mailbox repository");
                     }
 
                     if (EdbMailbox.hshMailbox.Count == 0)
@@ -176,9 +170,9 @@ namespace PrinoVex.Recovery.Edb
                     {
                         m_objLogFile.Error("Mailboxes " + EdbMailbox.hshMailbox.Count.ToString());
                     }
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Mailbox repository read complete", 60);
+                        m_evtRecoveryStatusUpdate("Mailbox repository read complete", 60);
                     }
 
                     if (EdbMailbox.hshMailbox.Count != 0)
@@ -201,9 +195,9 @@ namespace PrinoVex.Recovery.Edb
 
                         }
                     }
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
                 }
@@ -214,21 +208,20 @@ namespace PrinoVex.Recovery.Edb
                 catch (Exception genExc)
                 {
                     EdbEngine.m_objLogFile.Error(genExc.Message);
-                    EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                    EdbEngine.m_objLogFile.Error(genExc.StackTrace);
                 }
 
             }
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void EdbEngine_UpdateScanStatus(string p_strMessage, int p_intPer)
         {
             try
             {
-                if (recet != null)
+                if (m_evtRecoveryStatusUpdate != null)
                 {
-                    recet(p_strMessage, p_intPer);
+                    m_evtRecoveryStatusUpdate(p_strMessage, p_intPer);
                 }
             }
             catch
@@ -237,12 +230,9 @@ namespace PrinoVex.Recovery.Edb
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool InitPublicStore()
         {
             bool bRetVal = false;
-            ArrayList alLeafPages = new ArrayList();
-            IntX ixCurrentKey = (IntX)0;
             EDBPublicFolder objPF = new EDBPublicFolder();
             EDBPublicFolder.hshEDBPublicFolder[0] = objPF;
             EdbEngine.isPublicFolderScan = true;
@@ -269,18 +259,18 @@ namespace PrinoVex.Recovery.Edb
                 {
                     //Step 1: Read Header of EDB File
                     EdbHelper.ReadFileHeader(EdbEngine.m_strEdbPath);
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("File header read complete", 20);
+                        m_evtRecoveryStatusUpdate("File header read complete", 20);
                     }
                     EdbTable objTableCatalog = new EdbTable();
                     objTableCatalog.m_strTableName = "MSysObjects";
                     objTableCatalog.m_i32RootPgNo = 4;
 
                     objTableCatalog.ReadTable(true);
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Catalog read complete", 40);
+                        m_evtRecoveryStatusUpdate("Catalog read complete", 40);
                     }
                     if (EdbTable.m_hshTabNameMap.ContainsKey("Folders"))
                     {
@@ -295,12 +285,12 @@ namespace PrinoVex.Recovery.Edb
                     }
                     else
                     {
-                        throw new EdbException(0xE0000065, "Could find Folder repository");
+                        throw new EdbException((uint)EdbErrorCodes.FOLDER_TABLE_NOT_FOUND, "Could find Folder repository");
                     }
 
-                    if (recet != null)
+                    if (m_evtRecoveryStatusUpdate != null)
                     {
-                        recet("Folder repository read complete.", 100);
+                        m_evtRecoveryStatusUpdate("Folder repository read complete.", 100);
                     }
                     bRetVal = true;
 
@@ -312,7 +302,7 @@ namespace PrinoVex.Recovery.Edb
                 catch (Exception genExc)
                 {
                     EdbEngine.m_objLogFile.Error(genExc.Message);
-                    EdbEngine.m_objLogFile.Error(genExc.StackTrace.ToString());
+                    EdbEngine.m_objLogFile.Error(genExc.StackTrace);
                 }
             }
             return bRetVal;

@@ -54,9 +54,7 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         public static bool VerifyUnicode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return EdbEngine.g_bVerifyUnicode; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { EdbEngine.g_bVerifyUnicode = value; }
         }
 
@@ -96,7 +94,6 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Initializes the helper object of the engine
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected EdbEngine()
         {
             m_objHelper = new EdbHelper();
@@ -107,17 +104,17 @@ namespace PrinoVex.Recovery.Edb
         /// <summary>
         /// Recovery status event
         /// </summary>
-        private RecoveryStatusUpdate shet = null;
+        private RecoveryStatusUpdate m_evtRecoveryStatusUpdate = null;
         /// <summary>
         /// Scan Status Events
         /// </summary>
         public delegate void RecoveryStatusUpdate(string p_strMessage, int p_intPercentage);
         public virtual event RecoveryStatusUpdate RecoveryStatusUpdateEvent
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            add { shet += value; }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
-            remove { shet -= value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { m_evtRecoveryStatusUpdate += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { m_evtRecoveryStatusUpdate -= value; }
         }
 
 
@@ -141,7 +138,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="strEdbPath"></param>
         /// <param name="strStmPath"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static EdbEngine CreateEdbInstance(string strEdbPath, string strStmPath)
         {
 
@@ -154,26 +150,26 @@ namespace PrinoVex.Recovery.Edb
                 {
                     switch (EdbFileHeader.m_intPageSize)
                     {
-                        case 4096:
+                        case (int)PageSize.EXCHANGE2003:
                             objEngine = new Edb2003(strEdbPath, strStmPath);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2003;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2003");
                             break;
-                        case 8192:
+                        case (int)PageSize.EXCHANGE2007:
                             objEngine = new Edb2007(strEdbPath, strStmPath);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2007;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2007");
                             break;
-                        case 32768:
+                        case (int)PageSize.EXCHANGE2010_32K:
                             objEngine = new Edb2010(strEdbPath, strStmPath);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2010;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2010");
                             break;
                         default:
-                            throw new EdbException(0xE000000A, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
+                            throw new EdbException((uint)EdbErrorCodes.UNKNOWN_FORMAT, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
                     }
                 }
             }
@@ -194,7 +190,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="strStmPath"></param>
         /// <param name="p_intScanThreadCount"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static EdbEngine CreateEdbInstanceForAdvanceScan(string strEdbPath, string strStmPath, int p_intScanThreadCount)
         {
 
@@ -209,26 +204,26 @@ namespace PrinoVex.Recovery.Edb
 
                     switch (EdbFileHeader.m_intPageSize)
                     {
-                        case 4096:
+                        case (int)PageSize.EXCHANGE2003:
                             objEngine = new Edb2003(strEdbPath, strStmPath, p_intScanThreadCount);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2003;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2003");
                             break;
-                        case 8192:
+                        case (int)PageSize.EXCHANGE2007:
                             objEngine = new Edb2007(strEdbPath, strStmPath, p_intScanThreadCount);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2007;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2007");
                             break;
-                        case 32768:
+                        case (int)PageSize.EXCHANGE2010_32K:
                             objEngine = new Edb2010(strEdbPath, strStmPath, p_intScanThreadCount);
                             EdbFileHeader.m_intHeaderSize = (int)PageHeadSize.Exchange2010;
                             EdbFileHeader.m_intPgBodySize = EdbFileHeader.m_intPageSize - EdbFileHeader.m_intHeaderSize;
                             m_objLogFile.Debug("Exchange version : 2010");
                             break;
                         default:
-                            throw new EdbException(0xE000000A, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
+                            throw new EdbException((uint)EdbErrorCodes.UNKNOWN_FORMAT, "Unknown EDB file format with Size " + EdbFileHeader.m_intPageSize.ToString());
                     }
                 }
             }
@@ -245,7 +240,6 @@ namespace PrinoVex.Recovery.Edb
         /// To Reset all the values in the EdbParser
         /// </summary>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool CloseEDBEngine()
         {
 
@@ -321,7 +315,6 @@ namespace PrinoVex.Recovery.Edb
         /// <param name="p_ixFinalKey"></param>
         /// <param name="p_hshTableIDs"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool AddToCollection(int p_intPageNumber,
             int p_intFDPNo, IntX p_ixFinalKey,
             ref Hashtable p_hshTableIDs)
@@ -397,7 +390,6 @@ namespace PrinoVex.Recovery.Edb
             return bRetVal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool SortAllKeysArrayLists(Hashtable p_hshPages)
         {
             if (p_hshPages == null || p_hshPages.Count == 0)
@@ -432,7 +424,6 @@ namespace PrinoVex.Recovery.Edb
         /// </summary>
         /// <param name="p_strTableName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ReadTableLeafPages(string p_strTableName)
         {
             object sysobj = new object();
@@ -441,11 +432,9 @@ namespace PrinoVex.Recovery.Edb
 
             ArrayList alLeafPagesNew = new ArrayList();
 
-            int intPageNumber = 0;
             int intTempPageNo = 0;
             int intTempIndex = 0;
-            int intTemp = 0;
-            IntX ixCurrentKey = (IntX)0;
+            IntX ixCurrentKey = 0;
             int intFdpPageNo = 0;
             EdbTable objTable = null;
 

@@ -101,7 +101,7 @@ namespace PrinoVex.Recovery.Edb
             EdbAttachment objAttachment = null;
             EdbContact objContact = null;
             EdbCalendar objCalendar = null;
-            EdbJournal objEdbJounal = null;
+            EdbJournal objEdbJournal = null;
             EdbNote objEdbNote = null; 
             EdbTask objEdbTask = null;
             string strRecordID = "";
@@ -122,7 +122,7 @@ namespace PrinoVex.Recovery.Edb
                         ArrayList objTagValue = (ArrayList)p_dictColVal["L3705"];
                         EdbEngine.m_objLogFile.Debug("L3705 Value " + objTagValue[0]);
                         if (objTagValue[0] != null && objTagValue[0].ToString() == "1" &&
-                            EdbFileHeader.m_intPageSize == 32768)
+                            EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                         {
                             key = "2k10_Attach";
                         }
@@ -201,7 +201,7 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.Contact":
                                 objContact = new EdbContact();
-                                if (EdbFileHeader.m_intPageSize == 32768)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                     objContact.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objContact.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -218,9 +218,9 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.Appointment":
                                 objCalendar = new EdbCalendar();
-                                if (EdbFileHeader.m_intPageSize == 4096)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                     objCalendar.SetMessageTableFields_2003(ref p_dictColVal, ref p_objTable.m_strTableName);
-                                else if (EdbFileHeader.m_intPageSize == 8192)
+                                else if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                     objCalendar.SetMessageTableFields_2007(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objCalendar.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -236,11 +236,11 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 break;
                             case "IPM.Journal":
-                                objEdbJounal = new EdbJournal();
-                                if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
-                                    objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
+                                objEdbJournal = new EdbJournal();
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
+                                    objEdbJournal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
-                                    objEdbJounal.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
+                                    objEdbJournal.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
 
 
                                 if (p_dictColVal.ContainsKey("N67b0"))
@@ -249,13 +249,13 @@ namespace PrinoVex.Recovery.Edb
                                     strRecordID = objMsgID[0].ToString();
                                     if (strRecordID != "")
                                     {
-                                        EdbJournal.m_hshJournalMap[strRecordID] = objEdbJounal;
+                                        EdbJournal.m_hshJournalMap[strRecordID] = objEdbJournal;
                                     }
                                 }
                                 break;
                             case "IPM.Task":
                                 objEdbTask = new EdbTask();
-                                if (EdbFileHeader.m_intPageSize == 32768)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                     objEdbTask.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objEdbTask.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -272,7 +272,7 @@ namespace PrinoVex.Recovery.Edb
                                 break;
                             case "IPM.StickyNote":
                                 objEdbNote = new EdbNote();
-                                if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
+                                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                     objEdbNote.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                 else
                                     objEdbNote.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -326,7 +326,7 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".StickyNote"))
                                 {
                                     objEdbNote = new EdbNote();
-                                    if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         objEdbNote.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objEdbNote.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -344,7 +344,7 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".Task"))
                                 {
                                     objEdbTask = new EdbTask();
-                                    if (EdbFileHeader.m_intPageSize == 32768)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         objEdbTask.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objEdbTask.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -362,11 +362,11 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 else if (p_strType.Contains(".Journal"))
                                 {
-                                    objEdbJounal = new EdbJournal();
-                                    if (EdbFileHeader.m_intPageSize == 4096 || EdbFileHeader.m_intPageSize == 8192)
-                                        objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
+                                    objEdbJournal = new EdbJournal();
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003 || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
+                                        objEdbJournal.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
-                                        objEdbJounal.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
+                                        objEdbJournal.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
 
                                     if (p_dictColVal.ContainsKey("N67b0"))
                                     {
@@ -374,7 +374,7 @@ namespace PrinoVex.Recovery.Edb
                                         strRecordID = objMsgID[0].ToString();
                                         if (strRecordID != "")
                                         {
-                                            EdbJournal.m_hshJournalMap[strRecordID] = objEdbJounal;
+                                            EdbJournal.m_hshJournalMap[strRecordID] = objEdbJournal;
                                         }
                                     }
 
@@ -382,9 +382,9 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".Appointment"))
                                 {
                                     objCalendar = new EdbCalendar();
-                                    if (EdbFileHeader.m_intPageSize == 4096)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                         objCalendar.SetMessageTableFields_2003(ref p_dictColVal, ref p_objTable.m_strTableName);
-                                    else if (EdbFileHeader.m_intPageSize == 8192)
+                                    else if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         objCalendar.SetMessageTableFields_2007(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objCalendar.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -402,7 +402,7 @@ namespace PrinoVex.Recovery.Edb
                                 else if (p_strType.Contains(".Contact"))
                                 {
                                     objContact = new EdbContact();
-                                    if (EdbFileHeader.m_intPageSize == 32768)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         objContact.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
                                     else
                                         objContact.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -564,9 +564,9 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         case "IPF.Appointment":
                                             objCalendar = new EdbCalendar();
-                                            if (EdbFileHeader.m_intPageSize == 4096)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                                 objCalendar.SetMessageTableFields_2003(ref p_dictColVal, ref strFolderIdKey);
-                                            else if (EdbFileHeader.m_intPageSize == 8192)
+                                            else if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                                 objCalendar.SetMessageTableFields_2007(ref p_dictColVal, ref p_objTable.m_strTableName);
                                             else
                                                 objCalendar.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -575,7 +575,7 @@ namespace PrinoVex.Recovery.Edb
                                             break;
                                         case "IPF.Contact":
                                             objContact = new EdbContact();
-                                            if (EdbFileHeader.m_intPageSize == 32768)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                                 objContact.SetMessageTableFields_2010(ref p_dictColVal, ref strFolderIdKey);
                                             else
                                                 objContact.SetMessageTableFields(ref p_dictColVal, ref strFolderIdKey);
@@ -593,9 +593,9 @@ namespace PrinoVex.Recovery.Edb
                                             objMessage.AddItemToGlobalHash();
                                             break;
                                         case "IPF.Journal":
-                                            objEdbJounal = new EdbJournal();
-                                            objEdbJounal.SetMessageTableFields(ref p_dictColVal, ref strFolderIdKey);
-                                            objEdbJounal.AddItemToGlobalHash();
+                                            objEdbJournal = new EdbJournal();
+                                            objEdbJournal.SetMessageTableFields(ref p_dictColVal, ref strFolderIdKey);
+                                            objEdbJournal.AddItemToGlobalHash();
                                             break;
                                         case "IPF.Task":
                                             objEdbTask = new EdbTask();
@@ -646,7 +646,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     f_i16RecOff = (Int16)(f_btTag[3] & 0x007F);
                     f_i16RecOff = (Int16)(f_i16RecOff << 8);
@@ -735,15 +735,15 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         if (this.m_strTableName == "MSysObjects")
                                         {
-                                            GetMSysObjectRecord(ref objEdbPg, (int)i16RecOffset, (int)i16RecSize,
+                                            GetMSysObjectRecord(ref objEdbPg, i16RecOffset, i16RecSize,
                                                          i16TagFlg);
                                         }
                                         else
                                         {
-                                            String m_strType = null;
+                                            String strType = null;
 
-                                            Boolean status = GetTableRecord(ref objEdbPg, ref i16RecOffset, ref i16TagFlg,
-                                                         ref i16RecSize, ref m_strType); 
+                                            GetTableRecord(ref objEdbPg, ref i16RecOffset, ref i16TagFlg,
+                                                         ref i16RecSize, ref strType); 
                                             
                                         }
 
@@ -834,7 +834,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                tag = (ushort)((ushort)p_ui16Tag & (ushort)0xE000);
+                tag = (ushort)(p_ui16Tag & 0xE000);
                 tag = (ushort)(tag >> 13);
             }
             catch (Exception)
@@ -867,7 +867,7 @@ namespace PrinoVex.Recovery.Edb
             BinaryReader objMsObjectReader = new BinaryReader(objPageBodyStrm);
 
             //Required For string Searching
-            String strHex = null;
+            String strRecord = null;
 
             Int16 VariableSizeLength = 0;
             byte count = 0;
@@ -880,20 +880,20 @@ namespace PrinoVex.Recovery.Edb
 
             int ColId = 0;
             int ColType = 0;
-            int ColOrder = 0;
-            UInt16[] VariableLength = null;
             int ColLength = 0;
+            UInt16[] VariableLength = null;
+            int ColFlags = 0;
             int ColLocale = 0;
             Byte ColCollation = 0;
             Int16 ColCodePage = 0;
             int IdxId = 0;
-            Int16 n = 0;
+            Int16 NumOfVarCols = 0;
             try
             {
                 objMsObjectReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
                 UInt16 tag;
 
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
 
                     tag = objMsObjectReader.ReadUInt16();
@@ -901,13 +901,13 @@ namespace PrinoVex.Recovery.Edb
                     objMsObjectReader.BaseStream.Position = objMsObjectReader.BaseStream.Position - sizeof(UInt16);
                 }
 
-                if ((Int16)(p_i16TagFlg & 0x2) == 0x2)
+                if ((p_i16TagFlg & 0x2) == 0x2)
                 {
                     objMsObjectReader.Close();
                     return blnRecAdded;
                 }
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objMsObjectReader.ReadInt16();
                 }
@@ -915,15 +915,15 @@ namespace PrinoVex.Recovery.Edb
                 VariableSizeLength = objMsObjectReader.ReadInt16();
                 VariableSizeLength = (Int16)(VariableSizeLength & 0x1FFF);
 
-                objMsObjectReader.ReadBytes((int)VariableSizeLength);
+                objMsObjectReader.ReadBytes(VariableSizeLength);
 
                 count = objMsObjectReader.ReadByte();
                 var = objMsObjectReader.ReadByte();
-                n = (Int16)(var + 1 - 128);
+                NumOfVarCols = (Int16)(var + 1 - 128);
                 tagged = objMsObjectReader.ReadInt16();
 
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -941,11 +941,11 @@ namespace PrinoVex.Recovery.Edb
                     {
                         case 1:
                             ObjId = objMsObjectReader.ReadInt32();
-                            strHex = ObjId.ToString() + ",";
+                            strRecord = ObjId.ToString() + ",";
                             break;
                         case 2:
                             type = objMsObjectReader.ReadInt16();
-                            strHex += type.ToString() + ",";
+                            strRecord += type.ToString() + ",";
 
                             if (type == 1)
                             {
@@ -979,7 +979,7 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 3:
                             ColId = objMsObjectReader.ReadInt32();
-                            strHex += ColId.ToString() + ",";
+                            strRecord += ColId.ToString() + ",";
 
                             if (type == 2)
                             {
@@ -989,38 +989,38 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 4:
                             ColType = objMsObjectReader.ReadInt32();
-                            strHex += ColType.ToString() + ",";
+                            strRecord += ColType.ToString() + ",";
                             if (type == 1)
                             {
                                 objEdbTable.m_i32RootPgNo = ColType;
                             }
                             else if (type == 2)
                             {
-                                objEdbColumn.m_strColType = GetDatatype((int)ColType);
+                                objEdbColumn.m_strColType = GetDatatype(ColType);
                                 objEdbColumn.m_intTypeId = ColType;
                             }
 
                             break;
                         case 5:
-                            ColOrder = objMsObjectReader.ReadInt32();
-                            strHex += ColOrder.ToString() + ",";
+                            ColLength = objMsObjectReader.ReadInt32();
+                            strRecord += ColLength.ToString() + ",";
                             if (type == 2)
                             {
-                                objEdbColumn.m_i32Length = ColOrder;
+                                objEdbColumn.m_i32Length = ColLength;
 
                             }
                             break;
                         case 6:
-                            ColLength = objMsObjectReader.ReadInt32();
-                            strHex += ColLength.ToString() + ",";
+                            ColFlags = objMsObjectReader.ReadInt32();
+                            strRecord += ColFlags.ToString() + ",";
                             if (type == 2)
                             {
-                                objEdbColumn.m_i32Flag = ColLength;
+                                objEdbColumn.m_i32Flag = ColFlags;
                             }
                             break;
                         case 7:
                             ColLocale = objMsObjectReader.ReadInt32();
-                            strHex += ColLocale.ToString() + ",";
+                            strRecord += ColLocale.ToString() + ",";
                             if (type == 2)
                             {
                                 objEdbColumn.m_intLocale = ColLocale;
@@ -1028,15 +1028,15 @@ namespace PrinoVex.Recovery.Edb
                             break;
                         case 8:
                             ColCollation = objMsObjectReader.ReadByte();
-                            strHex += ColCollation.ToString() + ",";
+                            strRecord += ColCollation.ToString() + ",";
                             break;
                         case 9:
                             ColCodePage = objMsObjectReader.ReadInt16();
-                            strHex += ColCodePage.ToString() + ",";
+                            strRecord += ColCodePage.ToString() + ",";
                             break;
                         case 10:
                             IdxId = objMsObjectReader.ReadInt32();
-                            strHex += IdxId.ToString() + ",";
+                            strRecord += IdxId.ToString() + ",";
                             break;
                     }
 
@@ -1046,16 +1046,16 @@ namespace PrinoVex.Recovery.Edb
                 //Handle Unexpected blank values.
                 for (; ch <= 10; ch++)
                 {
-                    strHex += ",";
+                    strRecord += ",";
                 }
                 
-                String[] StrVals = new String[(int)n];
-                VariableLength = new UInt16[(int)n];
+                String[] StrVals = new String[NumOfVarCols];
+                VariableLength = new UInt16[NumOfVarCols];
 
                 objMsObjectReader.BaseStream.Seek(p_intRecOffset + intRecPos + tagged, SeekOrigin.Begin);
                 UInt16 VarRecOff = 0, prevVarRecOff = 0;
 
-                for (int idx = 0; idx < n; idx++)
+                for (int idx = 0; idx < NumOfVarCols; idx++)
                 {
                     VarRecOff = objMsObjectReader.ReadUInt16();
                     if ((VarRecOff & 0x8000) != 0x8000)
@@ -1077,7 +1077,7 @@ namespace PrinoVex.Recovery.Edb
                 UnicodeEncoding objUniEncoding = new UnicodeEncoding();
 
 
-                for (int j = 0; j < n; j++)
+                for (int j = 0; j < NumOfVarCols; j++)
                 {
                     Byte[] tempStrBytes = objMsObjectReader.ReadBytes(VariableLength[j]);
                     if (type == 2 && j == 3)
@@ -1090,13 +1090,13 @@ namespace PrinoVex.Recovery.Edb
                     }
                 }
 
-                strHex += StrVals[0];
+                strRecord += StrVals[0];
 
                 if (type == 1)//Table Type
                 {
                     objEdbTable.m_strTableName = StrVals[0];
 
-                    if (n >= 3)
+                    if (NumOfVarCols >= 3)
                     {
                         objEdbTable.m_strTemplateTabName = StrVals[2];
                     }
@@ -1106,8 +1106,8 @@ namespace PrinoVex.Recovery.Edb
                 {
 
                     objEdbColumn.m_strColName = StrVals[0];
-                    if (n >= 4)
-                        objEdbColumn.m_strDefualt = StrVals[3];
+                    if (NumOfVarCols >= 4)
+                        objEdbColumn.m_strDefault = StrVals[3];
 
                     if (ColId >= 256 && ColId <= 65535)
                     {
@@ -1343,14 +1343,14 @@ namespace PrinoVex.Recovery.Edb
 
                 objRecordReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
 
-                recBytes = objRecordReader.ReadBytes((int)p_i16Size);
+                recBytes = objRecordReader.ReadBytes(p_i16Size);
 
                 objRecStrm = new MemoryStream(recBytes);
                 objRecBinReader = new BinaryReader(objRecStrm);
 
                 UInt16 tag;
 
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     tag = objRecBinReader.ReadUInt16();
                     p_i16TagFlg = (Int16)GetPageTagFlag(ref tag);
@@ -1358,7 +1358,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
                 //Defunct Record
-                if ((Int16)(p_i16TagFlg & 0x2) == 0x2)
+                if ((p_i16TagFlg & 0x2) == 0x2)
                 {
                     objRecBinReader.Close();
                     EdbEngine.m_objLogFile.Debug("Defunct record");
@@ -1367,7 +1367,7 @@ namespace PrinoVex.Recovery.Edb
 
 
                 //This is a child pointer.Not required as of now
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -1383,18 +1383,18 @@ namespace PrinoVex.Recovery.Edb
                 Int16 VariableSizeLength = objRecBinReader.ReadInt16();
                 VariableSizeLength = (Int16)(VariableSizeLength & 0x1FFF);
                 if (VariableSizeLength < 0)
-                    throw new EdbException(0xE0000004, "Invalid key-size value in record");
+                    throw new EdbException((uint)EdbErrorCodes.INVALID_KEYSIZE_IN_REC, "Invalid key-size value in record");
 
                 //Read Key
                 if (VariableSizeLength != 0)
-                    objRecBinReader.ReadBytes((int)VariableSizeLength);
+                    objRecBinReader.ReadBytes(VariableSizeLength);
 
                 Byte count = objRecBinReader.ReadByte();
                 Byte var = objRecBinReader.ReadByte();
                 NumOfVarCols = (UInt16)(var + 1 - 128);
                 VariableSizeCols = objRecBinReader.ReadUInt16();
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     intRecPos = 4 + VariableSizeLength;
                 }
@@ -1415,7 +1415,7 @@ namespace PrinoVex.Recovery.Edb
                 }
                 else
                 {
-                    intRecPos = (Int32)intRecPos + VariableSizeCols;
+                    intRecPos = intRecPos + VariableSizeCols;
                     objRecBinReader.BaseStream.Position = intRecPos;
                 }
 
@@ -1449,13 +1449,13 @@ namespace PrinoVex.Recovery.Edb
                         }
                         else
                         {
-                            strColumns[idx] = objEdbColumn.m_strDefualt;
+                            strColumns[idx] = objEdbColumn.m_strDefault;
                         }
                     }
                     //Fixed column not present in the record
                     else if (objEdbColumn.m_i32ColOrder >= 1 && objEdbColumn.m_i32ColOrder < 128 && objEdbColumn.m_i32ColOrder > count)
                     {
-                        strColumns[idx] = objEdbColumn.m_strDefualt;
+                        strColumns[idx] = objEdbColumn.m_strDefault;
                     }
                     else
                     {
@@ -1511,7 +1511,7 @@ namespace PrinoVex.Recovery.Edb
                                 strColumns[idx] = i64LongType.ToString();
                                 break;
                             case "JET_coltypGUID":
-                                byte[] byGuid = objRecBinReader.ReadBytes((int)objEdbColumn.m_i32Length);
+                                byte[] byGuid = objRecBinReader.ReadBytes(objEdbColumn.m_i32Length);
                                 Guid objGuid = new Guid(byGuid);
                                 strColumns[idx] = objGuid.ToString();
                                 break;
@@ -1581,7 +1581,7 @@ namespace PrinoVex.Recovery.Edb
                         }
                         else
                         {
-                            strTmpRec = objEdbColumn.m_strDefualt;
+                            strTmpRec = objEdbColumn.m_strDefault;
                         }
                         strRecord = strRecord + strTmpRec;
 
@@ -1613,9 +1613,9 @@ namespace PrinoVex.Recovery.Edb
                 blnIsPopulated = true;
 
             }
-            catch (EdbException C) {
-                EdbEngine.m_objLogFile.Error( C.Message);
-                EdbEngine.m_objLogFile.Error( C.StackTrace);
+            catch (EdbException edbExc) {
+                EdbEngine.m_objLogFile.Error( edbExc.Message);
+                EdbEngine.m_objLogFile.Error( edbExc.StackTrace);
             }
             catch (Exception ex)
             {
@@ -1646,11 +1646,11 @@ namespace PrinoVex.Recovery.Edb
                 //Skip tagged offset
                 p_objBinRead.ReadUInt16();
                 //Take total bytes in tagged field section
-                tagFldsAndContBytes = (UInt16)p_objBinRead.ReadUInt16();
+                tagFldsAndContBytes = p_objBinRead.ReadUInt16();
                 p_hshTaggedColumns = new Hashtable();
 
                 //tagFldsAndContBytes(Array size in bytes)
-                tagFldsAndContBytes = (ushort)((Int16)tagFldsAndContBytes & 0x3FFF);
+                tagFldsAndContBytes = (ushort)(tagFldsAndContBytes & 0x3FFF);
                 //Find out the array size
                 int i32ItrLen = tagFldsAndContBytes / 4;
 
@@ -1665,12 +1665,12 @@ namespace PrinoVex.Recovery.Edb
                     TaggedFlds[i] = new EdbTaggedColumn();
                     TaggedFlds[i].m_ui16TagID = p_objBinRead.ReadUInt16();
                     TaggedFlds[i].m_ui16Offset = p_objBinRead.ReadUInt16();
-                    if ((UInt16)(TaggedFlds[i].m_ui16Offset & 0x4000) == 0x4000)
+                    if ((TaggedFlds[i].m_ui16Offset & 0x4000) == 0x4000)
                     {
                         TaggedFlds[i].m_blTagFlgPresent = true;
                     }
 
-                    if (EdbFileHeader.m_intPageSize != 16384 && EdbFileHeader.m_intPageSize != 32768)
+                    if (EdbFileHeader.m_intPageSize != (int)PageSize.EXCHANGE2010_16K && EdbFileHeader.m_intPageSize != (int)PageSize.EXCHANGE2010_32K)
                     {
                         TaggedFlds[i].m_ui16Offset = (UInt16)(TaggedFlds[i].m_ui16Offset & 0x3FFF);
                     }
@@ -1715,7 +1715,7 @@ namespace PrinoVex.Recovery.Edb
 
 
 
-                        if (TaggedFlds[i].m_blTagFlgPresent || EdbFileHeader.m_intPageSize == 32768)
+                        if (TaggedFlds[i].m_blTagFlgPresent || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                         {
 
                             TaggedFlds[i].m_intTagFlagId = ReadColBytes[0];
@@ -1926,8 +1926,8 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                arlstrings = new String[(int)p_i16NoOfVarCols];
-                arlVariableLength = new UInt16[(int)p_i16NoOfVarCols];
+                arlstrings = new String[p_i16NoOfVarCols];
+                arlVariableLength = new UInt16[p_i16NoOfVarCols];
 
                 p_objBinRead.BaseStream.Seek(p_i32DDHOff + p_i16VarOff, SeekOrigin.Begin);
                 UInt16 u16VarRecOff = 0;
@@ -1937,7 +1937,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     u16VarRecOff = p_objBinRead.ReadUInt16();
                     
-                    if ((UInt16)(u16VarRecOff & 0x8000) != 0x8000)
+                    if ((u16VarRecOff & 0x8000) != 0x8000)
                     {
                         if (idx != 0)
                         {
@@ -2185,7 +2185,7 @@ namespace PrinoVex.Recovery.Edb
 
         private Boolean IsUnicode(ref Byte[] p_objData)
         {
-            bool l = true;
+            bool blnIsUnicode = true;
             //If data is non-compressed then does the length indicate it should be Unicode
             if (p_objData.Length % 2 == 0)
             {
@@ -2207,7 +2207,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     if (p_objData[intPos] != 0)
                     {
-                        l = false;
+                        blnIsUnicode = false;
                         break;
                     }
                 }
@@ -2215,10 +2215,10 @@ namespace PrinoVex.Recovery.Edb
             }
             else
             {
-                l = false;
+                blnIsUnicode = false;
             }
 
-            return l;
+            return blnIsUnicode;
         }
 
         /// <summary>
@@ -2321,7 +2321,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                    EdbEngine.m_objLogFile.Debug( ex.Message);
 
-                   EdbEngine.m_objLogFile.Debug( ex.StackTrace.ToString());
+                   EdbEngine.m_objLogFile.Debug( ex.StackTrace);
                    break;
                 }
 
@@ -2351,12 +2351,12 @@ namespace PrinoVex.Recovery.Edb
                 objPageStrm = new MemoryStream(pageBody);
                 objPgBinReader = new BinaryReader(objPageStrm);
                 objPgBinReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
-                recBytes = objPgBinReader.ReadBytes((int)p_i16Size);
+                recBytes = objPgBinReader.ReadBytes(p_i16Size);
 
                 objRecStrm = new MemoryStream(recBytes);
                 objRecBinReader = new BinaryReader(objRecStrm);
 
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     UInt16 tag = objRecBinReader.ReadUInt16();
                     p_i16TagFlg = (Int16)GetPageTagFlag(ref tag);
@@ -2364,7 +2364,7 @@ namespace PrinoVex.Recovery.Edb
                 }
 
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     objRecBinReader.ReadInt16();
                 }
@@ -2375,7 +2375,7 @@ namespace PrinoVex.Recovery.Edb
 
                 objRecBinReader.BaseStream.Position += VariableSizeLength;
 
-                if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                 {
                     myTemp = BitConverter.ToString(recBytes = objRecBinReader.ReadBytes(p_i16Size - 4 - VariableSizeLength));
                 }
@@ -2407,8 +2407,8 @@ namespace PrinoVex.Recovery.Edb
             }
             catch (Exception objc)
             {
-                EdbEngine.m_objLogFile.Debug( objc.StackTrace.ToString());
-                EdbEngine.m_objLogFile.Debug( objc.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Debug( objc.StackTrace);
+                EdbEngine.m_objLogFile.Debug( objc.StackTrace);
                 return myTemp;
             }
         }
@@ -2420,33 +2420,33 @@ namespace PrinoVex.Recovery.Edb
         {
             Boolean blnFoundRecords = false;
 
-            String m_strHex = "";
+            String strKey = "";
             Int32 objtypeId;
             EdbTable objEdbTable = null;
-            int m_intLeafpageNo = 0;
-            int m_intLeafpageNo1 = 0;
+            int intLeafPgNo = 0;
+            int intLeafPgNo1 = 0;
             EdbEngine.m_objLogFile.Error("In Find Record");
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
-                    m_strHex = "7F" + p_strRecordIndex;
+                    strKey = "7F" + p_strRecordIndex;
                 }
                 else
                 {
-                    m_strHex = "7F" + p_strRecordIndex + "08";
+                    strKey = "7F" + p_strRecordIndex + "08";
                 }
                 
                 EdbEngine.m_objLogFile.Debug("Find!!!");
 
                 EdbEngine.m_objLogFile.Debug("Wrapper Test Statement");
 
-                EdbEngine.m_objLogFile.Debug("Wrapper " + m_strHex);
+                EdbEngine.m_objLogFile.Debug("Wrapper " + strKey);
 
                 if (!(m_hshTabNameMap.Contains(p_strTableName)))
                 {
 
-                    throw (new EdbException(0xE0000097, "Could not find " + p_strTableName + " table"));
+                    throw (new EdbException((uint)EdbErrorCodes.MESSAGE_TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
 
                 }
 
@@ -2473,7 +2473,7 @@ namespace PrinoVex.Recovery.Edb
                         LeafNodeDictionaryCollection<IntX, int>
                                 objLeaf = (LeafNodeDictionaryCollection<IntX, int>)EdbEngine.m_hshLeafPages[objtypeId];
 
-                        objLeaf.Search(IntX.Parse(m_strHex,16), out m_intLeafpageNo, out m_intLeafpageNo1);
+                        objLeaf.Search(IntX.Parse(strKey,16), out intLeafPgNo, out intLeafPgNo1);
                     }
                     else
                     {
@@ -2484,17 +2484,17 @@ namespace PrinoVex.Recovery.Edb
                         objEdbTable.ReadTable(false);
                         EdbEngine.m_objLogFile.Debug("Search root " + objEdbTable.m_i32RootPgNo.ToString());
 
-                        m_intLeafpageNo = objBTree.SearchLeafPage(objEdbTable.m_i32RootPgNo, ref m_strHex);
-                        EdbEngine.m_objLogFile.Debug("Rec found "+p_strTableName+" page " + m_intLeafpageNo.ToString());
-                        if (m_intLeafpageNo == 0)
+                        intLeafPgNo = objBTree.SearchLeafPage(objEdbTable.m_i32RootPgNo, ref strKey);
+                        EdbEngine.m_objLogFile.Debug("Rec found "+p_strTableName+" page " + intLeafPgNo.ToString());
+                        if (intLeafPgNo == 0)
                         {
-                            throw (new EdbException(0xE0000009, "Could not find record with key " + p_strRecordIndex));
+                            throw (new EdbException((uint)EdbErrorCodes.SEARCH_KEY_RECORD_NOT_FOUND, "Could not find record with key " + p_strRecordIndex));
                         }
                     }
-                    blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(m_intLeafpageNo, ref m_strHex, ref objBTree, ref p_strType);
+                    blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(intLeafPgNo, ref strKey, ref objBTree, ref p_strType);
                     if (blnFoundRecords == false)
                     {
-                        blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(m_intLeafpageNo1, ref m_strHex, ref objBTree, ref p_strType);
+                        blnFoundRecords = objEdbTable.ReadLeafPageGivenRecordKey(intLeafPgNo1, ref strKey, ref objBTree, ref p_strType);
                     }
                 }
                 else
@@ -2503,10 +2503,10 @@ namespace PrinoVex.Recovery.Edb
                     {
 
                         case "Msg":
-                            throw (new EdbException(0xE0000097, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.MESSAGE_TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
 
                         default:
-                            throw (new EdbException(0xE0000008, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
                     }
                 }
 
@@ -2515,7 +2515,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 EdbEngine.m_objLogFile.Debug(e.m_uintErrorCode + " : " + e.m_strErrorMsg);
                 EdbEngine.m_objLogFile.Debug(e.Message);
-                EdbEngine.m_objLogFile.Debug(e.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Debug(e.StackTrace);
             }
             catch (Exception ex)
             {
@@ -2545,7 +2545,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                 {
                     strKey = "7F" + p_strRecordIndex;
                 }
@@ -2596,7 +2596,7 @@ namespace PrinoVex.Recovery.Edb
                         intLeafPgNo = objTree.SearchLeafPage(objEdbTable.m_i32RootPgNo, ref strKey);
                         if (intLeafPgNo == 0)
                         {
-                            throw (new EdbException(0xE0000009, "Could not find record with key " + p_strRecordIndex));
+                            throw (new EdbException((uint)EdbErrorCodes.SEARCH_KEY_RECORD_NOT_FOUND, "Could not find record with key " + p_strRecordIndex));
                         }
                     }
                     blnFoundRecord = objEdbTable.ReadLeafPageGivenRecordKey(intLeafPgNo, ref strKey, ref objTree, ref p_strType);
@@ -2615,10 +2615,10 @@ namespace PrinoVex.Recovery.Edb
                     {
 
                         case "Msg":
-                            throw (new EdbException(0xE0000097, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.MESSAGE_TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
                             
                         default:
-                            throw (new EdbException(0xE0000008, "Could not find " + p_strTableName + " table"));
+                            throw (new EdbException((uint)EdbErrorCodes.TABLE_NOT_FOUND, "Could not find " + p_strTableName + " table"));
                     }
                 }
 
@@ -2627,7 +2627,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 EdbEngine.m_objLogFile.Debug(e.m_uintErrorCode + " : " + e.m_strErrorMsg);
                 EdbEngine.m_objLogFile.Debug(e.Message);
-                EdbEngine.m_objLogFile.Debug(e.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Debug(e.StackTrace);
             }
             catch (Exception ex)
             {
@@ -2736,7 +2736,7 @@ namespace PrinoVex.Recovery.Edb
         //Builds the key of a record from the common page key prefix
         //and the key suffix stored in the record.
         public String GetLocalPageKey(ref EdbPage objEdbPg, ref Int16 p_intRecOffset, ref Int16 p_i16TagFlg,
-                                     ref Int16 p_i16Size,ref string m_strCommonKey)
+                                     ref Int16 p_i16Size,ref string p_strCommonKey)
         {
             Int16 sCommonPageKeySize = 0;
             Int16 sKeySuffixSize = 0;
@@ -2764,14 +2764,14 @@ namespace PrinoVex.Recovery.Edb
                 objPgBinReader = new BinaryReader(objPageStrm);
 
                 objPgBinReader.BaseStream.Seek(p_intRecOffset, SeekOrigin.Begin);
-                recBytes = objPgBinReader.ReadBytes((int)p_i16Size);
+                recBytes = objPgBinReader.ReadBytes(p_i16Size);
 
                 if (recBytes.Length != 0)
                 {
                     objRecStrm = new MemoryStream(recBytes);
                     objRecBinReader = new BinaryReader(objRecStrm);
 
-                    if (EdbFileHeader.m_intPageSize == 32768 || EdbFileHeader.m_intPageSize == 16384)
+                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K)
                     {
                         UInt16 tag;
                         tag = objRecBinReader.ReadUInt16();
@@ -2780,7 +2780,7 @@ namespace PrinoVex.Recovery.Edb
                     }
 
 
-                    if ((Int16)(p_i16TagFlg & 0x4) == 0x4)
+                    if ((p_i16TagFlg & (int)EdbTagFlags.CommonKeyPrefix) == (int)EdbTagFlags.CommonKeyPrefix)
                     {
                         sCommonPageKeySize = (Int16)(objRecBinReader.ReadInt16() & 0x1FFF);
                     }
@@ -2788,7 +2788,7 @@ namespace PrinoVex.Recovery.Edb
                     sKeySuffixSize = (Int16)(objRecBinReader.ReadInt16() & 0x1FFF);
                     if (sKeySuffixSize < 0)
                     {
-                        throw (new EdbException(0xE0000004, "Invalid key-size value in record"));
+                        throw (new EdbException((uint)EdbErrorCodes.INVALID_KEYSIZE_IN_REC, "Invalid key-size value in record"));
                     }
 
                     if (sKeySuffixSize != 0)
@@ -2800,7 +2800,7 @@ namespace PrinoVex.Recovery.Edb
                     if (sCommonPageKeySize != 0)
                     {
                         //Present
-                        strKeyPrefix = m_strCommonKey.Substring(0, sCommonPageKeySize * 2);
+                        strKeyPrefix = p_strCommonKey.Substring(0, sCommonPageKeySize * 2);
                     }
 
                     strKeyPrefix = strKeyPrefix + strRecordFromLeafPg;
@@ -2810,7 +2810,7 @@ namespace PrinoVex.Recovery.Edb
             catch (EdbException e)
             {
                 EdbEngine.m_objLogFile.Error("Error :"+e.m_uintErrorCode.ToString() + " " + e.m_strErrorMsg);
-                EdbEngine.m_objLogFile.Error(e.StackTrace.ToString());
+                EdbEngine.m_objLogFile.Error(e.StackTrace);
             }
             catch (Exception ex)
             {

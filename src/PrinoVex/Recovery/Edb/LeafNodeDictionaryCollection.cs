@@ -213,13 +213,13 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                     cat.ActiveConnection = "Provider=Microsoft.JET.OLEDB.4.0;data source=" + DBPath + ".mdb;";
                                     Tables tb = cat.Tables;
-                                    string t = "";
+                                    string strquery = "";
                                     for (int i = 0; i < tb.Count; i++)
                                     {
                                         try
                                         {
-                                            t = "DROP table " + tb[i].Name;
-                                            m_objCommand = new OleDbCommand(t, m_objConnection);
+                                            strquery = "DROP table " + tb[i].Name;
+                                            m_objCommand = new OleDbCommand(strquery, m_objConnection);
                                             m_objCommand.ExecuteNonQuery();
                                         }
                                         catch (Exception ex2)
@@ -255,7 +255,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (cat != null)
                                 {
                                     Tables tb = cat.Tables;
-                                    string t = "";
+                                    string strquery = "";
                                     for (int i = 0; i < tb.Count; i++)
                                     {
                                         try
@@ -268,8 +268,8 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 continue;
                                             }
-                                            t = "DROP table " + tb[i].Name;
-                                            m_objCommand = new OleDbCommand(t, m_objConnection);
+                                            strquery = "DROP table " + tb[i].Name;
+                                            m_objCommand = new OleDbCommand(strquery, m_objConnection);
                                             m_objCommand.ExecuteNonQuery();
                                         }
                                         catch (Exception ex2)
@@ -650,14 +650,12 @@ namespace PrinoVex.Recovery.Edb
                     try
                     {
 
-                        ArrayList arl = new ArrayList();
                         ArrayList arl2 = new ArrayList();
                         Dictionary<IntX, TValue> tempDict = new Dictionary<IntX, TValue>();
                         try
                         {
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader = m_objCommand.ExecuteReader();
                             while (objReader.Read())
                             {
@@ -683,7 +681,6 @@ namespace PrinoVex.Recovery.Edb
                             }
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor2 = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader2 = m_objCommand.ExecuteReader();
                             string tempstr = "";
                             while (objReader2.Read())
@@ -787,7 +784,6 @@ namespace PrinoVex.Recovery.Edb
             {
                 strquery = "select * from " + TableId;
                 m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                OleDbDataAdapter objAdaptor = new OleDbDataAdapter(m_objCommand);
                 objReader = m_objCommand.ExecuteReader();
 
                 while (objReader.Read())
@@ -922,14 +918,12 @@ namespace PrinoVex.Recovery.Edb
                     try
                     {
 
-                        ArrayList arl = new ArrayList();
                         ArrayList arl2 = new ArrayList();
                         Dictionary<IntX, TValue> tempDict = new Dictionary<IntX, TValue>();
                         try
                         {
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader = m_objCommand.ExecuteReader();
                             while (objReader.Read())
                             {
@@ -955,7 +949,6 @@ namespace PrinoVex.Recovery.Edb
                             }
                             strquery = "select * from " + TableId;
                             m_objCommand = new OleDbCommand(strquery, m_objConnection);
-                            OleDbDataAdapter objAdaptor2 = new OleDbDataAdapter(m_objCommand);
                             OleDbDataReader objReader2 = m_objCommand.ExecuteReader();
                             string tempstr = "";
                             while (objReader2.Read())
