@@ -416,7 +416,7 @@ namespace PrinoVex.Recovery.Edb
                     objParam.boolIsPartial = p_blIsPartial;
                     try
                     {
-                        if (EdbFileHeader.m_intPageSize == 16384 || EdbFileHeader.m_intPageSize == 32768)
+                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_16K || EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                         {
                             EdbEngine.m_objLogFile.Error("Find Record for Attachments");
                             blnReturn = EdbTable.FindRecord(p_strAttachmentTable, p_strAttachmentId, ref objParam, ref strType);

@@ -1269,19 +1269,19 @@ namespace PrinoVex.Recovery.Edb
                             switch (strTag)
                             {
                                 case "S8029":
-                                    if (EdbFileHeader.m_intPageSize == 8192 && true == EdbEngine.isPublicFolderScan)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && true == EdbEngine.isPublicFolderScan)
                                     {
                                         strBusinessAddress = arrTagValue[0].ToString();
                                     }
                                     break;
                                 case "S8095":
-                                    if (EdbFileHeader.m_intPageSize == 4096)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                     {
                                         strHomeAddress = arrTagValue[0].ToString();
                                     }
                                     break;
                                 case "S800f":
-                                    if (EdbFileHeader.m_intPageSize == 8192 && false == EdbEngine.isPublicFolderScan)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && false == EdbEngine.isPublicFolderScan)
                                     {
                                         strHomeAddress = arrTagValue[0].ToString();
                                     }
@@ -1296,7 +1296,7 @@ namespace PrinoVex.Recovery.Edb
                                     strBusinessAddressState = arrTagValue[0].ToString();
                                     break;
                                 case "S3a28":
-                                    if (EdbFileHeader.m_intPageSize == 8192 && false == EdbEngine.isPublicFolderScan)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && false == EdbEngine.isPublicFolderScan)
                                     {
                                         strBusinessAddressState = arrTagValue[0].ToString();
                                     }
@@ -1320,7 +1320,7 @@ namespace PrinoVex.Recovery.Edb
                                     strBusinessAddressCity = arrTagValue[0].ToString();
                                     break;
                                 case "S802a":
-                                    if (EdbFileHeader.m_intPageSize != 8192)
+                                    if (EdbFileHeader.m_intPageSize != (int)PageSize.EXCHANGE2007)
                                     {
                                         strBusinessAddressState = arrTagValue[0].ToString();
                                     }
@@ -1733,7 +1733,7 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                 case "S8012":
                                     {
-                                        if ((EdbFileHeader.m_intPageSize == 8192 && Email3Address != null && !Email3Address.Contains("@")) || (string.IsNullOrEmpty(Email3Address)))
+                                        if ((EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && Email3Address != null && !Email3Address.Contains("@")) || (string.IsNullOrEmpty(Email3Address)))
                                         {
                                             Email3Address = arrTagValue[0].ToString();
                                         }
@@ -1741,7 +1741,7 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                 case "S802c":
                                     {
-                                        if ((EdbFileHeader.m_intPageSize == 8192 && Email1Address != null && !Email1Address.Contains("@")) || (string.IsNullOrEmpty(Email1Address)))
+                                        if ((EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && Email1Address != null && !Email1Address.Contains("@")) || (string.IsNullOrEmpty(Email1Address)))
                                         {
                                             Email1Address = arrTagValue[0].ToString();
                                         }
@@ -1749,7 +1749,7 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                 case "S802d":
                                     {
-                                        if ((EdbFileHeader.m_intPageSize == 8192 && Email2Address != null && !Email2Address.Contains("@")) || (string.IsNullOrEmpty(Email2Address)))
+                                        if ((EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && Email2Address != null && !Email2Address.Contains("@")) || (string.IsNullOrEmpty(Email2Address)))
                                         {
                                             Email2Address = arrTagValue[0].ToString();
                                         }
@@ -1757,7 +1757,7 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                 case "S802e":
                                     {
-                                        if ((EdbFileHeader.m_intPageSize == 8192 && Email3Address != null && !Email3Address.Contains("@")) || (string.IsNullOrEmpty(Email3Address)))
+                                        if ((EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && Email3Address != null && !Email3Address.Contains("@")) || (string.IsNullOrEmpty(Email3Address)))
                                         {
                                             Email3Address = arrTagValue[0].ToString();
                                         }
@@ -1803,7 +1803,7 @@ namespace PrinoVex.Recovery.Edb
                                     {
                                         try
                                         {
-                                            if (EdbFileHeader.m_intPageSize == 4096)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                             {
                                                 Int64 timestamp1 = System.Convert.ToInt64(arrTagValue[0].ToString());
                                                 Birthday = DateTime.FromFileTime(timestamp1);
@@ -1988,7 +1988,7 @@ namespace PrinoVex.Recovery.Edb
                     }
                 }
                 {//From the pagesize 8k onwards, 
-                    if (EdbFileHeader.m_intPageSize == 8192 && false == EdbEngine.isPublicFolderScan)
+                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && false == EdbEngine.isPublicFolderScan)
                     { // Populate the default values if the user did not enter business anywhere
                         ArrayList arrBusinessAddress = null;
                         if ((BusinessAddressPostOfficeBox == null || string.Empty == BusinessAddressPostOfficeBox) && p_dictColVal.TryGetValue("S80c7", out arrBusinessAddress)
@@ -2007,7 +2007,7 @@ namespace PrinoVex.Recovery.Edb
                             strBusinessAddressState = arrBusinessAddress[0].ToString();
                         }
                     }
-                    if (EdbFileHeader.m_intPageSize == 8192 && true == EdbEngine.isPublicFolderScan)
+                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007 && true == EdbEngine.isPublicFolderScan)
                     {
                         ArrayList arrBusinessAddress = new ArrayList();
                         if ((strBusinessAddressCity == null || string.Empty == strBusinessAddressCity) && p_dictColVal.TryGetValue("S80db", out arrBusinessAddress))

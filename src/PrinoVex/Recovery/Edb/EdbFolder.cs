@@ -244,7 +244,7 @@ namespace PrinoVex
                             }
 
                             EdbMessage.m_hshMessageMap.Add(p_strMessageIndex, enmMessageRecoveryAs.RECOVER_AS_EML);
-                            if (EdbFileHeader.m_intPageSize == 32768)
+                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                             {
                                 if (EdbEngine.isPublicFolderScan)
                                 {
@@ -317,7 +317,7 @@ namespace PrinoVex
                             }
 
                             EdbMessage.m_hshMessageMap.Add(p_strMessageIndex, enmMessageRecoveryAs.RECOVER_AS_EDB_MESSAGE_OBJ);
-                            if (EdbFileHeader.m_intPageSize == 32768)
+                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                             {
                                 if (EdbEngine.isPublicFolderScan)
                                 {
@@ -371,7 +371,7 @@ namespace PrinoVex
                     {
                         if (!EdbCalendar.m_hshCalendarMap.Contains(p_strMessageIndex))
                         {
-                            if (EdbFileHeader.m_intPageSize == 32768)
+                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                             {
                                 if (EdbEngine.isPublicFolderScan)
                                 {
@@ -431,7 +431,7 @@ namespace PrinoVex
                     {
                         if (!EdbContact.m_hshContactMap.Contains(p_strMessageIndex))
                         {
-                            if (EdbFileHeader.m_intPageSize == 32768)
+                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                             {
                                 if (EdbEngine.isPublicFolderScan)
                                 {
@@ -480,7 +480,7 @@ namespace PrinoVex
                     {
                         if (!EdbJournal.m_hshJournalMap.Contains(p_strMessageIndex))
                         {
-                            if (EdbFileHeader.m_intPageSize == 32768)
+                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                             {
                                 if (EdbEngine.isPublicFolderScan)
                                 {
@@ -506,7 +506,7 @@ namespace PrinoVex
                                     if (dtrRows != null && dtrRows.Length > 0)
                                     {
                                         DataRow dtrRow = dtrRows[0];
-                                        if (EdbFileHeader.m_intPageSize == 32768)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         {
                                             p_objEdbJournal.SetPropertiesFromViewTable(dtrRow);
                                         }
@@ -539,7 +539,7 @@ namespace PrinoVex
                     {
                         if (!EdbNote.f_hshNoteMap.Contains(p_strMessageIndex))
                         {
-                            if (EdbFileHeader.m_intPageSize == 32768)
+                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                             {
                                 if (EdbEngine.isPublicFolderScan)
                                 {
@@ -587,7 +587,7 @@ namespace PrinoVex
                     {
                         if (!EdbTask.m_hshTaskMap.Contains(p_strMessageIndex))
                         {
-                            if (EdbFileHeader.m_intPageSize == 32768)
+                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                             {
                                 if (EdbEngine.isPublicFolderScan)
                                 {
@@ -613,7 +613,7 @@ namespace PrinoVex
                                     if (dtrRows != null && p_objEdbTask != null && dtrRows.Length > 0)
                                     {
                                         DataRow dtrRow = dtrRows[0];
-                                        if (EdbFileHeader.m_intPageSize == 32768)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         {
                                             p_objEdbTask.SetPropertiesFromViewTable(dtrRow);
                                         }
@@ -747,7 +747,7 @@ namespace PrinoVex
                     {
                         string strSPHeaderTableName = "";
                         FolderIdToMailboxMap[strFolderID] = m_strMailboxId;
-                        if (EdbFileHeader.m_intPageSize == 32768)
+                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                         {
                             if (EdbEngine.isPublicFolderScan)
                             {

@@ -486,37 +486,37 @@ namespace PrinoVex.Recovery.Edb
                                         break;
 
                                     case "S829e":
-                                        if (EdbFileHeader.m_intPageSize == 4096)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                         {
                                             EntryType = arrColVal[0].ToString();
                                         }
                                         break;
                                     case "S829f":
-                                        if (EdbFileHeader.m_intPageSize == 4096)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                         {
                                             EntryType = arrColVal[0].ToString();
                                         }
                                         break;
                                     case "S801a":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             EntryType = arrColVal[0].ToString();
                                         }
                                         break;
                                     case "S8231":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             EntryType = arrColVal[0].ToString();
                                         }
                                         break;
                                     case "S8036":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             EntryType = arrColVal[0].ToString();
                                         }
                                         break;
                                     case "S8236":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             EntryType = arrColVal[0].ToString();
                                         }
@@ -549,19 +549,19 @@ namespace PrinoVex.Recovery.Edb
                                         Companies = arrColVal[0].ToString();
                                         break;
                                     case "MS8028":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             Companies = arrColVal[0].ToString();
                                         }
                                         break;
                                     case "MS800c":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             Companies = arrColVal[0].ToString();
                                         }
                                         break;
                                     case "MS8008":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             Categories = arrColVal[0].ToString();
                                         }
@@ -569,7 +569,7 @@ namespace PrinoVex.Recovery.Edb
                                         break;
 
                                     case "MS8025":
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             Categories = arrColVal[0].ToString();
                                         }
@@ -609,7 +609,7 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8199":
                                         try
                                         {
-                                            if (EdbFileHeader.m_intPageSize == 4096)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                             {
                                                 long fileTime = Convert.ToInt64(arrColVal[0].ToString());
                                                 StartTime = DateTime.FromFileTime(fileTime);
@@ -624,7 +624,7 @@ namespace PrinoVex.Recovery.Edb
                                     case "T81be":
                                         try
                                         {
-                                            if (EdbFileHeader.m_intPageSize == 8192)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                             {
                                                 long fileTime = Convert.ToInt64(arrColVal[0].ToString());
                                                 StartTime = DateTime.FromFileTime(fileTime);
@@ -639,7 +639,7 @@ namespace PrinoVex.Recovery.Edb
                                     case "T81cd":
                                         try
                                         {
-                                            if (EdbFileHeader.m_intPageSize == 8192)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                             {
                                                 long fileTime = Convert.ToInt64(arrColVal[0].ToString());
                                                 StartTime = DateTime.FromFileTime(fileTime);
@@ -654,7 +654,7 @@ namespace PrinoVex.Recovery.Edb
                                     case "T8144":
                                         try
                                         {
-                                            if (EdbFileHeader.m_intPageSize == 32768)
+                                            if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                             {
                                                 long fileTime = Convert.ToInt64(arrColVal[0].ToString());
                                                 StartTime = DateTime.FromFileTime(fileTime);

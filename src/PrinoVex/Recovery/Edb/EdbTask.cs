@@ -226,7 +226,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8136":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 4096)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                         {
                                             string strRecurrenceCol = arLst[0].ToString();
 
@@ -246,7 +246,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N818d":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 4096)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                         {
                                             string strRecurrenceCol = arLst[0].ToString();
 
@@ -266,7 +266,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N818b":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 4096)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                         {
                                             string strRecurrenceCol = arLst[0].ToString();
 
@@ -286,7 +286,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8017":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             string strRecurrenceCol = arLst[0].ToString();
 
@@ -306,7 +306,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N8172":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             string strRecurrenceCol = arLst[0].ToString();
 
@@ -326,7 +326,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N815b":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             string strRecurrenceCol = arLst[0].ToString();
 
@@ -346,7 +346,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "N81ae":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 8192)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2007)
                                         {
                                             string strRecurrenceCol = arLst[0].ToString();
 
@@ -364,7 +364,7 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "S801b":
-                                    if (EdbFileHeader.m_intPageSize == 4096)
+                                    if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2003)
                                     {
                                         BillingInformation = arLst[0].ToString();
                                     }
@@ -1016,7 +1016,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8093":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 32768)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         {
                                             String strStartDateCol = arLst[0].ToString();
                                             if (strStartDateCol != null && strStartDateCol != "")
@@ -1035,7 +1035,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "T8094":
                                     try
                                     {
-                                        if (EdbFileHeader.m_intPageSize == 32768)
+                                        if (EdbFileHeader.m_intPageSize == (int)PageSize.EXCHANGE2010_32K)
                                         {
                                             String strDueDateCol = arLst[0].ToString();
                                             if (strDueDateCol != null && strDueDateCol != "")
